@@ -1,0 +1,4 @@
+/// <summary>
+/// Takes one il argument and no sender, unlike most handlers here.
+/// </summary>
+internal delegate void ItemHandler(il e);

@@ -1,0 +1,4412 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Diagnostics;
+using System.Threading;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Globalization;
+
+using System.Net;
+using System.Text.RegularExpressions;
+
+using Microsoft.WindowsCE.Forms;
+
+using System.Data;
+using System.Media;
+using System.Runtime.InteropServices;
+
+
+public sealed class MainForm2 : System.Windows.Forms.Form
+{
+    #region Variable Declaration
+    /// <summary>
+    /// Set on each duration tick and read when the call summary text is built, so the summary shows
+    /// the elapsed time of the last tick.
+    /// </summary>
+    System.TimeSpan callElapsed;
+    public CallState callState;
+    AudioClip notifySound;
+    public ContactLookup contacts;
+    MessageHook keyHook;
+    /// <summary>
+    /// canCall and canHangUp gate the Talk and End hardware keys in OnHookEvent. They are set by
+    /// Dial, OnIncomingCall and the teardown branches of OnCallState.
+    /// </summary>
+    bool canCall = false;
+    bool canHangUp = false;
+    /// <summary>
+    /// This flag decides whether Talk answers or dials and whether End rejects or hangs up. Answer,
+    /// Reject, HangUp and teardown always clear it.
+    /// </summary>
+    bool isIncoming = false;
+    private bool isRecording = false;
+    LineManager lineManager;
+    Dictionary<int, ByteBuffer> deviceCaps;
+    CallSession2 lineSession;
+    SoundPlayer player;
+    /// <summary>
+    /// isRinging and isBusyTone record which looping sound the shared player is running. StopSound
+    /// clears both.
+    /// </summary>
+    bool isRinging = false;
+    /// <summary>
+    /// While the busy tone plays there is no live call to hang up. Every End path therefore feeds a
+    /// synthetic Disconnected state instead of calling HangUp.
+    /// </summary>
+    bool isBusyTone = false;
+    System.ComponentModel.IContainer components;
+
+    System.Windows.Forms.MainMenu mainMenu;
+    System.Windows.Forms.MenuItem leftMenuItem;
+    System.Windows.Forms.MenuItem optionsMenuItem;
+    System.Windows.Forms.MenuItem contactsMenuItem;
+    System.Windows.Forms.MenuItem callLogMenuItem;
+    Notification notification;
+
+    TabStrip keypad;
+
+    System.Windows.Forms.Panel idlePanel;
+    ImageButton callButton;
+    ImageButton toggleButton;
+    ImageButton smsButton;
+
+    System.Windows.Forms.Panel bottomPanel;
+    System.Windows.Forms.Panel historyPanel;
+    CallList historyList;
+    System.Windows.Forms.Panel dialPanel;
+    System.Windows.Forms.Panel statusPanel;
+    System.Windows.Forms.Label statusLabel;
+    System.Windows.Forms.Label balanceLabel;
+    System.Windows.Forms.Label numberLabel;
+
+    System.Windows.Forms.Panel callPanel;
+    ImageButton hangUpButton;
+    ImageButton holdButton;
+    ImageButton callMenuButton;
+
+    System.Windows.Forms.Panel callInfoPanel;
+    System.Windows.Forms.Label contactNumberLabel;
+    System.Windows.Forms.Label captionLabel;
+    System.Windows.Forms.Label contactNameLabel;
+
+    System.Windows.Forms.Panel incomingPanel;
+    ImageButton incomingSpacer;
+    ImageButton answerButton;
+    ImageButton rejectButton;
+    ImageButton backspaceButton;
+
+    System.Windows.Forms.Label detailLabel;
+    System.Windows.Forms.Label recordingLabel;
+    System.Windows.Forms.Label featureLabel;
+
+    System.Windows.Forms.Panel historyButtonPanel;
+    ImageButton historyCallButton;
+    ImageButton historyMenuButton;
+    ImageButton historySpacer;
+
+    /// <summary>
+    /// This handle is filled in and released by LineControl, which also uses it to switch between
+    /// handset and speaker.
+    /// </summary>
+    IntPtr lineHandle = IntPtr.Zero;
+    CultureInfo culture = new CultureInfo(ResourceStrings.GetString(410322993));
+    CallSession session = new CallSession();
+    ConnectionInfo connection = new ConnectionInfo();
+    System.Windows.Forms.Timer durationTimer = new System.Windows.Forms.Timer();
+    System.Windows.Forms.Timer callLimitTimer = new System.Windows.Forms.Timer();
+    Stopwatch callWatch = new Stopwatch();
+
+    /// <summary>
+    /// Holds one record per call still in progress. Records are removed when their call reaches
+    /// Null or Disconnected, and the screen resets only after the list is empty.
+    /// </summary>
+    public List<CallRecord> callRecords = new List<CallRecord>();
+    string callSummary = string.Empty;
+    /// <summary>
+    /// Starts out equal to the feature flag and is toggled later from the options menu. OnCallInfo
+    /// takes over an outgoing mobile call only while this is true.
+    /// </summary>
+    bool autoDialEnabled = AppState.bez;
+
+    MenuItem autoDialMenuItem = new MenuItem();
+    MenuItem connectionTestMenuItem = new MenuItem();
+
+    /// <summary>
+    /// Each lock object guards a different UI update path. They are all taken on the UI thread
+    /// after marshalling, so they only serialize re-entrant calls into the same method.
+    /// </summary>
+    object callLock = new object();
+    object stateLock = new object();
+    object viewLock = new object();
+    object historyViewLock = new object();
+    object callViewLock = new object();
+    object statusLock = new object();
+    object balanceLock = new object();
+    object numberLock = new object();
+    object captionLock = new object();
+    object detailLock = new object();
+    object nameLock = new object();
+    /// <summary>
+    /// Reset and started on key-down, then stopped on key-up. The gap tells AppendKey whether the
+    /// press was a long press.
+    /// </summary>
+    Stopwatch keyPressWatch = new Stopwatch();
+    #endregion
+
+    /// <summary>
+    /// Setup order matters. The key hook and the settings are loaded before any UI text is read,
+    /// and the account check runs after InitializeComponent because it may show the settings
+    /// dialog.
+    /// </summary>
+    public MainForm2()
+    {
+        Logger.bzx(string.Format(ResourceStrings.GetString(410322981), AppState.bea, base.GetType().Assembly.GetName().Version.ToString()));
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410323188));
+
+            keyHook = new MessageHook();
+            keyHook.AddHookHandler(new HookEventHandler(OnHookEvent));
+            keyHook.SetInstalled(true);
+
+            LoadSettings();
+
+            // If the check fails, the app waits one second and asks again. It stops when the user
+            // answers No or when the second check returns the expected resource value.
+            if (!cc.atp())
+            {
+                do
+                {
+                    Thread.Sleep(1000);
+                } while ((DialogResult.No != MessageBox.Show(cc.gct() + ResourceStrings.GetString(410323173) + ConfigStrings.ConfigValue098, ConfigStrings.ConfigValue092, MessageBoxButtons.YesNo, MessageBoxIcon.None, MessageBoxDefaultButton.Button1)) && !cc.atp(ResourceStrings.GetString(410323180)).Equals(ResourceStrings.GetString(410323136)));
+            }
+
+            // Starts the background worker from e.fzm before the form exists. The worker does not
+            // wait for the UI.
+            Thread senderThread = new Thread(new ThreadStart(e.fzm));
+            senderThread.Start();
+
+            InitializeComponent();
+            SetupUi();
+            CheckAccount();
+            // Outgoing-call takeover is set up only when the feature flag is on. It enumerates
+            // every telephony device and opens the matching line for monitoring and ownership.
+            if (AppState.bez)
+            {
+                autoDialEnabled = true;
+                autoDialMenuItem.Checked = true;
+
+                lineManager = new LineManager();
+                lineManager.dov();
+
+                deviceCaps = new Dictionary<int, ByteBuffer>();
+                // Each device gets its own 1024-byte capabilities buffer, keyed by device index.
+                for (int device = 0; device < lineManager.dou(); ++device)
+                {
+                    ByteBuffer buffer = new ByteBuffer(1024);
+                    buffer.cbo();
+
+                    int apiVersion = lineManager.dou(device);
+                    int result = LineApi.LineGetDevCaps(lineManager.gww(), device, apiVersion, 0, buffer.gln());
+                    // A result of 0x8000004D makes the code resize the buffer to the size the
+                    // buffer reports in cbq and call LineGetDevCaps once more. No other result is
+                    // retried.
+                    if (unchecked((uint)result) == 0x8000004Du)
+                    {
+                        buffer.cbn(new byte[buffer.cbq]);
+                        result = LineApi.LineGetDevCaps(lineManager.gww(), device, apiVersion, 0, buffer.gln());
+                    }
+                    buffer.cbn();
+
+                    deviceCaps.Add(device, buffer);
+                }
+
+
+                bool foundLine = false;
+
+                // Every device whose name starts with the resource prefix is opened. If more than
+                // one matches, lineSession ends up holding the last one.
+                foreach (KeyValuePair<int, ByteBuffer> kvp in deviceCaps)
+                {
+                    ByteBuffer buffer = kvp.Value;
+                    if (buffer != null && buffer.cds().StartsWith(ResourceStrings.GetString(410323120)))
+                    {
+                        foundLine = true;
+
+                        TapiWrapper.LINEMEDIAMODE mediaMode = TapiWrapper.LINEMEDIAMODE.INTERACTIVEVOICE;
+                        lineSession = lineManager.dou(kvp.Key, mediaMode, LineCallback.Monitor | LineCallback.Owner);
+                    }
+                }
+
+                // With no matching line there is no session to subscribe to, so the constructor
+                // stops here. Everything before this point stays set up.
+                if (!foundLine)
+                    return;
+
+                // Line events reach OnLineEvent on a TAPI thread, not on the UI thread.
+                lineSession.dpg(new CallSession2.od(OnLineEvent));
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410323103), ex);
+        }
+    }
+
+    /// <summary>
+    /// All calls go through the single shared instance returned by PhoneService.gma.
+    /// </summary>
+    private static PhoneService Service()
+    {
+        return PhoneService.gma();
+    }
+
+
+    #region Keep Alive
+    [DllImport("coredll.dll")]
+    static extern void SystemIdleTimerReset();
+
+    static object loadLock = new object();
+    static bool isActive = false;
+    static int keepAliveCount = 0;
+    static System.Threading.Timer keepAliveTimer = null;
+
+    /// <summary>
+    /// Resets the system idle timer so the device does not suspend while the app is running.
+    /// Failures are ignored because the next tick simply tries again.
+    /// </summary>
+    static void OnKeepAliveTick(object state)
+    {
+        try
+        {
+            SystemIdleTimerReset();
+        }
+        catch (Exception)
+        {
+        }
+    }
+
+    /// <summary>
+    /// The keep-alive is reference counted. Only the first call creates the timer, which fires
+    /// right away and then every 30000 ms (30 s). Later calls only raise the count.
+    /// </summary>
+    public static void StartKeepAlive()
+    {
+        keepAliveCount++;
+        if (keepAliveCount == 1)
+        {
+            keepAliveTimer = new System.Threading.Timer(new System.Threading.TimerCallback(OnKeepAliveTick), null, 0, 30000);
+        }
+    }
+    #endregion
+
+
+    #region Line Events
+    /// <summary>
+    /// This runs for each new call on the monitored line. The app claims owner privilege first so
+    /// it can later drop the call. Only outbound calls ask for call info, because only those can be
+    /// taken over.
+    /// </summary>
+    private void OnLineEvent(PhoneEvent phoneEvent)
+    {
+        LineApi.LineSetCallPrivilege(phoneEvent.grx(), CallPrivilege.Owner);
+        phoneEvent.gsd();
+        if (phoneEvent.grz().cek == kd.Outbound)
+        {
+            phoneEvent.dbr(new PhoneEvent.nn(OnCallInfo));
+        }
+    }
+
+    /// <summary>
+    /// Marshalled with BeginInvoke so the TAPI callback thread is never blocked waiting for the UI.
+    /// </summary>
+    private void OnCallInfo(PhoneEvent phoneEvent, CallInfo info, RawMessage message)
+    {
+        if (this.InvokeRequired)
+        {
+            SessionHandler handler = new SessionHandler(OnCallInfo);
+            object[] objParams = new object[] { phoneEvent, info, message };
+            this.BeginInvoke(handler, objParams);
+            return;
+        }
+
+        phoneEvent.gsd();
+        // The call is taken over only when takeover is enabled and no number has been read yet.
+        // This guard stops a second info message from dialing twice.
+        if (autoDialEnabled && string.IsNullOrEmpty(phoneEvent.gse().Trim()))
+        {
+            try
+            {
+                // The dialed number is read as UTF-16 from the raw message at offset cey. The
+                // length is cex minus 2 bytes, which drops the last UTF-16 code unit.
+                phoneEvent.gsg(Encoding.Unicode.GetString(phoneEvent.grz().gln(), message.cey, message.cex - 2));
+                if (!string.IsNullOrEmpty(phoneEvent.gse().Trim()))
+                {
+                    SetDialedNumber(phoneEvent.gse());
+                    // The mobile call is handed off before the window is raised and the number is
+                    // dialed over the internet service.
+                    phoneEvent.dbr();
+                    this.WindowState = FormWindowState.Normal;
+                    this.Visible = true;
+                    this.BringToFront();
+                    Dial();
+                }
+            }
+            catch (Exception)
+            {
+            }
+        }
+    }
+    #endregion
+
+
+    #region Form Control(s) / Event Method(s)
+    /// <summary>
+    /// Configuration is read from a file next to the executable, named by a resource string. On
+    /// failure the error is logged and ConfigStrings keeps whatever it already held.
+    /// </summary>
+    private void LoadSettings()
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410323835));
+            ConfigStrings.LoadConfig(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase), ResourceStrings.GetString(410323804)));
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410323785), ex);
+        }
+    }
+
+    /// <summary>
+    /// Button images and visibility depend on the feature flags. A disabled feature shows the blank
+    /// image from lr.das and turns the button off with fsg(false), so the button still takes up
+    /// space in the layout.
+    /// </summary>
+    private void SetupUi()
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410323737));
+            this.Text = AppState.bea;
+
+            statusLabel.Text = ConfigStrings.ConfigValue084 + ResourceStrings.GetString(410323965);
+            balanceLabel.Visible = AppState.bei;
+
+            backspaceButton.fsb(lr.czw());
+            backspaceButton.fsc(lr.czx());
+
+            ImageList il = new ImageList();
+            il.Images.Add(lr.dan());
+            il.Images.Add(lr.dam());
+            historyList.hif().Add(il);
+
+            if (AppState.bek)
+            {
+                smsButton.fsb(lr.daq());
+                smsButton.fsc(lr.dar());
+                smsButton.fsg(true);
+            }
+            else
+            {
+                smsButton.fsb(lr.das());
+                smsButton.fsg(false);
+            }
+
+            callButton.fsb(lr.czy());
+            callButton.fsc(lr.czz());
+
+            if (AppState.bfs)
+            {
+                toggleButton.fsb(lr.dag());
+                toggleButton.fsc(lr.dah());
+                toggleButton.fsg(true);
+            }
+            else
+            {
+                toggleButton.fsb(lr.das());
+                toggleButton.fsg(false);
+            }
+
+            if (!AppState.beh)
+            {
+                callMenuButton.fsb(lr.daa());
+                callMenuButton.fsc(lr.dab());
+            }
+            else
+            {
+                callMenuButton.fsb(lr.das());
+                callMenuButton.fsg(false);
+            }
+
+            hangUpButton.fsb(lr.dai());
+            hangUpButton.fsc(lr.daj());
+
+            holdButton.fsb(lr.dak());
+            holdButton.fsc(lr.dal());
+
+            answerButton.fsb(lr.grw());
+            answerButton.fsc(lr.czv());
+
+            incomingSpacer.fsb(lr.das());
+            incomingSpacer.fsg(false);
+
+            rejectButton.fsb(lr.dao());
+            rejectButton.fsc(lr.dap());
+
+            historySpacer.fsb(lr.das());
+            historySpacer.fsg(false);
+
+            historyCallButton.fsb(lr.dac());
+            historyCallButton.fsc(lr.dad());
+
+            historyMenuButton.fsb(lr.dae());
+            historyMenuButton.fsc(lr.daf());
+
+            leftMenuItem.Text = ConfigStrings.ConfigValue047;
+            optionsMenuItem.Text = ConfigStrings.ConfigValue050;
+
+            contactsMenuItem.Text = ConfigStrings.ConfigValue025;
+            callLogMenuItem.Text = ConfigStrings.ConfigValue015;
+
+
+            if (AppState.bez)
+            {
+                autoDialMenuItem.Text = ResourceStrings.GetString(410323943);
+                autoDialMenuItem.Click += new System.EventHandler(OnAutoDialClick);
+                optionsMenuItem.MenuItems.Add(autoDialMenuItem);
+            }
+            if (AppState.bfa)
+            {
+                connectionTestMenuItem.Text = ResourceStrings.GetString(410323933);
+                connectionTestMenuItem.Click += new System.EventHandler(OnConnectionTestClick);
+                optionsMenuItem.MenuItems.Add(connectionTestMenuItem);
+            }
+
+            if (AppState.bfe)
+            {
+                MenuItem mi = new MenuItem();
+                mi.Text = ConfigStrings.ConfigValue104;
+                mi.Click += new System.EventHandler(OnCallingCardClick);
+                optionsMenuItem.MenuItems.Add(mi);
+            }
+            if (AppState.bfi)
+            {
+                MenuItem mi = new MenuItem();
+                mi.Text = ConfigStrings.ConfigValue099;
+                mi.Click += new System.EventHandler(OnRechargeClick);
+                optionsMenuItem.MenuItems.Add(mi);
+            }
+
+            // Link items are added last, in bfd order. OnLinkClick depends on this to map a menu
+            // position back to its bfd row.
+            for (int i = 0; i < AppState.bfd.Count; i++)
+            {
+                MenuItem mi = new MenuItem();
+                mi.Text = AppState.bfd[i][0];
+                mi.Click += new System.EventHandler(OnLinkClick);
+                optionsMenuItem.MenuItems.Add(mi);
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410323915), ex);
+        }
+    }
+
+    /// <summary>
+    /// Shows the settings dialog when the required account fields are empty. At most one of the
+    /// three checks can prompt, because each later check is skipped once prompted is set. Any
+    /// result other than Yes exits the application.
+    /// </summary>
+    private void CheckAccount()
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410323866));
+
+            connection = session.gws();
+            bool prompted = false;
+            // The first check covers the three core fields. The second check, under flag bel, also
+            // requires gge. The third applies only to the account type named by the resource
+            // string.
+            if (string.IsNullOrEmpty(connection.bmj().Trim()) || string.IsNullOrEmpty(connection.bmo().Trim()) || string.IsNullOrEmpty(connection.bmp().Trim()))
+            {
+                using (SettingsDialog fm = new SettingsDialog(session))
+                {
+                    fm.aaf = session;
+
+                    if (fm.ShowDialog() != DialogResult.Yes)
+                    {
+                        Application.Exit();
+                    }
+                }
+                prompted = true;
+            }
+
+            if (!prompted && AppState.bel)
+            {
+                if (string.IsNullOrEmpty(connection.gge().Trim()) || string.IsNullOrEmpty(connection.bmj().Trim()) || string.IsNullOrEmpty(connection.bmo().Trim()) || string.IsNullOrEmpty(connection.bmp().Trim()))
+                {
+                    using (SettingsDialog fm = new SettingsDialog(session))
+                    {
+                        fm.aaf = session;
+
+                        if (fm.ShowDialog() != DialogResult.Yes)
+                        {
+                            Application.Exit();
+                        }
+                    }
+                    prompted = true;
+                }
+            }
+
+            if (!prompted && AppState.bfu.Equals(ResourceStrings.GetString(410323568)))
+            {
+                if (string.IsNullOrEmpty(connection.bmj().Trim()) || string.IsNullOrEmpty(connection.bmo().Trim()) || string.IsNullOrEmpty(connection.bmp().Trim()))
+                {
+                    using (SettingsDialog fm = new SettingsDialog(session))
+                    {
+                        fm.aaf = session;
+
+                        if (fm.ShowDialog() != DialogResult.Yes)
+                        {
+                            Application.Exit();
+                        }
+                    }
+                }
+            }
+
+            // The connection is re-read because the settings dialog may have changed the stored
+            // values.
+            connection = session.gws();
+
+            Service().cly = AppState.bfk;
+            Service().clz = AppState.bfl;
+            Service().cma = AppState.bfm;
+            Service().cmb = AppState.bfn;
+            Service().cmc = AppState.bfo;
+            Service().cmd = AppState.bfp;
+            Service().cme = AppState.bfq;
+            Service().cmf = AppState.bfr;
+
+            if (AppState.bfs)
+            {
+                Service().gmt(true);
+            }
+            // The handlers are registered as new delegate instances. OnFormClosing removes them
+            // with equal delegates, which compare equal because they share the same target and
+            // method.
+            PhoneService.cmw(new gl(OnRegistrationState));
+            PhoneService.cmw(new gm(OnIncomingCallEvent));
+            PhoneService.cmw(new gn(OnCallState));
+            PhoneService.cmw(new gp(OnMessageReceived));
+            PhoneService.cmw(new go(OnInfo));
+            PhoneService.cmw(new gr(OnSignal));
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410323566), ex);
+        }
+    }
+
+    /// <summary>
+    /// Applies the stored preferences to the service and the line before the form is shown. A
+    /// missing value falls back to a default. The finally block always arms the timers and loads
+    /// history, even when a preference fails to apply.
+    /// </summary>
+    protected override void OnLoad(EventArgs e)
+    {
+        lock (loadLock)
+        {
+            try
+            {
+                Logger.bzy(ResourceStrings.GetString(410323507));
+                // An empty value counts the same as the first resource value, so a fresh install
+                // gets the true branch. A value matching neither resource string leaves the line
+                // setting unchanged.
+                string value = session.doe(CallSession.po.dzl);
+                if (string.IsNullOrEmpty(value))
+                {
+                    LineControl.cuy(true, ref lineHandle);
+                }
+                else
+                {
+                    if (value.Equals(ResourceStrings.GetString(410324535)))
+                    {
+                        LineControl.cuy(true, ref lineHandle);
+                    }
+                    else if (value.Equals(ResourceStrings.GetString(410324557)))
+                    {
+                        LineControl.cuy(false, ref lineHandle);
+                    }
+                }
+                value = session.doe(CallSession.po.dzh);
+                // Only two levels are used: 0 when the value is empty or matches the resource
+                // string, otherwise 10.
+                if (string.IsNullOrEmpty(value))
+                {
+                    Service().clt.cln = 0;
+                }
+                else if (value.Equals(ResourceStrings.GetString(410324557)))
+                {
+                    Service().clt.cln = 0;
+                }
+                else
+                {
+                    Service().clt.cln = 10;
+                }
+
+                connection = session.gws();
+                if (AppState.bex)
+                {
+                    // When flag bex is set, the region id is worked out from two account fields
+                    // and stored only when it is non-negative. A negative id keeps the stored
+                    // value.
+                    int regionId = cd.atq(connection.bmo(), connection.bmp());
+                    if (regionId >= 0)
+                    {
+                        connection.bmj(regionId);
+                    }
+                }
+
+                Service().cmw(connection);
+
+                // The service is started only after the connection settings have been pushed into
+                // it.
+                Service().gmb();
+                Service().gmi();
+
+                value = session.doe(CallSession.po.dzi);
+                if (string.IsNullOrEmpty(value))
+                {
+                    im.cnf();
+                }
+                else if (value.Equals(ResourceStrings.GetString(410324535)))
+                {
+                    im.cnf();
+                }
+                else
+                {
+                    im.cng();
+                }
+
+                value = session.doe(CallSession.po.dzj);
+                if (string.IsNullOrEmpty(value))
+                {
+                    Logger.bzx();
+                }
+                else if (value.Equals(ResourceStrings.GetString(410324535)))
+                {
+                    Logger.bzx();
+                }
+                else
+                {
+                    Logger.bzy();
+                }
+
+                // Stored levels are whole tenths. For example "7" becomes 0.7f, and an empty value
+                // defaults to 0.9f. A non-numeric value throws and skips the remaining settings
+                // through the catch.
+                value = session.doe(CallSession.po.dzm);
+                if (string.IsNullOrEmpty(value))
+                {
+                    Service().gmn(0.9f);
+                }
+                else
+                {
+                    Service().gmn(int.Parse(value) / 10f);
+                }
+
+                value = session.doe(CallSession.po.dzn);
+                if (string.IsNullOrEmpty(value))
+                {
+                    Service().gmo(0.9f);
+                }
+                else
+                {
+                    Service().gmo(int.Parse(value) / 10f);
+                }
+
+                AudioClip.gsh();
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410323488), ex);
+            }
+            finally
+            {
+                try
+                {
+                    // The duration timer ticks every second while a call is connected.
+                    durationTimer.Interval = 1000;
+                    durationTimer.Tick += new EventHandler(OnDurationTick);
+                    durationTimer.Enabled = false;
+
+                    // The call-limit timer fires once, 30000 ms (30 s) after connect, and is armed
+                    // only when flag bfc is set. OnCallLimitTick disables it before ending the
+                    // call.
+                    callLimitTimer.Interval = 30000;
+                    callLimitTimer.Tick += new EventHandler(OnCallLimitTick);
+                    callLimitTimer.Enabled = false;
+
+
+                    canCall = true;
+                    canHangUp = false;
+
+                    Navigator.aae(this, false);
+
+                    contacts = new ContactLookup();
+
+                    // History is loaded last so the contact lookup used to label the rows already
+                    // exists.
+                    LoadHistory();
+                }
+                catch (Exception ex)
+                {
+                    Logger.bzx(ResourceStrings.GetString(410323488), ex);
+                }
+            }
+        }
+
+        base.OnLoad(e);
+    }
+
+    private void OnFormLoad(object sender, EventArgs e)
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410323468));
+            // This is the only place that increments the keep-alive count.
+            StartKeepAlive();
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410323704), ex);
+        }
+    }
+
+
+    /// <summary>
+    /// Takes the same lock as OnLoad so closing cannot overlap startup. The handlers are removed
+    /// first so no callback arrives while the service shuts down in gmf.
+    /// </summary>
+    private void OnFormClosing(object sender, CancelEventArgs e)
+    {
+        lock (loadLock)
+        {
+            try
+            {
+                Logger.bzy(ResourceStrings.GetString(410323651));
+                Cursor.Current = Cursors.WaitCursor;
+
+                PhoneService.cmx(new gl(OnRegistrationState));
+                PhoneService.cmx(new gm(OnIncomingCallEvent));
+                PhoneService.cmx(new gn(OnCallState));
+                PhoneService.cmx(new gp(OnMessageReceived));
+                PhoneService.cmx(new go(OnInfo));
+                PhoneService.cmx(new gr(OnSignal));
+
+                Service().gmf();
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410323640), ex);
+            }
+            finally
+            {
+                try
+                {
+                    // Stops the finalizer from running on the shared service object after it has
+                    // been shut down here.
+                    GC.SuppressFinalize(Service());
+
+                    session.Dispose();
+                    LineControl.cuy(ref lineHandle);
+                    Cursor.Current = Cursors.Default;
+                    keyHook.SetInstalled(false);
+                    keyHook.Dispose();
+
+                    // lineManager is created only when takeover is enabled. Otherwise this throws,
+                    // and the catch logs it after the earlier cleanup has already run.
+                    lineManager.gwx();
+                }
+                catch (Exception ex)
+                {
+                    Logger.bzx(ResourceStrings.GetString(410323640), ex);
+                }
+            }
+        }
+
+        Logger.bzx(string.Format(ResourceStrings.GetString(410323596), AppState.bea));
+    }
+
+
+    private void OnFormActivated(object sender, EventArgs e)
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410326372));
+            // The key hook is installed only while the window is active. This lets other apps
+            // receive Talk and End when the dialer is in the background.
+            isActive = true;
+            keyHook.SetInstalled(true);
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410326367), ex);
+        }
+    }
+
+
+    private void OnFormDeactivate(object sender, EventArgs e)
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410326317));
+            isActive = false;
+            keyHook.SetInstalled(false);
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410326279), ex);
+        }
+    }
+
+
+    private void OnFormPaint(object sender, PaintEventArgs e)
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410326484));
+            // Navigator.aae runs again on each paint with the same argument that OnLoad used.
+            Navigator.aae(this, false);
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410326467), ex);
+        }
+    }
+
+
+    /// <summary>
+    /// Hardware and soft keyboard input is appended to the dialed number. Character 8 (backspace)
+    /// removes the last character and does nothing when the number is empty.
+    /// </summary>
+    private void OnFormKeyPress(object sender, KeyPressEventArgs e)
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410326421));
+            if ((e.KeyChar >= '0' && e.KeyChar <= '9') || (e.KeyChar >= 'A' && e.KeyChar <= 'Z') || (e.KeyChar >= 'a' && e.KeyChar <= 'z') || e.KeyChar == '`' || e.KeyChar == '~' || e.KeyChar == '!' || e.KeyChar == '@' || e.KeyChar == '#' || e.KeyChar == '$' || e.KeyChar == '%' || e.KeyChar == '^' || e.KeyChar == '&' || e.KeyChar == '*' || e.KeyChar == '(' || e.KeyChar == ')' || e.KeyChar == '-' || e.KeyChar == '_' || e.KeyChar == '=' || e.KeyChar == '+' || e.KeyChar == '[' || e.KeyChar == '{' || e.KeyChar == ']' || e.KeyChar == '}' || e.KeyChar == ';' || e.KeyChar == ':' || e.KeyChar == '\'' || e.KeyChar == '"' || e.KeyChar == '\\' || e.KeyChar == '|' || e.KeyChar == '/' || e.KeyChar == '?' || e.KeyChar == '.' || e.KeyChar == '>' || e.KeyChar == ',' || e.KeyChar == '<')
+            {
+                SetDialedNumber(numberLabel.Text + e.KeyChar);
+            }
+            else if (e.KeyChar == 8)
+            {
+                if (string.IsNullOrEmpty(numberLabel.Text))
+                    return;
+
+                string text = numberLabel.Text.Remove(numberLabel.Text.Length - 1, 1);
+                SetDialedNumber(text);
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410326413), ex);
+        }
+    }
+
+
+    /// <summary>
+    /// Marshalled with Invoke rather than BeginInvoke because SetCanChain must be decided before
+    /// the hook returns.
+    /// </summary>
+    private void OnHookEvent(HookEventKind kind, HookEventData data)
+    {
+        if (this.InvokeRequired)
+        {
+            HookEventHandler handler = new HookEventHandler(OnHookEvent);
+            object[] objParams = new object[] { kind, data };
+            this.Invoke(handler, objParams);
+            return;
+        }
+
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410326096));
+
+            // Only key codes 114 and 115 (Talk and End) are handled. Every other key is chained on
+            // to the system.
+            if (data.apl() != 114 && data.apl() != 115)
+            {
+                keyHook.SetCanChain(true);
+                return;
+            }
+
+            // The action runs on key-up. On key-down, chaining is turned off so the system phone
+            // does not also react to the same press.
+            if (kind == HookEventKind.KEYUP)
+            {
+                if (data.apl() != 114 && data.apl() != 115)
+                    return;
+
+                switch ((KeyCode)data.apl())
+                {
+                    case KeyCode.Talk:
+                        if (canCall)
+                        {
+                            if (isIncoming)
+                            {
+                                Answer();
+                            }
+                            else
+                            {
+                                Dial();
+                            }
+                        }
+                        break;
+
+                    case KeyCode.End:
+                        if (canHangUp)
+                        {
+                            if (isIncoming)
+                            {
+                                Reject();
+                            }
+                            else
+                            {
+                                if (!isBusyTone)
+                                {
+                                    HangUp();
+                                }
+                                else
+                                {
+                                    // A call id of -1 matches no record, and cause 0 selects the
+                                    // normal teardown branch. This resets the screen after a busy
+                                    // signal.
+                                    OnCallState(-1, CallState.Disconnected, 0, null);
+                                }
+                            }
+                        }
+                        break;
+                }
+            }
+            else
+            {
+                if (data.apl() == 114 || data.apl() == 115)
+                {
+                    keyHook.SetCanChain(false);
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410326094), ex);
+        }
+    }
+
+
+    /// <summary>
+    /// If a call is already active, Dial places a second call instead of replacing the first. An
+    /// empty number does nothing.
+    /// </summary>
+    private void Dial()
+    {
+        lock (callLock)
+        {
+            try
+            {
+                Logger.bzy(ResourceStrings.GetString(410326035));
+                if (callState != CallState.Null && callState != CallState.Disconnected)
+                {
+                    DialSecondCall();
+                    return;
+                }
+
+                string phoneNumber = numberLabel.Text;
+                if (string.IsNullOrEmpty(phoneNumber))
+                    return;
+
+                // Plays the tones for the number being dialed.
+                AudioClip.dco(phoneNumber);
+
+                canCall = true;
+                canHangUp = true;
+                isIncoming = false;
+
+                if (AppState.bfs)
+                {
+                    // The toggle button's text is the on/off state. An empty text means off.
+                    if (string.IsNullOrEmpty(toggleButton.Text))
+                    {
+                        Service().cmy(false);
+                    }
+                    else
+                    {
+                        Service().cmy(true);
+                    }
+                }
+
+                SetContactName(phoneNumber);
+                // The service returns the call id, which is used to match later state events to
+                // this record.
+                int callId = Service().cmw(phoneNumber, false);
+                callRecords.Add(new CallRecord(callId, phoneNumber, br.Outgoing, session));
+                // Index 0 puts the entry at the top of the recent list.
+                AddHistoryEntry(0, phoneNumber, br.Outgoing);
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410326018), ex);
+            }
+        }
+    }
+
+    private void DialSecondCall()
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410326248));
+            string phoneNumber = numberLabel.Text;
+            if (string.IsNullOrEmpty(phoneNumber))
+                return;
+
+            AudioClip.dco(phoneNumber);
+
+            canCall = true;
+            canHangUp = true;
+            isIncoming = false;
+
+            // The placeholder caption makes SetContactName skip the contact lookup. Otherwise the
+            // first call's display would show the second number.
+            SetContactName(ConfigStrings.ConfigValue023);
+            int callId = Service().gmp(phoneNumber);
+            callRecords.Add(new CallRecord(callId, phoneNumber, br.Outgoing, session));
+            AddHistoryEntry(0, phoneNumber, br.Outgoing);
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410326232), ex);
+        }
+    }
+
+    private void HangUp()
+    {
+        lock (callLock)
+        {
+            try
+            {
+                Logger.bzy(ResourceStrings.GetString(410326183));
+                isIncoming = false;
+                Service().gmg();
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410326163), ex);
+            }
+        }
+    }
+
+
+    private void Answer()
+    {
+        lock (callLock)
+        {
+            try
+            {
+                Logger.bzy(ResourceStrings.GetString(410326906));
+                // The ring tone is stopped before the service answers so it does not carry into
+                // the call audio.
+                StopSound();
+                isIncoming = false;
+                Service().gmj();
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410326871), ex);
+            }
+        }
+    }
+
+
+    private void Reject()
+    {
+        lock (callLock)
+        {
+            try
+            {
+                Logger.bzy(ResourceStrings.GetString(410326847));
+                StopSound();
+                isIncoming = false;
+                Service().gmm();
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410326824), ex);
+            }
+        }
+    }
+
+    #endregion
+
+
+
+    #region Activities
+    public void SendTextMessage(string text, string phoneNumber)
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410327024));
+            Service().cmw(text, phoneNumber, AppState.bep);
+
+            // The sent message is also stored locally through SmsSender with the current session.
+            SmsSender sender = new SmsSender(phoneNumber, text, ServiceKind.Outgoing);
+            sender.cuv(false);
+            sender.cuv(session);
+            sender.gqn();
+
+            sender = null;
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327008), ex);
+        }
+    }
+
+
+
+    /// <summary>
+    /// Raises the window, records the call and switches to the incoming screen. The audio is forced
+    /// to the handset before the ring starts.
+    /// </summary>
+    private void OnIncomingCall(int callId, string lpDisplayableAddress)
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410326991));
+            if (!isActive)
+                Activate();
+
+            isIncoming = true;
+            canCall = true;
+            canHangUp = true;
+
+            callRecords.Add(new CallRecord(callId, lpDisplayableAddress, br.Incoming, session));
+            AddHistoryEntry(0, lpDisplayableAddress, br.Incoming);
+            // The in-call menu button is hidden for incoming calls. OnCallState restores it at
+            // teardown.
+            callMenuButton.fsb(lr.das());
+            callMenuButton.fsg(false);
+
+            UpdateCallView(CallState.Incoming);
+
+            LineControl.cuy(lineHandle, LineMode.Handset);
+            StartRinging();
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410326950), ex);
+        }
+    }
+
+
+
+    /// <summary>
+    /// A message that starts with the resource prefix, compared in lower case, is shown as a system
+    /// notification. Any other message is stored and shown only when flag bek is set. Otherwise it
+    /// is dropped.
+    /// </summary>
+    private void HandleMessage(string fileAs, string msg)
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410326644));
+            if (msg.ToLower().StartsWith(ResourceStrings.GetString(410326628)))
+            {
+                ShowAlertMessage(fileAs, msg);
+            }
+            else if (AppState.bek)
+            {
+                SmsSender sender = new SmsSender(msg, fileAs, ServiceKind.Incoming);
+                sender.cuv(session);
+                sender.gqn();
+                sender = null;
+
+                notifySound = new AudioClip(AudioClip.gsi(ResourceStrings.GetString(410321437)));
+                notifySound.dco();
+                MessageBox.Show(msg, ResourceStrings.GetString(410326635) + fileAs);
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410326619), ex);
+        }
+    }
+
+
+    private void ShowAlertMessage(string fileAs, string msg)
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410326566));
+
+            notification.Caption = ConfigStrings.ConfigValue006 + ResourceStrings.GetString(410326544) + fileAs;
+            // Drops the first six characters of the message before it is shown.
+            notification.Text = msg.Substring(6);
+            notification.InitialDuration = 10;
+            notification.Visible = true;
+
+            // Blinks alerter 1 for half a second. Note that the Sleep blocks the UI thread for
+            // that time.
+            Alerter alerter = new Alerter();
+            alerter.cva(1, Alerter.lq.On);
+            Thread.Sleep(500);
+            alerter.cva(1, Alerter.lq.Off);
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410326552), ex);
+        }
+    }
+    #endregion
+
+
+    #region Form Update Methods
+    private void OnRegistrationState(int code, string phoneName)
+    {
+        if (this.InvokeRequired)
+        {
+            gl handler = new gl(OnRegistrationState);
+            object[] objParams = new object[] { code, phoneName };
+            this.Invoke(handler, objParams);
+            return;
+        }
+
+        try
+        {
+            Logger.bzx(string.Format(ResourceStrings.GetString(410326753), code, phoneName));
+            UpdateStatus(code, phoneName);
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410326690), ex);
+        }
+    }
+
+
+
+    /// <summary>
+    /// The message is split into records. Each record is colon-separated, with the action in field
+    /// 1 and the value in field 2. A record with fewer than three fields throws and abandons the
+    /// rest of the message.
+    /// </summary>
+    private void OnInfo(string psCaller, string msg, string psReceiver)
+    {
+        if (this.InvokeRequired)
+        {
+            go handler = new go(OnInfo);
+            object[] objParams = new object[] { psCaller, msg, psReceiver };
+            this.Invoke(handler, objParams);
+            return;
+        }
+
+        try
+        {
+            Logger.bzy(string.Format(ResourceStrings.GetString(410325370), psCaller, msg, psReceiver));
+            string[] values = Regex.Split(msg, ResourceStrings.GetString(410325284));
+
+            for (int i = 0; i < values.Length; ++i)
+            {
+                if (!string.IsNullOrEmpty(values[i]))
+                {
+                    string[] task = values[i].Split(':');
+                    string action = task[1].Trim().ToLower();
+
+                    if (action == ResourceStrings.GetString(410325295))
+                    {
+                        SetBalance(task[2].Trim());
+                    }
+                    else if (action == ResourceStrings.GetString(410325275))
+                    {
+                        // Only the summary text is prepared here. It is shown at teardown, using
+                        // the elapsed time from the last duration tick.
+                        callSummary = string.Format(ResourceStrings.GetString(410325499) + ConfigStrings.ConfigValue012 + ResourceStrings.GetString(410325474) + ConfigStrings.ConfigValue033 + ResourceStrings.GetString(410325469), task[2].Trim(), callElapsed.Hours, callElapsed.Minutes, callElapsed.Seconds);
+                    }
+                    else if (action == ResourceStrings.GetString(410325494))
+                    {
+                        // The value holds semicolon-separated fields. Field 2 is a whole number of
+                        // seconds, for example 3725 becomes 1:02:05.
+                        string[] parts = task[2].Split(';');
+
+                        TimeSpan ts = new TimeSpan(0, 0, Convert.ToInt32(parts[2]));
+                        StringBuilder sb = new StringBuilder();
+                        sb.Append(ResourceStrings.GetString(410325426));
+                        sb.Append(string.Format(ResourceStrings.GetString(410325423) + ConfigStrings.ConfigValue061 + ResourceStrings.GetString(410325393), parts[1]));
+                        sb.Append(string.Format(ResourceStrings.GetString(410325423) + ConfigStrings.ConfigValue046 + ResourceStrings.GetString(410325388), ts.Hours, ts.Minutes, ts.Seconds));
+                        sb.Append(string.Format(ResourceStrings.GetString(410325423) + ConfigStrings.ConfigValue028 + ResourceStrings.GetString(410325393), parts[0]));
+                        sb.Append(ResourceStrings.GetString(410325098));
+
+                        notification.Caption = ConfigStrings.ConfigValue062 + ResourceStrings.GetString(410322649) + numberLabel.Text;
+                        notification.Text = sb.ToString();
+                        notification.InitialDuration = 10;
+                        notification.Visible = true;
+                    }
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410325057), ex);
+        }
+    }
+
+
+
+    /// <summary>
+    /// Runs on the UI thread under stateLock. The event's record is found by call id, its state is
+    /// updated, and the screen changes only on a real transition.
+    /// </summary>
+    private void OnCallState(int callId, CallState state, int cause, string lpDisplayableAddress)
+    {
+        if (this.InvokeRequired)
+        {
+            gn handler = new gn(OnCallState);
+            object[] objParams = new object[] { callId, state, cause, lpDisplayableAddress };
+            this.Invoke(handler, objParams);
+            return;
+        }
+
+        lock (stateLock)
+        {
+            try
+            {
+                Logger.bzx(string.Format(ResourceStrings.GetString(410325017), callId, state, cause, lpDisplayableAddress));
+
+                CallRecord currentObj = null;
+                foreach (CallRecord obj in callRecords)
+                {
+                    if (obj.acl() == callId)
+                    {
+                        currentObj = obj;
+                        break;
+                    }
+                }
+
+                switch (state)
+                {
+                    case CallState.Null:
+                        // A call that never connected (fzx false) and was incoming is relabelled
+                        // as missed. A connected call gets its end time. The id is then set to -1
+                        // so later lookups skip it.
+                        if (currentObj != null)
+                        {
+                            if (currentObj.fzx())
+                                currentObj.acm(DateTime.Now);
+
+                            if (!currentObj.fzx() && currentObj.fzq() == br.Incoming)
+                                currentObj.acl(br.Missed);
+
+                            currentObj.fzv();
+                            currentObj.acl(-1);
+
+                            callRecords.Remove(currentObj);
+                        }
+
+                        // When another call is still listed, the screen and timers are left alone
+                        // so the remaining call continues undisturbed.
+                        if (callRecords.Count > 0)
+                        {
+                            Logger.bzy(ResourceStrings.GetString(410325178));
+                            return;
+                        }
+
+                        callState = CallState.Null;
+
+                        StopCallTimer();
+
+                        callLimitTimer.Enabled = false;
+
+                        isIncoming = false;
+                        canHangUp = false;
+                        canCall = true;
+
+                        if (AppState.bfs)
+                        {
+                            Service().cmy(false);
+                        }
+
+                        if (isRecording)
+                        {
+                            Service().cnb();
+                            isRecording = false;
+                            recordingLabel.Visible = false;
+                        }
+
+                        // The summary is shown only when one arrived and the display is not the
+                        // placeholder.
+                        if (!contactNumberLabel.Text.Equals(ConfigStrings.ConfigValue024) && !string.IsNullOrEmpty(callSummary))
+                        {
+                            SetCaption(ConfigStrings.ConfigValue032);
+                            SetSecondaryText(callSummary);
+
+                            // Refresh paints the summary before Sleep holds the UI thread for 2 s.
+                            // Without it the text would never appear before the reset.
+                            this.Refresh();
+                            Thread.Sleep(2000);
+                        }
+
+                        callSummary = string.Empty;
+
+                        if (!AppState.beh)
+                        {
+                            callMenuButton.fsb(lr.daa());
+                            callMenuButton.fsg(true);
+                        }
+                        else
+                        {
+                            callMenuButton.fsb(lr.das());
+                            callMenuButton.fsg(false);
+                        }
+
+                        UpdateCallView(state);
+                        LineControl.cuy(lineHandle, LineMode.Handset);
+                        StopSound();
+
+                        break;
+
+
+                    case CallState.Calling:
+                        if (currentObj != null)
+                            currentObj.acl(CallState.Calling);
+
+                        // A late progress event must not move a connected call back to an earlier
+                        // screen. Confirmed is never overwritten by the progress states.
+                        if (callState != CallState.Calling && callState != CallState.Confirmed)
+                        {
+                            callState = CallState.Calling;
+
+                            // For incoming calls the incoming screen stays up until connect.
+                            if (!isIncoming)
+                                UpdateCallView(state);
+                        }
+                        break;
+
+                    case CallState.Incoming:
+                        if (currentObj != null)
+                            currentObj.acl(CallState.Incoming);
+
+                        if (callState != CallState.Incoming && callState != CallState.Confirmed)
+                        {
+                            callState = CallState.Incoming;
+                            UpdateCallView(state);
+                        }
+                        break;
+
+                    case CallState.Early:
+                        if (currentObj != null)
+                            currentObj.acl(CallState.Early);
+
+                        if (callState != CallState.Early && callState != CallState.Confirmed)
+                        {
+                            callState = CallState.Early;
+
+                            if (!isIncoming)
+                                UpdateCallView(state);
+                        }
+                        break;
+
+                    case CallState.Connecting:
+                        if (currentObj != null)
+                            currentObj.acl(CallState.Connecting);
+
+                        if (callState != CallState.Connecting && callState != CallState.Confirmed)
+                        {
+                            callState = CallState.Connecting;
+
+                            if (!isIncoming)
+                                UpdateCallView(state);
+                        }
+                        break;
+
+                    case CallState.Confirmed:
+
+                        if (currentObj != null)
+                        {
+                            currentObj.acl(CallState.Confirmed);
+                            currentObj.acl(DateTime.Now);
+                            currentObj.acm(currentObj.fzs());
+                            currentObj.acm(true);
+                        }
+
+                        // Timers and the speaker switch run only on the first Confirmed. A
+                        // repeated event only updates the record.
+                        if (callState != CallState.Confirmed)
+                        {
+                            callState = CallState.Confirmed;
+
+                            StartCallTimer();
+
+                            if (AppState.bfc)
+                                callLimitTimer.Enabled = true;
+
+                            callSummary = string.Empty;
+                            UpdateCallView(state);
+                            // A connected call always starts on the speaker. The keypad key can
+                            // switch it back to the handset.
+                            LineControl.cuy(lineHandle, LineMode.Speaker);
+                            StopSound();
+                        }
+                        break;
+
+                    case CallState.Disconnected:
+                        if (currentObj != null)
+                        {
+                            if (currentObj.fzx())
+                                currentObj.acm(DateTime.Now);
+
+                            if (!currentObj.fzx() && currentObj.fzq() == br.Incoming)
+                                currentObj.acl(br.Missed);
+
+                            currentObj.fzv();
+                            currentObj.acl(-1);
+
+                            callRecords.Remove(currentObj);
+                        }
+
+                        if (callRecords.Count > 0)
+                        {
+                            Logger.bzy(ResourceStrings.GetString(410325178));
+                            return;
+                        }
+
+
+                        // Cause 486 leaves the call screen up with a looping busy tone and does
+                        // not reset. Only a later synthetic Disconnected with cause 0 clears it.
+                        if (cause == 486)
+                        {
+                            if (callState != CallState.Busy)
+                            {
+                                callState = CallState.Busy;
+                                UpdateCallView(CallState.Busy);
+
+                                // The audio route follows the current label of keypad key 1, so
+                                // the busy tone plays through whichever output the user last
+                                // chose.
+                                if (keypad.gan().hqq(1).gef().hqo(1).gdc().Equals(ConfigStrings.ConfigValue080))
+                                {
+                                    LineControl.cuy(lineHandle, LineMode.Handset);
+                                }
+                                else
+                                {
+                                    LineControl.cuy(lineHandle, LineMode.Speaker);
+                                }
+
+                                StartBusyTone();
+                            }
+                        }
+                        else
+                        {
+                            callState = CallState.Disconnected;
+                            StopCallTimer();
+
+                            callLimitTimer.Enabled = false;
+
+                            isIncoming = false;
+                            canHangUp = false;
+                            canCall = true;
+
+                            if (AppState.bfs)
+                            {
+                                Service().cmy(false);
+                            }
+
+                            if (isRecording)
+                            {
+                                Service().cnb();
+                                isRecording = false;
+                                recordingLabel.Visible = false;
+                            }
+
+                            if (!contactNumberLabel.Text.Equals(ConfigStrings.ConfigValue024) && !string.IsNullOrEmpty(callSummary))
+                            {
+                                SetCaption(ConfigStrings.ConfigValue032);
+                                SetSecondaryText(callSummary);
+
+                                this.Refresh();
+                                Thread.Sleep(2000);
+                            }
+
+                            callSummary = string.Empty;
+
+                            if (!AppState.beh)
+                            {
+                                callMenuButton.fsb(lr.daa());
+                                callMenuButton.fsg(true);
+                            }
+                            else
+                            {
+                                callMenuButton.fsb(lr.das());
+                                callMenuButton.fsg(false);
+                            }
+
+                            UpdateCallView(state);
+                            LineControl.cuy(lineHandle, LineMode.Handset);
+                            StopSound();
+                        }
+                        break;
+                }
+
+                this.Refresh();
+                Logger.bzy(ResourceStrings.GetString(410325178));
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(string.Format(ResourceStrings.GetString(410325132), (int)state, cause, lpDisplayableAddress), ex);
+            }
+        }
+    }
+
+
+    private void OnIncomingCallEvent(int callId, string msg)
+    {
+        if (this.InvokeRequired)
+        {
+            gm handler = new gm(OnIncomingCallEvent);
+            object[] objParams = new object[] { callId, msg };
+            this.Invoke(handler, objParams);
+            return;
+        }
+
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410325812));
+            // An incoming call that arrives while another call is active is not shown.
+            if (callState == CallState.Null || callState == CallState.Disconnected)
+            {
+                OnIncomingCall(callId, msg);
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410325780), ex);
+        }
+    }
+
+
+    private void OnMessageReceived(string fileAs, string msg)
+    {
+        if (this.InvokeRequired)
+        {
+            gp handler = new gp(OnMessageReceived);
+            object[] objParams = new object[] { fileAs, msg };
+            this.Invoke(handler, objParams);
+            return;
+        }
+
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410325987));
+            HandleMessage(fileAs, msg);
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410325964), ex);
+        }
+    }
+
+
+
+    /// <summary>
+    /// The signal state is only logged.
+    /// </summary>
+    private void OnSignal(int state)
+    {
+        if (this.InvokeRequired)
+        {
+            gr handler = new gr(OnSignal);
+            object[] objParams = new object[] { state };
+            this.Invoke(handler, objParams);
+            return;
+        }
+
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410325892));
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410325627), ex);
+        }
+    }
+    #endregion
+
+
+
+
+    #region User Interface Update(s)
+
+    /// <summary>
+    /// Each state sets the full visibility of every panel, so any state can follow any other.
+    /// Keypad page 0 is the dial pad and page 1 holds the call actions.
+    /// </summary>
+    private void UpdateCallView(CallState state)
+    {
+        if (this.InvokeRequired)
+        {
+            this.BeginInvoke(new CallStateHandler(UpdateCallView), new object[] { state });
+            return;
+        }
+
+        lock (viewLock)
+        {
+            try
+            {
+                switch (state)
+                {
+                    case CallState.Null:
+                        historyPanel.Visible = true;
+                        SetDialedNumber(string.Empty);
+                        // The three call-action keys on page 1 are cleared so no stale action is
+                        // left for the next call.
+                        keypad.gan().hqq(1).gef().hqo(0).axr(string.Empty);
+                        keypad.gan().hqq(1).gef().hqo(1).axr(string.Empty);
+                        keypad.gan().hqq(1).gef().hqo(2).axr(string.Empty);
+                        keypad.alr(0);
+                        idlePanel.Visible = true;
+                        callPanel.Visible = false;
+                        incomingPanel.Visible = false;
+                        callInfoPanel.Visible = false;
+                        featureLabel.Visible = false;
+                        recordingLabel.Visible = false;
+                        SetCaption(string.Empty);
+                        SetSecondaryText(string.Empty);
+                        SetContactName(string.Empty);
+                        historyButtonPanel.Visible = false;
+
+                        leftMenuItem.Enabled = true;
+
+                        break;
+
+
+                    case CallState.Calling:
+                        historyPanel.Visible = false;
+                        keypad.alr(1);
+                        idlePanel.Visible = false;
+                        callPanel.Visible = true;
+                        incomingPanel.Visible = false;
+                        callInfoPanel.Visible = true;
+
+                        SetCaption(ConfigStrings.ConfigValue014 + ResourceStrings.GetString(410323965));
+                        // If no number is shown yet, the first call that is still live (id not -1)
+                        // supplies it.
+                        if (string.IsNullOrEmpty(contactNumberLabel.Text))
+                        {
+                            foreach (CallRecord obj in callRecords)
+                            {
+                                if (obj.acl() != -1)
+                                {
+                                    SetContactName(obj.fzo());
+                                    break;
+                                }
+                            }
+                        }
+
+                        historyButtonPanel.Visible = false;
+
+                        leftMenuItem.Enabled = false;
+
+                        break;
+
+
+                    case CallState.Incoming:
+                        historyPanel.Visible = false;
+
+                        // During ringing, key 0 toggles the ring tone. HandleCallAction switches
+                        // its label between the two values.
+                        keypad.gan().hqq(1).gef().hqo(0).axr(ConfigStrings.ConfigValue051);
+                        keypad.gan().hqq(1).gef().hqo(1).axr(string.Empty);
+                        keypad.gan().hqq(1).gef().hqo(2).axr(string.Empty);
+                        keypad.alr(1);
+
+                        idlePanel.Visible = false;
+                        callPanel.Visible = false;
+                        incomingPanel.Visible = true;
+                        callInfoPanel.Visible = true;
+
+                        SetCaption(ConfigStrings.ConfigValue043 + ResourceStrings.GetString(410323965));
+
+                        if (string.IsNullOrEmpty(contactNumberLabel.Text))
+                        {
+                            foreach (CallRecord obj in callRecords)
+                            {
+                                if (obj.acl() != -1)
+                                {
+                                    SetContactName(obj.fzo());
+                                    break;
+                                }
+                            }
+                        }
+
+                        historyButtonPanel.Visible = false;
+
+                        leftMenuItem.Enabled = false;
+
+                        break;
+
+
+                    case CallState.Early:
+                        historyPanel.Visible = false;
+                        keypad.alr(1);
+                        idlePanel.Visible = false;
+                        callPanel.Visible = true;
+                        incomingPanel.Visible = false;
+                        callInfoPanel.Visible = true;
+
+                        SetCaption(ConfigStrings.ConfigValue014 + ResourceStrings.GetString(410323965));
+
+                        if (string.IsNullOrEmpty(contactNumberLabel.Text))
+                        {
+                            foreach (CallRecord obj in callRecords)
+                            {
+                                if (obj.acl() != -1)
+                                {
+                                    SetContactName(obj.fzo());
+                                    break;
+                                }
+                            }
+                        }
+
+                        historyButtonPanel.Visible = false;
+
+                        leftMenuItem.Enabled = false;
+
+                        break;
+
+
+                    case CallState.Connecting:
+                        historyPanel.Visible = false;
+                        keypad.alr(1);
+                        idlePanel.Visible = false;
+                        callPanel.Visible = true;
+                        incomingPanel.Visible = false;
+                        callInfoPanel.Visible = true;
+
+                        SetCaption(ConfigStrings.ConfigValue014 + ResourceStrings.GetString(410323965));
+
+                        if (string.IsNullOrEmpty(contactNumberLabel.Text))
+                        {
+                            foreach (CallRecord obj in callRecords)
+                            {
+                                if (obj.acl() != -1)
+                                {
+                                    SetContactName(obj.fzo());
+                                    break;
+                                }
+                            }
+                        }
+
+                        historyButtonPanel.Visible = false;
+
+                        leftMenuItem.Enabled = false;
+
+                        break;
+
+
+                    case CallState.Confirmed:
+                        historyPanel.Visible = false;
+
+                        keypad.gan().hqq(1).gef().hqo(0).axr(string.Empty);
+                        // Key 1 toggles speaker and handset, and key 2 starts and stops recording.
+                        // Their labels are also their states.
+                        keypad.gan().hqq(1).gef().hqo(1).axr(ConfigStrings.ConfigValue079);
+                        keypad.gan().hqq(1).gef().hqo(2).axr(ConfigStrings.ConfigValue063);
+                        keypad.alr(1);
+
+                        idlePanel.Visible = false;
+                        callPanel.Visible = true;
+                        incomingPanel.Visible = false;
+                        callInfoPanel.Visible = true;
+
+                        SetCaption(ConfigStrings.ConfigValue013);
+
+                        if (string.IsNullOrEmpty(contactNumberLabel.Text))
+                        {
+                            foreach (CallRecord obj in callRecords)
+                            {
+                                if (obj.acl() != -1)
+                                {
+                                    SetContactName(obj.fzo());
+                                    break;
+                                }
+                            }
+                        }
+
+                        historyButtonPanel.Visible = false;
+
+                        leftMenuItem.Enabled = false;
+
+                        break;
+
+
+                    case CallState.Disconnected:
+                        historyPanel.Visible = true;
+                        SetDialedNumber(string.Empty);
+
+                        keypad.gan().hqq(1).gef().hqo(0).axr(string.Empty);
+                        keypad.gan().hqq(1).gef().hqo(1).axr(string.Empty);
+                        keypad.gan().hqq(1).gef().hqo(2).axr(string.Empty);
+                        keypad.alr(0);
+
+                        idlePanel.Visible = true;
+                        callPanel.Visible = false;
+                        incomingPanel.Visible = false;
+                        callInfoPanel.Visible = false;
+                        featureLabel.Visible = false;
+                        recordingLabel.Visible = false;
+
+                        SetCaption(string.Empty);
+                        SetSecondaryText(string.Empty);
+                        SetContactName(string.Empty);
+
+                        historyButtonPanel.Visible = false;
+
+                        leftMenuItem.Enabled = true;
+
+                        break;
+
+
+                    case CallState.Busy:
+                        historyPanel.Visible = false;
+
+                        keypad.gan().hqq(1).gef().hqo(0).axr(string.Empty);
+                        // The label of key 1 is kept if already set, so the audio route chosen
+                        // during the call survives into the busy screen.
+                        if (string.IsNullOrEmpty(keypad.gan().hqq(1).gef().hqo(1).gdc()))
+                        {
+                            keypad.gan().hqq(1).gef().hqo(1).axr(ConfigStrings.ConfigValue079);
+                        }
+                        keypad.gan().hqq(1).gef().hqo(2).axr(string.Empty);
+                        keypad.alr(1);
+
+                        idlePanel.Visible = false;
+                        callPanel.Visible = true;
+                        incomingPanel.Visible = false;
+                        callInfoPanel.Visible = true;
+
+                        SetCaption(ConfigStrings.ConfigValue010 + ResourceStrings.GetString(410323965));
+                        SetSecondaryText(string.Empty);
+
+                        if (string.IsNullOrEmpty(contactNumberLabel.Text))
+                        {
+                            foreach (CallRecord obj in callRecords)
+                            {
+                                if (obj.acl() != -1)
+                                {
+                                    SetContactName(obj.fzo());
+                                    break;
+                                }
+                            }
+                        }
+
+                        historyButtonPanel.Visible = false;
+
+                        leftMenuItem.Enabled = false;
+
+                        break;
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410325557), ex);
+            }
+        }
+    }
+
+
+    /// <summary>
+    /// Shows the recent list with its call and menu buttons and clears the dialed number.
+    /// </summary>
+    public void ShowCallHistory()
+    {
+        if (this.InvokeRequired)
+        {
+            this.BeginInvoke(new RefreshHandler(ShowCallHistory));
+            return;
+        }
+
+        lock (historyViewLock)
+        {
+            try
+            {
+                historyPanel.Visible = true;
+                SetDialedNumber(string.Empty);
+                keypad.alr(0);
+                idlePanel.Visible = false;
+                callPanel.Visible = false;
+                incomingPanel.Visible = false;
+                callInfoPanel.Visible = false;
+                historyButtonPanel.Visible = true;
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410325528), ex);
+            }
+        }
+    }
+
+    public void ShowActiveCallScreen()
+    {
+        if (this.InvokeRequired)
+        {
+            this.BeginInvoke(new ShowCallHandler(ShowActiveCallScreen));
+            return;
+        }
+
+        lock (callViewLock)
+        {
+            try
+            {
+                historyPanel.Visible = false;
+                SetDialedNumber(string.Empty);
+                keypad.alr(1);
+                idlePanel.Visible = false;
+                callPanel.Visible = true;
+                incomingPanel.Visible = false;
+                callInfoPanel.Visible = true;
+                historyButtonPanel.Visible = false;
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410325743), ex);
+            }
+        }
+    }
+
+
+
+    /// <summary>
+    /// Code 0 and any code other than 200 clear the balance. Code 200 shows the registered state.
+    /// The label is not changed while it shows the resource value checked on each branch.
+    /// </summary>
+    private void UpdateStatus(int code, string phoneName)
+    {
+        if (this.InvokeRequired)
+        {
+            this.BeginInvoke(new StatusMessageHandler(UpdateStatus), new object[] { code, phoneName });
+            return;
+        }
+
+        lock (statusLock)
+        {
+            try
+            {
+                string statusText = string.Empty;
+                switch (code)
+                {
+                    case 0:
+                        balanceLabel.Text = string.Empty;
+
+                        if (!statusLabel.Text.Equals(ResourceStrings.GetString(410325693)))
+                        {
+                            statusLabel.ForeColor = Color.White;
+                            statusText = ConfigStrings.ConfigValue084 + ResourceStrings.GetString(410323965);
+                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().glv().bmo(), statusText);
+                        }
+                        break;
+
+
+                    case 200:
+                        if (!statusLabel.Text.Equals(ResourceStrings.GetString(410325693)))
+                        {
+                            statusLabel.ForeColor = Color.DarkGray;
+                            statusText = ConfigStrings.ConfigValue065;
+                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().glv().bmo(), statusText);
+                        }
+                        break;
+
+
+                    default:
+                        balanceLabel.Text = string.Empty;
+
+                        if (!statusLabel.Text.Equals(ResourceStrings.GetString(410325693)))
+                        {
+                            statusLabel.ForeColor = Color.DarkRed;
+                            statusText = ConfigStrings.ConfigValue089;
+                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().glv().bmo(), statusText);
+                        }
+                        break;
+                }
+
+                // The balance is fetched only after a successful registration, when flag bei is
+                // set and flag bep is not.
+                if (!AppState.bep && AppState.bei && code == 200)
+                {
+                    ConnectionInfo nc = session.gws();
+                    string reading = nu.dpa(nc.bmo(), nc.bmp());
+                    if (!string.IsNullOrEmpty(reading))
+                    {
+                        balanceLabel.Text = reading;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410325638), ex);
+            }
+        }
+    }
+
+
+    private void SetBalance(string amount)
+    {
+        if (this.InvokeRequired)
+        {
+            this.BeginInvoke(new DurationTextHandler(SetBalance), new object[] { amount });
+            return;
+        }
+
+        lock (balanceLock)
+        {
+            try
+            {
+                // Parsed and formatted with the fixed culture field so the decimal separator does
+                // not depend on the device locale. A malformed amount is logged and the old text
+                // stays.
+                decimal balanceAmount = decimal.Parse(amount, culture);
+                balanceLabel.Text = string.Format(ResourceStrings.GetString(410328426), ConfigStrings.ConfigValue009, balanceAmount.ToString(ResourceStrings.GetString(410328411), culture));
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410328386), ex);
+            }
+        }
+    }
+
+
+    /// <summary>
+    /// An empty number hides backspace and restores the default left-menu text. A non-empty number
+    /// switches the left menu to the lookup action when flag bej is set.
+    /// </summary>
+    private void SetDialedNumber(string number)
+    {
+        if (this.InvokeRequired)
+        {
+            this.BeginInvoke(new DialedNumberHandler(SetDialedNumber), new object[] { number });
+            return;
+        }
+
+        lock (numberLock)
+        {
+            try
+            {
+                numberLabel.Text = number;
+                if (string.IsNullOrEmpty(number))
+                {
+                    leftMenuItem.Text = ConfigStrings.ConfigValue047;
+                    backspaceButton.Visible = false;
+                }
+                else
+                {
+                    if (AppState.bej)
+                    {
+                        leftMenuItem.Text = ConfigStrings.ConfigValue021;
+                    }
+                    backspaceButton.Visible = true;
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410328343), ex);
+            }
+        }
+    }
+
+
+    private void SetCaption(string caption)
+    {
+        if (this.InvokeRequired)
+        {
+            this.BeginInvoke(new CaptionHandler(SetCaption), new object[] { caption });
+            return;
+        }
+
+        lock (captionLock)
+        {
+            try
+            {
+                captionLabel.Text = caption;
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410328548), ex);
+            }
+        }
+    }
+
+
+    private void SetSecondaryText(string text)
+    {
+        if (this.InvokeRequired)
+        {
+            this.BeginInvoke(new SecondaryTextHandler(SetSecondaryText), new object[] { text });
+            return;
+        }
+
+        lock (detailLock)
+        {
+            try
+            {
+                detailLabel.Text = text;
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410328522), ex);
+            }
+        }
+    }
+
+    private void SetContactName(string phoneNumber)
+    {
+        if (this.InvokeRequired)
+        {
+            this.BeginInvoke(new ContactNameHandler(SetContactName), new object[] { phoneNumber });
+            return;
+        }
+
+        lock (nameLock)
+        {
+            try
+            {
+                contactNumberLabel.Text = phoneNumber;
+
+                // The placeholder text used for a second call gets no name lookup.
+                if (phoneNumber.Equals(ConfigStrings.ConfigValue023))
+                {
+                    contactNameLabel.Text = string.Empty;
+                }
+                else
+                {
+                    Microsoft.WindowsMobile.PocketOutlook.Contact contact = null;
+                    // A result of -1 means no contact matched, and the fallback text is shown.
+                    if (contacts.bgg(phoneNumber, out contact) != -1)
+                    {
+                        contactNameLabel.Text = contact.FileAs;
+                    }
+                    else
+                    {
+                        contactNameLabel.Text = ConfigStrings.ConfigValue088;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Logger.bzx(ResourceStrings.GetString(410328478), ex);
+            }
+        }
+    }
+    #endregion
+
+
+
+    #region Menu Item(s) Event Method(s)
+    #region Keypad
+    /// <summary>
+    /// Keypad page 0 plays key tones on key-down and appends digits on key-up. Page 1 acts on
+    /// key-down and ignores key-up. awp marks the event as handled.
+    /// </summary>
+    private void OnKeypadKeyDown(object sender, ListItemEventArgs options)
+    {
+        try
+        {
+            keyPressWatch.Reset();
+            keyPressWatch.Start();
+
+            switch (keypad.gao())
+            {
+                case 0:
+                    PlayKeyTone(options);
+                    break;
+
+                case 1:
+                    HandleCallAction(options);
+                    break;
+            }
+
+            options.awp = true;
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328172), ex);
+        }
+    }
+
+    private void OnKeypadKeyUp(object sender, ListItemEventArgs options)
+    {
+        try
+        {
+            switch (keypad.gao())
+            {
+                case 0:
+                    AppendKey(options);
+                    break;
+
+                case 1:
+                    IgnoreKey(options);
+                    break;
+            }
+
+            options.awp = true;
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328114), ex);
+        }
+    }
+
+
+
+    private void PlayKeyTone(ListItemEventArgs options)
+    {
+        try
+        {
+            string key = options.awq().gdc();
+            string toneSetting = session.doe(CallSession.po.dzk);
+
+            // Tones are on by default. A stored value other than the resource string turns them
+            // off.
+            if (string.IsNullOrEmpty(toneSetting))
+            {
+                AudioClip.dco(key);
+            }
+            else
+            {
+                if (toneSetting.Equals(ResourceStrings.GetString(410324535)))
+                    AudioClip.dco(key);
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328070), ex);
+        }
+    }
+
+
+    /// <summary>
+    /// Each action key's label is its state. The branch matched swaps the label to the opposite
+    /// value, so the next press undoes the action.
+    /// </summary>
+    private void HandleCallAction(ListItemEventArgs options)
+    {
+        try
+        {
+            if (options.awq().gdc().Equals(ConfigStrings.ConfigValue051))
+            {
+                StopSound();
+                options.awq().axr(ConfigStrings.ConfigValue052);
+            }
+            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue052))
+            {
+                StartRinging();
+                options.awq().axr(ConfigStrings.ConfigValue051);
+            }
+            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue079))
+            {
+                LineControl.cuy(lineHandle, LineMode.Handset);
+                options.awq().axr(ConfigStrings.ConfigValue080);
+            }
+            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue080))
+            {
+                LineControl.cuy(lineHandle, LineMode.Speaker);
+                options.awq().axr(ConfigStrings.ConfigValue079);
+            }
+            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue063))
+            {
+                string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+                // The recording file name is built from the current date and time and placed in
+                // the Personal folder.
+                string fileName = string.Format(ResourceStrings.GetString(410328276), DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
+                Service().gmq(Path.Combine(folder, fileName));
+                isRecording = true;
+                recordingLabel.Visible = true;
+                options.awq().axr(ConfigStrings.ConfigValue064);
+            }
+            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue064))
+            {
+                Service().cnb();
+                isRecording = false;
+                recordingLabel.Visible = false;
+                options.awq().axr(ConfigStrings.ConfigValue063);
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328264), ex);
+        }
+    }
+
+
+
+    private void AppendKey(ListItemEventArgs options)
+    {
+        try
+        {
+            keyPressWatch.Stop();
+
+            // Holding this key for 1000 ms or longer appends the alternate character instead of
+            // the key's own text.
+            if (options.awq().gdc().Equals(ResourceStrings.GetString(410328220)) && keyPressWatch.ElapsedMilliseconds >= 1000)
+            {
+                SetDialedNumber(numberLabel.Text + ResourceStrings.GetString(410328196));
+                return;
+            }
+
+            SetDialedNumber(numberLabel.Text + options.awq().gdc());
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328204), ex);
+        }
+    }
+
+    private void IgnoreKey(ListItemEventArgs options)
+    {
+    }
+    #endregion
+
+    #region Call Buttons
+    private void OnCallClick(object sender, EventArgs e)
+    {
+        try
+        {
+            Dial();
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328912), ex);
+        }
+    }
+
+    /// <summary>
+    /// Recording is stopped before hanging up so the file is closed while the call is still up.
+    /// </summary>
+    private void OnHangUpClick(object sender, EventArgs e)
+    {
+        try
+        {
+            if (isRecording)
+            {
+                Service().cnb();
+                isRecording = false;
+                recordingLabel.Visible = false;
+            }
+
+            if (!isBusyTone)
+            {
+                HangUp();
+            }
+            else
+            {
+                OnCallState(-1, CallState.Disconnected, 0, null);
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328870), ex);
+        }
+    }
+
+    private void OnAnswerClick(object sender, EventArgs e)
+    {
+        try
+        {
+            Answer();
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410329077), ex);
+        }
+    }
+
+    private void OnRejectClick(object sender, EventArgs e)
+    {
+        try
+        {
+            Reject();
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410329029), ex);
+        }
+    }
+
+    private void OnBackspaceClick(object sender, EventArgs e)
+    {
+        try
+        {
+            if (string.IsNullOrEmpty(numberLabel.Text))
+                return;
+
+            string text = numberLabel.Text.Remove(numberLabel.Text.Length - 1, 1);
+            SetDialedNumber(text);
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328981), ex);
+        }
+    }
+
+    private void OnSmsClick(object sender, EventArgs e)
+    {
+        try
+        {
+            using (ls smsForm = new ls())
+            {
+                smsForm.dbe(this);
+                smsForm.dbe(session);
+                smsForm.ShowDialog();
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328699), ex);
+        }
+    }
+
+    /// <summary>
+    /// The text is only a state marker: empty means off. Dial reads it to decide the service mode.
+    /// </summary>
+    private void OnToggleClick(object sender, EventArgs e)
+    {
+        try
+        {
+            if (string.IsNullOrEmpty(toggleButton.Text))
+            {
+                toggleButton.fsb(lr.dah());
+                toggleButton.Text = ResourceStrings.GetString(410326544);
+            }
+            else
+            {
+                toggleButton.fsb(lr.dag());
+                toggleButton.Text = string.Empty;
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328654), ex);
+        }
+    }
+
+    private void OnCallMenuClick(object sender, EventArgs e)
+    {
+        try
+        {
+            using (nq menuForm = new nq(this))
+            {
+                menuForm.ShowDialog();
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328602), ex);
+        }
+    }
+
+    /// <summary>
+    /// Holds or resumes every live connected call, tracked per record through acn, so records
+    /// already in the target state are skipped.
+    /// </summary>
+    private void OnHoldClick(object sender, EventArgs e)
+    {
+        try
+        {
+            if (string.IsNullOrEmpty(holdButton.Text))
+            {
+                holdButton.fsb(lr.dal());
+                holdButton.Text = ResourceStrings.GetString(410326544);
+
+                foreach (CallRecord obj in callRecords)
+                {
+                    if (obj.acl() != -1 && obj.fzx() && !obj.acn())
+                    {
+                        obj.acn(true);
+                        Service().gmx(obj.acl());
+                    }
+                }
+            }
+            else
+            {
+                holdButton.fsb(lr.dak());
+                holdButton.Text = string.Empty;
+
+                foreach (CallRecord obj in callRecords)
+                {
+                    if (obj.acl() != -1 && obj.fzx() && obj.acn())
+                    {
+                        obj.acn(false);
+                        Service().gmy(obj.acl());
+                    }
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328785), ex);
+        }
+    }
+
+    private void OnHistoryCallClick(object sender, EventArgs e)
+    {
+        try
+        {
+            if (!string.IsNullOrEmpty(numberLabel.Text))
+            {
+                Dial();
+                historyPanel.Visible = false;
+                keypad.alr(1);
+                idlePanel.Visible = false;
+                callPanel.Visible = true;
+                incomingPanel.Visible = false;
+                callInfoPanel.Visible = true;
+                historyButtonPanel.Visible = false;
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410328743), ex);
+        }
+    }
+
+    private void OnHistoryMenuClick(object sender, EventArgs e)
+    {
+        try
+        {
+            using (nq menuForm = new nq(this))
+            {
+                menuForm.ShowDialog();
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327410), ex);
+        }
+    }
+    #endregion
+
+    #region Call History
+    /// <summary>
+    /// Rows are merged by number and direction. Row type 0 is outgoing, and type 1 covers incoming
+    /// and missed. A repeat raises the row's count instead of adding a row.
+    /// </summary>
+    private void AddHistoryEntry(int index, string phoneNumber, br kind)
+    {
+        try
+        {
+            Microsoft.WindowsMobile.PocketOutlook.Contact contact = null;
+            string fileAs;
+            if (contacts.bgg(phoneNumber, out contact) != -1)
+            {
+                fileAs = contact.FileAs;
+            }
+            else
+            {
+                fileAs = ConfigStrings.ConfigValue088;
+            }
+            string count = string.Empty;
+            DrawContext existing = null;
+            foreach (DrawContext row in historyList.hhw())
+            {
+                if (row.__n3b52485128c5ed5cfdf994cb(1).ToString().Equals(phoneNumber))
+                {
+                    if (((row.__nb8cf44beb93c03693de48bce() == 0) && (kind == br.Outgoing)) || ((row.__nb8cf44beb93c03693de48bce() == 1) && ((kind == br.Incoming) || (kind == br.Missed))))
+                    {
+                        // An empty count cell is replaced by a fixed resource value before it is
+                        // parsed and incremented, so that value must be numeric.
+                        if (string.IsNullOrEmpty(row.__n3b52485128c5ed5cfdf994cb(2).ToString()))
+                        {
+                            count = ResourceStrings.GetString(410321620);
+                        }
+                        else
+                        {
+                            count = row.__n3b52485128c5ed5cfdf994cb(2).ToString();
+                        }
+
+                        existing = row;
+                        break;
+                    }
+                }
+            }
+
+            if (existing != null)
+            {
+                count = (Convert.ToInt32(count) + 1).ToString();
+            }
+
+            if (existing != null)
+            {
+                // When history is loading (index not 0), a repeat only bumps the count in place. A
+                // live call moves the row to the top with its new count.
+                if (index != 0)
+                {
+                    existing.__n3b52485128c5ed5cfdf994cb(2, count);
+                }
+                else
+                {
+                    historyList.hhw().hqg(existing);
+
+                    if (kind == br.Outgoing)
+                    {
+                        historyList.hkh(new DrawContext(0, 2, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
+                    }
+                    else
+                    {
+                        historyList.hkh(new DrawContext(1, 3, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
+                    }
+                }
+            }
+            else
+            {
+                if (index != 0)
+                {
+                    // The list keeps at most 10 rows. While loading, extra rows are dropped. A
+                    // live call removes the bottom row to make room at the top.
+                    if (historyList.hhw().Count >= 10)
+                    {
+                        return;
+                    }
+                }
+                else
+                {
+                    if (historyList.hhw().Count >= 10)
+                    {
+                        historyList.hhw().RemoveAt(historyList.hhw().Count - 1);
+                        --index;
+                    }
+                }
+
+                if (kind == br.Outgoing)
+                {
+                    historyList.hkh(new DrawContext(0, 2, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
+                }
+                else
+                {
+                    historyList.hkh(new DrawContext(1, 3, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327369), ex);
+        }
+    }
+
+    /// <summary>
+    /// Rows are appended in the query's order. Column 4 is the number and column 5 is the
+    /// direction. The reader is not closed here.
+    /// </summary>
+    private void LoadHistory()
+    {
+        try
+        {
+            IDbCommand sql = session.gwr().CreateCommand();
+            sql.CommandText = ResourceStrings.GetString(410327300);
+            IDataReader reader = sql.ExecuteReader();
+            while (reader.Read())
+            {
+                string phoneDialed = reader.GetString(4);
+                int kind = reader.GetInt32(5);
+                AddHistoryEntry(historyList.hhw().Count, phoneDialed, (br)kind);
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327508), ex);
+        }
+    }
+
+    private void OnHistoryItemSelected(object sender, ItemEventArgs2 args)
+    {
+        try
+        {
+            if (historyList.hii() != null)
+            {
+                SetDialedNumber((string)historyList.hii().__n3b52485128c5ed5cfdf994cb(1));
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327459), ex);
+        }
+    }
+    #endregion
+
+    #region Main Menu
+    private void OnLeftMenuClick(object sender, EventArgs e)
+    {
+        try
+        {
+            MenuItem cmi = (MenuItem)sender;
+            // The left menu item's text is also its mode, either lookup for the typed number or
+            // the settings menu. It is reset to the settings text after a lookup.
+            if (cmi.Text.Equals(ConfigStrings.ConfigValue021))
+            {
+                if (AppState.bep)
+                {
+                    string instructions = string.Format(ResourceStrings.GetString(410327166), numberLabel.Text);
+                    Service().gmz(instructions);
+
+                    cmi.Text = ConfigStrings.ConfigValue047;
+                }
+                else
+                {
+                    ConnectionInfo nc = session.gws();
+                    string value = nu.dpa(nc.bmo(), nc.bmp(), numberLabel.Text);
+                    MessageBox.Show(value, ConfigStrings.ConfigValue062 + ResourceStrings.GetString(410322649) + numberLabel.Text);
+                }
+
+                cmi.Text = ConfigStrings.ConfigValue047;
+            }
+            else if (cmi.Text.Equals(ConfigStrings.ConfigValue047))
+            {
+                ShowSettingsMenu();
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327105), ex);
+        }
+    }
+
+    private void ShowSettingsMenu()
+    {
+        try
+        {
+            Logger.bzy(ResourceStrings.GetString(410327057));
+            string key = string.Empty;
+
+            using (MainForm menu = new MainForm())
+            {
+                menu.CurrentProfile = this;
+                menu.ActiveLine = session;
+                menu.ShowDialog();
+                key = menu.selectedAction;
+            }
+
+            this.Refresh();
+
+            // Each resource key returned by the settings menu means a different amount of
+            // reconfiguration: the account only, all preferences with a service restart, or
+            // closing the app.
+            if (key == ResourceStrings.GetString(410327043))
+            {
+                connection = session.gws();
+                if (AppState.bex)
+                {
+                    int regionId = cd.atq(connection.bmo(), connection.bmp());
+                    if (regionId >= 0)
+                    {
+                        connection.bmj(regionId);
+                    }
+                }
+                Service().cmw(connection);
+
+                Service().gml();
+            }
+            else if (key == ResourceStrings.GetString(410324572))
+            {
+                string value = session.doe(CallSession.po.dzh);
+                if (string.IsNullOrEmpty(value))
+                {
+                    Service().clt.cln = 0;
+                }
+                else if (value.Equals(ResourceStrings.GetString(410324557)))
+                {
+                    Service().clt.cln = 0;
+                }
+                else
+                {
+                    Service().clt.cln = 10;
+                }
+
+                connection = session.gws();
+                if (AppState.bex)
+                {
+                    int regionId = cd.atq(connection.bmo(), connection.bmp());
+                    if (regionId >= 0)
+                    {
+                        connection.bmj(regionId);
+                    }
+                }
+                Service().cmw(connection);
+
+                Service().gmb();
+                Service().gml();
+
+                value = session.doe(CallSession.po.dzi);
+                if (string.IsNullOrEmpty(value))
+                {
+                    im.cnf();
+                }
+                else if (value.Equals(ResourceStrings.GetString(410324535)))
+                {
+                    im.cnf();
+                }
+                else
+                {
+                    im.cng();
+                }
+
+                value = session.doe(CallSession.po.dzj);
+                if (string.IsNullOrEmpty(value))
+                {
+                    Logger.bzx();
+                }
+                else if (value.Equals(ResourceStrings.GetString(410324535)))
+                {
+                    Logger.bzx();
+                }
+                else
+                {
+                    Logger.bzy();
+                }
+
+                value = session.doe(CallSession.po.dzl);
+                if (string.IsNullOrEmpty(value))
+                {
+                    LineControl.cuy(true, ref lineHandle);
+                }
+                else
+                {
+                    if (value.Equals(ResourceStrings.GetString(410324535)))
+                    {
+                        LineControl.cuy(true, ref lineHandle);
+                    }
+                    else if (value.Equals(ResourceStrings.GetString(410324557)))
+                    {
+                        LineControl.cuy(false, ref lineHandle);
+                    }
+                }
+
+                value = session.doe(CallSession.po.dzm);
+                if (string.IsNullOrEmpty(value))
+                {
+                    Service().gmn(0.9f);
+                }
+                else
+                {
+                    Service().gmn(int.Parse(value) / 10f);
+                }
+
+                value = session.doe(CallSession.po.dzn);
+                if (string.IsNullOrEmpty(value))
+                {
+                    Service().gmo(0.9f);
+                }
+                else
+                {
+                    Service().gmo(int.Parse(value) / 10f);
+                }
+            }
+            else if (key == ResourceStrings.GetString(410327293))
+            {
+                this.Close();
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327270), ex);
+        }
+    }
+
+    private void OnContactsClick(object sender, EventArgs e)
+    {
+        try
+        {
+            string number = string.Empty;
+            bs action = bs.None;
+            contacts.bgg(this, out number, out action);
+            // Lets the contact picker's window close and repaint before dialing or opening the
+            // message form.
+            System.Windows.Forms.Application.DoEvents();
+
+            switch (action)
+            {
+                case bs.Call:
+                    SetDialedNumber(number);
+                    Dial();
+
+                    break;
+
+
+                case bs.Message:
+                    Cursor.Current = Cursors.WaitCursor;
+                    using (js messageForm = new js())
+                    {
+                        messageForm.cui = number;
+                        messageForm.cuh = false;
+                        messageForm.cug = this;
+                        messageForm.ShowDialog();
+                    }
+                    Cursor.Current = Cursors.Default;
+
+                    break;
+
+
+                case bs.None:
+                    break;
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327247), ex);
+        }
+    }
+
+    private void OnCallLogClick(object sender, EventArgs e)
+    {
+        try
+        {
+            using (c logForm = new c(session, contacts))
+            {
+                logForm.ShowDialog();
+            }
+            this.Refresh();
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327195), ex);
+        }
+    }
+    #endregion
+
+    #region Options Menu
+    private void OnAutoDialClick(object sender, EventArgs e)
+    {
+        if (autoDialMenuItem.Checked)
+        {
+            autoDialMenuItem.Checked = false;
+            autoDialEnabled = false;
+        }
+        else
+        {
+            autoDialMenuItem.Checked = true;
+            autoDialEnabled = true;
+        }
+    }
+
+    private void OnConnectionTestClick(object sender, EventArgs e)
+    {
+        ConnectionTestForm testForm = new ConnectionTestForm(session);
+        testForm.ShowDialog();
+        Service().gml();
+    }
+
+    private void OnCallingCardClick(object sender, EventArgs e)
+    {
+        try
+        {
+            NumberPickerForm picker = new NumberPickerForm();
+            picker.ShowDialog();
+
+            if (!string.IsNullOrEmpty(picker.selectedValue) && !string.IsNullOrEmpty(picker.enteredNumber))
+            {
+                if (picker.selectedCode.Equals(ResourceStrings.GetString(410327888)))
+                {
+                    // The 'p' characters in both stored strings are replaced with commas before
+                    // dialing through the mobile phone. The replacement is written back to
+                    // AppState.
+                    AppState.bfg = AppState.bfg.Replace('p', ',');
+                    AppState.bfh = AppState.bfh.Replace('p', ',');
+
+                    connection = session.gws();
+                    Microsoft.WindowsMobile.Telephony.Phone ph = new Microsoft.WindowsMobile.Telephony.Phone();
+                    // The dial string is the selected access number, then bfg, the account field
+                    // bmp, bfh and the entered number, with no separators added.
+                    ph.Talk(picker.selectedValue + AppState.bfg + connection.bmp() + AppState.bfh + picker.enteredNumber);
+
+                    Logger.bzx(picker.selectedValue + AppState.bfg + AppState.bfh + picker.enteredNumber);
+                }
+                else
+                {
+                    AppState.bfg = AppState.bfg.Replace('p', ',');
+                    AppState.bfh = AppState.bfh.Replace('p', ',');
+
+                    Microsoft.WindowsMobile.Telephony.Phone phone = new Microsoft.WindowsMobile.Telephony.Phone();
+                    phone.Talk(picker.selectedValue + AppState.bfg + picker.enteredNumber);
+                    Logger.bzx(picker.selectedValue + AppState.bfg + picker.enteredNumber);
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327898), ex);
+        }
+    }
+
+    private void OnRechargeClick(object sender, EventArgs e)
+    {
+        try
+        {
+            i voucherForm = new i();
+            voucherForm.ShowDialog();
+            if (!string.IsNullOrEmpty(voucherForm.aay) && !string.IsNullOrEmpty(voucherForm.aaz))
+            {
+                connection = session.gws();
+
+                // Both voucher fields must be non-empty. The request carries the voucher fields
+                // and two account fields, with the last argument fixed at 1.
+                string url = string.Format(ResourceStrings.GetString(410327864), AppState.bfj, voucherForm.aay, voucherForm.aaz, connection.bmo(), connection.bmp(), 1);
+
+                HttpWebRequest r = (HttpWebRequest)WebRequest.Create(url);
+                HttpWebResponse w = (HttpWebResponse)r.GetResponse();
+                Stream b = w.GetResponseStream();
+                StreamReader a = new StreamReader(b);
+                string html = a.ReadToEnd();
+                w.Close();
+
+                Logger.bzx(ResourceStrings.GetString(410328062) + ResourceStrings.GetString(410328021) + html);
+
+                // The result is the text from six characters after the start of the first marker
+                // up to the second marker. A response missing either marker throws, and the catch
+                // shows the failure message.
+                string result = html.Substring(html.IndexOf(ResourceStrings.GetString(410328004)) + 6);
+                result = result.Substring(0, result.IndexOf(ResourceStrings.GetString(410328011)));
+
+                if (result.Trim().Equals(ResourceStrings.GetString(410327993)) || result.Trim().Equals(ResourceStrings.GetString(410327971)))
+                {
+                    MessageBox.Show(ResourceStrings.GetString(410327957) + ConfigStrings.ConfigValue110, string.Empty);
+                }
+                else
+                {
+                    MessageBox.Show(ResourceStrings.GetString(410327951), string.Empty);
+                }
+            }
+            else
+            {
+                Logger.bzx(ResourceStrings.GetString(410327655) + voucherForm.aay + ResourceStrings.GetString(410327656) + voucherForm.aaz);
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327645), ex);
+            MessageBox.Show(ResourceStrings.GetString(410327951), string.Empty);
+        }
+    }
+
+    private void OnLinkClick(object sender, EventArgs e)
+    {
+        int index = optionsMenuItem.MenuItems.IndexOf((MenuItem)sender);
+
+        // Links fill the last bfd.Count positions of the menu. For example, with 6 items and 2
+        // links, position 4 maps to bfd row 4 - (6 - 2) = 0.
+        string url = AppState.bfd[(index - (optionsMenuItem.MenuItems.Count - AppState.bfd.Count))][1];
+        Process.Start(ResourceStrings.GetString(410327606), url);
+    }
+    #endregion
+    #endregion
+
+
+
+    #region Support Method(s)
+    /// <summary>
+    /// Any tone already playing is stopped first, so there is only ever one looping player.
+    /// </summary>
+    private void StartRinging()
+    {
+        try
+        {
+            if (isRinging || isBusyTone)
+            {
+                StopSound();
+            }
+
+            player = new SoundPlayer();
+            player.Stream = new MemoryStream(AudioClip.gsi(ResourceStrings.GetString(410327587)));
+            player.Load();
+            player.PlayLooping();
+
+            isRinging = true;
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327574), ex);
+        }
+    }
+
+
+    private void StartBusyTone()
+    {
+        try
+        {
+            if (isRinging || isBusyTone)
+            {
+                StopSound();
+            }
+
+            player = new SoundPlayer();
+            player.Stream = new MemoryStream(AudioClip.gsi(ResourceStrings.GetString(410327800)));
+            player.Load();
+            player.PlayLooping();
+
+            isBusyTone = true;
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327789), ex);
+        }
+    }
+
+
+    /// <summary>
+    /// The player is released so a later start creates a fresh one. Both flags are cleared even
+    /// when nothing was playing.
+    /// </summary>
+    private void StopSound()
+    {
+        try
+        {
+            if (player != null)
+            {
+                player.Stop();
+                player = null;
+            }
+
+            isRinging = false;
+            isBusyTone = false;
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327735), ex);
+        }
+    }
+
+
+    private void StartCallTimer()
+    {
+        try
+        {
+            // Reset is called before Start so each call's time begins at zero.
+            callWatch.Reset();
+            callWatch.Start();
+            durationTimer.Enabled = true;
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410327710), ex);
+        }
+    }
+
+
+    private void StopCallTimer()
+    {
+        try
+        {
+            callWatch.Stop();
+            durationTimer.Enabled = false;
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410330471), ex);
+        }
+    }
+
+
+
+    /// <summary>
+    /// Also moves each connected record's end time forward every second, so a call that ends
+    /// without a final time still keeps one that is at most a second late.
+    /// </summary>
+    private void OnDurationTick(object sender, EventArgs e)
+    {
+        if (this.InvokeRequired)
+        {
+            this.Invoke(new EventHandler(OnDurationTick), new object[] { sender, e });
+            return;
+        }
+
+        try
+        {
+            callElapsed = callWatch.Elapsed;
+            SetSecondaryText(string.Format(ConfigStrings.ConfigValue003 + ResourceStrings.GetString(410330445), callElapsed.Hours, callElapsed.Minutes, callElapsed.Seconds));
+
+            foreach (CallRecord obj in callRecords)
+            {
+                if (obj.acl() != -1 && obj.fzx())
+                {
+                    obj.acm(DateTime.Now);
+                }
+            }
+
+            // With flag bfs set, the feature label follows the service state on every tick.
+            if (AppState.bfs)
+            {
+                if (Service().gmk())
+                {
+                    featureLabel.Visible = true;
+                }
+                else
+                {
+                    featureLabel.Visible = false;
+                }
+            }
+        }
+        catch (Exception ex)
+        {
+            Logger.bzx(ResourceStrings.GetString(410330400), ex);
+        }
+    }
+
+
+
+    private void OnCallLimitTick(object sender, EventArgs e)
+    {
+        if (this.InvokeRequired)
+        {
+            this.Invoke(new EventHandler(OnCallLimitTick), new object[] { sender, e });
+            return;
+        }
+
+        // The timer is disabled first, so the limit fires only once per call.
+        callLimitTimer.Enabled = false;
+        if (!isBusyTone)
+        {
+            HangUp();
+        }
+        else
+        {
+            OnCallState(-1, CallState.Disconnected, 0, null);
+        }
+    }
+    #endregion
+
+    #region Designer Generated Code
+    protected override void Dispose(bool disposing)
+    {
+        if (disposing && components != null)
+        {
+            components.Dispose();
+        }
+        base.Dispose(disposing);
+    }
+
+    private void InitializeComponent()
+    {
+        System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm2));
+        cw keyLayout1 = new cw();
+        cu key1 = new cu();
+        cu key2 = new cu();
+        cu key3 = new cu();
+        cu key4 = new cu();
+        cu key5 = new cu();
+        cu key6 = new cu();
+        cu key7 = new cu();
+        cu key8 = new cu();
+        cu key9 = new cu();
+        cu key10 = new cu();
+        cu key11 = new cu();
+        cu key12 = new cu();
+        cw keyLayout2 = new cw();
+        cu key13 = new cu();
+        cu key14 = new cu();
+        cu key15 = new cu();
+        ItemListView outgoingTemplate = new ItemListView();
+        TextCell outgoingName = new TextCell();
+        TextCell outgoingNumber = new TextCell();
+        TextCell outgoingCount = new TextCell();
+        cm outgoingIcon = new cm();
+        ItemListView incomingTemplate = new ItemListView();
+        TextCell incomingName = new TextCell();
+        TextCell incomingNumber = new TextCell();
+        TextCell incomingCount = new TextCell();
+        cm incomingIcon = new cm();
+        ItemListView outgoingSelectedTemplate = new ItemListView();
+        TextCell outgoingSelectedName = new TextCell();
+        TextCell outgoingSelectedNumber = new TextCell();
+        TextCell outgoingSelectedCount = new TextCell();
+        cm outgoingSelectedIcon = new cm();
+        ItemListView incomingSelectedTemplate = new ItemListView();
+        TextCell incomingSelectedName = new TextCell();
+        TextCell incomingSelectedNumber = new TextCell();
+        TextCell incomingSelectedCount = new TextCell();
+        cm incomingSelectedIcon = new cm();
+        this.mainMenu = new System.Windows.Forms.MainMenu();
+        this.leftMenuItem = new System.Windows.Forms.MenuItem();
+        this.optionsMenuItem = new System.Windows.Forms.MenuItem();
+        this.contactsMenuItem = new System.Windows.Forms.MenuItem();
+        this.callLogMenuItem = new System.Windows.Forms.MenuItem();
+        this.notification = new Microsoft.WindowsCE.Forms.Notification();
+        this.keypad = new TabStrip();
+        this.idlePanel = new System.Windows.Forms.Panel();
+        this.callButton = new ImageButton();
+        this.toggleButton = new ImageButton();
+        this.smsButton = new ImageButton();
+        this.bottomPanel = new System.Windows.Forms.Panel();
+        this.callPanel = new System.Windows.Forms.Panel();
+        this.hangUpButton = new ImageButton();
+        this.holdButton = new ImageButton();
+        this.callMenuButton = new ImageButton();
+        this.incomingPanel = new System.Windows.Forms.Panel();
+        this.incomingSpacer = new ImageButton();
+        this.answerButton = new ImageButton();
+        this.rejectButton = new ImageButton();
+        this.historyButtonPanel = new System.Windows.Forms.Panel();
+        this.historyCallButton = new ImageButton();
+        this.historyMenuButton = new ImageButton();
+        this.historySpacer = new ImageButton();
+        this.historyPanel = new System.Windows.Forms.Panel();
+        this.historyList = new CallList();
+        this.dialPanel = new System.Windows.Forms.Panel();
+        this.numberLabel = new System.Windows.Forms.Label();
+        this.backspaceButton = new ImageButton();
+        this.statusPanel = new System.Windows.Forms.Panel();
+        this.statusLabel = new System.Windows.Forms.Label();
+        this.balanceLabel = new System.Windows.Forms.Label();
+        this.callInfoPanel = new System.Windows.Forms.Panel();
+        this.recordingLabel = new System.Windows.Forms.Label();
+        this.featureLabel = new System.Windows.Forms.Label();
+        this.captionLabel = new System.Windows.Forms.Label();
+        this.detailLabel = new System.Windows.Forms.Label();
+        this.contactNameLabel = new System.Windows.Forms.Label();
+        this.contactNumberLabel = new System.Windows.Forms.Label();
+        this.idlePanel.SuspendLayout();
+        ((System.ComponentModel.ISupportInitialize)(this.callButton)).BeginInit();
+        ((System.ComponentModel.ISupportInitialize)(this.toggleButton)).BeginInit();
+        ((System.ComponentModel.ISupportInitialize)(this.smsButton)).BeginInit();
+        this.bottomPanel.SuspendLayout();
+        this.callPanel.SuspendLayout();
+        ((System.ComponentModel.ISupportInitialize)(this.hangUpButton)).BeginInit();
+        ((System.ComponentModel.ISupportInitialize)(this.holdButton)).BeginInit();
+        ((System.ComponentModel.ISupportInitialize)(this.callMenuButton)).BeginInit();
+        this.incomingPanel.SuspendLayout();
+        ((System.ComponentModel.ISupportInitialize)(this.incomingSpacer)).BeginInit();
+        ((System.ComponentModel.ISupportInitialize)(this.answerButton)).BeginInit();
+        ((System.ComponentModel.ISupportInitialize)(this.rejectButton)).BeginInit();
+        this.historyButtonPanel.SuspendLayout();
+        ((System.ComponentModel.ISupportInitialize)(this.historyCallButton)).BeginInit();
+        ((System.ComponentModel.ISupportInitialize)(this.historyMenuButton)).BeginInit();
+        ((System.ComponentModel.ISupportInitialize)(this.historySpacer)).BeginInit();
+        this.historyPanel.SuspendLayout();
+        this.dialPanel.SuspendLayout();
+        ((System.ComponentModel.ISupportInitialize)(this.backspaceButton)).BeginInit();
+        this.statusPanel.SuspendLayout();
+        this.callInfoPanel.SuspendLayout();
+        this.SuspendLayout();
+
+        this.mainMenu.MenuItems.Add(this.leftMenuItem);
+        this.mainMenu.MenuItems.Add(this.optionsMenuItem);
+
+        this.leftMenuItem.Text = ResourceStrings.GetString(410330376);
+        this.leftMenuItem.Click += new System.EventHandler(this.OnLeftMenuClick);
+
+        this.optionsMenuItem.MenuItems.Add(this.contactsMenuItem);
+        this.optionsMenuItem.MenuItems.Add(this.callLogMenuItem);
+        this.optionsMenuItem.Text = ResourceStrings.GetString(410330621);
+
+        this.contactsMenuItem.Text = ResourceStrings.GetString(410330598);
+        this.contactsMenuItem.Click += new System.EventHandler(this.OnContactsClick);
+
+        this.callLogMenuItem.Text = ResourceStrings.GetString(410322865);
+        this.callLogMenuItem.Click += new System.EventHandler(this.OnCallLogClick);
+
+        this.notification.Caption = ResourceStrings.GetString(410330583);
+        this.notification.Icon = ((System.Drawing.Icon)(resources.GetObject(ResourceStrings.GetString(410330587))));
+        this.notification.Text = ResourceStrings.GetString(410330546);
+
+        this.keypad.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
+        this.keypad.Dock = System.Windows.Forms.DockStyle.Fill;
+
+        key1.axr(System.Windows.Forms.BorderStyle.None);
+        key1.axs(new System.Drawing.Rectangle(0, 0, 80, 25));
+        key1.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key1.axs(System.Drawing.Color.White);
+        key1.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key1.axr(System.Windows.Forms.Keys.NumPad1);
+        key1.axt(ResourceStrings.GetString(410330540));
+        key1.axr(cu.cy.Center);
+        key1.axs(ResourceStrings.GetString(410330514));
+        key1.axt(System.Drawing.Color.Moccasin);
+        key1.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key1.axr(ResourceStrings.GetString(410321620));
+        key1.axr(ct.Middle);
+
+        key2.axr(System.Windows.Forms.BorderStyle.None);
+        key2.axs(new System.Drawing.Rectangle(80, 0, 80, 25));
+        key2.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key2.axs(System.Drawing.Color.White);
+        key2.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key2.axr(cu.cy.Center);
+        key2.axs(ResourceStrings.GetString(410330500));
+        key2.axt(System.Drawing.Color.Moccasin);
+        key2.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key2.axr(ResourceStrings.GetString(410330510));
+        key2.axr(ct.Middle);
+
+        key3.axr(System.Windows.Forms.BorderStyle.None);
+        key3.axs(new System.Drawing.Rectangle(160, 0, 80, 25));
+        key3.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key3.axs(System.Drawing.Color.White);
+        key3.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key3.axr(System.Windows.Forms.Keys.NumPad3);
+        key3.axt(ResourceStrings.GetString(410330230));
+        key3.axr(cu.cy.Center);
+        key3.axs(ResourceStrings.GetString(410330212));
+        key3.axt(System.Drawing.Color.Moccasin);
+        key3.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key3.axr(ResourceStrings.GetString(410330222));
+        key3.axr(ct.Middle);
+
+        key4.axr(System.Windows.Forms.BorderStyle.None);
+        key4.axs(new System.Drawing.Rectangle(0, 25, 80, 25));
+        key4.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key4.axs(System.Drawing.Color.White);
+        key4.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key4.axr(System.Windows.Forms.Keys.NumPad4);
+        key4.axt(ResourceStrings.GetString(410330198));
+        key4.axr(cu.cy.Center);
+        key4.axs(ResourceStrings.GetString(410330180));
+        key4.axt(System.Drawing.Color.Moccasin);
+        key4.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key4.axr(ResourceStrings.GetString(410330190));
+        key4.axr(ct.Middle);
+
+        key5.axr(System.Windows.Forms.BorderStyle.None);
+        key5.axs(new System.Drawing.Rectangle(80, 25, 80, 25));
+        key5.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key5.axs(System.Drawing.Color.White);
+        key5.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key5.axr(System.Windows.Forms.Keys.NumPad5);
+        key5.axt(ResourceStrings.GetString(410330166));
+        key5.axr(cu.cy.Center);
+        key5.axs(ResourceStrings.GetString(410330148));
+        key5.axt(System.Drawing.Color.Moccasin);
+        key5.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key5.axr(ResourceStrings.GetString(410330158));
+        key5.axr(ct.Middle);
+
+        key6.axr(System.Windows.Forms.BorderStyle.None);
+        key6.axs(new System.Drawing.Rectangle(160, 25, 80, 25));
+        key6.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key6.axs(System.Drawing.Color.White);
+        key6.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key6.axr(System.Windows.Forms.Keys.NumPad6);
+        key6.axt(ResourceStrings.GetString(410330134));
+        key6.axr(cu.cy.Center);
+        key6.axs(ResourceStrings.GetString(410330116));
+        key6.axt(System.Drawing.Color.Moccasin);
+        key6.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key6.axr(ResourceStrings.GetString(410330126));
+        key6.axr(ct.Middle);
+
+        key7.axr(System.Windows.Forms.BorderStyle.None);
+        key7.axs(new System.Drawing.Rectangle(0, 50, 80, 25));
+        key7.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key7.axs(System.Drawing.Color.White);
+        key7.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key7.axr(System.Windows.Forms.Keys.NumPad7);
+        key7.axt(ResourceStrings.GetString(410330358));
+        key7.axr(cu.cy.Center);
+        key7.axs(ResourceStrings.GetString(410330340));
+        key7.axt(System.Drawing.Color.Moccasin);
+        key7.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key7.axr(ResourceStrings.GetString(410330350));
+        key7.axr(ct.Middle);
+
+        key8.axr(System.Windows.Forms.BorderStyle.None);
+        key8.axs(new System.Drawing.Rectangle(80, 50, 80, 25));
+        key8.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key8.axs(System.Drawing.Color.White);
+        key8.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key8.axr(System.Windows.Forms.Keys.NumPad8);
+        key8.axt(ResourceStrings.GetString(410330326));
+        key8.axr(cu.cy.Center);
+        key8.axs(ResourceStrings.GetString(410330308));
+        key8.axt(System.Drawing.Color.Moccasin);
+        key8.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key8.axr(ResourceStrings.GetString(410330318));
+        key8.axr(ct.Middle);
+
+        key9.axr(System.Windows.Forms.BorderStyle.None);
+        key9.axs(new System.Drawing.Rectangle(160, 50, 80, 25));
+        key9.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key9.axs(System.Drawing.Color.White);
+        key9.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key9.axr(System.Windows.Forms.Keys.NumPad9);
+        key9.axt(ResourceStrings.GetString(410330294));
+        key9.axr(cu.cy.Center);
+        key9.axs(ResourceStrings.GetString(410330276));
+        key9.axt(System.Drawing.Color.Moccasin);
+        key9.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key9.axr(ResourceStrings.GetString(410330286));
+        key9.axr(ct.Middle);
+
+        key10.axr(System.Windows.Forms.BorderStyle.None);
+        key10.axs(new System.Drawing.Rectangle(0, 75, 80, 25));
+        key10.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold));
+        key10.axs(System.Drawing.Color.White);
+        key10.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key10.axr(cu.cy.Center);
+        key10.axs(ResourceStrings.GetString(410330262));
+        key10.axt(System.Drawing.Color.Moccasin);
+        key10.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key10.axr(ResourceStrings.GetString(410330246));
+        key10.axr(ct.Middle);
+
+        key11.axr(System.Windows.Forms.BorderStyle.None);
+        key11.axs(new System.Drawing.Rectangle(80, 75, 80, 25));
+        key11.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key11.axs(System.Drawing.Color.White);
+        key11.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key11.axr(System.Windows.Forms.Keys.NumPad0);
+        key11.axt(ResourceStrings.GetString(410330254));
+        key11.axr(cu.cy.Center);
+        key11.axs(ResourceStrings.GetString(410331004));
+        key11.axt(System.Drawing.Color.Moccasin);
+        key11.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key11.axr(ResourceStrings.GetString(410328220));
+        key11.axr(ct.Middle);
+
+        key12.axr(System.Windows.Forms.BorderStyle.None);
+        key12.axs(new System.Drawing.Rectangle(160, 75, 80, 25));
+        key12.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold));
+        key12.axs(System.Drawing.Color.White);
+        key12.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key12.axr(cu.cy.Center);
+        key12.axs(ResourceStrings.GetString(410330982));
+        key12.axt(System.Drawing.Color.Moccasin);
+        key12.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key12.axr(ResourceStrings.GetString(410330965));
+        key12.axr(ct.Middle);
+
+        keyLayout1.gef().fuf(key1);
+        keyLayout1.gef().fuf(key2);
+        keyLayout1.gef().fuf(key3);
+        keyLayout1.gef().fuf(key4);
+        keyLayout1.gef().fuf(key5);
+        keyLayout1.gef().fuf(key6);
+        keyLayout1.gef().fuf(key7);
+        keyLayout1.gef().fuf(key8);
+        keyLayout1.gef().fuf(key9);
+        keyLayout1.gef().fuf(key10);
+        keyLayout1.gef().fuf(key11);
+        keyLayout1.gef().fuf(key12);
+        keyLayout1.ayp(ResourceStrings.GetString(410330973));
+        keyLayout1.ayp(al.Numeric);
+
+        key13.axs(new System.Drawing.Rectangle(0, 75, 80, 25));
+        key13.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        key13.axs(System.Drawing.Color.White);
+        key13.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key13.axr(cu.cy.Center);
+        key13.axs(ResourceStrings.GetString(410330944));
+        key13.axt(System.Drawing.Color.Moccasin);
+        key13.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key13.axr(ct.Middle);
+
+        key14.axs(new System.Drawing.Rectangle(80, 75, 80, 25));
+        key14.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        key14.axs(System.Drawing.Color.White);
+        key14.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key14.axr(cu.cy.Center);
+        key14.axs(ResourceStrings.GetString(410330933));
+        key14.axt(System.Drawing.Color.Moccasin);
+        key14.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key14.axr(ct.Middle);
+
+        key15.axs(new System.Drawing.Rectangle(160, 75, 80, 25));
+        key15.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        key15.axs(System.Drawing.Color.White);
+        key15.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key15.axr(cu.cy.Center);
+        key15.axs(ResourceStrings.GetString(410330939));
+        key15.axt(System.Drawing.Color.Moccasin);
+        key15.axu(System.Drawing.Color.FromArgb(255, 255, 128));
+        key15.axr(ct.Middle);
+
+        keyLayout2.gef().fuf(key13);
+        keyLayout2.gef().fuf(key14);
+        keyLayout2.gef().fuf(key15);
+        keyLayout2.ayp(ResourceStrings.GetString(410330926));
+        keyLayout2.ayp(al.Numeric);
+        this.keypad.gan().fur(keyLayout1);
+        this.keypad.gan().fur(keyLayout2);
+        this.keypad.Location = new System.Drawing.Point(0, 0);
+        this.keypad.Name = ResourceStrings.GetString(410330899);
+        this.keypad.alr(new System.Drawing.Size(240, 100));
+        this.keypad.TabIndex = 0;
+        this.keypad.TabStop = false;
+        this.keypad.alt(new cs(this.OnKeypadKeyUp));
+        this.keypad.alr(new cs(this.OnKeypadKeyDown));
+
+        this.idlePanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
+        this.idlePanel.Controls.Add(this.callButton);
+        this.idlePanel.Controls.Add(this.toggleButton);
+        this.idlePanel.Controls.Add(this.smsButton);
+        this.idlePanel.Dock = System.Windows.Forms.DockStyle.Bottom;
+        this.idlePanel.Location = new System.Drawing.Point(0, -5);
+        this.idlePanel.Name = ResourceStrings.GetString(410330880);
+        this.idlePanel.Size = new System.Drawing.Size(240, 35);
+
+        this.callButton.fsj(false);
+        this.callButton.BackColor = System.Drawing.Color.Transparent;
+        this.callButton.fsb(System.Drawing.Color.Black);
+        this.callButton.fse(true);
+        this.callButton.fsb(ImageButton.ButtonBorder.None);
+        this.callButton.fsl(false);
+        this.callButton.Dock = System.Windows.Forms.DockStyle.Fill;
+        this.callButton.fsg(System.Drawing.Color.Transparent);
+        this.callButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
+        this.callButton.ForeColor = System.Drawing.Color.Lime;
+        this.callButton.fsb(new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal));
+        this.callButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.callButton.fsc(new System.Drawing.Point(-1, -1));
+        this.callButton.Location = new System.Drawing.Point(70, 0);
+        this.callButton.fsb(new System.Drawing.Size(-1, -1));
+        this.callButton.Name = ResourceStrings.GetString(410331127);
+        this.callButton.fse(System.Drawing.Color.PowderBlue);
+        this.callButton.fsc(System.Drawing.Color.SteelBlue);
+        this.callButton.Size = new System.Drawing.Size(100, 35);
+        this.callButton.fsd(true);
+        this.callButton.TabIndex = 8;
+        this.callButton.fsb(new System.Drawing.Point(-1, 15));
+        this.callButton.fsc(new System.Drawing.Size(-1, -1));
+        this.callButton.Click += new System.EventHandler(this.OnCallClick);
+
+        this.toggleButton.fsj(false);
+        this.toggleButton.BackColor = System.Drawing.Color.Transparent;
+        this.toggleButton.fsb(System.Drawing.Color.Black);
+        this.toggleButton.fse(true);
+        this.toggleButton.fsb(ImageButton.ButtonBorder.None);
+        this.toggleButton.fsl(false);
+        this.toggleButton.Dock = System.Windows.Forms.DockStyle.Right;
+        this.toggleButton.fsg(System.Drawing.Color.Transparent);
+        this.toggleButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
+        this.toggleButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.toggleButton.fsc(new System.Drawing.Point(-1, -1));
+        this.toggleButton.Location = new System.Drawing.Point(170, 0);
+        this.toggleButton.fsb(new System.Drawing.Size(-1, -1));
+        this.toggleButton.Name = ResourceStrings.GetString(410331110);
+        this.toggleButton.fse(System.Drawing.Color.PowderBlue);
+        this.toggleButton.fsc(System.Drawing.Color.SteelBlue);
+        this.toggleButton.Size = new System.Drawing.Size(70, 35);
+        this.toggleButton.fsd(true);
+        this.toggleButton.TabIndex = 6;
+        this.toggleButton.fsb(new System.Drawing.Point(-1, -1));
+        this.toggleButton.fsc(new System.Drawing.Size(-1, -1));
+        this.toggleButton.Click += new System.EventHandler(this.OnToggleClick);
+
+        this.smsButton.fsj(false);
+        this.smsButton.BackColor = System.Drawing.Color.Transparent;
+        this.smsButton.fsb(System.Drawing.Color.Black);
+        this.smsButton.fse(true);
+        this.smsButton.fsb(ImageButton.ButtonBorder.None);
+        this.smsButton.fsl(false);
+        this.smsButton.Dock = System.Windows.Forms.DockStyle.Left;
+        this.smsButton.fsg(System.Drawing.Color.Transparent);
+        this.smsButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
+        this.smsButton.ForeColor = System.Drawing.Color.White;
+        this.smsButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
+        this.smsButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.smsButton.fsc(new System.Drawing.Point(-1, -1));
+        this.smsButton.Location = new System.Drawing.Point(0, 0);
+        this.smsButton.fsb(new System.Drawing.Size(-1, -1));
+        this.smsButton.Name = ResourceStrings.GetString(410331103);
+        this.smsButton.fse(System.Drawing.Color.PowderBlue);
+        this.smsButton.fsc(System.Drawing.Color.SteelBlue);
+        this.smsButton.Size = new System.Drawing.Size(70, 35);
+        this.smsButton.fsd(true);
+        this.smsButton.TabIndex = 5;
+        this.smsButton.fsb(bd.Center);
+        this.smsButton.fsb(new System.Drawing.Point(-1, -1));
+        this.smsButton.fsc(new System.Drawing.Size(-1, -1));
+        this.smsButton.Click += new System.EventHandler(this.OnSmsClick);
+
+        this.bottomPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
+        this.bottomPanel.Controls.Add(this.idlePanel);
+        this.bottomPanel.Controls.Add(this.callPanel);
+        this.bottomPanel.Controls.Add(this.incomingPanel);
+        this.bottomPanel.Controls.Add(this.keypad);
+        this.bottomPanel.Controls.Add(this.historyButtonPanel);
+        this.bottomPanel.Dock = System.Windows.Forms.DockStyle.Bottom;
+        this.bottomPanel.Location = new System.Drawing.Point(0, 133);
+        this.bottomPanel.Name = ResourceStrings.GetString(410331087);
+        this.bottomPanel.Size = new System.Drawing.Size(240, 135);
+
+        this.callPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
+        this.callPanel.Controls.Add(this.hangUpButton);
+        this.callPanel.Controls.Add(this.holdButton);
+        this.callPanel.Controls.Add(this.callMenuButton);
+        this.callPanel.Dock = System.Windows.Forms.DockStyle.Bottom;
+        this.callPanel.Location = new System.Drawing.Point(0, 30);
+        this.callPanel.Name = ResourceStrings.GetString(410331058);
+        this.callPanel.Size = new System.Drawing.Size(240, 35);
+        this.callPanel.Visible = false;
+
+        this.hangUpButton.fsj(false);
+        this.hangUpButton.BackColor = System.Drawing.Color.Transparent;
+        this.hangUpButton.fsb(System.Drawing.Color.Black);
+        this.hangUpButton.fse(true);
+        this.hangUpButton.fsb(ImageButton.ButtonBorder.None);
+        this.hangUpButton.fsl(false);
+        this.hangUpButton.Dock = System.Windows.Forms.DockStyle.Fill;
+        this.hangUpButton.fsg(System.Drawing.Color.Transparent);
+        this.hangUpButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
+        this.hangUpButton.ForeColor = System.Drawing.Color.Red;
+        this.hangUpButton.fsb(new GradientSpec(System.Drawing.Color.Maroon, System.Drawing.Color.Black, FillMode.Horizontal));
+        this.hangUpButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.hangUpButton.fsc(new System.Drawing.Point(-1, -1));
+        this.hangUpButton.Location = new System.Drawing.Point(70, 0);
+        this.hangUpButton.fsb(new System.Drawing.Size(-1, -1));
+        this.hangUpButton.Name = ResourceStrings.GetString(410331041);
+        this.hangUpButton.fse(System.Drawing.Color.PowderBlue);
+        this.hangUpButton.fsc(System.Drawing.Color.SteelBlue);
+        this.hangUpButton.Size = new System.Drawing.Size(100, 35);
+        this.hangUpButton.fsd(true);
+        this.hangUpButton.TabIndex = 9;
+        this.hangUpButton.fsb(new System.Drawing.Point(-1, 15));
+        this.hangUpButton.fsc(new System.Drawing.Size(-1, -1));
+        this.hangUpButton.Click += new System.EventHandler(this.OnHangUpClick);
+
+        this.holdButton.fsj(false);
+        this.holdButton.BackColor = System.Drawing.Color.Transparent;
+        this.holdButton.fsb(System.Drawing.Color.Black);
+        this.holdButton.fse(true);
+        this.holdButton.fsb(ImageButton.ButtonBorder.None);
+        this.holdButton.fsl(false);
+        this.holdButton.Dock = System.Windows.Forms.DockStyle.Right;
+        this.holdButton.fsg(System.Drawing.Color.Transparent);
+        this.holdButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
+        this.holdButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.holdButton.fsc(new System.Drawing.Point(-1, -1));
+        this.holdButton.Location = new System.Drawing.Point(170, 0);
+        this.holdButton.fsb(new System.Drawing.Size(-1, -1));
+        this.holdButton.Name = ResourceStrings.GetString(410331025);
+        this.holdButton.fse(System.Drawing.Color.PowderBlue);
+        this.holdButton.fsc(System.Drawing.Color.SteelBlue);
+        this.holdButton.Size = new System.Drawing.Size(70, 35);
+        this.holdButton.fsd(true);
+        this.holdButton.TabIndex = 7;
+        this.holdButton.fsb(new System.Drawing.Point(-1, -1));
+        this.holdButton.fsc(new System.Drawing.Size(-1, -1));
+        this.holdButton.Click += new System.EventHandler(this.OnHoldClick);
+
+        this.callMenuButton.fsj(false);
+        this.callMenuButton.BackColor = System.Drawing.Color.Transparent;
+        this.callMenuButton.fsb(System.Drawing.Color.Black);
+        this.callMenuButton.fse(true);
+        this.callMenuButton.fsb(ImageButton.ButtonBorder.None);
+        this.callMenuButton.fsl(false);
+        this.callMenuButton.Dock = System.Windows.Forms.DockStyle.Left;
+        this.callMenuButton.fsg(System.Drawing.Color.Transparent);
+        this.callMenuButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
+        this.callMenuButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.callMenuButton.fsc(new System.Drawing.Point(-1, -1));
+        this.callMenuButton.Location = new System.Drawing.Point(0, 0);
+        this.callMenuButton.fsb(new System.Drawing.Size(-1, -1));
+        this.callMenuButton.Name = ResourceStrings.GetString(410331008);
+        this.callMenuButton.fse(System.Drawing.Color.PowderBlue);
+        this.callMenuButton.fsc(System.Drawing.Color.SteelBlue);
+        this.callMenuButton.Size = new System.Drawing.Size(70, 35);
+        this.callMenuButton.fsd(true);
+        this.callMenuButton.TabIndex = 6;
+        this.callMenuButton.fsb(new System.Drawing.Point(-1, -1));
+        this.callMenuButton.fsc(new System.Drawing.Size(-1, -1));
+        this.callMenuButton.Click += new System.EventHandler(this.OnCallMenuClick);
+
+        this.incomingPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
+        this.incomingPanel.Controls.Add(this.incomingSpacer);
+        this.incomingPanel.Controls.Add(this.answerButton);
+        this.incomingPanel.Controls.Add(this.rejectButton);
+        this.incomingPanel.Dock = System.Windows.Forms.DockStyle.Bottom;
+        this.incomingPanel.Location = new System.Drawing.Point(0, 65);
+        this.incomingPanel.Name = ResourceStrings.GetString(410330744);
+        this.incomingPanel.Size = new System.Drawing.Size(240, 35);
+        this.incomingPanel.Visible = false;
+
+        this.incomingSpacer.fsj(false);
+        this.incomingSpacer.BackColor = System.Drawing.Color.Transparent;
+        this.incomingSpacer.fsb(System.Drawing.Color.Black);
+        this.incomingSpacer.fse(true);
+        this.incomingSpacer.fsb(ImageButton.ButtonBorder.None);
+        this.incomingSpacer.fsl(false);
+        this.incomingSpacer.Dock = System.Windows.Forms.DockStyle.Fill;
+        this.incomingSpacer.fsg(System.Drawing.Color.Transparent);
+        this.incomingSpacer.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
+        this.incomingSpacer.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.incomingSpacer.fsc(new System.Drawing.Point(-1, -1));
+        this.incomingSpacer.Location = new System.Drawing.Point(110, 0);
+        this.incomingSpacer.fsb(new System.Drawing.Size(-1, -1));
+        this.incomingSpacer.Name = ResourceStrings.GetString(410330735);
+        this.incomingSpacer.fse(System.Drawing.Color.PowderBlue);
+        this.incomingSpacer.fsc(System.Drawing.Color.SteelBlue);
+        this.incomingSpacer.Size = new System.Drawing.Size(20, 35);
+        this.incomingSpacer.fsd(true);
+        this.incomingSpacer.TabIndex = 12;
+        this.incomingSpacer.fsb(new System.Drawing.Point(-1, -1));
+        this.incomingSpacer.fsc(new System.Drawing.Size(-1, -1));
+
+        this.answerButton.fsj(false);
+        this.answerButton.BackColor = System.Drawing.Color.Transparent;
+        this.answerButton.fsb(System.Drawing.Color.Black);
+        this.answerButton.fse(true);
+        this.answerButton.fsb(ImageButton.ButtonBorder.None);
+        this.answerButton.fsl(false);
+        this.answerButton.Dock = System.Windows.Forms.DockStyle.Left;
+        this.answerButton.fsg(System.Drawing.Color.Transparent);
+        this.answerButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
+        this.answerButton.ForeColor = System.Drawing.Color.Lime;
+        this.answerButton.fsb(new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal));
+        this.answerButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.answerButton.fsc(new System.Drawing.Point(-1, -1));
+        this.answerButton.Location = new System.Drawing.Point(0, 0);
+        this.answerButton.fsb(new System.Drawing.Size(-1, -1));
+        this.answerButton.Name = ResourceStrings.GetString(410330712);
+        this.answerButton.fse(System.Drawing.Color.PowderBlue);
+        this.answerButton.fsc(System.Drawing.Color.SteelBlue);
+        this.answerButton.Size = new System.Drawing.Size(110, 35);
+        this.answerButton.fsd(true);
+        this.answerButton.TabIndex = 11;
+        this.answerButton.fsb(new System.Drawing.Point(-1, 15));
+        this.answerButton.fsc(new System.Drawing.Size(-1, -1));
+        this.answerButton.Click += new System.EventHandler(this.OnAnswerClick);
+
+        this.rejectButton.fsj(false);
+        this.rejectButton.BackColor = System.Drawing.Color.Transparent;
+        this.rejectButton.fsb(System.Drawing.Color.Black);
+        this.rejectButton.fse(true);
+        this.rejectButton.fsb(ImageButton.ButtonBorder.None);
+        this.rejectButton.fsl(false);
+        this.rejectButton.Dock = System.Windows.Forms.DockStyle.Right;
+        this.rejectButton.fsg(System.Drawing.Color.Transparent);
+        this.rejectButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
+        this.rejectButton.ForeColor = System.Drawing.Color.Red;
+        this.rejectButton.fsb(new GradientSpec(System.Drawing.Color.Maroon, System.Drawing.Color.Black, FillMode.Horizontal));
+        this.rejectButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.rejectButton.fsc(new System.Drawing.Point(-1, -1));
+        this.rejectButton.Location = new System.Drawing.Point(130, 0);
+        this.rejectButton.fsb(new System.Drawing.Size(-1, -1));
+        this.rejectButton.Name = ResourceStrings.GetString(410330677);
+        this.rejectButton.fse(System.Drawing.Color.PowderBlue);
+        this.rejectButton.fsc(System.Drawing.Color.SteelBlue);
+        this.rejectButton.Size = new System.Drawing.Size(110, 35);
+        this.rejectButton.fsd(true);
+        this.rejectButton.TabIndex = 10;
+        this.rejectButton.fsb(new System.Drawing.Point(-1, 15));
+        this.rejectButton.fsc(new System.Drawing.Size(-1, -1));
+        this.rejectButton.Click += new System.EventHandler(this.OnRejectClick);
+
+        this.historyButtonPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
+        this.historyButtonPanel.Controls.Add(this.historyCallButton);
+        this.historyButtonPanel.Controls.Add(this.historyMenuButton);
+        this.historyButtonPanel.Controls.Add(this.historySpacer);
+        this.historyButtonPanel.Dock = System.Windows.Forms.DockStyle.Bottom;
+        this.historyButtonPanel.Location = new System.Drawing.Point(0, 100);
+        this.historyButtonPanel.Name = ResourceStrings.GetString(410330662);
+        this.historyButtonPanel.Size = new System.Drawing.Size(240, 35);
+        this.historyButtonPanel.Visible = false;
+
+        this.historyCallButton.fsj(false);
+        this.historyCallButton.BackColor = System.Drawing.Color.Transparent;
+        this.historyCallButton.fsb(System.Drawing.Color.Black);
+        this.historyCallButton.fse(true);
+        this.historyCallButton.fsb(ImageButton.ButtonBorder.None);
+        this.historyCallButton.fsl(false);
+        this.historyCallButton.Dock = System.Windows.Forms.DockStyle.Fill;
+        this.historyCallButton.fsg(System.Drawing.Color.Transparent);
+        this.historyCallButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
+        this.historyCallButton.ForeColor = System.Drawing.Color.Lime;
+        this.historyCallButton.fsb(new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal));
+        this.historyCallButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.historyCallButton.fsc(new System.Drawing.Point(-1, -1));
+        this.historyCallButton.Location = new System.Drawing.Point(70, 0);
+        this.historyCallButton.fsb(new System.Drawing.Size(-1, -1));
+        this.historyCallButton.Name = ResourceStrings.GetString(410330645);
+        this.historyCallButton.fse(System.Drawing.Color.PowderBlue);
+        this.historyCallButton.fsc(System.Drawing.Color.SteelBlue);
+        this.historyCallButton.Size = new System.Drawing.Size(100, 35);
+        this.historyCallButton.fsd(true);
+        this.historyCallButton.TabIndex = 8;
+        this.historyCallButton.fsb(new System.Drawing.Point(-1, 15));
+        this.historyCallButton.fsc(new System.Drawing.Size(-1, -1));
+        this.historyCallButton.Click += new System.EventHandler(this.OnHistoryCallClick);
+
+        this.historyMenuButton.fsj(false);
+        this.historyMenuButton.BackColor = System.Drawing.Color.Transparent;
+        this.historyMenuButton.fsb(System.Drawing.Color.Black);
+        this.historyMenuButton.fse(true);
+        this.historyMenuButton.fsb(ImageButton.ButtonBorder.None);
+        this.historyMenuButton.fsl(false);
+        this.historyMenuButton.Dock = System.Windows.Forms.DockStyle.Right;
+        this.historyMenuButton.fsg(System.Drawing.Color.Transparent);
+        this.historyMenuButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
+        this.historyMenuButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.historyMenuButton.fsc(new System.Drawing.Point(-1, -1));
+        this.historyMenuButton.Location = new System.Drawing.Point(170, 0);
+        this.historyMenuButton.fsb(new System.Drawing.Size(-1, -1));
+        this.historyMenuButton.Name = ResourceStrings.GetString(410330637);
+        this.historyMenuButton.fse(System.Drawing.Color.PowderBlue);
+        this.historyMenuButton.fsc(System.Drawing.Color.SteelBlue);
+        this.historyMenuButton.Size = new System.Drawing.Size(70, 35);
+        this.historyMenuButton.fsd(true);
+        this.historyMenuButton.TabIndex = 6;
+        this.historyMenuButton.fsb(new System.Drawing.Point(-1, -1));
+        this.historyMenuButton.fsc(new System.Drawing.Size(-1, -1));
+        this.historyMenuButton.Click += new System.EventHandler(this.OnHistoryMenuClick);
+
+        this.historySpacer.fsj(false);
+        this.historySpacer.BackColor = System.Drawing.Color.Transparent;
+        this.historySpacer.fsb(System.Drawing.Color.Black);
+        this.historySpacer.fse(true);
+        this.historySpacer.fsb(ImageButton.ButtonBorder.None);
+        this.historySpacer.fsl(false);
+        this.historySpacer.Dock = System.Windows.Forms.DockStyle.Left;
+        this.historySpacer.fsg(System.Drawing.Color.Transparent);
+        this.historySpacer.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
+        this.historySpacer.ForeColor = System.Drawing.Color.White;
+        this.historySpacer.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
+        this.historySpacer.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.historySpacer.fsc(new System.Drawing.Point(-1, -1));
+        this.historySpacer.Location = new System.Drawing.Point(0, 0);
+        this.historySpacer.fsb(new System.Drawing.Size(-1, -1));
+        this.historySpacer.Name = ResourceStrings.GetString(410330853);
+        this.historySpacer.fse(System.Drawing.Color.PowderBlue);
+        this.historySpacer.fsc(System.Drawing.Color.SteelBlue);
+        this.historySpacer.Size = new System.Drawing.Size(70, 35);
+        this.historySpacer.fsd(true);
+        this.historySpacer.TabIndex = 5;
+        this.historySpacer.fsb(bd.Center);
+        this.historySpacer.fsb(new System.Drawing.Point(-1, -1));
+        this.historySpacer.fsc(new System.Drawing.Size(-1, -1));
+
+        this.historyPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
+        this.historyPanel.Controls.Add(this.historyList);
+        this.historyPanel.Controls.Add(this.dialPanel);
+        this.historyPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+        this.historyPanel.Location = new System.Drawing.Point(0, 0);
+        this.historyPanel.Name = ResourceStrings.GetString(410321952);
+        this.historyPanel.Size = new System.Drawing.Size(240, 133);
+
+        this.historyList.fdo(System.Drawing.Color.FromArgb(20, 20, 20));
+        this.historyList.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
+        this.historyList.hhw().Clear();
+        this.historyList.Dock = System.Windows.Forms.DockStyle.Fill;
+        this.historyList.hhv(System.Drawing.Color.Black);
+        this.historyList.Location = new System.Drawing.Point(0, 52);
+        this.historyList.Name = ResourceStrings.GetString(410330845);
+        this.historyList.fdn(15);
+        this.historyList.fdv(1);
+        this.historyList.fdn(gf.Single);
+        this.historyList.fdx(false);
+        this.historyList.Size = new System.Drawing.Size(240, 81);
+        this.historyList.TabIndex = 22;
+
+        outgoingTemplate.SetBackColor(System.Drawing.Color.FromArgb(30, 30, 30));
+        outgoingName.SetLocation(new System.Drawing.Point(34, 0));
+        outgoingName.SetName(ResourceStrings.GetString(410330825));
+        outgoingName.SetSize(new System.Drawing.Size(-1, 16));
+        outgoingName.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        outgoingNumber.SetLocation(new System.Drawing.Point(34, 16));
+        outgoingNumber.SetName(ResourceStrings.GetString(410330791));
+        outgoingNumber.SetSize(new System.Drawing.Size(-1, 16));
+        outgoingCount.SetLocation(new System.Drawing.Point(0, 16));
+        outgoingCount.SetName(ResourceStrings.GetString(410330783));
+        outgoingCount.SetSize(new System.Drawing.Size(32, 16));
+        outgoingIcon.avp(true);
+        outgoingIcon.GetBinding().bln(ResourceStrings.GetString(410328220));
+        outgoingIcon.avt(0);
+        outgoingIcon.avj(0);
+        outgoingIcon.SetLocation(new System.Drawing.Point(0, 0));
+        outgoingIcon.SetName(ResourceStrings.GetString(410330767));
+        outgoingIcon.SetSize(new System.Drawing.Size(16, 16));
+        outgoingTemplate.GetItems().efm(outgoingName);
+        outgoingTemplate.GetItems().efm(outgoingNumber);
+        outgoingTemplate.GetItems().efm(outgoingCount);
+        outgoingTemplate.GetItems().efm(outgoingIcon);
+        outgoingTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.White);
+        outgoingTemplate.SetBackground(new BackgroundStyle2(System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(20, 20, 20), System.Drawing.Color.FromArgb(20, 20, 20), Renvaren.Controls.AdvancedList.FillDirection.Vertical));
+        outgoingTemplate.SetItemHeight(32);
+        outgoingTemplate.SetText(null);
+        outgoingTemplate.SetSelectable(true);
+
+        incomingTemplate.SetBackColor(System.Drawing.Color.FromArgb(30, 30, 30));
+        incomingName.SetLocation(new System.Drawing.Point(34, 0));
+        incomingName.SetName(ResourceStrings.GetString(410330825));
+        incomingName.SetSize(new System.Drawing.Size(-1, 16));
+        incomingName.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        incomingNumber.SetLocation(new System.Drawing.Point(34, 16));
+        incomingNumber.SetName(ResourceStrings.GetString(410330791));
+        incomingNumber.SetSize(new System.Drawing.Size(-1, 16));
+        incomingCount.SetLocation(new System.Drawing.Point(0, 16));
+        incomingCount.SetName(ResourceStrings.GetString(410330783));
+        incomingCount.SetSize(new System.Drawing.Size(32, 16));
+        incomingCount.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        incomingIcon.avp(true);
+        incomingIcon.GetBinding().bln(ResourceStrings.GetString(410321620));
+        incomingIcon.avt(1);
+        incomingIcon.avj(0);
+        incomingIcon.SetLocation(new System.Drawing.Point(0, 0));
+        incomingIcon.SetName(ResourceStrings.GetString(410330767));
+        incomingIcon.SetSize(new System.Drawing.Size(16, 16));
+        incomingTemplate.GetItems().efm(incomingName);
+        incomingTemplate.GetItems().efm(incomingNumber);
+        incomingTemplate.GetItems().efm(incomingCount);
+        incomingTemplate.GetItems().efm(incomingIcon);
+        incomingTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.White);
+        incomingTemplate.SetBackground(new BackgroundStyle2(System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(20, 20, 20), System.Drawing.Color.FromArgb(20, 20, 20), Renvaren.Controls.AdvancedList.FillDirection.Vertical));
+        incomingTemplate.SetItemHeight(32);
+        incomingTemplate.SetText(null);
+        incomingTemplate.SetSelectable(true);
+
+        outgoingSelectedTemplate.SetBackColor(System.Drawing.Color.Black);
+        outgoingSelectedName.SetLocation(new System.Drawing.Point(34, 0));
+        outgoingSelectedName.SetName(ResourceStrings.GetString(410330825));
+        outgoingSelectedName.SetSize(new System.Drawing.Size(-1, 16));
+        outgoingSelectedName.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        outgoingSelectedNumber.SetLocation(new System.Drawing.Point(34, 16));
+        outgoingSelectedNumber.SetName(ResourceStrings.GetString(410330791));
+        outgoingSelectedNumber.SetSize(new System.Drawing.Size(-1, 16));
+        outgoingSelectedCount.SetLocation(new System.Drawing.Point(0, 16));
+        outgoingSelectedCount.SetName(ResourceStrings.GetString(410330783));
+        outgoingSelectedCount.SetSize(new System.Drawing.Size(32, 16));
+        outgoingSelectedCount.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        outgoingSelectedIcon.avp(true);
+        outgoingSelectedIcon.GetBinding().bln(ResourceStrings.GetString(410328220));
+        outgoingSelectedIcon.avt(0);
+        outgoingSelectedIcon.avj(0);
+        outgoingSelectedIcon.SetLocation(new System.Drawing.Point(0, 0));
+        outgoingSelectedIcon.SetName(ResourceStrings.GetString(410330767));
+        outgoingSelectedIcon.SetSize(new System.Drawing.Size(16, 16));
+        outgoingSelectedTemplate.GetItems().efm(outgoingSelectedName);
+        outgoingSelectedTemplate.GetItems().efm(outgoingSelectedNumber);
+        outgoingSelectedTemplate.GetItems().efm(outgoingSelectedCount);
+        outgoingSelectedTemplate.GetItems().efm(outgoingSelectedIcon);
+        outgoingSelectedTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.FromArgb(255, 255, 128));
+        outgoingSelectedTemplate.SetBackground(new BackgroundStyle2(System.Drawing.SystemColors.ControlLightLight, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, System.Drawing.SystemColors.ControlLightLight, Renvaren.Controls.AdvancedList.FillDirection.Vertical));
+        outgoingSelectedTemplate.SetItemHeight(32);
+        outgoingSelectedTemplate.SetText(null);
+
+        incomingSelectedTemplate.SetBackColor(System.Drawing.Color.Black);
+        incomingSelectedName.SetLocation(new System.Drawing.Point(34, 0));
+        incomingSelectedName.SetName(ResourceStrings.GetString(410330825));
+        incomingSelectedName.SetSize(new System.Drawing.Size(-1, 16));
+        incomingSelectedName.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        incomingSelectedNumber.SetLocation(new System.Drawing.Point(34, 16));
+        incomingSelectedNumber.SetName(ResourceStrings.GetString(410330791));
+        incomingSelectedNumber.SetSize(new System.Drawing.Size(-1, 16));
+        incomingSelectedCount.SetLocation(new System.Drawing.Point(0, 16));
+        incomingSelectedCount.SetName(ResourceStrings.GetString(410330783));
+        incomingSelectedCount.SetSize(new System.Drawing.Size(32, 16));
+        incomingSelectedCount.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        incomingSelectedIcon.avp(true);
+        incomingSelectedIcon.GetBinding().bln(ResourceStrings.GetString(410321620));
+        incomingSelectedIcon.avt(1);
+        incomingSelectedIcon.avj(0);
+        incomingSelectedIcon.SetLocation(new System.Drawing.Point(0, 0));
+        incomingSelectedIcon.SetName(ResourceStrings.GetString(410330767));
+        incomingSelectedIcon.SetSize(new System.Drawing.Size(16, 16));
+        incomingSelectedTemplate.GetItems().efm(incomingSelectedName);
+        incomingSelectedTemplate.GetItems().efm(incomingSelectedNumber);
+        incomingSelectedTemplate.GetItems().efm(incomingSelectedCount);
+        incomingSelectedTemplate.GetItems().efm(incomingSelectedIcon);
+        incomingSelectedTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.FromArgb(255, 255, 128));
+        incomingSelectedTemplate.SetBackground(new BackgroundStyle2(System.Drawing.SystemColors.ControlLightLight, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, System.Drawing.SystemColors.ControlLightLight, Renvaren.Controls.AdvancedList.FillDirection.Vertical));
+        incomingSelectedTemplate.SetItemHeight(32);
+        incomingSelectedTemplate.SetText(null);
+
+        this.historyList.hhz().eyo(outgoingTemplate);
+        this.historyList.hhz().eyo(incomingTemplate);
+        this.historyList.hhz().eyo(outgoingSelectedTemplate);
+        this.historyList.hhz().eyo(incomingSelectedTemplate);
+        this.historyList.fdr(true);
+        this.historyList.fdn(new ke(this.OnHistoryItemSelected));
+
+        this.dialPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
+        this.dialPanel.Controls.Add(this.numberLabel);
+        this.dialPanel.Controls.Add(this.backspaceButton);
+        this.dialPanel.Controls.Add(this.statusPanel);
+        this.dialPanel.Dock = System.Windows.Forms.DockStyle.Top;
+        this.dialPanel.Location = new System.Drawing.Point(0, 0);
+        this.dialPanel.Name = ResourceStrings.GetString(410329464);
+        this.dialPanel.Size = new System.Drawing.Size(240, 52);
+
+        this.numberLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+        this.numberLabel.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 14F, System.Drawing.FontStyle.Bold);
+        this.numberLabel.ForeColor = System.Drawing.Color.White;
+        this.numberLabel.Location = new System.Drawing.Point(0, 22);
+        this.numberLabel.Name = ResourceStrings.GetString(410329455);
+        this.numberLabel.Size = new System.Drawing.Size(200, 30);
+        this.numberLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
+
+        this.backspaceButton.fsj(false);
+        this.backspaceButton.BackColor = System.Drawing.Color.Transparent;
+        this.backspaceButton.fsb(System.Drawing.Color.Black);
+        this.backspaceButton.fse(true);
+        this.backspaceButton.fsb(ImageButton.ButtonBorder.None);
+        this.backspaceButton.fsl(false);
+        this.backspaceButton.Dock = System.Windows.Forms.DockStyle.Right;
+        this.backspaceButton.fsg(System.Drawing.Color.Transparent);
+        this.backspaceButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
+        this.backspaceButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
+        this.backspaceButton.fsc(new System.Drawing.Point(-1, -1));
+        this.backspaceButton.Location = new System.Drawing.Point(200, 22);
+        this.backspaceButton.fsb(new System.Drawing.Size(-1, -1));
+        this.backspaceButton.Name = ResourceStrings.GetString(410329412);
+        this.backspaceButton.fse(System.Drawing.Color.PowderBlue);
+        this.backspaceButton.fsc(System.Drawing.Color.SteelBlue);
+        this.backspaceButton.Size = new System.Drawing.Size(40, 30);
+        this.backspaceButton.fsd(true);
+        this.backspaceButton.TabIndex = 9;
+        this.backspaceButton.fsb(new System.Drawing.Point(-1, -1));
+        this.backspaceButton.Visible = false;
+        this.backspaceButton.fsc(new System.Drawing.Size(-1, -1));
+        this.backspaceButton.Click += new System.EventHandler(this.OnBackspaceClick);
+
+        this.statusPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
+        this.statusPanel.Controls.Add(this.statusLabel);
+        this.statusPanel.Controls.Add(this.balanceLabel);
+        this.statusPanel.Dock = System.Windows.Forms.DockStyle.Top;
+        this.statusPanel.Location = new System.Drawing.Point(0, 0);
+        this.statusPanel.Name = ResourceStrings.GetString(410329399);
+        this.statusPanel.Size = new System.Drawing.Size(240, 22);
+
+        this.statusLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+        this.statusLabel.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Regular);
+        this.statusLabel.ForeColor = System.Drawing.Color.White;
+        this.statusLabel.Location = new System.Drawing.Point(0, 0);
+        this.statusLabel.Name = ResourceStrings.GetString(410329402);
+        this.statusLabel.Size = new System.Drawing.Size(122, 22);
+        this.statusLabel.Text = ResourceStrings.GetString(410329364);
+
+        this.balanceLabel.Dock = System.Windows.Forms.DockStyle.Right;
+        this.balanceLabel.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
+        this.balanceLabel.ForeColor = System.Drawing.Color.FromArgb(255, 255, 128);
+        this.balanceLabel.Location = new System.Drawing.Point(122, 0);
+        this.balanceLabel.Name = ResourceStrings.GetString(410329348);
+        this.balanceLabel.Size = new System.Drawing.Size(118, 22);
+        this.balanceLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
+
+        this.callInfoPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
+        this.callInfoPanel.Controls.Add(this.recordingLabel);
+        this.callInfoPanel.Controls.Add(this.featureLabel);
+        this.callInfoPanel.Controls.Add(this.captionLabel);
+        this.callInfoPanel.Controls.Add(this.detailLabel);
+        this.callInfoPanel.Controls.Add(this.contactNameLabel);
+        this.callInfoPanel.Controls.Add(this.contactNumberLabel);
+        this.callInfoPanel.Dock = System.Windows.Forms.DockStyle.Fill;
+        this.callInfoPanel.Location = new System.Drawing.Point(0, 0);
+        this.callInfoPanel.Name = ResourceStrings.GetString(410329585);
+        this.callInfoPanel.Size = new System.Drawing.Size(240, 133);
+        this.callInfoPanel.Visible = false;
+
+        this.recordingLabel.Dock = System.Windows.Forms.DockStyle.Fill;
+        this.recordingLabel.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 6F, System.Drawing.FontStyle.Bold);
+        this.recordingLabel.ForeColor = System.Drawing.Color.Red;
+        this.recordingLabel.Location = new System.Drawing.Point(70, 0);
+        this.recordingLabel.Name = ResourceStrings.GetString(410329572);
+        this.recordingLabel.Size = new System.Drawing.Size(170, 25);
+        this.recordingLabel.Text = ResourceStrings.GetString(410330939);
+        this.recordingLabel.Visible = false;
+
+        this.featureLabel.Dock = System.Windows.Forms.DockStyle.Left;
+        this.featureLabel.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 6F, System.Drawing.FontStyle.Bold);
+        this.featureLabel.ForeColor = System.Drawing.Color.Lime;
+        this.featureLabel.Location = new System.Drawing.Point(0, 0);
+        this.featureLabel.Name = ResourceStrings.GetString(410329559);
+        this.featureLabel.Size = new System.Drawing.Size(70, 25);
+        this.featureLabel.Text = ResourceStrings.GetString(410329538);
+        this.featureLabel.Visible = false;
+
+        this.captionLabel.Dock = System.Windows.Forms.DockStyle.Bottom;
+        this.captionLabel.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 10F, System.Drawing.FontStyle.Bold);
+        this.captionLabel.ForeColor = System.Drawing.Color.FromArgb(255, 255, 128);
+        this.captionLabel.Location = new System.Drawing.Point(0, 25);
+        this.captionLabel.Name = ResourceStrings.GetString(410329533);
+        this.captionLabel.Size = new System.Drawing.Size(240, 18);
+        this.captionLabel.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+
+        this.detailLabel.Dock = System.Windows.Forms.DockStyle.Bottom;
+        this.detailLabel.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
+        this.detailLabel.ForeColor = System.Drawing.Color.FromArgb(255, 255, 200);
+        this.detailLabel.Location = new System.Drawing.Point(0, 43);
+        this.detailLabel.Name = ResourceStrings.GetString(410329515);
+        this.detailLabel.Size = new System.Drawing.Size(240, 45);
+        this.detailLabel.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+
+        this.contactNameLabel.Dock = System.Windows.Forms.DockStyle.Bottom;
+        this.contactNameLabel.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 10F, System.Drawing.FontStyle.Bold);
+        this.contactNameLabel.ForeColor = System.Drawing.Color.White;
+        this.contactNameLabel.Location = new System.Drawing.Point(0, 88);
+        this.contactNameLabel.Name = ResourceStrings.GetString(410329479);
+        this.contactNameLabel.Size = new System.Drawing.Size(240, 21);
+        this.contactNameLabel.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+
+        this.contactNumberLabel.Dock = System.Windows.Forms.DockStyle.Bottom;
+        this.contactNumberLabel.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 14F, System.Drawing.FontStyle.Bold);
+        this.contactNumberLabel.ForeColor = System.Drawing.Color.White;
+        this.contactNumberLabel.Location = new System.Drawing.Point(0, 109);
+        this.contactNumberLabel.Name = ResourceStrings.GetString(410329203);
+        this.contactNumberLabel.Size = new System.Drawing.Size(240, 24);
+        this.contactNumberLabel.TextAlign = System.Drawing.ContentAlignment.TopCenter;
+
+        this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
+        this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
+        this.AutoScroll = true;
+        this.BackColor = System.Drawing.Color.FromArgb(74, 74, 74);
+        this.ClientSize = new System.Drawing.Size(240, 268);
+        this.Controls.Add(this.historyPanel);
+        this.Controls.Add(this.callInfoPanel);
+        this.Controls.Add(this.bottomPanel);
+        this.Icon = ((System.Drawing.Icon)(resources.GetObject(ResourceStrings.GetString(410329193))));
+        this.KeyPreview = true;
+        this.Menu = this.mainMenu;
+        this.Name = ResourceStrings.GetString(410329176);
+        this.Text = ResourceStrings.GetString(410329167);
+        this.Deactivate += new System.EventHandler(this.OnFormDeactivate);
+        this.Load += new System.EventHandler(this.OnFormLoad);
+        this.Paint += new System.Windows.Forms.PaintEventHandler(this.OnFormPaint);
+        this.Activated += new System.EventHandler(this.OnFormActivated);
+        this.Closing += new System.ComponentModel.CancelEventHandler(this.OnFormClosing);
+        this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.OnFormKeyPress);
+        this.idlePanel.ResumeLayout(false);
+        ((System.ComponentModel.ISupportInitialize)(this.callButton)).EndInit();
+        ((System.ComponentModel.ISupportInitialize)(this.toggleButton)).EndInit();
+        ((System.ComponentModel.ISupportInitialize)(this.smsButton)).EndInit();
+        this.bottomPanel.ResumeLayout(false);
+        this.callPanel.ResumeLayout(false);
+        ((System.ComponentModel.ISupportInitialize)(this.hangUpButton)).EndInit();
+        ((System.ComponentModel.ISupportInitialize)(this.holdButton)).EndInit();
+        ((System.ComponentModel.ISupportInitialize)(this.callMenuButton)).EndInit();
+        this.incomingPanel.ResumeLayout(false);
+        ((System.ComponentModel.ISupportInitialize)(this.incomingSpacer)).EndInit();
+        ((System.ComponentModel.ISupportInitialize)(this.answerButton)).EndInit();
+        ((System.ComponentModel.ISupportInitialize)(this.rejectButton)).EndInit();
+        this.historyButtonPanel.ResumeLayout(false);
+        ((System.ComponentModel.ISupportInitialize)(this.historyCallButton)).EndInit();
+        ((System.ComponentModel.ISupportInitialize)(this.historyMenuButton)).EndInit();
+        ((System.ComponentModel.ISupportInitialize)(this.historySpacer)).EndInit();
+        this.historyPanel.ResumeLayout(false);
+        this.dialPanel.ResumeLayout(false);
+        ((System.ComponentModel.ISupportInitialize)(this.backspaceButton)).EndInit();
+        this.statusPanel.ResumeLayout(false);
+        this.callInfoPanel.ResumeLayout(false);
+        this.ResumeLayout(false);
+    }
+
+    /// <summary>
+    /// Delegates used to marshal callbacks onto the UI thread with Invoke and BeginInvoke.
+    /// </summary>
+    private delegate void SessionHandler(PhoneEvent phoneEvent, CallInfo info, RawMessage message);
+    private delegate void CallStateHandler(CallState state);
+    private delegate void RefreshHandler();
+    private delegate void StatusMessageHandler(int code, string text);
+    private delegate void ShowCallHandler();
+    private delegate void DurationTextHandler(string text);
+    private delegate void DialedNumberHandler(string text);
+    private delegate void CaptionHandler(string text);
+    private delegate void SecondaryTextHandler(string text);
+    private delegate void ContactNameHandler(string text);
+    #endregion
+}
