@@ -777,10 +777,10 @@ internal sealed class BalloonControl : System.Windows.Forms.UserControl
             }
             else    // multi-line within a single text line
             {
-                string[] substrs = s.Replace( ResourceStrings.GetString( 410353116 ), String.Empty ).Split( '\n' );
-                int len = substrs.Length;
+                string[] pieces = s.Replace( ResourceStrings.GetString( 410353116 ), String.Empty ).Split( '\n' );
+                int len = pieces.Length;
                 // A trailing newline leaves an empty last piece, which is not counted as a line.
-                if (len > 1 && substrs[len - 1] == String.Empty)
+                if (len > 1 && pieces[len - 1] == String.Empty)
                     len -= 1;
 
                 float delY = size.Height;
@@ -799,7 +799,7 @@ internal sealed class BalloonControl : System.Windows.Forms.UserControl
                 float delX = 0;
                 for (int i = 0; i < len; i++)
                 {
-                    string si = substrs[i];
+                    string si = pieces[i];
                     if (ha != HorizontalAlignment.Left)
                     {
                         size = g.MeasureString( si, font );
