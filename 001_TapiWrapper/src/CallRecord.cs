@@ -1,0 +1,119 @@
+using System;
+using System.Data;
+
+/// <summary>
+/// One call while it is in progress: its engine call id, number, kind, times and state. fzv saves
+/// it to the call log of the session's database.
+/// </summary>
+public sealed class CallRecord
+{
+    private int callId;
+    private string number;
+    private br kind;
+    private CallSession session;
+    private DateTime start = DateTime.Now;
+    private DateTime end = DateTime.Now;
+    private bool connected = false;
+    private bool held = false;
+
+    public CallRecord(int callId, string number, br kind, CallSession session)
+    {
+        this.callId = callId;
+        this.number = number;
+        this.kind = kind;
+        this.session = session;
+    }
+
+    /// <summary>
+    /// The engine's call id; -1 once the call has ended.
+    /// </summary>
+    public int acl()
+    {
+        return callId;
+    }
+
+    public void acl(int callId)
+    {
+        this.callId = callId;
+    }
+
+    public void acl(br kind)
+    {
+        this.kind = kind;
+    }
+
+    /// <summary>
+    /// The time the call connected. Until then the time the record was made.
+    /// </summary>
+    public void acl(DateTime start)
+    {
+        this.start = start;
+    }
+
+    public void acm(DateTime end)
+    {
+        this.end = end;
+    }
+
+    public void acm(bool connected)
+    {
+        this.connected = connected;
+    }
+
+    public bool acn()
+    {
+        return held;
+    }
+
+    public void acn(bool held)
+    {
+        this.held = held;
+    }
+
+    public string fzo()
+    {
+        return number;
+    }
+
+    public br fzq()
+    {
+        return kind;
+    }
+
+    public DateTime fzs()
+    {
+        return start;
+    }
+
+    public bool fzx()
+    {
+        return connected;
+    }
+
+    /// <summary>
+    /// Adds the call to the call log: start, end, duration in seconds, number and kind.
+    /// </summary>
+    public void fzv()
+    {
+        using (IDbCommand sql = session.gwr().CreateCommand())
+        {
+            sql.CommandText = "INSERT INTO Calls (StartTime, EndTime, Duration, Number, Kind) VALUES (@start, @end, @duration, @number, @kind)";
+            CallSession.AddParameter(sql, "@start", start);
+            CallSession.AddParameter(sql, "@end", end);
+            CallSession.AddParameter(sql, "@duration", (int)(end - start).TotalSeconds);
+            CallSession.AddParameter(sql, "@number", number);
+            CallSession.AddParameter(sql, "@kind", (int)kind);
+            sql.ExecuteNonQuery();
+        }
+    }
+}
+
+/// <summary>
+/// The kind of a call in the call log; stored as its number.
+/// </summary>
+public enum br
+{
+    Outgoing,
+    Incoming,
+    Missed
+}
