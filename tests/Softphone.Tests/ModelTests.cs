@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.IO;
+using System.Windows.Forms;
+using Microsoft.WindowsMobile.PocketOutlook;
 using Xunit;
 
 public class ModelTests
@@ -49,5 +53,63 @@ public class ModelTests
                 Assert.Equal(0, reader.GetInt32(2));
             }
         }
+    }
+
+    [Fact]
+    public void EmptyStoreGivesAnEmptyAccountTheAccountCheckCanTrim()
+    {
+        using (CallSession session = new CallSession())
+        {
+            IDbCommand sql = session.gwr().CreateCommand();
+            sql.CommandText = "DELETE FROM Account";
+            sql.ExecuteNonQuery();
+
+            ConnectionInfo info = session.gws();
+            Assert.True(string.IsNullOrEmpty(info.Server.Trim()) && string.IsNullOrEmpty(info.UserName.Trim()) && string.IsNullOrEmpty(info.Password.Trim()));
+        }
+    }
+
+    [Fact]
+    public void ContactIsFoundByNumberOrNotFound()
+    {
+        string file = Path.Combine(Path.GetDirectoryName(typeof(Contact).Assembly.Location), "contacts.txt");
+        File.WriteAllText(file, "Bob\t\t+1 (555) 0123\t\n");
+        try
+        {
+            Contact contact;
+            ContactLookup contacts = new ContactLookup();
+            Assert.Equal(0, contacts.bgg("15550123", out contact));
+            Assert.Equal("Bob", contact.FileAs);
+            Assert.Equal(-1, contacts.bgg("5550199", out contact));
+            Assert.Null(contact);
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
+    [Fact]
+    public void TalkAndEndKeysReachTheHookHandler()
+    {
+        List<string> seen = new List<string>();
+        using (MessageHook hook = new MessageHook())
+        {
+            // As MainForm2.OnHookEvent: Talk/End key-down does not chain to the system.
+            hook.AddHookHandler(delegate(HookEventKind kind, HookEventData data)
+            {
+                seen.Add(kind + " " + (KeyCode)data.apl());
+                if (kind == HookEventKind.KEYDOWN)
+                    hook.SetCanChain(false);
+            });
+            hook.SetInstalled(true);
+
+            IMessageFilter filter = hook;
+            Message down = Message.Create(IntPtr.Zero, 0x100, new IntPtr(114), IntPtr.Zero);
+            Message up = Message.Create(IntPtr.Zero, 0x101, new IntPtr(115), IntPtr.Zero);
+            Assert.True(filter.PreFilterMessage(ref down));
+            Assert.False(filter.PreFilterMessage(ref up));
+        }
+        Assert.Equal(new[] { "KEYDOWN Talk", "KEYUP End" }, seen);
     }
 }
