@@ -42,9 +42,8 @@ internal sealed class MessageHook : IMessageFilter, IDisposable
         if ((m.Msg != (int)HookEventKind.KEYDOWN && m.Msg != (int)HookEventKind.KEYUP) || handlers == null)
             return false;
 
-        canChain = true;
         handlers((HookEventKind)m.Msg, new HookEventData(m.WParam.ToInt32()));
-        // A key that may not chain is not passed on.
+        // While chaining is off, keys are not passed on.
         return !canChain;
     }
 

@@ -95,11 +95,13 @@ public class ModelTests
         List<string> seen = new List<string>();
         using (MessageHook hook = new MessageHook())
         {
-            // As MainForm2.OnHookEvent: Talk/End key-down does not chain to the system.
+            // As MainForm2.OnHookEvent: Talk/End key-down stops chaining to the system, other keys chain.
             hook.AddHookHandler(delegate(HookEventKind kind, HookEventData data)
             {
                 seen.Add(kind + " " + (KeyCode)data.apl());
-                if (kind == HookEventKind.KEYDOWN)
+                if (data.apl() != 114 && data.apl() != 115)
+                    hook.SetCanChain(true);
+                else if (kind == HookEventKind.KEYDOWN)
                     hook.SetCanChain(false);
             });
             hook.SetInstalled(true);
@@ -107,9 +109,11 @@ public class ModelTests
             IMessageFilter filter = hook;
             Message down = Message.Create(IntPtr.Zero, 0x100, new IntPtr(114), IntPtr.Zero);
             Message up = Message.Create(IntPtr.Zero, 0x101, new IntPtr(115), IntPtr.Zero);
+            Message other = Message.Create(IntPtr.Zero, 0x100, new IntPtr(65), IntPtr.Zero);
             Assert.True(filter.PreFilterMessage(ref down));
-            Assert.False(filter.PreFilterMessage(ref up));
+            Assert.True(filter.PreFilterMessage(ref up));
+            Assert.False(filter.PreFilterMessage(ref other));
         }
-        Assert.Equal(new[] { "KEYDOWN Talk", "KEYUP End" }, seen);
+        Assert.Equal(new[] { "KEYDOWN Talk", "KEYUP End", "KEYDOWN 65" }, seen);
     }
 }
