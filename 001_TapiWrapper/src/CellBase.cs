@@ -47,7 +47,7 @@ public class CellBase : MarshalByRefObject
         // previous cell and the grid, and a Width of -1 means stretch to the available width.
         bounds =  new Rectangle(-1,-1,-1,-1);
         binding = new CellBinding();
-        binding.Owner = this;
+        binding.Listener = this;
         borderMode = BorderMode.None;
         autoHeight = false;
         pinned = false;
@@ -209,7 +209,7 @@ public class CellBase : MarshalByRefObject
     {
 		if (window != null)
 		{
-			window.GetHeights()[this]=bounds.Height;
+			window.GetCellHeights()[this]=bounds.Height;
 		}
         return bounds.Height;
     }
@@ -223,16 +223,16 @@ public class CellBase : MarshalByRefObject
  {
         Rectangle r;
 
-        if (window != null && window.GetBoundsCache()[this] != null)
+        if (window != null && window.GetBounds()[this] != null)
         {
-          r = (Rectangle)window.GetBoundsCache()[this];
+          r = (Rectangle)window.GetBounds()[this];
         }
         else
         {
 		  int legacyheight = 0;
-          if (window != null && window.GetHeights()[this] != null)
+          if (window != null && window.GetCellHeights()[this] != null)
           {
-            legacyheight=(int)window.GetHeights()[this];
+            legacyheight=(int)window.GetCellHeights()[this];
           }
             r = LayoutHorizontal(ydbcount);
 
@@ -247,14 +247,14 @@ public class CellBase : MarshalByRefObject
                 if ((GetAnchor() & AnchorStyles.Top) == AnchorStyles.Top)
                 {
                     // Top+Bottom
-                    r.Height = window.ViewHeight - (TopOffset + BottomOffset);
+                    r.Height = window.Height - (TopOffset + BottomOffset);
                     if (r.Height < 0)
                         r.Height = 0;
                 }
                 else
                 {
                     // Bottom
-                    r.Y = window.ViewHeight - (BottomOffset + r.Height);
+                    r.Y = window.Height - (BottomOffset + r.Height);
                     if (r.Y < 0)
                         r.Y = 0;
                 }
@@ -262,8 +262,8 @@ public class CellBase : MarshalByRefObject
             else
             {
                 // A cell anchored only to the top is clipped to the view bottom.
-                if (r.Bottom > window.ViewHeight)
-                    r.Height = window.ViewHeight - r.Y;
+                if (r.Bottom > window.Height)
+                    r.Height = window.Height - r.Y;
             }
 
             bool rta = GetHost() != null ? GetHost().IsRightToLeft() : false;
@@ -277,7 +277,7 @@ public class CellBase : MarshalByRefObject
             }
 
             if (window != null)
-                window.GetBoundsCache()[this] = r;
+                window.GetBounds()[this] = r;
         }
         r.Offset(x, y);
         return r;
@@ -361,7 +361,7 @@ public class CellBase : MarshalByRefObject
         BottomOffset = (int)(BottomOffset * yFactor);
     }
 
-    protected virtual void OnAction(ActionArgs e)
+    protected virtual void OnAction(MessageEventArgs e)
     {
         if (action != null)
         {
@@ -384,7 +384,7 @@ public class CellBase : MarshalByRefObject
 		{
             if (bounds.X == -1 || bounds.Y == -1)
             {
-    			int i = grid.GetItems().efn(this);
+    			int i = grid.GetItems().IndexOf(this);
     			if (i == 0)
     			{
                     // first item
@@ -395,7 +395,7 @@ public class CellBase : MarshalByRefObject
     			}
     			else
     			{
-    				CellBase previous = grid.GetItems().efm(i-1);
+    				CellBase previous = grid.GetItems().GetItem(i-1);
     				Rectangle prev = previous.GetBounds();
                     if (prev.Width == -1)
                     {
@@ -514,7 +514,7 @@ public class CellBase : MarshalByRefObject
             // Only the new grid's handler is kept. Any handlers added through AddChanged are
             // discarded when the grid changes.
             changed = (grid == null)?null:new ChangeHandler(grid.NotifyChanged);
-			GetBinding().Owner = (grid==null)?null:this;
+			GetBinding().Listener = (grid==null)?null:this;
             CaptureOffsets();
         }
     }
@@ -530,27 +530,27 @@ public class CellBase : MarshalByRefObject
     {
         if (binding != value)
         {
-            switch (value.GetKind())
+            switch (value.Kind)
             {
-                case BindingKind.Constant:
-                    binding.Set(value.GetConstant());
+                case BindingKind.Literal:
+                    binding.SetLiteral(value.AsLiteral());
                     break;
-                case BindingKind.Fixed:
-                    binding.SetIndex(value.GetIndex());
+                case BindingKind.Identifier:
+                    binding.SetIdentifier(value.AsIdentifier());
                     break;
-                case BindingKind.Column:
-                    binding.Set(value.GetRowIndex());
+                case BindingKind.Integer:
+                    binding.SetInteger(value.AsInteger());
                     break;
             }
             // With auto height, a new value may change the cell's height, so a reflow is requested
             // instead of a resize.
-            RaiseChanged(this, IsAutoHeight() ? ChangeKind.Reflow : ChangeKind.Resize, new CallList.ChangeArgs(GetGrid()));
+            RaiseChanged(this, IsAutoHeight() ? ChangeKind.RowChange : ChangeKind.Resize, new CallList.ChangeArgs(GetGrid()));
         }
     }
 
     protected virtual bool HasBinding()
     {
-        if (binding.GetKind() == BindingKind.Column && binding.GetRowIndex() == -1)
+        if (binding.Kind == BindingKind.Integer && binding.AsInteger() == -1)
         {
             return false;
         }
@@ -559,21 +559,21 @@ public class CellBase : MarshalByRefObject
 
     public object GetValue(DrawContext window, int rownum)
     {
-        BindingKind t = binding.GetKind();
+        BindingKind t = binding.Kind;
         switch (t)
         {
-            case BindingKind.Constant:
-                return binding.GetConstant();
-            case BindingKind.Column:
+            case BindingKind.Literal:
+                return binding.AsLiteral();
+            case BindingKind.Integer:
                 // A negative row index means "use the row currently being painted or measured".
-                int r = binding.GetRowIndex();
+                int r = binding.AsInteger();
                 if (r < 0)
                 {
                     r = rownum;
                 }
-                return window.GetRowValue(r);
-            case BindingKind.Fixed:
-                return window.GetRowValue(binding.GetIndex());
+                return window.GetValue(r);
+            case BindingKind.Identifier:
+                return window.GetValue(binding.AsIdentifier());
             default:
                 return null;
         }
@@ -581,21 +581,21 @@ public class CellBase : MarshalByRefObject
 
     public void SetValue(DrawContext window, int rownum, object value)
     {
-        BindingKind t = binding.GetKind();
+        BindingKind t = binding.Kind;
         switch (t)
         {
             case BindingKind.None:
                 return;
-            case BindingKind.Column:
-                int r = binding.GetRowIndex();
+            case BindingKind.Integer:
+                int r = binding.AsInteger();
                 if (r < 0)
                 {
                     r = rownum;
                 }
-                window.SetRowValue(r, value);
+                window.SetValue(r, value);
                 return;
-            case BindingKind.Fixed:
-                window.SetRowValue(binding.GetIndex(), value);
+            case BindingKind.Identifier:
+                window.SetValue(binding.AsIdentifier(), value);
                 return;
             case BindingKind.Computed:
                 break;
@@ -712,7 +712,7 @@ public class CellBase : MarshalByRefObject
         return grid.itemRenderer;
     }
 
-    internal void RaiseAction(ActionArgs e)
+    internal void RaiseAction(MessageEventArgs e)
     {
         OnAction(e);
     }

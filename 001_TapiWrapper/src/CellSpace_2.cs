@@ -264,11 +264,11 @@ internal sealed class TextLayoutCache {
             // shortened remainder in place.
             for (int j=alLines.Count, i=0; i<j; i++) {
                 lineTemp = (TextLine)alLines[i];
-                iLen = lineTemp.m_iWidth;
+                iLen = lineTemp.Width;
                 if (iLen <= p_iMaxWidth) {
                     alLines2.Add(lineTemp); //Step 2: No need to change this line. Most often this is the case
                 } else {
-                    iStrLen = lineTemp.m_iChars;
+                    iStrLen = lineTemp.Length;
 
                     //Guess how many chars fit the cell (division result is approximate, but won't be far off from the true number)
                     int iFit = (int)Math.Ceiling((double)(iStrLen * p_iMaxWidth / iLen));
@@ -276,20 +276,20 @@ internal sealed class TextLayoutCache {
                     // Only reachable when the guess truncates to zero; one char is emitted at full
                     // width and the rest rechecked.
                     if (iFit < 1) { //Not even one char fits, clip it (and goodbye!)
-                        alLines2.Add(new TextLine(lineTemp.m_iStart, 1, p_iMaxWidth));
+                        alLines2.Add(new TextLine(lineTemp.Start, 1, p_iMaxWidth));
                         if (iStrLen > 1) {
                             //Update the start of the line and its total length to continue our process (go back to step 2)
-                            lineTemp.m_iStart++;
-                            lineTemp.m_iChars--;
-                            oStrSize = p_oGraphics.MeasureString(p_strString.Substring(lineTemp.m_iStart, lineTemp.m_iChars), p_oFont);
-                            lineTemp.m_iWidth = (int)Math.Ceiling(oStrSize.Width);
+                            lineTemp.Start++;
+                            lineTemp.Length--;
+                            oStrSize = p_oGraphics.MeasureString(p_strString.Substring(lineTemp.Start, lineTemp.Length), p_oFont);
+                            lineTemp.Width = (int)Math.Ceiling(oStrSize.Width);
                             i--;
                         }
                     } else {
                         String strFit;
                         SizeF ezStrSize;
                         float fStrWidth2;
-                        int iCheck = lineTemp.m_iStart;
+                        int iCheck = lineTemp.Start;
                         oStrSize = p_oGraphics.MeasureString(strFit = p_strString.Substring(iCheck, iFit), p_oFont);
 
                         fStrWidth2 = oStrSize.Width;
@@ -340,7 +340,7 @@ internal sealed class TextLayoutCache {
 
                         //if there is something left of this string, store it for latter processing
                         if (iWordStart < iCheck+iStrLen) {
-                            // The stored piece never exceeds the chars known to fit; m_iFitChars
+                            // The stored piece never exceeds the chars known to fit; ExtendedLength
                             // keeps that count too.
                             int iSegEnd = iWordStart - iCheck;
                             if (iSegEnd > iFit)
@@ -350,18 +350,18 @@ internal sealed class TextLayoutCache {
                             fStrWidth = oStrSize.Width;
 
                             TextLine lineExtra = new TextLine(iCheck, iSegEnd, (int)Math.Ceiling(fStrWidth));
-                            lineExtra.m_iFitChars = iFit;
+                            lineExtra.ExtendedLength = iFit;
 
                             alLines2.Add(lineExtra); //Step 3: Some lines were put aside for next iteration
 
                             //Update the next position to process and its length
-                            lineTemp.m_iStart = iWordStart;
+                            lineTemp.Start = iWordStart;
                             // The remainder shrinks by the chars consumed up to the break point.
                             iStrLen += iCheck - iWordStart; //Original position + remaining chars
-                            lineTemp.m_iChars = iStrLen; //new Line Length
+                            lineTemp.Length = iStrLen; //new Line Length
 
                             oStrSize = p_oGraphics.MeasureString(p_strString.Substring(iWordStart, iStrLen), p_oFont);
-                            lineTemp.m_iWidth = (int)Math.Ceiling(oStrSize.Width);
+                            lineTemp.Width = (int)Math.Ceiling(oStrSize.Width);
                             //Process the line again later...
                             i--;
                         } else {

@@ -1,4 +1,4 @@
 /// <summary>
-/// Three parameters: sender, an mk value, then an untyped object payload.
+/// Three parameters: sender, a ChangeKind2 value, then an untyped object payload.
 /// </summary>
-internal delegate void ContextHandler(object sender, mk obj, object e);
+internal delegate void ContextHandler(object sender, ChangeKind2 obj, object e);

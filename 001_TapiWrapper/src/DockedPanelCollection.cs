@@ -4,15 +4,15 @@ using System.Windows.Forms;
 
 /// <summary>
 /// Inserts and removals mirror each panel into host.Controls and layout; every mutation ends with
-/// host.hga().
+/// host.PerformLayout().
 /// </summary>
 internal sealed class DockedPanelCollection : ICollection, IEnumerable, IList
 {
-	private tb host;
+	private PanelHost host;
 	private ArrayList items;
 	private LayoutItemCollection layout;
 
-	public DockedPanelCollection(tb host, LayoutItemCollection layout)
+	public DockedPanelCollection(PanelHost host, LayoutItemCollection layout)
 	{
 		this.host = host;
 		items = new ArrayList();
@@ -52,16 +52,16 @@ internal sealed class DockedPanelCollection : ICollection, IEnumerable, IList
 		panel.Dock = DockStyle.Fill;
 		panel.SetShown(false);
 		host.Controls.Add(panel);
-		layout.ert(index, panel.GetOptions());
-		host.hga();
+		layout.Insert(index, panel.GetOptions());
+		host.PerformLayout();
 	}
 
 	public void RemoveControl(ContainerPanel panel)
 	{
 		host.Controls.Remove(panel);
 		items.Remove(panel);
-		layout.eru(panel.GetOptions());
-		host.hga();
+		layout.Remove(panel.GetOptions());
+		host.PerformLayout();
 	}
 
 	public void RemoveAt(int index)
@@ -87,7 +87,7 @@ internal sealed class DockedPanelCollection : ICollection, IEnumerable, IList
 	public void SetAt(int index, ContainerPanel panel)
 	{
 		items[index] = panel;
-		host.hga();
+		host.PerformLayout();
 	}
 
 	public int Count

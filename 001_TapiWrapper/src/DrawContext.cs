@@ -25,7 +25,12 @@ public class DrawContext : ICollection, IEnumerable
 
 	private bool readOnly;
 
-	internal ItemListView CurrentField;
+	internal ItemListView Template;
+
+	/// <summary>
+	/// Height of the row as its template last measured it.
+	/// </summary>
+	internal int Height;
 
 	protected internal int Anchor = -1;
 
@@ -356,22 +361,22 @@ public class DrawContext : ICollection, IEnumerable
 		return Cursor;
 	}
 
-	internal bool IsCacheValid()
+	internal bool NeedsMeasure()
 	{
 		return cacheValid;
 	}
 
-	internal void SetCacheValid(bool value)
+	internal void SetNeedsMeasure(bool value)
 	{
 		cacheValid = value;
 	}
 
-	internal Hashtable GetValueCache()
+	internal Hashtable GetCellHeights()
 	{
 		return valueCache;
 	}
 
-	internal Hashtable GetTextCache()
+	internal Hashtable GetBounds()
 	{
 		return textCache;
 	}
@@ -522,6 +527,14 @@ public class DrawContext : ICollection, IEnumerable
 				}
 			}
 		}
+	}
+
+	/// <summary>
+	/// Index of the cell pressed in this row, -1 for none.
+	/// </summary>
+	internal int GetPressedIndex()
+	{
+		return Anchor;
 	}
 
 	internal int GetSavedSlot()

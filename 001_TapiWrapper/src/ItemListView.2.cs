@@ -155,7 +155,7 @@ public sealed partial class ItemListView
             if (itemRenderer.IsDesignerBackground())
                 backColor = itemRenderer.DesignerBackgroundColor;
             else
-                backColor = itemRenderer.GetBackColor();
+                backColor = itemRenderer.BackColor;
         }
         if (!_selectable && itemRenderer != null)
         {
@@ -432,8 +432,8 @@ public sealed partial class ItemListView
 
     protected internal void HandleItemEvent(ItemEventArgs e)
     {
-        CellBase cell = e.GetCell();
-        GetItems().GetItem(e.GetIndex());
+        CellBase cell = e.Account();
+        GetItems().GetItem(e.CallId());
     }
 
     protected void OnItemDraw(ItemDrawArgs e)

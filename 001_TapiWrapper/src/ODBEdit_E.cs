@@ -240,7 +240,7 @@ using System.Reflection;
 
 			private void DrawWine(Graphics graph, Rectangle rect, Color fillColor, Color borderColor)
 			{
-                GradientHelper.FillRect(graph,fillColor,rect,Renvaren.Controls.AdvancedList.FillDirection.Vertical);
+                DirectionalGradientPainter.DrawDirectionalGradient(graph,fillColor,rect,Renvaren.Controls.DetailView.FillDirection.Vertical);
 				using (Pen pen = new Pen(borderColor))
 				{
 					// These lines are drawn one pixel outside rect on every side, around the

@@ -56,7 +56,7 @@ internal sealed class DividerGlyph : CellBase
       int y1 = 0;
       int x2 = 0;
       int y2 = 0;
-      Pen pen = CallList.GetPen(GetColor(ColorRole.Foreground));
+      Pen pen = CallList.GetPen(GetColor(ColorRole.Fore));
       switch (orientation)
       {
         case DividerOrientation.Vertical:
@@ -420,12 +420,12 @@ internal sealed class ContainerPanel : Panel
 
   public bool GetLocked()
   {
-    return options.GetLocked();
+    return options.Enabled();
   }
 
   public void SetLocked(bool value)
   {
-    options.SetLocked(value);
+    options.Enabled(value);
     // Changing the lock state always hides the panel, whatever the new value.
     SetShown(false);
   }
@@ -493,7 +493,7 @@ internal sealed class ComponentCollection : CollectionBase
     {
       PanelComponent item = List[index] as PanelComponent;
       if (item != null)
-        item.AddChangedHandler(new ItemChangedHandler(HandleItemChanged));
+        item.RemoveChangedHandler(new ItemChangedHandler(HandleItemChanged));
     }
     List.RemoveAt(index);
   }

@@ -47,7 +47,7 @@ public partial class TextCell : CellBase
         if (font != value)
         {
             font = value;
-            RaiseChanged(this, IsAutoHeight() ? ChangeKind.Reflow : ChangeKind.Resize, new CallList.ChangeArgs(GetGrid()));
+            RaiseChanged(this, IsAutoHeight() ? ChangeKind.RowChange : ChangeKind.Resize, new CallList.ChangeArgs(GetGrid()));
         }
     }
 
@@ -231,9 +231,9 @@ public partial class TextCell : CellBase
 
         // A height that was already measured for this context is returned straight away. The table
         // must be cleared when the text, font or width changes.
-        if (window != null && window.GetHeights()[this] != null)
+        if (window != null && window.GetCellHeights()[this] != null)
         {
-            return (int)window.GetHeights()[this];
+            return (int)window.GetCellHeights()[this];
         }
 
 		if (!IsAutoHeight())
@@ -275,7 +275,7 @@ public partial class TextCell : CellBase
 
 		if (window != null)
 		{
-			window.GetHeights()[this]=num;
+			window.GetCellHeights()[this]=num;
 		}
 		return num;
 	}

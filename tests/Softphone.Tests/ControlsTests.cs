@@ -54,4 +54,134 @@ public class ControlsTests
             Assert.Equal(Color.FromArgb(0, 140, 0).ToArgb(), CentrePixel(button).ToArgb());
         }
     }
+
+    // A row template as MainForm2.InitializeComponent builds its four history templates.
+    static ItemListView HistoryTemplate(Color back, Color fore, BackgroundStyle2 background, bool selectable, int icon)
+    {
+        ItemListView template = new ItemListView();
+        template.SetBackColor(back);
+        TextCell name = new TextCell();
+        name.SetLocation(new Point(34, 0));
+        name.SetSize(new Size(-1, 16));
+        TextCell number = new TextCell();
+        number.SetLocation(new Point(34, 16));
+        number.SetSize(new Size(-1, 16));
+        TextCell count = new TextCell();
+        count.SetLocation(new Point(0, 16));
+        count.SetSize(new Size(32, 16));
+        cm image = new cm();
+        image.SetUseColorKey(true);
+        image.GetBinding().SetLiteral("");
+        image.SetImageIndex(icon);
+        image.SetImageListIndex(0);
+        image.SetLocation(new Point(0, 0));
+        image.SetSize(new Size(16, 16));
+        template.GetItems().Add(name);
+        template.GetItems().Add(number);
+        template.GetItems().Add(count);
+        template.GetItems().Add(image);
+        template.SetForeColor(fore);
+        template.SetBackground(background);
+        template.SetItemHeight(32);
+        template.SetText(null);
+        if (selectable)
+            template.SetSelectable(true);
+        return template;
+    }
+
+    static CallList HistoryList()
+    {
+        CallList list = new CallList();
+        list.BackColor = Color.FromArgb(20, 20, 20);
+        list.BorderStyle = BorderStyle.FixedSingle;
+        list.GetRows().Clear();
+        list.ForeColor = Color.Black;
+        list.SetScrollBarWidth(15);
+        list.SetScrollStep(1);
+        list.SetSelectionMode(gf.Single);
+        list.SetScrollBarVisible(false);
+        list.Size = new Size(240, 81);
+        BackgroundStyle2 normal = new BackgroundStyle2(Color.FromArgb(30, 30, 30), Color.FromArgb(30, 30, 30), Color.FromArgb(20, 20, 20), Color.FromArgb(20, 20, 20), Renvaren.Controls.AdvancedList.FillDirection.Vertical);
+        BackgroundStyle2 selected = new BackgroundStyle2(SystemColors.ControlLightLight, Color.Transparent, Color.Transparent, SystemColors.ControlLightLight, Renvaren.Controls.AdvancedList.FillDirection.Vertical);
+        list.GetFields().Add(HistoryTemplate(Color.FromArgb(30, 30, 30), Color.White, normal, true, 0));
+        list.GetFields().Add(HistoryTemplate(Color.FromArgb(30, 30, 30), Color.White, normal, true, 1));
+        list.GetFields().Add(HistoryTemplate(Color.Black, Color.FromArgb(255, 255, 128), selected, false, 0));
+        list.GetFields().Add(HistoryTemplate(Color.Black, Color.FromArgb(255, 255, 128), selected, false, 1));
+        list.SetShowSelection(true);
+        ImageList images = new ImageList();
+        images.Images.Add(new Bitmap(16, 16));
+        images.Images.Add(new Bitmap(16, 16));
+        list.GetImageLists().Add(images);
+        return list;
+    }
+
+    static Color Pixel(Control control, int x, int y)
+    {
+        using (Bitmap bitmap = new Bitmap(control.Width, control.Height))
+        {
+            control.DrawToBitmap(bitmap, new Rectangle(0, 0, control.Width, control.Height));
+            return bitmap.GetPixel(x, y);
+        }
+    }
+
+    [Fact]
+    public void HistoryListInsertsFindsAndRemovesRowsDrawnWithTheirTemplates()
+    {
+        CallList list = HistoryList();
+        using (Form form = new Form())
+        {
+            form.Controls.Add(list);
+            form.Show();
+            // AddHistoryEntry: an outgoing row (template 0, selected template 2), then an incoming one on top.
+            list.InsertRow(new DrawContext(0, 2, -1, -1, new string[] { "Ann", "5551", "" }), 0);
+            list.InsertRow(new DrawContext(1, 3, -1, -1, new string[] { "Bob", "5552", "2" }), 0);
+            Assert.Equal(2, list.GetRows().Count);
+            Assert.Equal(Color.FromArgb(30, 30, 30).ToArgb(), Pixel(list, 200, 3).ToArgb());
+            Assert.Equal(Color.FromArgb(20, 20, 20).ToArgb(), Pixel(list, 200, 28).ToArgb());
+
+            DrawContext found = null;
+            foreach (DrawContext row in list.GetRows())
+                if (row.GetValue(1).ToString().Equals("5551") && row.Index() == 0)
+                    found = row;
+            Assert.Same(list.GetRows().GetItem(1), found);
+            found.SetValue(2, "3");
+            Assert.Equal("3", list.GetRows().GetItem(1).GetValue(2));
+
+            list.GetRows().Remove(found);
+            Assert.Equal(1, list.GetRows().Count);
+            Assert.Equal("Bob", list.GetRows().GetItem(0).GetValue(0));
+        }
+    }
+
+    [Fact]
+    public void TappingAHistoryRowSelectsItAndRaisesTheSelectionEvent()
+    {
+        CallList list = HistoryList();
+        DrawContext selected = null;
+        list.AddSelectionChanged(delegate(object sender, ItemEventArgs2 e) { selected = list.GetSelectedRow(); Assert.Same(selected, e.GetRow()); });
+        using (Form form = new Form())
+        {
+            form.Controls.Add(list);
+            form.Show();
+            list.InsertRow(new DrawContext(0, 2, -1, -1, new string[] { "Ann", "5551", "" }), 0);
+            list.InsertRow(new DrawContext(1, 3, -1, -1, new string[] { "Bob", "5552", "" }), 1);
+            Mouse(list, 0x201, 100, 40);
+            Mouse(list, 0x202, 100, 40);
+            Assert.Same(list.GetRows().GetItem(1), selected);
+            Assert.Equal("5552", selected.GetValue(1));
+            // The selected row is drawn with its view template (black), the other with its own.
+            Assert.Equal(Color.Black.ToArgb(), Pixel(list, 200, 35).ToArgb());
+            Assert.Equal(Color.FromArgb(30, 30, 30).ToArgb(), Pixel(list, 200, 3).ToArgb());
+        }
+    }
+
+    [Fact]
+    public void HistoryListRefusesAnIndexPastTheEndAndDrawsARowWithoutTemplateWithTheDefault()
+    {
+        CallList list = HistoryList();
+        Assert.Throws<ArgumentOutOfRangeException>(() => list.InsertRow(new DrawContext(0, 2, -1, -1, new string[] { "Ann", "5551", "" }), 1));
+        list.InsertRow(new DrawContext(7, 7, -1, -1, new string[] { "Ann", "5551", "" }), 0);
+        Assert.Same(list.GetRows().GetItem(0), list.HitTest(0, ItemListView.GetInstance().GetItemHeight() - 1));
+        Assert.Null(list.HitTest(0, ItemListView.GetInstance().GetItemHeight()));
+    }
 }

@@ -1,0 +1,7 @@
+/// <summary>
+/// Selection mode of a CallList: one row at a time.
+/// </summary>
+public enum gf
+{
+	Single
+}
