@@ -71,20 +71,20 @@ internal abstract class ContentLayout
     protected void PaintItem(Graphics cellYippie_Graphics, Rectangle imageAndTextBounds, LayoutItem cell, bool highlight)
     {
         //FIRST - BACKGROUND IMAGE IF ANY
-        if (cell.getBackGroundImage() != null && cell.useImage())
-            DrawImage(cellYippie_Graphics, cell, cell.getBackGroundImage(), imageAndTextBounds);
-        else if (cell.getImageBack() != null)
-            DrawImage(cellYippie_Graphics, cell, cell.getImageBack(), imageAndTextBounds);
+        if (cell.AlternateImage() != null && cell.IsHovered())
+            DrawImage(cellYippie_Graphics, cell, cell.AlternateImage(), imageAndTextBounds);
+        else if (cell.Image() != null)
+            DrawImage(cellYippie_Graphics, cell, cell.Image(), imageAndTextBounds);
 
         //Draw the Border
-        if (!cell.useImage()) {
+        if (!cell.IsHovered()) {
             if (highlight) {
                 Rectangle rectangle = imageAndTextBounds;
                 // Shrunk by one pixel because DrawRectangle paints right and bottom edges one
                 // pixel outside the rectangle.
                 rectangle.Width--;
                 rectangle.Height--;
-                using (Pen pen = new Pen(cell.getBorderColor()))
+                using (Pen pen = new Pen(cell.BorderColor()))
                 cellYippie_Graphics.DrawRectangle(pen, rectangle);
             }
         }
@@ -99,10 +99,10 @@ internal abstract class ContentLayout
     protected Size GetItemSize(LayoutItem cell)
     {
         Size ret = Size.Empty;
-        if (cell.getBackGroundImage() != null && cell.useImage()) {
-            ret = cell.getBackGroundImage().Size;
-        } else if (cell.getImageBack() != null) {
-            ret = cell.getImageBack().Size;
+        if (cell.AlternateImage() != null && cell.IsHovered()) {
+            ret = cell.AlternateImage().Size;
+        } else if (cell.Image() != null) {
+            ret = cell.Image().Size;
         }
 
         return ret;
@@ -138,15 +138,15 @@ internal abstract class ContentLayout
     private Rectangle GetImageBounds(LayoutItem cell, Image image)
     {
         Rectangle bounds;
-        if (cell.UseMatchSize()) {
-            bounds = new Rectangle(0, 0, cell.getMatchSize().Width, cell.getMatchSize().Height);
+        if (cell.ImagePlacement() != ImageLayout.None) {
+            bounds = new Rectangle(0, 0, cell.Dimensions().Width, cell.Dimensions().Height);
         } else {
             Size QQ = image.Size;
             // Natural image size is scaled by the view's scale factor; a match size is used as is.
             QQ.Height = (int)(QQ.Height * ScrollingImageView.ScaleFactor.Height);
             QQ.Width = (int)(QQ.Width * ScrollingImageView.ScaleFactor.Width);
             int x, y;
-            ComputeOffset(cell.getCellAlignment(), cell.getBounds(), QQ, out x, out y);
+            ComputeOffset(cell.ImageAlignment(), cell.Bounds(), QQ, out x, out y);
             bounds = new Rectangle(x, y, QQ.Width, QQ.Height);
         }
         return bounds;
@@ -187,19 +187,19 @@ internal abstract class ContentLayout
 
     protected void DrawText(Graphics g, LayoutItem cell, Rectangle textBoundingBox)
     {
-        if (cell.getText() == null || cell.getText().Length == 0)
+        if (cell.Text() == null || cell.Text().Length == 0)
             return;
 
-        SolidBrush textBrush = new SolidBrush(cell.getForeColor());
+        SolidBrush textBrush = new SolidBrush(cell.ForeColor());
         // A literal backslash-n becomes a newline, then the text is split only on backslashes, so
         // real newlines stay inside a line.
-        String[] lines = cell.getText().Replace("\\n","\n").Split('\\'); //Get an array of all lines to print
+        String[] lines = cell.Text().Replace("\\n","\n").Split('\\'); //Get an array of all lines to print
         SizeF sizeStr = new SizeF(0, 0);
         float biggestLine = 0, lineHeight = 0;
 
         //Find the biggest line of this string
         for (int i=0; i<lines.Length; i++) {
-            sizeStr = g.MeasureString(lines[i], cell.getTextFont());
+            sizeStr = g.MeasureString(lines[i], cell.Font());
             if (biggestLine < sizeStr.Width)
                 biggestLine = sizeStr.Width;
             if (lineHeight < sizeStr.Height)
@@ -219,7 +219,7 @@ internal abstract class ContentLayout
         //Draw text now
         g.Clip = new Region(textBoundingBox);
         for (int i=0; i<lines.Length; i++) {
-            g.DrawString(lines[i], cell.getTextFont(), textBrush, rectText);
+            g.DrawString(lines[i], cell.Font(), textBrush, rectText);
             rectText.Y += (int)lineHeight;
         }
 
@@ -229,7 +229,7 @@ internal abstract class ContentLayout
 
     protected void ComputeItemOffset(LayoutItem p_cell, Rectangle boundingRect, SizeF p_Content, out int p_x, out int p_y)
     {
-        ComputeAlignedOffset(p_cell.getTextAlignment(), boundingRect, p_Content, out p_x, out p_y);
+        ComputeAlignedOffset(p_cell.TextAlignment(), boundingRect, p_Content, out p_x, out p_y);
     }
 
     protected void ComputeAlignedOffset(Alignment2 p_Alignment, Rectangle boundingRect, SizeF p_Content, out int p_x, out int p_y)

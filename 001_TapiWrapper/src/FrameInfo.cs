@@ -7,7 +7,7 @@ internal struct FrameInfo
 	public uint Top;
 	public uint Right;
 	public uint Bottom;
-	public mq Format;
+	public System.Drawing.Imaging.PixelFormat Format;
 	public uint Stride;
 	public uint Width;
 	public uint Height;

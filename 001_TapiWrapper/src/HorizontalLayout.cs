@@ -27,20 +27,20 @@ internal sealed class HorizontalLayout : ContentLayout
         // highlight keeps its last value when SelectedItem is null, so it stays false for every
         // item.
         for (int count = Items.Count, i = 0; i < count; i++) {
-            LayoutItem cell = Items.GetItem(i);
-            if (cell.isVisible()) {
+            LayoutItem cell = Items.GetItemAt(i);
+            if (cell.Visible()) {
                 if (SelectedItem != null)
                     highlight = SelectedItem.Equals(cell);
 
                 Size size;
-                if (cell.getSizeMode() == 0)
+                if (cell.ImagePlacement() == 0)
                     size = GetItemSize(cell);
                 else
-                    size = cell.getMatchSize();
+                    size = cell.Dimensions();
                 size = new Size((int)(size.Width * ScrollingImageView.ScaleFactor.Width), (int)(size.Height * ScrollingImageView.ScaleFactor.Height));
 
                 Rectangle cellRect = new Rectangle(nextPos.X, nextPos.Y, size.Width, size.Height);
-                cell.setBounds(cellRect);
+                cell.Bounds(cellRect);
 
                 //Paint only what is inside the visible area
                 if (cellRect.X <= bounds.Right && cellRect.X >= bounds.X || cellRect.Right >= bounds.X && cellRect.Right <= bounds.Right)
@@ -64,17 +64,17 @@ internal sealed class HorizontalLayout : ContentLayout
 
         //First pass: place every visible item one after the other
         for (int i = 0; i < count; i++) {
-            LayoutItem cell = Items.GetItem(i);
-            if (cell.isVisible()) {
+            LayoutItem cell = Items.GetItemAt(i);
+            if (cell.Visible()) {
                 Size size;
-                if (cell.getSizeMode() == 0)
+                if (cell.ImagePlacement() == 0)
                     size = GetItemSize(cell);
                 else
-                    size = cell.getMatchSize();
+                    size = cell.Dimensions();
                 size = new Size((int)(size.Width * ScrollingImageView.ScaleFactor.Width), (int)(size.Height * ScrollingImageView.ScaleFactor.Height));
 
                 cellRect = new Rectangle(nextPos.X, nextPos.Y, size.Width, size.Height);
-                cell.setBounds(cellRect);
+                cell.Bounds(cellRect);
                 nextPos = new Point(cellRect.Right, cellRect.Y);
                 usedRect.Width += cellRect.Width;
             }
@@ -100,12 +100,12 @@ internal sealed class HorizontalLayout : ContentLayout
             shiftX = 0;
 
         for (int i = 0; i < count; i++) {
-            LayoutItem cell = Items.GetItem(i);
-            if (cell.isVisible()) {
+            LayoutItem cell = Items.GetItemAt(i);
+            if (cell.Visible()) {
                 // Bounds are written again so later hit tests see the aligned position, not the
                 // first-pass one.
-                cellRect = AlignItem(cell.getBounds(), shiftX, bounds);
-                cell.setBounds(cellRect);
+                cellRect = AlignItem(cell.Bounds(), shiftX, bounds);
+                cell.Bounds(cellRect);
                 if (cellRect.X <= bounds.Right && cellRect.X >= bounds.X || cellRect.Right >= bounds.X && cellRect.Right <= bounds.Right)
                     PaintItem(g, cellRect, cell, highlight);
             }

@@ -399,14 +399,14 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 			return 0;
 		}
 
-		return item.gpz();
+		return item.GetLeft();
 	}
 
 	internal void SetAllItemsLeft(int value)
 	{
 		foreach (ListItem item in base.List)
 		{
-			item.cst(value);
+			item.SetLeft(value);
 		}
 	}
 
@@ -427,14 +427,14 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 			return 0;
 		}
 
-		return item.gqc();
+		return item.GetTop();
 	}
 
 	internal void SetAllItemsTop(int value)
 	{
 		foreach (ListItem item in base.List)
 		{
-			item.csu(value);
+			item.SetTop(value);
 		}
 	}
 
@@ -547,7 +547,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 			if (selectedIndexChanged != null)
 			{
 				// Mode is -1 when there is no selection.
-				int itemMode = selectedIndex < 0 ? -1 : GetItemAt(selectedIndex).gpo();
+				int itemMode = selectedIndex < 0 ? -1 : GetItemAt(selectedIndex).GetSelectedIndex();
 
 				selectedIndexChanged.Invoke(this, new SelectionEventArgs(selectedIndex, itemMode));
 			}
@@ -611,13 +611,13 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 			itemInserted.Invoke(this, new ItemInsertEventArgs(index, value));
 		}
 
-		((ListItem)value).csr(new IndexChangedHandler(OnItemChanged));
+		((ListItem)value).AddSelectionChangedHandler(new IndexChangedHandler(OnItemChanged));
 
-		((ListItem)value).csr(new System.EventHandler(OnItemAppearanceChanged));
+		((ListItem)value).AddChangedHandler(new System.EventHandler(OnItemAppearanceChanged));
 
-		((ListItem)value).cst(new IndexChangedHandler(OnItemStateChanged));
+		((ListItem)value).AddHoverChangedHandler(new IndexChangedHandler(OnItemStateChanged));
 
-		((ListItem)value).csr(this);
+		((ListItem)value).SetOwner(this);
 
 		base.OnInsertComplete(index, value);
 	}
@@ -648,11 +648,11 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 		// is.
 		if (selectedIndex > -1 && base.Count == 0)  selectedIndex = -1;
 
-		((ListItem)value).css(new IndexChangedHandler(OnItemChanged));
+		((ListItem)value).RemoveSelectionChangedHandler(new IndexChangedHandler(OnItemChanged));
 
-		((ListItem)value).css(new System.EventHandler(OnItemAppearanceChanged));
+		((ListItem)value).RemoveChangedHandler(new System.EventHandler(OnItemAppearanceChanged));
 
-		((ListItem)value).csu(new IndexChangedHandler(OnItemStateChanged));
+		((ListItem)value).RemoveHoverChangedHandler(new IndexChangedHandler(OnItemStateChanged));
 
 		base.OnRemoveComplete(index, value);
 	}
@@ -752,7 +752,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 		foreach (ListItem item in base.List)
 		{
 			// First match by key wins. A missing key throws instead of returning null.
-			if (item.gps() == name)
+			if (item.GetKey() == name)
 			{
 				return item;
 			}
@@ -767,7 +767,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 		foreach (ListItem item in base.List)
 		{
-			if (item.gps() == name)
+			if (item.GetKey() == name)
 			{
 				base.List[index] = value;
 				
@@ -801,7 +801,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 		for (int i = 0; i < base.Count; i++)
 		{
-			if (GetItemAt(i).gqd())
+			if (GetItemAt(i).GetIsVisible())
 			{
 				ret++;
 			}
@@ -826,7 +826,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 				for (int i = 0; i < base.Count; i++)
 				{
-					if (GetItemAt(i).gqd())
+					if (GetItemAt(i).GetIsVisible())
 					{
 						height = height +  itemHeight;
 					}
@@ -862,7 +862,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 					{
 						// Every item except the last gets the separator string appended, both for
 						// measuring and for drawing.
-						string itemString = item.gpx() + (base.List.IndexOf(item) ==  base.List.Count - 1 ? string.Empty : ResourceStrings.GetString(410326544));
+						string itemString = item.GetText() + (base.List.IndexOf(item) ==  base.List.Count - 1 ? string.Empty : ResourceStrings.GetString(410326544));
 					
 						System.Drawing.Graphics gfx  = owner.CreateGraphics();
 						System.Drawing.SizeF    size = gfx.MeasureString(itemString, GetFont());
@@ -871,7 +871,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 						// These constants are not scaled by paddingScale, unlike the drawing code.
 						totalWidth = totalWidth + 2 +
 									 5 + 4 + size.ToSize().Width +
-									 (imageList !=  null && item.csv() >= 0 && item.csv() < imageList.Images.Count ? imageList.ImageSize.Width : 0);
+									 (imageList !=  null && item.GetImageIndex() >= 0 && item.GetImageIndex() < imageList.Images.Count ? imageList.ImageSize.Width : 0);
 
 						if (totalWidth > owner.Width)
 						{
@@ -920,7 +920,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 		foreach (ListItem item in base.List)
 		{
-			if (item.gqd())
+			if (item.GetIsVisible())
 			{
 				switch (layout)
 				{
@@ -930,9 +930,9 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 						// draw all icons only
 						if (imagesOnly)
 						{
-							if (imageList !=  null && item.csv() >= 0 && item.csv() < imageList.Images.Count)
+							if (imageList !=  null && item.GetImageIndex() >= 0 && item.GetImageIndex() < imageList.Images.Count)
 							{
-								using (System.Drawing.Image imageSource = imageList.Images[item.csv()])
+								using (System.Drawing.Image imageSource = imageList.Images[item.GetImageIndex()])
 								{
 									System.Drawing.Rectangle targetBounds = new System.Drawing.Rectangle(requiredWidth,
 																										 requiredHeight,
@@ -944,7 +944,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 																										 imageSource.Width,
 																										 imageSource.Height);
 
-									DrawItemImage(graphics, imageSource, targetBounds, sourceBounds, item.cse, item.gqa());
+									DrawItemImage(graphics, imageSource, targetBounds, sourceBounds, item.imageAttributes, item.GetIsTransparent());
 								}
 
 								requiredWidth = requiredWidth + rect.Width;
@@ -967,9 +967,9 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 							}
 
 							// draw icon and text
-							if (imageList !=  null && item.csv() >= 0 && item.csv() < imageList.Images.Count)
+							if (imageList !=  null && item.GetImageIndex() >= 0 && item.GetImageIndex() < imageList.Images.Count)
 							{
-								using (System.Drawing.Image imageSource = imageList.Images[item.csv()])
+								using (System.Drawing.Image imageSource = imageList.Images[item.GetImageIndex()])
 								{
 									System.Drawing.Rectangle targetBounds = new System.Drawing.Rectangle((int)(requiredWidth + 5f * paddingScale.Width),
 																										 requiredHeight,
@@ -981,13 +981,13 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 																										 imageSource.Width ,
 																										 (int)(GetItemHeight() / imageScale.Height));
 
-									DrawItemImage(graphics, imageSource, targetBounds, sourceBounds, item.cse, item.gqa());
+									DrawItemImage(graphics, imageSource, targetBounds, sourceBounds, item.imageAttributes, item.GetIsTransparent());
 
 									requiredWidth = requiredWidth + (int)(2f + imageSource.Width * imageScale.Width);
 								}
 							}
 
-							System.Drawing.SizeF  requiredSize = graphics.MeasureString(item.gpx(), GetFont());
+							System.Drawing.SizeF  requiredSize = graphics.MeasureString(item.GetText(), GetFont());
 							System.Drawing.Size requiredSized = requiredSize.ToSize();
 
 							// draw text in one line
@@ -998,7 +998,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 																									 rect.Width,
 																									 GetItemHeight());
 
-								graphics.DrawString(item.gpx(), GetFont(), selectedTextBrush, targetBounds);
+								graphics.DrawString(item.GetText(), GetFont(), selectedTextBrush, targetBounds);
 							}
 							else
 							{
@@ -1007,7 +1007,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 																									 rect.Width,
 																									 GetItemHeight());
 
-								graphics.DrawString(item.gpx(), GetFont(), textBrush, targetBounds);
+								graphics.DrawString(item.GetText(), GetFont(), textBrush, targetBounds);
 							}
 						}
 
@@ -1046,15 +1046,15 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 						{
 							if (imageList !=  null)
 							{
-								if (item.csv() >= 0 && item.csv() < imageList.Images.Count)
+								if (item.GetImageIndex() >= 0 && item.GetImageIndex() < imageList.Images.Count)
 								{
-									using (System.Drawing.Image imageSource = imageList.Images[item.csv()])
+									using (System.Drawing.Image imageSource = imageList.Images[item.GetImageIndex()])
 									{
 										System.Drawing.Rectangle targetBounds = new System.Drawing.Rectangle(requiredWidth, requiredHeight, (int)(imageSource.Width * imageScale.Width), GetItemHeight());
 								
 										System.Drawing.Rectangle sourceBounds = new System.Drawing.Rectangle(0, 0, imageSource.Width, imageSource.Height);
 
-										DrawItemImage(graphics, imageSource, targetBounds, sourceBounds, item.cse, item.gqa());
+										DrawItemImage(graphics, imageSource, targetBounds, sourceBounds, item.imageAttributes, item.GetIsTransparent());
 									}
 								}
 								
@@ -1072,11 +1072,11 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 						}
 						else
 						{
-							string itemString = item.gpx() + (base.List.IndexOf(item) == base.List.Count - 1 ? string.Empty : ResourceStrings.GetString(410326544));
+							string itemString = item.GetText() + (base.List.IndexOf(item) == base.List.Count - 1 ? string.Empty : ResourceStrings.GetString(410326544));
 
 							System.Drawing.Size itemSized = graphics.MeasureString(itemString, GetFont()).ToSize();
 
-							int recordLength = (int)(5f * paddingScale.Width + 2f * paddingScale.Width + itemSized.Width + (imageList !=  null && item.csv() >= 0 && item.csv() < imageList.Images.Count ? imageList.ImageSize.Width * imageScale.Width : 0f));
+							int recordLength = (int)(5f * paddingScale.Width + 2f * paddingScale.Width + itemSized.Width + (imageList !=  null && item.GetImageIndex() >= 0 && item.GetImageIndex() < imageList.Images.Count ? imageList.ImageSize.Width * imageScale.Width : 0f));
 
 							// Wraps before drawing when this item would pass the right edge.
 							// Measuring must match HitTestFlow and MeasureContentExtent, or taps
@@ -1089,15 +1089,15 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 							}
 
 							// draw icon and text
-							if (imageList !=  null && item.csv() >= 0 && item.csv() < imageList.Images.Count)
+							if (imageList !=  null && item.GetImageIndex() >= 0 && item.GetImageIndex() < imageList.Images.Count)
 							{
-								using (System.Drawing.Image imageSource = imageList.Images[item.csv()])
+								using (System.Drawing.Image imageSource = imageList.Images[item.GetImageIndex()])
 								{
 									System.Drawing.Rectangle targetBounds = new System.Drawing.Rectangle((int)(requiredWidth + 5f * paddingScale.Width), requiredHeight, (int)(imageSource.Width * imageScale.Width), (int)(imageSource.Height * imageScale.Height));
 								
 									System.Drawing.Rectangle sourceBounds = new System.Drawing.Rectangle(0, 0, imageSource.Width, imageSource.Height);
 
-									DrawItemImage(graphics, imageSource, targetBounds, sourceBounds, item.cse, item.gqa());
+									DrawItemImage(graphics, imageSource, targetBounds, sourceBounds, item.imageAttributes, item.GetIsTransparent());
 
 									requiredWidth = requiredWidth + (int)(imageSource.Width * imageScale.Width);
 								}
@@ -1160,7 +1160,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 			if (!HitTestFlow(currentPoint, drawingRect))
 			{
-				GetItemAt(GetSelectedIndex()).csr(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y, drawingRect.Width, drawingRect.Height - totalHeight));
+				GetItemAt(GetSelectedIndex()).HandleMouseDown(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y, drawingRect.Width, drawingRect.Height - totalHeight));
 			}
 
 			return;
@@ -1232,7 +1232,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 		// selected.
 		if (hoverIndex == -1  &&  currentPoint.Y > -1  &&  selectedIndex > -1)
 		{
-			GetItemAt(GetSelectedIndex()).csr(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y + requiredHeight, drawingRect.Width, drawingRect.Height - MeasureContentExtent()));
+			GetItemAt(GetSelectedIndex()).HandleMouseDown(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y + requiredHeight, drawingRect.Width, drawingRect.Height - MeasureContentExtent()));
 		}
 		
 		if (changedToInvalid)
@@ -1249,7 +1249,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 			if (!HitTestFlow(currentPoint, drawingRect))
 			{
-				GetItemAt(GetSelectedIndex()).cst(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y, drawingRect.Width, drawingRect.Height - totalHeight));
+				GetItemAt(GetSelectedIndex()).HandleMouseMove(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y, drawingRect.Width, drawingRect.Height - totalHeight));
 			}
 
 			return;
@@ -1295,7 +1295,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 		if (hoverIndex == -1  &&  currentPoint.Y > -1  &&  selectedIndex > -1)
 		{
-			GetItemAt(GetSelectedIndex()).cst(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y + requiredHeight, drawingRect.Width, drawingRect.Height - MeasureContentExtent()));
+			GetItemAt(GetSelectedIndex()).HandleMouseMove(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y + requiredHeight, drawingRect.Width, drawingRect.Height - MeasureContentExtent()));
 		}
 	}
 
@@ -1307,7 +1307,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 			if (!HitTestFlow(currentPoint, drawingRect))
 			{
-				GetItemAt(GetSelectedIndex()).css(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y, drawingRect.Width, drawingRect.Height - totalHeight));
+				GetItemAt(GetSelectedIndex()).HandleMouseUp(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y, drawingRect.Width, drawingRect.Height - totalHeight));
 			}
 
 			return;
@@ -1349,14 +1349,14 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 		if (hoverIndex == -1  &&  currentPoint.Y > -1  &&  selectedIndex > -1)
 		{
-			GetItemAt(GetSelectedIndex()).css(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y + requiredHeight, drawingRect.Width, drawingRect.Height - MeasureContentExtent()));
+			GetItemAt(GetSelectedIndex()).HandleMouseUp(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y + requiredHeight, drawingRect.Width, drawingRect.Height - MeasureContentExtent()));
 		}
 	}
 
 	// find the actual index of item which is visible
 	private void ToActualIndex(ref int value)
 	{
-		// Turns a visible position into a list index by skipping items whose gqd() is false.
+		// Turns a visible position into a list index by skipping items whose GetIsVisible() is false.
 		// Example: flags T,F,T with value 1 gives index 2. Out-of-range values are left unchanged.
 		if (value < 0 || value >= base.Count)
 		{
@@ -1367,7 +1367,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 		for (int index = 0; index < base.Count; index++)
 		{
-			if (GetItemAt(index).gqd())
+			if (GetItemAt(index).GetIsVisible())
 			{
 				visibleIndex--;
 
@@ -1395,7 +1395,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 		for (int index = 0; index < value; index++)
 		{
-			if (!GetItemAt(index).gqd())
+			if (!GetItemAt(index).GetIsVisible())
 			{
 				acturalIndex--;
 			}
@@ -1431,7 +1431,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 			foreach (ListItem item in base.List)
 			{
-				if (item.gqd())
+				if (item.GetIsVisible())
 				{
 					if (imagesOnly)
 					{
@@ -1442,11 +1442,11 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 					}
 					else
 					{
-						string itemString = item.gpx() + (base.List.IndexOf(item) ==  base.List.Count - 1 ? string.Empty : ResourceStrings.GetString(410326544));
+						string itemString = item.GetText() + (base.List.IndexOf(item) ==  base.List.Count - 1 ? string.Empty : ResourceStrings.GetString(410326544));
 
 						System.Drawing.Size textSize = gfx.MeasureString(itemString, GetFont()).ToSize();
 
-						itemLength = (int)(5f * paddingScale.Width + 2f * paddingScale.Width + textSize.Width + (imageList != null && item.csv() >= 0 && item.csv() < imageList.Images.Count ? imageList.ImageSize.Width * imageScale.Width : 0f));
+						itemLength = (int)(5f * paddingScale.Width + 2f * paddingScale.Width + textSize.Width + (imageList != null && item.GetImageIndex() >= 0 && item.GetImageIndex() < imageList.Images.Count ? imageList.ImageSize.Width * imageScale.Width : 0f));
 					}
 
 					requiredWidth = leftRest + itemLength;
@@ -1533,17 +1533,17 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 		// Brushes are recreated only when their colour no longer matches the current setting.
 		if (textBrush == null || textBrush.Color != GetTextColor())
 		{
-			textBrush = BrushFactory.cpg(GetTextColor());
+			textBrush = BrushFactory.GetSolidBrush(GetTextColor());
 		}
 
 		if (selectionBrush == null || selectionBrush.Color != GetBorderColor())
 		{
-			selectionBrush = BrushFactory.cpg(GetBorderColor());
+			selectionBrush = BrushFactory.GetSolidBrush(GetBorderColor());
 		}
 
 		if (selectedTextBrush == null || selectedTextBrush.Color != GetSelectedTextColor())
 		{
-			selectedTextBrush = BrushFactory.cpg(GetSelectedTextColor());
+			selectedTextBrush = BrushFactory.GetSolidBrush(GetSelectedTextColor());
 		}
 	}
 
@@ -1576,16 +1576,16 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 			
 			if (item != null)
 			{
-				item.css(new IndexChangedHandler(OnItemChanged));
+				item.RemoveSelectionChangedHandler(new IndexChangedHandler(OnItemChanged));
 
-				item.css(new System.EventHandler(OnItemAppearanceChanged));
+				item.RemoveChangedHandler(new System.EventHandler(OnItemAppearanceChanged));
 
-				item.csu(new IndexChangedHandler(OnItemStateChanged));
+				item.RemoveHoverChangedHandler(new IndexChangedHandler(OnItemStateChanged));
 
-				// Clears the item's link back to this collection before gqe() is called on it.
-				item.csr((ItemCollection2)null);
+				// Clears the item's link back to this collection before ReleaseResources() is called on it.
+				item.SetOwner((ItemCollection2)null);
 
-				item.gqe();
+				item.ReleaseResources();
 			}
 		}
 

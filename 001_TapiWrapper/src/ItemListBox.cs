@@ -996,7 +996,7 @@ internal sealed class ItemListBox : CollectionBase
                         this.DrawItemImage(g, this.GetImageList().Images[item.GetIndex()], ptaintrect, item.imageAttributes, item.GetIsActive());
                     }
                     rectangle = new Rectangle((int)((x + (2f * DpiScale.Width)) + Padding), (y + ptaintrect.Height) + Padding, (int)((width - (4f * DpiScale.Width)) - (2 * Padding)), (int)((height - ptaintrect.Height) - (5f * DpiScale.Height)));
-                    this.DrawAlignedText(g, item.GetLabel(), TextAlign.MiddleCenter, (this.IndexOfItem(item) == this.currentIndex) ? this.highlightTextBrush : this.foreBrush, rectangle);
+                    this.DrawAlignedText(g, item.GetLabel(), ContentAlignment.MiddleCenter, (this.IndexOfItem(item) == this.currentIndex) ? this.highlightTextBrush : this.foreBrush, rectangle);
                     break;
                 }
                 case ItemLayout2.ImageLeft:
@@ -1007,7 +1007,7 @@ internal sealed class ItemListBox : CollectionBase
                         this.DrawItemImage(g, this.GetImageList().Images[item.GetIndex()], imageRect, item.imageAttributes, item.GetIsActive());
                     }
                     rectangle = new Rectangle((int)(((x + (2f * DpiScale.Width)) + (2 * Padding)) + imageRect.Width), y, (int)(((width - (4f * DpiScale.Width)) - (4 * Padding)) - imageRect.Width), height);
-                    this.DrawAlignedText(g, item.GetLabel(), TextAlign.MiddleLeft, (this.IndexOfItem(item) == this.currentIndex) ? this.highlightTextBrush : this.foreBrush, rectangle);
+                    this.DrawAlignedText(g, item.GetLabel(), ContentAlignment.MiddleLeft, (this.IndexOfItem(item) == this.currentIndex) ? this.highlightTextBrush : this.foreBrush, rectangle);
                     break;
                 }
                 default:
@@ -1027,7 +1027,7 @@ internal sealed class ItemListBox : CollectionBase
                         textX = x + (2 * Padding);
                     }
                     rectangle = new Rectangle(textX, y, (int)(((width - (4f * DpiScale.Width)) - (4 * Padding)) - imageRect.Width), height);
-                    this.DrawAlignedText(g, item.GetLabel(), TextAlign.MiddleLeft, (this.IndexOfItem(item) == this.currentIndex) ? this.highlightTextBrush : this.foreBrush, rectangle);
+                    this.DrawAlignedText(g, item.GetLabel(), ContentAlignment.MiddleLeft, (this.IndexOfItem(item) == this.currentIndex) ? this.highlightTextBrush : this.foreBrush, rectangle);
                     break;
                 }
             }
@@ -1199,7 +1199,7 @@ internal sealed class ItemListBox : CollectionBase
     /// This draws text aligned inside rect and returns the size used. It returns 0x0 for null text
     /// or an empty rectangle.
     /// </summary>
-    internal Size DrawAlignedText(Graphics graph, string str, TextAlign align, Brush brush, Rectangle rect)
+    internal Size DrawAlignedText(Graphics graph, string str, ContentAlignment align, Brush brush, Rectangle rect)
     {
         int width;
         int height;
@@ -1211,53 +1211,53 @@ internal sealed class ItemListBox : CollectionBase
         }
         bool wordWrap = true;
         Font font = this.font;
-        TextAlign alignment = align;
+        ContentAlignment alignment = align;
         HorizontalAlignment hs;
         VerticalAlign vs;
         switch (alignment)
         {
-            case TextAlign.TopCenter:
+            case ContentAlignment.TopCenter:
                 hs = HorizontalAlignment.Center;
                 vs = VerticalAlign.Top;
                 break;
 
-            case TextAlign.MiddleCenter:
+            case ContentAlignment.MiddleCenter:
                 hs = HorizontalAlignment.Center;
                 vs = VerticalAlign.Middle;
                 break;
 
-            case TextAlign.BottomCenter:
+            case ContentAlignment.BottomCenter:
                 hs = HorizontalAlignment.Center;
                 vs = VerticalAlign.Bottom;
                 break;
 
-            case TextAlign.TopLeft:
+            case ContentAlignment.TopLeft:
             default:
                 hs = HorizontalAlignment.Left;
                 vs = VerticalAlign.Top;
                 break;
 
-            case TextAlign.MiddleLeft:
+            case ContentAlignment.MiddleLeft:
                 hs = HorizontalAlignment.Left;
                 vs = VerticalAlign.Middle;
                 break;
 
-            case TextAlign.BottomLeft:
+            case ContentAlignment.BottomLeft:
                 hs = HorizontalAlignment.Left;
                 vs = VerticalAlign.Bottom;
                 break;
 
-            case TextAlign.TopRight:
+            case ContentAlignment.TopRight:
                 hs = HorizontalAlignment.Right;
                 vs = VerticalAlign.Top;
                 break;
 
-            case TextAlign.MiddleRight:
+            case ContentAlignment.MiddleRight:
                 hs = HorizontalAlignment.Right;
                 vs = VerticalAlign.Middle;
                 break;
 
-            case TextAlign.BottomRight:
+            case ContentAlignment.BottomRight:
                 hs = HorizontalAlignment.Right;
                 vs = VerticalAlign.Bottom;
                 break;
@@ -1541,10 +1541,10 @@ internal sealed class ItemListBox : CollectionBase
         return result;
     }
 
-    internal void HandleMouseMove(Point p, Rectangle rect)
+    internal void HandleMouseUp(Point p, Rectangle rect)
     {
         // This must run first, so a drag or fling is recognised before the tap logic. When a
-        // gesture is handled, the move does not change the selection.
+        // gesture is handled, the release does not change the selection.
         bool gestureHandled = this.scrollMomentum.TryFinishGesture(p.X, p.Y);
         int width = (this.itemSizeMode == ItemSizeMode.FixedWidth) ? this.fixedItemWidth : rect.Width;
         if (width > rect.Width)
@@ -1616,7 +1616,7 @@ internal sealed class ItemListBox : CollectionBase
                     index = -1;
                 }
             }
-            // The selection made by a finger move is applied without raising Changed.
+            // The selection made by lifting the finger is applied without raising Changed.
             // SetSelectedIndex resets the flag afterwards.
             this.raiseChangedOnSelect = false;
             // A tap outside any enabled item keeps the current selection instead of clearing it.
@@ -1691,10 +1691,10 @@ internal sealed class ItemListBox : CollectionBase
     }
 
     /// <summary>
-    /// Lifting the finger feeds the last point to the momentum tracker. It repeats the hit test,
-    /// and here it re-marks scroll buttons as pressed instead of releasing them.
+    /// A finger move feeds the point to the momentum tracker. It repeats the hit test, keeps a
+    /// scroll button marked as pressed while the finger is on it, and marks the item under it.
     /// </summary>
-    internal void HandleMouseUp(Point p, Rectangle rect)
+    internal void HandleMouseMove(Point p, Rectangle rect)
     {
         this.scrollMomentum.TrackMovement(p.X, p.Y);
         int width = (this.itemSizeMode == ItemSizeMode.FixedWidth) ? this.fixedItemWidth : rect.Width;

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.Runtime.CompilerServices;
+using System.Windows.Forms;
 
 /// <summary>
 /// A display item. Visual changes raise an event carrying the item, but Key, Enabled,
@@ -33,6 +34,8 @@ internal sealed class LayoutItem
 	private bool showBorder;
 
 	private bool underline;
+
+	private bool transparent;
 
 	private Font font;
 
@@ -330,6 +333,23 @@ internal sealed class LayoutItem
 		if (underline != value)
 		{
 			underline = value;
+			NotifyChanged();
+		}
+	}
+
+	/// <summary>
+	/// A transparent item's image is drawn with its top-left pixel colour keyed out.
+	/// </summary>
+	public bool IsTransparent()
+	{
+		return transparent;
+	}
+
+	public void IsTransparent(bool value)
+	{
+		if (transparent != value)
+		{
+			transparent = value;
 			NotifyChanged();
 		}
 	}

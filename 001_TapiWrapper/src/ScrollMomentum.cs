@@ -107,7 +107,9 @@ internal sealed class ScrollMomentum
         Left = 0,
         Right = 1,
         Up = 2,
-        Down = 3
+        Down = 3,
+        DoubleClick = 4,
+        Hold = 5
     }
 
     /// <summary>
@@ -462,6 +464,13 @@ internal sealed class ScrollMomentum
         {
             type = aType;
         }
+        /// <summary>
+        /// The scroll direction.
+        /// </summary>
+        public ScrollDirection GetDirection()
+        {
+            return type;
+        }
     }
     /// <summary>
     /// Event arguments for scroll step events.
@@ -482,6 +491,13 @@ internal sealed class ScrollMomentum
             type = aType;
             x = aX;
             y = aY;
+        }
+        /// <summary>
+        /// The step in y direction.
+        /// </summary>
+        public int GetDelta()
+        {
+            return y;
         }
     }
 }

@@ -25,20 +25,20 @@ internal sealed class VerticalLayout : ContentLayout
         Point nextPos = new Point(bounds.Location.X, bounds.Location.Y - offset);
 
         for (int count = Items.Count, i = 0; i < count; i++) {
-            LayoutItem cell = Items.GetItem(i);
-            if (cell.isVisible()) {
+            LayoutItem cell = Items.GetItemAt(i);
+            if (cell.Visible()) {
                 if (SelectedItem != null)
                     highlight = SelectedItem.Equals(cell);
 
                 Size size;
-                if (cell.getSizeMode() == 0)
+                if (cell.ImagePlacement() == 0)
                     size = GetItemSize(cell);
                 else
-                    size = cell.getMatchSize();
+                    size = cell.Dimensions();
                 size = new Size((int)(size.Width * ScrollingImageView.ScaleFactor.Width), (int)(size.Height * ScrollingImageView.ScaleFactor.Height));
 
                 Rectangle cellRect = new Rectangle(nextPos.X, nextPos.Y, size.Width, size.Height);
-                cell.setBounds(cellRect);
+                cell.Bounds(cellRect);
 
                 //Paint only what is inside the visible area
                 if (cellRect.Y <= bounds.Bottom && cellRect.Y >= bounds.Y || cellRect.Bottom >= bounds.Y && cellRect.Bottom <= bounds.Bottom)
@@ -61,17 +61,17 @@ internal sealed class VerticalLayout : ContentLayout
 
         //First pass: place every visible item one below the other
         for (int i = 0; i < count; i++) {
-            LayoutItem cell = Items.GetItem(i);
-            if (cell.isVisible()) {
+            LayoutItem cell = Items.GetItemAt(i);
+            if (cell.Visible()) {
                 Size size;
-                if (cell.getSizeMode() == 0)
+                if (cell.ImagePlacement() == 0)
                     size = GetItemSize(cell);
                 else
-                    size = cell.getMatchSize();
+                    size = cell.Dimensions();
                 size = new Size((int)(size.Width * ScrollingImageView.ScaleFactor.Width), (int)(size.Height * ScrollingImageView.ScaleFactor.Height));
 
                 cellRect = new Rectangle(nextPos.X, nextPos.Y, size.Width, size.Height);
-                cell.setBounds(cellRect);
+                cell.Bounds(cellRect);
                 nextPos = new Point(cellRect.X, cellRect.Bottom);
                 usedRect.Height += cellRect.Height;
             }
@@ -97,16 +97,16 @@ internal sealed class VerticalLayout : ContentLayout
             shiftY = 0;
 
         for (int i = 0; i < count; i++) {
-            LayoutItem cell = Items.GetItem(i);
-            if (cell.isVisible()) {
+            LayoutItem cell = Items.GetItemAt(i);
+            if (cell.Visible()) {
                 // Unlike the horizontal layout, this pass sets highlight per item so the selected
                 // item gets its border.
                 if (SelectedItem != null)
                     highlight = SelectedItem.Equals(cell);
 
                 // Bounds are written again so later hit tests see the aligned position.
-                cellRect = AlignItem(cell.getBounds(), shiftY, bounds);
-                cell.setBounds(cellRect);
+                cellRect = AlignItem(cell.Bounds(), shiftY, bounds);
+                cell.Bounds(cellRect);
                 if (cellRect.Y <= bounds.Bottom && cellRect.Y >= bounds.Y || cellRect.Bottom >= bounds.Y && cellRect.Bottom <= bounds.Bottom)
                     PaintItem(g, cellRect, cell, highlight);
             }

@@ -21,10 +21,10 @@ namespace VS.Lanmenia.Controls.API
 		uint GetSize(out Size size);
 
 		[PreserveSig]
-		uint GetPixelFormatID(out mq pixelFormat);
+		uint GetPixelFormatID(out System.Drawing.Imaging.PixelFormat pixelFormat);
 		
 		[PreserveSig]
-		uint LockBits(ref Rectangle rect, uint flags, mq pixelFormat, out BitmapData lockedBitmapData);
+		uint LockBits(ref Rectangle rect, uint flags, System.Drawing.Imaging.PixelFormat pixelFormat, out BitmapData lockedBitmapData);
 		
 		[PreserveSig]
 		uint UnlockBits(ref BitmapData lockedBitmapData);
