@@ -408,13 +408,13 @@ public sealed class WebLookup
 
             string seis = string.Format(ResourceStrings.GetString(410336868), url, replyString, hash);
 
-            Logger.Log(seis);
+            Logger2.WriteEntry(seis);
 
             return hash;
         }
         catch (Exception ex)
         {
-            Logger.Log(ResourceStrings.GetString(410336822), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410336822), ex);
         }
         return string.Empty;
     }
@@ -498,13 +498,13 @@ public sealed class WebLookup
                 hash = hash + hash_EXT;
             }
 
-            Logger.Log(string.Format(ResourceStrings.GetString(410336934), url, replyString, hash));
+            Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410336934), url, replyString, hash));
 
             return hash;
         }
         catch (Exception ex)
         {
-            Logger.Log(ResourceStrings.GetString(410335614), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410335614), ex);
         }
         return string.Empty;
     }
@@ -571,7 +571,7 @@ internal sealed partial class LicenseChecker
                 }
             }
 
-            Logger.Log(string.Format(ResourceStrings.GetString(410335373), device_id, MaskedValue, MaskedValue, refr, MaskedValue));
+            Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410335373), device_id, MaskedValue, MaskedValue, refr, MaskedValue));
 
             System.Net.HttpWebRequest req = (System.Net.HttpWebRequest)System.Net.HttpWebRequest.Create(Msg);
             System.Net.HttpWebResponse res = (System.Net.HttpWebResponse)req.GetResponse();

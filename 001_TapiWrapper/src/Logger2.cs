@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Threading;
 
@@ -111,6 +112,14 @@ internal sealed class Logger2 {
         } finally {
             Monitor.Exit(obj);
         }
+    }
+
+    /// <summary>
+    /// Method-entry traces; builds without TRACE drop the calls.
+    /// </summary>
+    [Conditional("TRACE")]
+    public static void WriteTrace(string message) {
+        WriteEntry(message);
     }
 
     /// <summary>
