@@ -17,16 +17,16 @@ internal sealed class PropertyValueParser
 
     private Hashtable imageTable;
 
-    public BrushFactory.FontCallback FontCreated;
+    public ScrollingImageView.ItemInitializer FontCreated;
 
-    public PropertyValueParser(ISite site, BrushFactory.FontCallback createdFont)
+    public PropertyValueParser(ISite site, ScrollingImageView.ItemInitializer createdFont)
     {
         imageTable = new Hashtable();
         this.m_site = site;
         FontCreated = createdFont;
     }
 
-    public PropertyValueParser(BrushFactory.FontCallback createdFont)
+    public PropertyValueParser(ScrollingImageView.ItemInitializer createdFont)
     {
         imageTable = new Hashtable();
         FontCreated = createdFont;

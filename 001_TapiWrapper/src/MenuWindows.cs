@@ -45,8 +45,8 @@ public sealed class ConnectionTestForm : System.Windows.Forms.Form
             ConnectionInfo info = this.session.gws();
             // The placeholders in the base URL are replaced with the session's values and the
             // entered text, one after another.
-            string url = AppState.bfb.Replace(ResourceStrings.GetString(410338197), info.bmo());
-            url = url.Replace(ResourceStrings.GetString(410338200), info.bmp());
+            string url = AppState.bfb.Replace(ResourceStrings.GetString(410338197), info.UserName);
+            url = url.Replace(ResourceStrings.GetString(410338200), info.Password);
             url = url.Replace(ResourceStrings.GetString(410342024), this.textBoxInput.Text);
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
             HttpWebResponse response = (HttpWebResponse)request.GetResponse();
@@ -70,14 +70,14 @@ public sealed class ConnectionTestForm : System.Windows.Forms.Form
             message[2] = ResourceStrings.GetString(410344780);
             message[3] = result;
             message[4] = ResourceStrings.GetString(410344761);
-            Logger.bzx(string.Concat(message));
+            Logger2.WriteEntry(string.Concat(message));
             response.Close();
         }
         catch (System.Exception ex)
         {
             // Any failure, whether network, HTTP error or bad URL, shows the same result text as a
             // mismatched reply.
-            Logger.bzx(ResourceStrings.GetString(410344737), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410344737), ex);
             this.labelResult.Text = ResourceStrings.GetString(410344789);
             this.labelResult.Visible = true;
         }
@@ -242,13 +242,13 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
     private System.Drawing.Bitmap scaledEndImage = null;
     private Orientation2 orientation;                           // スクロールの方向
     /// <summary> 表示の拡大率 </summary>
-    internal static System.Drawing.SizeF ScaleFactor;
+    internal static System.Drawing.SizeF ScaleFactor = new System.Drawing.SizeF(1f, 1f);
     private bool isDisposing = false;
     private DragScroller scroller = null;                       // ドラッグによるスクロール
     private int contentWidth = 0;                               // 項目全体の幅
     private int contentHeight = 0;                              // 項目全体の高さ
     private int scrollOffset = 0;                               // 表示オフセット
-    private PropertyBinder propertyBinder = null;
+    private PropertyValueParser propertyBinder = null;
     private LayoutItemCollection items = new LayoutItemCollection();   // 項目リスト
     private ContentLayout layout = new HorizontalLayout();              // 項目の配置処理
     private byte imageAlpha = 150;                              // 透明率
@@ -267,7 +267,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
         using (System.Drawing.Graphics g = this.CreateGraphics())
         {
             // Item drawing uses a factor of 2 only at exactly 192 DPI and 1 for every other DPI.
-            LayoutItem.erw = g.DpiX == 192f ? 2 : 1;
+            LayoutItem.NextId = g.DpiX == 192f ? 2 : 1;
         }
     }
 
@@ -370,7 +370,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
         if (this.scroller == null)
         {
             this.scroller = new DragScroller(this);
-            this.scroller.egi(new DragScroller.DragScrollHandler(this.OnDragScroll));
+            this.scroller.AddScrollHandler(new DragScroller.DragScrollHandler(this.OnDragScroll));
         }
     }
 
@@ -452,11 +452,11 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
         {
             // The scroller's delta is added to the current offset and then clamped, so overscroll
             // at either end stops at the limit.
-            this.SetScrollOffset(this.GetScrollOffset() + e.hbu());
+            this.SetScrollOffset(this.GetScrollOffset() + e.GetDeltaX());
         }
         else
         {
-            this.SetScrollOffset(this.GetScrollOffset() + e.eha());
+            this.SetScrollOffset(this.GetScrollOffset() + e.GetDeltaY());
         }
         this.Refresh();
     }
@@ -644,7 +644,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
     /// <summary> ドラッグスクロールが有効か </summary>
     public bool IsScrollerAttached()
     {
-        return this.scroller != null && this.scroller.hbi();
+        return this.scroller != null && this.scroller.IsEnabled();
     }
 
     /// <summary> ドラッグスクロールの有効化 </summary>
@@ -652,7 +652,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
     {
         if (this.scroller != null)
         {
-            this.scroller.egi(value);
+            this.scroller.SetEnabled(value);
         }
     }
 
@@ -661,7 +661,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
     {
         if (this.scroller != null)
         {
-            return this.scroller.hbj();
+            return this.scroller.GetDragThreshold();
         }
         return 0;
     }
@@ -671,7 +671,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
     {
         if (this.scroller != null)
         {
-            this.scroller.egi(value);
+            this.scroller.SetDragThreshold(value);
         }
     }
 
@@ -698,14 +698,14 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
     {
         for (int count = this.items.Count, i = 0; i < count; i++)
         {
-            LayoutItem item = this.items.heu(i);
+            LayoutItem item = this.items.GetItemAt(i);
             if (i == this.selectedIndex)
             {
-                item.esv(true);
+                item.SetHovered(true);
             }
             else
             {
-                item.esv(false);
+                item.SetHovered(false);
             }
         }
         this.EnsureSelectedVisible();
@@ -749,7 +749,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
     private void AttachListeners()
     {
         this.KeyDown += new System.Windows.Forms.KeyEventHandler(this.HandleKeyDown);
-        this.GetItems().ert(new ItemsChangedHandler(this.OnItemsChanged));
+        this.GetItems().AddChangedHandler(new ItemsChangedHandler(this.OnItemsChanged));
     }
 
     /// <summary> 項目リスト変更時の処理 </summary>
@@ -826,7 +826,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
         // selection does not change.
         for (int index = this.GetSelectedIndex() - 1; index >= 0; index--)
         {
-            if (this.items.heu(index).ess())
+            if (this.items.GetItemAt(index).Visible())
             {
                 this.SetSelectedIndex(index);
                 return;
@@ -839,7 +839,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
     {
         for (int index = this.GetSelectedIndex() + 1; index < this.items.Count; index++)
         {
-            if (this.items.heu(index).ess())
+            if (this.items.GetItemAt(index).Visible())
             {
                 this.SetSelectedIndex(index);
                 return;
@@ -854,8 +854,8 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
         {
             return;
         }
-        LayoutItem item = this.items.heu(this.selectedIndex);
-        System.Drawing.Rectangle rect = item.hfa();
+        LayoutItem item = this.items.GetItemAt(this.selectedIndex);
+        System.Drawing.Rectangle rect = item.Bounds();
         if (this.orientation == Orientation2.Horizontal)
         {
             // Item bounds are relative to the current offset; adding it gives content coordinates
@@ -964,7 +964,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
                 if (this.scaledStartImage == null)
                 {
                     System.Drawing.Size size = new System.Drawing.Size((int)(this.startImage.Width * ScaleFactor.Width), (int)(this.startImage.Height * ScaleFactor.Height));
-                    this.scaledStartImage = ImageRenderer.esz(this.startImage, size);
+                    this.scaledStartImage = ImageRenderer.ResizeBitmap(this.startImage, size);
                 }
                 image = this.scaledStartImage;
             }
@@ -972,7 +972,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
             // below blends whenever alphaBlend is set.
             if (System.Environment.OSVersion.Platform == System.PlatformID.WinCE && this.alphaBlend)
             {
-                ImageRenderer.esz(g, image, this.imageAlpha, 0, 0);
+                ImageRenderer.DrawBitmapWithOpacity(g, image, this.imageAlpha, 0, 0);
             }
             else
             {
@@ -989,7 +989,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
                 if (this.scaledEndImage == null)
                 {
                     System.Drawing.Size size = new System.Drawing.Size((int)(this.endImage.Width * ScaleFactor.Width), (int)(this.endImage.Height * ScaleFactor.Height));
-                    this.scaledEndImage = ImageRenderer.esz(this.endImage, size);
+                    this.scaledEndImage = ImageRenderer.ResizeBitmap(this.endImage, size);
                 }
                 image = this.scaledEndImage;
             }
@@ -1005,7 +1005,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
             }
             if (this.alphaBlend)
             {
-                ImageRenderer.esz(g, image, this.imageAlpha, x, y);
+                ImageRenderer.DrawBitmapWithOpacity(g, image, this.imageAlpha, x, y);
                 return;
             }
             g.DrawImage(image, x, y);
@@ -1060,7 +1060,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
     /// <summary> 項目が表示域に収まらないときだけドラッグスクロールを有効にする </summary>
     private void UpdateDragEnabled()
     {
-        if (this.scroller.hbi())
+        if (this.scroller.IsEnabled())
         {
             // Dragging is turned off when all content fits, so taps never count as drags.
             if (this.orientation == Orientation2.Horizontal && this.contentWidth <= this.Width || this.orientation == Orientation2.Vertical && this.contentHeight <= this.Height)
@@ -1086,7 +1086,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
         this.HitTest(e);
         if (this.dragEnabled)
         {
-            this.scroller.egi(e.X, e.Y);
+            this.scroller.MouseDown(e.X, e.Y);
         }
         this.Refresh();
         base.OnMouseDown(e);
@@ -1097,7 +1097,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
     {
         if (this.dragEnabled)
         {
-            this.scroller.egj(e.X, e.Y);
+            this.scroller.MouseMove(e.X, e.Y);
         }
         base.OnMouseMove(e);
     }
@@ -1111,7 +1111,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
         {
             // If the release ends a drag, the click is not handled, so scrolling does not also
             // activate an item.
-            dragged = this.scroller.hbl(e.X, e.Y);
+            dragged = this.scroller.MouseUp(e.X, e.Y);
         }
         if (!dragged)
         {
@@ -1140,13 +1140,13 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
         System.Drawing.Point point = new System.Drawing.Point(pt.X, pt.Y);
         for (int count = this.items.Count, i = 0; i < count; i++)
         {
-            LayoutItem item = this.items.heu(i);
-            if (item != null && item.ess())
+            LayoutItem item = this.items.GetItemAt(i);
+            if (item != null && item.Visible())
             {
-                item.esv(false);
+                item.SetHovered(false);
                 if (found == null)
                 {
-                    if (item.hfa().Contains(point))
+                    if (item.Bounds().Contains(point))
                     {
                         found = item;
                         foundIndex = i;
@@ -1157,14 +1157,14 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
         // A hit item is selected only when it differs from the current selection, is not of kind
         // None and est() allows it; otherwise the old selection's highlight is restored, since the
         // loop above cleared every highlight.
-        if (foundIndex >= 0 && foundIndex < this.items.Count && foundIndex != this.selectedIndex && found.hfd() != ItemKind.None && found.est())
+        if (foundIndex >= 0 && foundIndex < this.items.Count && foundIndex != this.selectedIndex && found.ImageScaling() != ItemKind.None && found.Enabled())
         {
-            found.esv(true);
+            found.SetHovered(true);
             this.SetSelectedIndex(foundIndex);
         }
         else if (this.selectedIndex >= 0 && this.selectedIndex < this.items.Count)
         {
-            this.items.heu(this.selectedIndex).esv(true);
+            this.items.GetItemAt(this.selectedIndex).SetHovered(true);
         }
         return found;
     }
@@ -1174,22 +1174,22 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
     {
         if (this.selectedIndex >= 0 && this.selectedIndex < this.items.Count)
         {
-            LayoutItem item = this.items.heu(this.selectedIndex);
+            LayoutItem item = this.items.GetItemAt(this.selectedIndex);
             System.Drawing.Point pt = new System.Drawing.Point(e.X, e.Y);
             if (item != null)
             {
-                if (item.hfa().Contains(pt))
+                if (item.Bounds().Contains(pt))
                 {
                     // Activation needs the release to land inside the selected item's bounds; the
                     // Button reset below runs even when it does not.
                     this.RaiseItemActivated();
                 }
-                if (item.hfd() == ItemKind.Button)
+                if (item.ImageScaling() == ItemKind.Button)
                 {
                     // Button items are deselected right after the click so they act like push
                     // buttons rather than holding a selection.
                     this.selectedIndex = -1;
-                    item.esv(false);
+                    item.SetHovered(false);
                     this.Invalidate();
                 }
             }
@@ -1307,7 +1307,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
         // The binder is created per container element and cleared in finally, so ReadItem and
         // LoadImageProperty only work while a container is being read; calling them outside
         // ReadContainer would hit a null binder.
-        this.propertyBinder = new PropertyBinder(this.Site, this.itemInitializer);
+        this.propertyBinder = new PropertyValueParser(this.Site, this.itemInitializer);
         try
         {
             try
@@ -1320,7 +1320,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
                         // rest of the container from loading.
                         try
                         {
-                            this.propertyBinder.etr(this, reader.Name, reader.Value);
+                            this.propertyBinder.SetProperty(this, reader.Name, reader.Value);
                         }
                         catch
                         {
@@ -1348,7 +1348,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
                             // The tag table is built once on first use and shared through
                             // TagCache; the empty name maps to 0 so text and other nameless nodes
                             // are ignored instead of being bound as properties.
-                            if (TagCache.fud == null)
+                            if (TagCache.Entries == null)
                             {
                                 Dictionary<string, int> tags = new Dictionary<string, int>(5);
                                 tags.Add(string.Empty, 0);
@@ -1356,17 +1356,17 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
                                 tags.Add(ResourceStrings.GetString(410345902), 2);
                                 tags.Add(ResourceStrings.GetString(410348872), 3);
                                 tags.Add(ResourceStrings.GetString(410345033), 4);
-                                TagCache.fud = tags;
+                                TagCache.Entries = tags;
                             }
                             int tag;
-                            if (TagCache.fud.TryGetValue(name, out tag))
+                            if (TagCache.Entries.TryGetValue(name, out tag))
                             {
                                 switch (tag)
                                 {
                                     case 0:
                                         break;
                                     case 1:
-                                        this.items.ert(this.ReadItem(reader));
+                                        this.items.Add(this.ReadItem(reader));
                                         break;
                                     case 2:
                                         this.LoadImageProperty(this, reader);
@@ -1377,7 +1377,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
                                         // LoadFromXmlReader can look for another container.
                                         return;
                                     case 4:
-                                        this.propertyBinder.etr(this, reader[ResourceStrings.GetString(410343078)], reader[ResourceStrings.GetString(410345022)]);
+                                        this.propertyBinder.SetProperty(this, reader[ResourceStrings.GetString(410343078)], reader[ResourceStrings.GetString(410345022)]);
                                         break;
                                 }
                             }
@@ -1385,7 +1385,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
                             {
                                 // Any element name not in the tag table is treated as a property
                                 // of this view, with the element's text as the value.
-                                this.propertyBinder.etr(this, reader.Name, reader.ReadString());
+                                this.propertyBinder.SetProperty(this, reader.Name, reader.ReadString());
                             }
                         }
                     }
@@ -1412,8 +1412,8 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
         {
             if (reader.Name == ResourceStrings.GetString(410345902))
             {
-                System.Drawing.Bitmap image = PropertyBinder.hgi(reader[ResourceStrings.GetString(410345415)]);
-                this.propertyBinder.etr(target, reader[ResourceStrings.GetString(410343078)], image);
+                System.Drawing.Bitmap image = PropertyValueParser.ParseImage(reader[ResourceStrings.GetString(410345415)]);
+                this.propertyBinder.SetProperty(target, reader[ResourceStrings.GetString(410343078)], image);
             }
         }
         catch (System.Exception)
@@ -1428,8 +1428,8 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
         {
             if (reader.Name == ResourceStrings.GetString(410345902))
             {
-                System.Drawing.Bitmap image = PropertyBinder.hgi(reader[ResourceStrings.GetString(410345415)]);
-                this.propertyBinder.etr(target, reader[ResourceStrings.GetString(410343078)], image);
+                System.Drawing.Bitmap image = PropertyValueParser.ParseImage(reader[ResourceStrings.GetString(410345415)]);
+                this.propertyBinder.SetProperty(target, reader[ResourceStrings.GetString(410343078)], image);
             }
         }
         catch (System.Exception)
@@ -1451,7 +1451,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
             {
                 this.itemInitializer(result, null);
             }
-            result.est(name);
+            result.Key(name);
             if (reader.IsEmptyElement)
             {
                 return result;
@@ -1475,7 +1475,7 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
                         }
                         else if (tag == ResourceStrings.GetString(410345033))
                         {
-                            this.propertyBinder.etr(result, reader[ResourceStrings.GetString(410343078)], reader[ResourceStrings.GetString(410345022)]);
+                            this.propertyBinder.SetProperty(result, reader[ResourceStrings.GetString(410343078)], reader[ResourceStrings.GetString(410345022)]);
                         }
                     }
                 }
