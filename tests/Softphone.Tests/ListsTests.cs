@@ -1,0 +1,186 @@
+using System;
+using System.Drawing;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+public class ListsTests
+{
+    static void Call(Control c, string method, EventArgs e)
+    {
+        typeof(Control).GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(c, new object[] { e });
+    }
+
+    static void Mouse(Control c, string method, int x, int y)
+    {
+        Call(c, method, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+    }
+
+    static ScrollingImageView Strip(Form form, params ItemKind[] kinds)
+    {
+        ScrollingImageView view = new ScrollingImageView();
+        view.Size = new Size(240, 60);
+        form.Controls.Add(view);
+        foreach (ItemKind kind in kinds)
+        {
+            LayoutItem item = new LayoutItem();
+            item.Image(new Bitmap(50, 40));
+            item.ImageScaling(kind);
+            view.GetItems().Add(item);
+        }
+        form.Show();
+        view.Refresh();
+        return view;
+    }
+
+    [Fact]
+    public void ImageStripLaysOutItemsAndSelectsThemWithTheKeys()
+    {
+        using (Form form = new Form())
+        {
+            ScrollingImageView view = Strip(form, ItemKind.Button, ItemKind.Button, ItemKind.Button, ItemKind.Button);
+            view.GetItems().GetItemAt(1).Visible(false);
+            int changes = 0, activations = 0;
+            view.AddSelectionChangedHandler((s, e) => changes++);
+            view.AddItemActivatedHandler((s, e) => activations++);
+            view.Refresh();
+            // Three visible 50-pixel items, centred in 240 x 60.
+            Assert.Equal(new Rectangle(45, 10, 50, 40), view.GetItems().GetItemAt(0).Bounds());
+            Assert.Equal(new Rectangle(95, 10, 50, 40), view.GetItems().GetItemAt(2).Bounds());
+            Assert.Equal(new Rectangle(145, 10, 50, 40), view.GetItems().GetItemAt(3).Bounds());
+            Call(view, "OnKeyDown", new KeyEventArgs(Keys.Right));
+            Call(view, "OnKeyDown", new KeyEventArgs(Keys.Right));
+            Assert.Equal(2, view.GetSelectedIndex());
+            Assert.True(view.GetItems().GetItemAt(2).IsHovered());
+            Assert.False(view.GetItems().GetItemAt(0).IsHovered());
+            Call(view, "OnKeyDown", new KeyEventArgs(Keys.Left));
+            Call(view, "OnKeyDown", new KeyEventArgs(Keys.Left));
+            Call(view, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+            Assert.Equal(0, view.GetSelectedIndex());
+            Assert.Equal(3, changes);
+            Assert.Equal(1, activations);
+        }
+    }
+
+    [Fact]
+    public void ImageStripTapsSelectByItemKind()
+    {
+        using (Form form = new Form())
+        {
+            ScrollingImageView view = Strip(form, ItemKind.Button, ItemKind.None, ItemKind.Label);
+            int activations = 0;
+            view.AddItemActivatedHandler((s, e) => activations++);
+            // An item of kind None is never selected.
+            Mouse(view, "OnMouseDown", 120, 30);
+            Mouse(view, "OnMouseUp", 120, 30);
+            Assert.Equal(-1, view.GetSelectedIndex());
+            Assert.Equal(0, activations);
+            // A Label stays selected after its tap.
+            Mouse(view, "OnMouseDown", 170, 30);
+            Mouse(view, "OnMouseUp", 170, 30);
+            Assert.Equal(2, view.GetSelectedIndex());
+            // A Button is activated and released like a push button.
+            Mouse(view, "OnMouseDown", 70, 30);
+            Assert.Equal(0, view.GetSelectedIndex());
+            Mouse(view, "OnMouseUp", 70, 30);
+            Assert.Equal(-1, view.GetSelectedIndex());
+            Assert.Equal(2, activations);
+        }
+    }
+
+    [Fact]
+    public void ImageStripDragScrollsWithinItsContentWithoutActivating()
+    {
+        using (Form form = new Form())
+        {
+            ScrollingImageView view = Strip(form, ItemKind.None, ItemKind.None, ItemKind.None, ItemKind.None, ItemKind.None, ItemKind.None);
+            view.SetEndImage(new Bitmap(10, 10));
+            int activations = 0;
+            view.AddItemActivatedHandler((s, e) => activations++);
+            view.SetSelectedIndex(0);
+            // Released on the selected item, but after a drag: no activation.
+            Mouse(view, "OnMouseDown", 45, 30);
+            Mouse(view, "OnMouseMove", 5, 30);
+            Mouse(view, "OnMouseUp", 5, 30);
+            view.Refresh();
+            Assert.Equal(-40, view.GetItems().GetItemAt(0).Bounds().X);
+            // Content 300 wide in a 240 view: the offset stops at 60.
+            Mouse(view, "OnMouseDown", 200, 30);
+            Mouse(view, "OnMouseUp", 0, 30);
+            view.Refresh();
+            Assert.Equal(-60, view.GetItems().GetItemAt(0).Bounds().X);
+            Assert.Equal(0, activations);
+        }
+    }
+
+    static ListItem Group(string key, params string[] entries)
+    {
+        ListItem group = new ListItem(key, key, -1);
+        foreach (string label in entries)
+        {
+            ImageOptions entry = new ImageOptions();
+            entry.SetLabel(label);
+            group.GetItems().AddItem(entry);
+        }
+        return group;
+    }
+
+    [Fact]
+    public void GroupBarAddsRemovesAndSelectsGroupsAndTheirEntries()
+    {
+        using (UserControl owner = new UserControl())
+        {
+            owner.Size = new Size(200, 200);
+            ItemCollection2 bar = new ItemCollection2(owner);
+            int inserted = 0, removed = 0;
+            SelectionEventArgs selected = null, entry = null;
+            bar.AddInserted((s, e) => inserted++);
+            bar.AddRemoved((s, e) => removed++);
+            bar.AddSelectedIndexChanged((s, e) => selected = e);
+            bar.AddItemChanged((s, e) => entry = e);
+            bar.AddItem(Group("mail", "inbox", "sent", "drafts"));
+            bar.AddItem(Group("calls"));
+            ListItem last = Group("contacts");
+            bar.AddItem(last);
+            Assert.Equal(3, inserted);
+            bar.SetSelectedIndex(0);
+            Assert.Equal(0, selected.GetStartIndex());
+            // Rows are 16 high; the selected group's entries fill the gap under its row, and the
+            // rows after it sit at the bottom.
+            using (Bitmap bitmap = new Bitmap(200, 200))
+            using (Graphics g = Graphics.FromImage(bitmap))
+            using (Pen pen = new Pen(Color.Black))
+            {
+                Assert.Equal(new Rectangle(0, 16, 200, 152), bar.DrawItems(g, new Rectangle(0, 0, 200, 200), pen));
+            }
+            bar.ForwardMouseDown(new Point(100, 190), owner.ClientRectangle);
+            Assert.Equal(2, bar.GetSelectedIndex());
+            bar.ForwardMouseDown(new Point(100, 5), owner.ClientRectangle);
+            Assert.Equal(0, bar.GetSelectedIndex());
+            // A tap in the gap picks the entry under it: second column, first row.
+            bar.ForwardMouseDown(new Point(100, 40), owner.ClientRectangle);
+            bar.ForwardMouseUp(new Point(100, 40), owner.ClientRectangle);
+            Assert.Equal(0, entry.GetStartIndex());
+            Assert.Equal(1, entry.GetLength());
+            Assert.Equal(1, bar.GetItemAt(0).GetSelectedIndex());
+            bar.RemoveItem(last);
+            Assert.Equal(1, removed);
+            Assert.Equal(2, bar.Count);
+        }
+    }
+
+    [Fact]
+    public void GroupBarRefusesWhatIsNotAGroupAndIndexesPastTheEnd()
+    {
+        ItemCollection2 bar = new ItemCollection2(new UserControl());
+        ListItem only = Group("only");
+        bar.AddItem(only);
+        Assert.Throws<ArgumentException>(() => ((System.Collections.IList)bar).Add("not a group"));
+        Assert.Throws<ArgumentOutOfRangeException>(() => bar.SetSelectedIndex(1));
+        Assert.Throws<ArgumentOutOfRangeException>(() => bar.GetItemByKey("missing"));
+        bar.SetSelectedIndex(0);
+        // Removing the last group clears the selection.
+        bar.RemoveItem(only);
+        Assert.Equal(-1, bar.GetSelectedIndex());
+    }
+}
