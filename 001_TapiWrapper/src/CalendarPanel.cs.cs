@@ -192,7 +192,7 @@ internal sealed class CalendarPanel : UserControl, ICalendarHost
         // sum gui element panels
         for (var i = 0; i < g_ControlParams.Count; i++)
         {
-            totwidth += g_ControlParams.GetItem(i).GetWidth() + (Int32)layout.ItemGap;
+            totwidth += g_ControlParams.GetItem(i).GetWidth() + layout.GetSpacing();
             g_ControlParams.GetItem(i).SetHeight( Height -sidewidth);
         }
         // Start position for rendering
@@ -202,12 +202,12 @@ internal sealed class CalendarPanel : UserControl, ICalendarHost
         var xpos = (Width - totwidth);
 
         xpos /= 2;
-        xpos += (Int32)layout.ItemGap;
+        xpos += layout.GetSpacing();
 
         for (var i = 0; i < g_ControlParams.Count; i++)
         {
             g_ControlParams.GetItem(i).SetLocation(new Point(xpos, ypos));
-            xpos += (g_ControlParams.GetItem(i).GetWidth() + (Int32)layout.ItemGap);
+            xpos += (g_ControlParams.GetItem(i).GetWidth() + layout.GetSpacing());
         }
 
     }
@@ -315,22 +315,22 @@ private void UpdateWheels()
         ColumnKind jgh = jbi.GetProvider();
         switch (jgh)
         {
-            case ColumnKind.DAY:
+            case ColumnKind.Day:
             {
                 jbi.SetPageIndexSilently(pudDate.Day - 1);
                 break;
             }
-            case ColumnKind.MONTH:
+            case ColumnKind.Month:
             {
                 jbi.SetPageIndexSilently(pudDate.Month - 1);
                 break;
             }
-            case ColumnKind.YEAR:
+            case ColumnKind.Year:
             {
                 jbi.SetPageIndexSilently(pudDate.Year - 1900);
                 break;
             }
-            case ColumnKind.HOUR:
+            case ColumnKind.Hour:
             {
                 String format = System.Globalization.DateTimeFormatInfo.CurrentInfo.ShortTimePattern;
                 // A short time pattern starting with "h" is treated as a 12-hour clock. Example:
@@ -340,12 +340,12 @@ private void UpdateWheels()
                 jbi.SetPageIndexSilently(hours);
                 break;
             }
-            case ColumnKind.MINUTE:
+            case ColumnKind.Minute:
             {
                 jbi.SetPageIndexSilently(pudDate.Minute/5);
                 break;
             }
-            case ColumnKind.HOURHALF:
+            case ColumnKind.AmPm:
             {
                 // Hour 12 falls in the first half, so noon gives index 0.
                 jbi.SetPageIndexSilently( (pudDate.Hour>12) ? 1 : 0 );

@@ -1,7 +1,7 @@
 /// <summary>
-/// Single callback contract; implementers must supply a parameterless UpdateHost returning nothing.
+/// Single callback contract; implementers must supply a parameterless RefreshView returning nothing.
 /// </summary>
 internal interface ICalendarHost
 {
-	void UpdateHost();
+	void RefreshView();
 }

@@ -14,7 +14,9 @@ internal sealed class PageScroller
     private PageScroller.PageChangedHandler onBarChanged;
     internal ICalendarHost Owner;
 
-    internal static SizeF ScaleFactor;
+    // Mono calls ScaleControl only when a form scales by a factor other than 1, so the factor
+    // starts at 1.
+    internal static SizeF ScaleFactor = new SizeF(1f, 1f);
 
     private ColumnKind elemKind;
     private List<OptionValue> elements = new List<OptionValue>();
@@ -249,6 +251,8 @@ internal sealed class PageScroller
             topRow = GetItemCount() - 1;
             changed = true;
         }
+        // The offset follows the row set by SetPageIndex, so a drag starts from the row shown.
+        top = topRow * elementHeight;
         return changed;
     }
 
