@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 
 /// <summary>
 /// Array fields are references, so a default TrailerRecord has them null until assigned.
@@ -7,11 +8,11 @@ public struct TrailerRecord
 {
 	public int Version; 
 	public int Flags; 
-	[ec(128)] public byte[] HeaderBytes; 
-	[ec(128)] public byte[] PayloadBytes; 
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 128)] public byte[] HeaderBytes; 
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 128)] public byte[] PayloadBytes; 
 	public int Length; 
 	public int Kind;
-	[ec(64)] public byte[] TrailerBytes; 
+	[MarshalAs(UnmanagedType.ByValArray, SizeConst = 64)] public byte[] TrailerBytes; 
 	public int Count; 
 	public Components FirstComponents; 
 	public int Extra; 

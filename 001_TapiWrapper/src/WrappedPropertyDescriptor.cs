@@ -252,21 +252,21 @@ internal sealed class WrappedPropertyDescriptor : PropertyDescriptor
                 shouldSerializeValue =
                     ((System.ComponentModel.DefaultValueAttribute)a).Value;
                 if (PropertyType == typeof(Color) && shouldSerializeValue is string)
-                    shouldSerializeValue = StringConverters.ColorFromString((string)shouldSerializeValue);
+                    shouldSerializeValue = ValueConverter.ParseColor((string)shouldSerializeValue);
                 if (PropertyType == typeof(Rectangle) && shouldSerializeValue is string)
-                    shouldSerializeValue = StringConverters.RectangleFromString((string)shouldSerializeValue);
+                    shouldSerializeValue = ValueConverter.ParseRectangle((string)shouldSerializeValue);
 
                 if (PropertyType == typeof(Size) && shouldSerializeValue is string)
-                    shouldSerializeValue = StringConverters.SizeFromString((string)shouldSerializeValue);
+                    shouldSerializeValue = ValueConverter.ParseSize((string)shouldSerializeValue);
 
                 if (PropertyType == typeof(Point) && shouldSerializeValue is string)
-                    shouldSerializeValue = StringConverters.PointFromString((string)shouldSerializeValue);
+                    shouldSerializeValue = ValueConverter.ParsePoint((string)shouldSerializeValue);
 
                 if (PropertyType == typeof(Font) && shouldSerializeValue is string)
-                    shouldSerializeValue = StringConverters.FontFromString((string)shouldSerializeValue);
+                    shouldSerializeValue = ValueConverter.ParseFont((string)shouldSerializeValue);
 
                 if (PropertyType == typeof(DateTime) && shouldSerializeValue is string)
-                    shouldSerializeValue = StringConverters.RealDateTimeFromString((string)shouldSerializeValue);
+                    shouldSerializeValue = DateTime.Parse((string)shouldSerializeValue, System.Globalization.CultureInfo.InvariantCulture);
 
                 // Integer defaults are turned into decimal so object.Equals can match a decimal
                 // property value.
