@@ -31,51 +31,51 @@ internal sealed class DataRowRecord : DrawContext
 	public DataRowRecord(int rowIndex, int columnIndex, object item, DescriptorSource source)
 		: base(rowIndex, columnIndex, 0)
 	{
-		AttachSource(source);
+		Schema(source);
 		this.item = item;
 		properties = source.GetItemProperties();
 	}
 
-	public override void SetValues(ICollection values)
+	public override void LoadFromCollection(ICollection values)
 	{
 		if (!(item is DataRow))
 		{
 			throw new NotSupportedException();
 		}
-		// ItemArray is replaced whole, so the value count must equal Count; a shorter set is
+		// ItemArray is replaced whole, so the value count must equal GetValueCount(); a shorter set is
 		// rejected rather than partially applied.
-		if (values.Count != Count)
+		if (values.Count != GetValueCount())
 		{
 			throw new ArgumentException(ResourceStrings.GetString(410344498));
 		}
 		object[] array = new object[values.Count];
 		values.CopyTo(array, 0);
 		(item as DataRow).ItemArray = array;
-		OnChanged();
+		OnValuesChanged();
 	}
 
-	public override void SetValues(IDataRecord record)
+	public override void LoadFromRecord(IDataRecord record)
 	{
 		if (!(item is DataRow))
 		{
 			throw new NotSupportedException();
 		}
-		if (record.FieldCount != Count)
+		if (record.FieldCount != GetValueCount())
 		{
 			throw new ArgumentException(ResourceStrings.GetString(410344498));
 		}
 		object[] array = new object[record.FieldCount];
 		record.GetValues(array);
 		(item as DataRow).ItemArray = array;
-		OnChanged();
+		OnValuesChanged();
 	}
 
 	/// <summary>
-	/// Despite the name, the DataRow path copies the row's current values out into the caller's
-	/// array without checking its length, while the bound-item path requires exactly Count slots
+	/// The DataRow path copies the row's current values out into the caller's
+	/// array without checking its length, while the bound-item path requires exactly GetValueCount() slots
 	/// and overwrites them.
 	/// </summary>
-	public override void SetValues(object[] values)
+	public override void CopyValuesTo(object[] values)
 	{
 		if (item is DataRow)
 		{
@@ -83,7 +83,7 @@ internal sealed class DataRowRecord : DrawContext
 		}
 		else
 		{
-			int count = Count;
+			int count = GetValueCount();
 			if (values.Length != count)
 			{
 				throw new ArgumentException(ResourceStrings.GetString(410344498));
@@ -102,7 +102,7 @@ internal sealed class DataRowRecord : DrawContext
 			(item as DataRow).ItemArray.CopyTo(array, index);
 			return;
 		}
-		int count = Count;
+		int count = GetValueCount();
 		object[] values = new object[count];
 		for (int num = 0; num < count; num++)
 		{
@@ -117,7 +117,7 @@ internal sealed class DataRowRecord : DrawContext
 		{
 			return (item as DataRow).ItemArray.GetEnumerator();
 		}
-		int count = Count;
+		int count = GetValueCount();
 		object[] values = new object[count];
 		for (int i = 0; i < count; i++)
 		{
@@ -126,12 +126,9 @@ internal sealed class DataRowRecord : DrawContext
 		return values.GetEnumerator();
 	}
 
-	public override int Count
+	public override int GetValueCount()
 	{
-		get
-		{
-			return properties.Count;
-		}
+		return properties.Count;
 	}
 
 	public DataRow GetDataRow()
@@ -153,15 +150,14 @@ internal sealed class DataRowRecord : DrawContext
 		return item;
 	}
 
-	public override object this[int index]
+	public override object GetValue(int index)
 	{
-		get
 		{
 			// Any read failure maps to null, so a null result cannot tell a missing column from a
 			// stored null.
 			try
 			{
-				if (index >= Count)
+				if (index >= GetValueCount())
 				{
 					return null;
 				}
@@ -176,14 +172,17 @@ internal sealed class DataRowRecord : DrawContext
 				return null;
 			}
 		}
-		set
+	}
+
+	public override void SetValue(int index, object value)
+	{
 		{
 			try
 			{
 				// Comparison is by reference, so a boxed value equal to the current one still
-				// counts as a change and fires OnChanged. A failed read yields null, and an index
+				// counts as a change and fires OnValuesChanged. A failed read yields null, and an index
 				// at or past Count is silently ignored.
-				if (index < Count && this[index] != value)
+				if (index < GetValueCount() && GetValue(index) != value)
 				{
 					if (item is DataRow)
 					{
@@ -193,7 +192,7 @@ internal sealed class DataRowRecord : DrawContext
 					{
 						properties[index].SetValue(item, value);
 					}
-					OnChanged();
+					OnValuesChanged();
 				}
 			}
 			catch
@@ -202,9 +201,8 @@ internal sealed class DataRowRecord : DrawContext
 		}
 	}
 
-	public override object this[string name]
+	public override object GetValue(string name)
 	{
-		get
 		{
 			try
 			{
@@ -224,14 +222,17 @@ internal sealed class DataRowRecord : DrawContext
 				return null;
 			}
 		}
-		set
+	}
+
+	public override void SetValue(string name, object value)
+	{
 		{
 			try
 			{
 				// Unlike the indexed setter there is no Count check; an unknown name makes
 				// properties[name] null on the non-row path, and the catch swallows the failure
-				// without raising OnChanged.
-				if (this[name] != value)
+				// without raising OnValuesChanged.
+				if (GetValue(name) != value)
 				{
 					if (item is DataRow)
 					{
@@ -241,7 +242,7 @@ internal sealed class DataRowRecord : DrawContext
 					{
 						properties[name].SetValue(item, value);
 					}
-					OnChanged();
+					OnValuesChanged();
 				}
 			}
 			catch
