@@ -325,31 +325,31 @@ internal sealed class PhoneService {
                 registered = 0;
             }
             IsRegistered(registered != 0);
-            // Flags that are false are passed to ep.bms after the engine start, whatever
+            // Flags that are false are passed to SetPriority after the engine start, whatever
             // StartEngine returned.
             if (!G711Enabled) {
-                ep.bms(eq.G711, 0);
+                CodecPriorities.SetPriority(CodecType.Pcmu, 0);
             }
             if (!G722Enabled) {
-                ep.bms(eq.G722, 0);
+                CodecPriorities.SetPriority(CodecType.G722, 0);
             }
             if (!OpusEnabled) {
-                ep.bms(eq.Opus, 0);
+                CodecPriorities.SetPriority(CodecType.Pcma, 0);
             }
             if (!IlbcEnabled) {
-                ep.bms(eq.Ilbc, 0);
+                CodecPriorities.SetPriority(CodecType.Ilbc, 0);
             }
             if (!SpeexEnabled) {
-                ep.bms(eq.Speex, 0);
+                CodecPriorities.SetPriority(CodecType.Speex8, 0);
             }
             if (!GsmEnabled) {
-                ep.bms(eq.Gsm, 0);
+                CodecPriorities.SetPriority(CodecType.Gsm, 0);
             }
             if (!VideoEnabled) {
-                ep.bms(eq.Video, 0);
+                CodecPriorities.SetPriority(CodecType.Speex16, 0);
             }
             if (!PresenceEnabled) {
-                ep.bms(eq.Presence, 0);
+                CodecPriorities.SetPriority(CodecType.G729, 0);
             }
         } catch (Exception value) {
             Logger2.WriteException("ERROR WHILE START", value);
@@ -373,26 +373,26 @@ internal sealed class PhoneService {
         int result;
         try {
             string uri = string.Empty;
-            if (Account().ggj()) {
-                uri = string.Format("sip:{0}", Account().bmo());
+            if (Account().RegisterOnStart) {
+                uri = string.Format("sip:{0}", Account().UserName);
             } else {
-                uri = string.Format("sip:{0}@{1}", Account().bmo(), Account().bmj());
+                uri = string.Format("sip:{0}@{1}", Account().UserName, Account().Server);
             }
             string registrar = string.Empty;
-            // When ggf() is set, the registrar uses bmk() and ggi(), the same values StartEngine
+            // When IsEnabled is set, the registrar uses ResolvedServer and Port, the same values StartEngine
             // passes for the tunnel.
-            if (Account().ggf()) {
-                registrar = string.Format("sip:{0};transport={1}", Account().bmk(), Account().ggi());
+            if (Account().IsEnabled) {
+                registrar = string.Format("sip:{0};transport={1}", Account().ResolvedServer, Account().Port);
             } else {
-                registrar = string.Format("sip:{0}", Account().bmj());
+                registrar = string.Format("sip:{0}", Account().Server);
             }
             // An unset proxy goes to the engine as an empty string, never null.
-            string proxy = (string.IsNullOrEmpty(Account().bmm()) ? string.Empty : string.Format("sip:{0}", Account().bmm()));
-            // The engine's return is stored through bmi(...) and reused as the account id by calls
+            string proxy = (string.IsNullOrEmpty(Account().ProxyAddress) ? string.Empty : string.Format("sip:{0}", Account().ProxyAddress));
+            // The engine's return is stored as AccountId and reused as the account id by calls
             // and messages. CallState becomes Idle whatever that return was.
-            Account().bmi(DllRegisterAccount(uri, registrar, Account().bml(), Account().bmo(), Account().bmp(), proxy, true));
+            Account().AccountId = DllRegisterAccount(uri, registrar, Account().AuthUser, Account().UserName, Account().Password, proxy, true);
             CallState(ii.Idle);
-            result = Account().bmi();
+            result = Account().AccountId;
         } catch (Exception value) {
             Logger2.WriteException("ERROR WHILE REGISTER", value);
             throw;
@@ -439,7 +439,7 @@ internal sealed class PhoneService {
                 SendInstantMessage(number);
             }
             // The engine's call id becomes the current call and is returned.
-            currentCallId = DllMakeCall(Account().bmi(), Account().ggg(number));
+            currentCallId = DllMakeCall(Account().AccountId, Account().FormatUri(number));
             result = currentCallId;
         } catch (Exception value) {
             Logger2.WriteException("ERROR WHILE MAKE CALL", value);
@@ -451,7 +451,7 @@ internal sealed class PhoneService {
     public int MakeCallTo(string number) {
         int result;
         try {
-            currentCallId = DllMakeCall(Account().bmi(), Account().ggg(number));
+            currentCallId = DllMakeCall(Account().AccountId, Account().FormatUri(number));
             result = currentCallId;
         } catch (Exception value) {
             Logger2.WriteException("ERROR WHILE MAKE CALL", value);
@@ -594,21 +594,21 @@ internal sealed class PhoneService {
     }
 
     /// <summary>
-    /// A direct message comes from "sip:" plus bmo() with no domain. Otherwise the domain from
-    /// bmj() is added. Null text throws and is logged.
+    /// A direct message comes from "sip:" plus UserName with no domain. Otherwise the domain from
+    /// Server is added. Null text throws and is logged.
     /// </summary>
     public void SendMessage(string destination, string text, bool direct) {
         try {
             if (direct) {
-                string from = string.Format("sip:{0}", Account().bmo());
+                string from = string.Format("sip:{0}", Account().UserName);
                 // Single-character text gets "@" appended, so "5" is sent as "5@". Empty text is
                 // sent as is.
                 string body = ((text.Length == 1) ? (text + "@") : text);
-                DllSendSms(Account().bmi(), body, Account().ggg(destination), from, null);
+                DllSendSms(Account().AccountId, body, Account().FormatUri(destination), from, null);
             } else {
-                string fromWithDomain = string.Format("sip:{0}@{1}", Account().bmo(), Account().bmj());
+                string fromWithDomain = string.Format("sip:{0}@{1}", Account().UserName, Account().Server);
                 string bodyWithDomain = ((text.Length == 1) ? (text + "@") : text);
-                DllSendSms(Account().bmi(), bodyWithDomain, Account().ggg(destination), fromWithDomain, null);
+                DllSendSms(Account().AccountId, bodyWithDomain, Account().FormatUri(destination), fromWithDomain, null);
             }
         } catch (Exception value) {
             Logger2.WriteException("ERROR AT SEND IM", value);
@@ -622,9 +622,9 @@ internal sealed class PhoneService {
     /// </summary>
     public void SendSms(string text) {
         try {
-            string from = string.Format("sip:{0}", Account().bmo());
+            string from = string.Format("sip:{0}", Account().UserName);
             string body = ((text.Length == 1) ? (text + "@") : text);
-            DllSendSms(Account().bmi(), body, Account().ggg(ResourceStrings.GetString(410349582)), from, serviceMessage);
+            DllSendSms(Account().AccountId, body, Account().FormatUri(ResourceStrings.GetString(410349582)), from, serviceMessage);
         } catch (Exception value) {
             Logger2.WriteException("ERROR AT SEND IM USING P2P", value);
             throw;
@@ -697,12 +697,12 @@ internal sealed class PhoneService {
         try {
             int status = -1;
             // Overwritten on every start, so a port set on SipConfig beforehand is lost.
-            SipConfig.Port = Account().ggi();
-            DllSetUserAgent(Account().bmq());
-            if (Account().ggf()) {
-                DllSetTunnelIP(Account().bmk());
+            SipConfig.Port = Account().Port;
+            DllSetUserAgent(Account().UserAgent);
+            if (Account().IsEnabled) {
+                DllSetTunnelIP(Account().ResolvedServer);
                 // The cast keeps only the low 16 bits, so a value of 70000 becomes 4464.
-                DllSetTunnelPort((ushort) Account().ggi());
+                DllSetTunnelPort((ushort) Account().Port);
             }
             DllSetSipConfig(SipConfig);
             status = DllInit();
@@ -733,7 +733,7 @@ internal sealed class PhoneService {
             if (start < 0 || end <= start) {
                 result = text;
             } else {
-                text = uri.Substring(start + 5, end - start - 5);
+                text = uri.Substring(start + 4, end - start - 4);
                 result = text;
             }
         } catch (Exception value) {
@@ -744,12 +744,12 @@ internal sealed class PhoneService {
     }
 
     /// <summary>
-    /// Passes the code and es.bmt(code) to the listeners and always returns 1 to the engine.
+    /// Passes the code and SipStatusText.GetStatusText(code) to the listeners and always returns 1 to the engine.
     /// </summary>
     private static int OnRegState(int accountId, int code) {
         try {
             if (regStateListeners != null) {
-                regStateListeners(code, es.bmt(code));
+                regStateListeners(code, SipStatusText.GetStatusText(code));
             }
         } catch (Exception value) {
             Logger2.WriteException("ERROR AT RegStateCallback", value);

@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using Xunit;
+
+public class TelephonyTests
+{
+    static readonly int FarEndPort = NameFarEndPort();
+
+    static int NameFarEndPort()
+    {
+        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        Environment.SetEnvironmentVariable("SOFTPHONE_FAR_END_PORT", port.ToString());
+        return port;
+    }
+
+    static readonly ConnectionInfo Alice = new ConnectionInfo { UserName = "alice", Server = "127.0.0.1", Password = "secret" };
+
+    static PhoneService Registered()
+    {
+        PhoneService service = PhoneService.GetInstance();
+        service.Account(Alice);
+        Assert.Equal(0, service.Start());
+        service.RegisterAccount();
+        return service;
+    }
+
+    static string Next(BlockingCollection<string> events)
+    {
+        string e;
+        Assert.True(events.TryTake(out e, 5000), "no callback within 5 s");
+        return e;
+    }
+
+    /// <summary>The far end on the engine's loopback port: one text line per action.</summary>
+    sealed class FarEnd : IDisposable
+    {
+        readonly TcpClient client = new TcpClient();
+        readonly StreamReader reader;
+        readonly StreamWriter writer;
+
+        public FarEnd()
+        {
+            client.Connect(IPAddress.Loopback, FarEndPort);
+            client.ReceiveTimeout = 5000;
+            reader = new StreamReader(client.GetStream());
+            writer = new StreamWriter(client.GetStream()) { AutoFlush = true, NewLine = "\n" };
+            Assert.Equal("hello", reader.ReadLine());
+        }
+
+        public void Say(string line) { writer.WriteLine(line); }
+        public string Hear() { return reader.ReadLine(); }
+        public void Dispose() { client.Close(); }
+    }
+
+    [Fact]
+    public void StartAndRegisterReports200WithItsStatusText()
+    {
+        BlockingCollection<string> events = new BlockingCollection<string>();
+        gl listener = (code, text) => events.Add(code + " " + text);
+        PhoneService.AddRegStateListener(listener);
+        try
+        {
+            Registered();
+            Assert.Equal("200 " + SipStatusText.GetStatusText(200), Next(events));
+        }
+        finally { PhoneService.RemoveRegStateListener(listener); }
+    }
+
+    [Fact]
+    public void CallIsConfirmedByTheFarEndAndReleased()
+    {
+        BlockingCollection<string> events = new BlockingCollection<string>();
+        gn listener = (id, state, code, text) => events.Add(id + " " + state);
+        PhoneService service = Registered();
+        PhoneService.AddCallStateListener(listener);
+        try
+        {
+            int call = service.MakeCallTo("bob");
+            Assert.Equal(call + " Calling", Next(events));
+            string state;
+            while ((state = Next(events)) != call + " Confirmed") { }
+            service.ReleaseCall();
+            Assert.Equal(call + " Disconnected", Next(events));
+        }
+        finally { PhoneService.RemoveCallStateListener(listener); }
+    }
+
+    [Fact]
+    public void IncomingCallsRingThenAreAnsweredOrRejected()
+    {
+        BlockingCollection<string> events = new BlockingCollection<string>();
+        gm listener = (id, user) => events.Add(id + " " + user);
+        PhoneService service = Registered();
+        PhoneService.AddIncomingCallListener(listener);
+        try
+        {
+            using (FarEnd far = new FarEnd())
+            {
+                far.Say("call 5551234");
+                string[] first = Next(events).Split(' ');
+                Assert.Equal("5551234", first[1]);
+                Assert.Equal("answer " + first[0] + " 180", far.Hear());
+                service.AnswerCall();
+                Assert.Equal("answer " + first[0] + " 200", far.Hear());
+
+                far.Say("call 5559876");
+                string second = Next(events).Split(' ')[0];
+                Assert.Equal("answer " + second + " 180", far.Hear());
+                service.RejectCall();
+                Assert.Equal("answer " + second + " 486", far.Hear());
+            }
+        }
+        finally { PhoneService.RemoveIncomingCallListener(listener); }
+    }
+
+    [Fact]
+    public void HoldAndRetrieveChangeTheMediaState()
+    {
+        BlockingCollection<string> events = new BlockingCollection<string>();
+        gn calls = (id, state, code, text) => events.Add(state.ToString());
+        ItemHandler media = state => events.Add(state.ToString());
+        PhoneService service = Registered();
+        PhoneService.AddCallStateListener(calls);
+        PhoneService.AddErrorListener(media);
+        try
+        {
+            int call = service.MakeCallTo("bob");
+            while (Next(events) != "Confirmed") { }
+            service.HoldCall(call);
+            Assert.Equal("LocalHold", Next(events));
+            service.RetrieveCall(call);
+            Assert.Equal("Active", Next(events));
+        }
+        finally
+        {
+            PhoneService.RemoveCallStateListener(calls);
+            PhoneService.RemoveErrorListener(media);
+        }
+    }
+
+    [Fact]
+    public void MessagesReachTheFarEndAndComeBack()
+    {
+        // Every hidden text is "", so each incoming message starts with the service prefix and goes
+        // to the listeners registered with AddDtmfListener.
+        BlockingCollection<string> events = new BlockingCollection<string>();
+        go listener = (from, text, data) => events.Add(from + "|" + text);
+        PhoneService service = Registered();
+        PhoneService.AddDtmfListener(listener);
+        try
+        {
+            using (FarEnd far = new FarEnd())
+            {
+                service.SendMessage("bob", "hello bob", true);
+                Assert.Equal("message " + Alice.FormatUri("bob") + " hello bob", far.Hear());
+                far.Say("message carol hi alice");
+                Assert.Equal("<sip:carol@127.0.0.1>|hi alice", Next(events));
+            }
+        }
+        finally { PhoneService.RemoveDtmfListener(listener); }
+    }
+
+    [Fact]
+    public void DtmfGoesToTheCurrentCall()
+    {
+        BlockingCollection<string> events = new BlockingCollection<string>();
+        gn listener = (id, state, code, text) => events.Add(state.ToString());
+        PhoneService service = Registered();
+        PhoneService.AddCallStateListener(listener);
+        try
+        {
+            using (FarEnd far = new FarEnd())
+            {
+                int call = service.MakeCall("bob", false);
+                Assert.StartsWith("invite " + call + " ", far.Hear());
+                while (Next(events) != "Confirmed") { }
+                service.SendDtmfTone("12#");
+                Assert.Equal("dtmf " + call + " 12#", far.Hear());
+            }
+        }
+        finally { PhoneService.RemoveCallStateListener(listener); }
+    }
+
+    [Fact]
+    public void MicrophoneAndSpeakerLevelsAreSet()
+    {
+        PhoneService service = Registered();
+        Assert.Null(Record.Exception(() => service.SetMicrophoneLevel(0.5f)));
+        Assert.Null(Record.Exception(() => service.SetSpeakerLevel(0.9f)));
+    }
+
+    [Fact]
+    public void RegisterWithoutAnAccountThrowsAndIsLogged()
+    {
+        PhoneService service = PhoneService.GetInstance();
+        service.Account(null);
+        Assert.Throws<NullReferenceException>(() => service.RegisterAccount());
+        Assert.Contains("ERROR WHILE REGISTER", File.ReadAllText(new FileInfo("\\lanmenia_log.txt").FullName));
+    }
+}
