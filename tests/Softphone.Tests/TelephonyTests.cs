@@ -3,6 +3,10 @@ using System.Collections.Concurrent;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using TapiWrapper;
 using Xunit;
 
 public class TelephonyTests
@@ -202,5 +206,38 @@ public class TelephonyTests
         service.Account(null);
         Assert.Throws<NullReferenceException>(() => service.RegisterAccount());
         Assert.Contains("ERROR WHILE REGISTER", File.ReadAllText(new FileInfo("\\lanmenia_log.txt").FullName));
+    }
+
+    static Thread DispatchThread(LineManager manager)
+    {
+        return (Thread)typeof(LineManager).GetField("m_Thread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(manager);
+    }
+
+    [Fact]
+    public void ACallPlacedOnTheLineReachesTheMonitoringLinesCallHandler()
+    {
+        LineManager monitor = new LineManager(), dialer = new LineManager();
+        monitor.Initialize();
+        dialer.Initialize();
+        Assert.Equal(1, monitor.GetDeviceCount());
+        BlockingCollection<string> numbers = new BlockingCollection<string>();
+        monitor.OpenLine(0, LINEMEDIAMODE.INTERACTIVEVOICE, LineCallback.Monitor | LineCallback.Owner).AddCallHandler(call =>
+        {
+            Assert.Equal(0, LineApi.LineSetCallPrivilege(call.GetHandle(), CallPrivilege.Owner));
+            if (call.GetCallInfo().dwOrigin == kd.Outbound)
+                call.AddCallInfoHandler((c, changed, info) =>
+                    numbers.Add(Encoding.Unicode.GetString(c.GetCallInfo().Get(), info.dwCalledIDOffset, info.dwCalledIDSize - 2)));
+        });
+
+        CallSession2 line = dialer.OpenLine(0, LINEMEDIAMODE.INTERACTIVEVOICE, LineCallback.Owner);
+        IAsyncResult request = line.BeginMakeCall("5551234", 0, null, null, null);
+        Assert.True(request.AsyncWaitHandle.WaitOne(5000), "no LINE_REPLY within 5 s");
+        Assert.NotNull(line.EndMakeCall(request));
+        Assert.Equal("5551234", Next(numbers));
+
+        monitor.CloseAllLines();
+        dialer.CloseAllLines();
+        Assert.True(DispatchThread(monitor).Join(5000));
+        Assert.True(DispatchThread(dialer).Join(5000));
     }
 }
