@@ -128,6 +128,6 @@ public sealed partial class WindowUtilities
 		}
 		pj.dhs(hKeyHive);
 		// Falls back to the first qualifying entry; if none qualified, indexing entries[0] throws.
-		return ((InputMethodEntry)entries[0]).dab();
+		return ((InputMethodEntry)entries[0]).GetClsid();
 	}
 }
