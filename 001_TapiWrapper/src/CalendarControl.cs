@@ -149,10 +149,10 @@ internal sealed class CalendarControl : UserControl {
     public DateTime GetMaxDate() { return this.maxDate; }
     public void SetMaxDate(DateTime value) {
         if (value == this.maxDate) { return; }
-        // Keeps minDate <= maxDate. The upper limit is CalendarHost.eje and the lower one
-        // CalendarHost.ejf.
+        // Keeps minDate <= maxDate. The upper limit is CalendarHost.MaximumDate and the lower one
+        // CalendarHost.MinimumDate.
         if (value < this.minDate) { throw new ArgumentException(ResourceStrings.GetString(410352894), value.ToString(ResourceStrings.GetString(410352860))); }
-        if (value > CalendarHost.eje) { throw new ArgumentException(ResourceStrings.GetString(410352836), CalendarHost.eje.ToString(ResourceStrings.GetString(410352860))); }
+        if (value > CalendarHost.MaximumDate) { throw new ArgumentException(ResourceStrings.GetString(410352836), CalendarHost.MaximumDate.ToString(ResourceStrings.GetString(410352860))); }
 
         this.maxDate = value;
         // Pulls the displayed date into the new range. SetMinDate does the same from below.
@@ -177,7 +177,7 @@ internal sealed class CalendarControl : UserControl {
     public void SetMinDate(DateTime value) {
         if (value == this.minDate) { return; }
         if (value > maxDate) { throw new ArgumentException(ResourceStrings.GetString(410352824), value.ToString(ResourceStrings.GetString(410352860))); }
-        if (value < CalendarHost.ejf) { throw new ArgumentException(ResourceStrings.GetString(410352793), CalendarHost.ejf.ToString(ResourceStrings.GetString(410352860))); }
+        if (value < CalendarHost.MinimumDate) { throw new ArgumentException(ResourceStrings.GetString(410352793), CalendarHost.MinimumDate.ToString(ResourceStrings.GetString(410352860))); }
 
         this.minDate = value;
         if (minDate > GetDisplayDate()) { SetDisplayDate(minDate); }
@@ -591,7 +591,7 @@ internal sealed class CalendarControl : UserControl {
         // CloseAndRestoreFocus sets suppressLostFocus so that its own focus change is not
         // forwarded to the host.
         if (!suppressLostFocus && host != null) {
-            host.ejg(e);
+            host.OnCalendarLostFocus(e);
         } else {
             base.OnLostFocus(e);
         }
@@ -1206,8 +1206,8 @@ internal sealed class CalendarControl : UserControl {
 
     private CalendarWeekRule weekRule = DateTimeFormatInfo.CurrentInfo.CalendarWeekRule;
 
-    private DateTime minDate = CalendarHost.ejf;
-    private DateTime maxDate = CalendarHost.eje;
+    private DateTime minDate = CalendarHost.MinimumDate;
+    private DateTime maxDate = CalendarHost.MaximumDate;
 
     private bool showDateFooter = true;
     private bool highlightToday = true;

@@ -172,8 +172,8 @@ internal sealed class DesignSerializer
     }
 
     /// <summary>
-    /// Writes only properties that carry the SerializeAttributes.blr attribute, have a non-null
-    /// value, and report ShouldSerializeValue as true. The check for property.gae() equal to 0
+    /// Writes only properties that carry the SerializeAttributes.On attribute, have a non-null
+    /// value, and report ShouldSerializeValue as true. The check for property.GetVisibility() equal to 0
     /// sends those properties to a special path, with one property name excepted: a collection is
     /// written as its items, unless it is an ExcludedCollection. A CellBinding goes on to normal
     /// output, and any other value is skipped.
@@ -183,13 +183,13 @@ internal sealed class DesignSerializer
         System.ComponentModel.PropertyDescriptorCollection properties = System.ComponentModel.TypeDescriptor.GetProperties(component);
         foreach (System.ComponentModel.PropertyDescriptor descriptor in properties)
         {
-            PropertyWrapper property = new PropertyWrapper(descriptor);
-            if (property.agz().Contains((System.Attribute)SerializeAttributes.blr))
+            WrappedPropertyDescriptor property = new WrappedPropertyDescriptor(descriptor);
+            if (property.GetAttributeCollection().Contains((System.Attribute)SerializeAttributes.On))
             {
                 object value = property.GetValue(component);
                 if (value != null && property.ShouldSerializeValue(component))
                 {
-                    if (property.gae() == 0 && property.Name != ResourceStrings.GetString(410344994))
+                    if (property.GetVisibility() == 0 && property.Name != ResourceStrings.GetString(410344994))
                     {
                         if (value is System.Collections.IEnumerable)
                         {
@@ -338,8 +338,8 @@ internal sealed class DesignSerializer
         else if (value is BackgroundStyle2)
         {
             // A BackgroundStyle2 is written by formatting four of its parts recursively, plus
-            // gaf(), which is inserted as it stands.
-            return string.Format(ResourceStrings.GetString(410346022), this.FormatValue(((BackgroundStyle2)value).ahg()), this.FormatValue(((BackgroundStyle2)value).ahj()), ((BackgroundStyle2)value).gaf(), this.FormatValue(((BackgroundStyle2)value).ahh()), this.FormatValue(((BackgroundStyle2)value).ahi()));
+            // GetGradientDirection(), which is inserted as it stands.
+            return string.Format(ResourceStrings.GetString(410346022), this.FormatValue(((BackgroundStyle2)value).GetBackColor()), this.FormatValue(((BackgroundStyle2)value).GetSecondBackColor()), ((BackgroundStyle2)value).GetGradientDirection(), this.FormatValue(((BackgroundStyle2)value).GetGradientEndColor()), this.FormatValue(((BackgroundStyle2)value).GetGradientMiddleColor()));
         }
         return value.ToString();
     }
