@@ -2,7 +2,7 @@
 /// Call states as the SIP engine reports them through its call-state callback (the engine's
 /// invite-state order, 0..6). Busy is the program's own: no engine state carries its value.
 /// </summary>
-internal enum CallState {
+public enum CallState {
     Null,
     Calling,
     Incoming,

@@ -62,7 +62,7 @@ static int call_state[MAX_CALLS], call_held[MAX_CALLS], latest_call = -1;
 static float mic_level = 1, speaker_level = 1;
 static int encryption_available, encrypted_call;
 static FILE *recording;
-static unsigned char sip_config[540];
+static int sip_port = 5060;
 static char user_agent[256], tunnel_ip[256];
 static unsigned short tunnel_port;
 
@@ -256,7 +256,8 @@ int onMessageReceivedCallback(message_cb cb) { on_message = cb; return 0; }
 int onDtmfDigitCallback(dtmf_cb cb) { on_dtmf = cb; return 0; }
 int onCallMediaStateCallback(media_cb cb) { on_media = cb; return 0; }
 
-void dll_setSipConfig(const void *config) { memcpy(sip_config, config, sizeof sip_config); }
+/* The config struct starts with the SIP port (int32); the stand-in listens on no SIP port. */
+void dll_setSipConfig(const void *config) { memcpy(&sip_port, config, sizeof sip_port); }
 void dll_setUserAgent(const char *agent) { copy(user_agent, agent, sizeof user_agent); }
 void dll_setTunnelIP(const char *address) { copy(tunnel_ip, address, sizeof tunnel_ip); }
 void dll_setTunnelPort(unsigned short port) { tunnel_port = port; }
