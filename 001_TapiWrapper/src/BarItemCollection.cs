@@ -66,8 +66,8 @@ System.Collections.CollectionBase
         ((BarItem)value).SetOwner(GetOwner());
         ((BarItem)value).SetBackColor(GetOwner().BackColor);
         ((BarItem)value).SetForeColor(GetOwner().ForeColor);
-        if (((BarItem)value).GetKey() != string.Empty)
-            itemsByKey[((BarItem)value).GetKey()] = value;
+        if (((BarItem)value).GetName() != string.Empty)
+            itemsByKey[((BarItem)value).GetName()] = value;
         if (itemChanged !=
          null)
             itemChanged(value, BarItemAction.Added,
@@ -84,7 +84,7 @@ System.Collections.CollectionBase
     /// </summary>
     protected override void OnRemoveComplete(int index, object value)
     {
-        itemsByKey.Remove(((BarItem)value).GetKey());
+        itemsByKey.Remove(((BarItem)value).GetName());
         base.OnRemoveComplete(index, value);
         if (itemChanged !=
          null)
@@ -111,10 +111,10 @@ System.Collections.CollectionBase
             ((BarItem)oldValue).GetHeight());
         ((BarItem)oldValue).SetOwner(
          null);
-        if (((BarItem)oldValue).GetKey() != string.Empty)
-            itemsByKey.Remove(((BarItem)oldValue).GetKey());
-        if (((BarItem)newValue).GetKey() != string.Empty)
-            itemsByKey[((BarItem)newValue).GetKey()] = newValue;
+        if (((BarItem)oldValue).GetName() != string.Empty)
+            itemsByKey.Remove(((BarItem)oldValue).GetName());
+        if (((BarItem)newValue).GetName() != string.Empty)
+            itemsByKey[((BarItem)newValue).GetName()] = newValue;
         base.OnSetComplete(index, oldValue,
         newValue);
         ((BarItem)newValue).SetOwner(GetOwner());
@@ -173,7 +173,7 @@ System.Collections.CollectionBase
         // wrapping from the last section to 0. After a full cycle back to the selected section, it
         // returns without painting anything.
         while
-        (owner.HasPendingItems() && !owner.GetSections().GetAt(section).GetTrailingItem().IsActive())
+        (owner.HasPendingItems() && !owner.GetSections().GetAt(section).GetSingle().IsActive())
         {
             section++;
             if (section >= owner.GetSectionCount())
@@ -207,7 +207,7 @@ System.Collections.CollectionBase
                 if (y > bottom)
                     break;
                 int height = item.GetHeight();
-                if (i == 0 || item.StartsNewRow())
+                if (i == 0 || item.IsSelectable())
                     rowHeight = height;
                 // An item is drawn only if its bottom edge reaches the visible top, so rows
                 // scrolled fully above it are skipped. Their height still advances y.
@@ -218,13 +218,13 @@ System.Collections.CollectionBase
                 // y moves only when the row ends, that is, at the last item or before an item that
                 // starts a new row.
                 if (i == items.Count -
-                 1 || ((BarItem)items[i + 1]).StartsNewRow())
+                 1 || ((BarItem)items[i + 1]).IsSelectable())
                     y += rowHeight;
             }
         }
         // The trailing item is drawn below the last row.
         if (GetOwner().HasPendingItems())
-            GetOwner().GetCurrentSection().GetTrailingItem().Paint(graphics, y, left);
+            GetOwner().GetCurrentSection().GetSingle().Paint(graphics, y, left);
     }
     /// <summary>
     /// Uses the same row layout as Paint to find the item under the pointer. Skipped items
@@ -238,23 +238,23 @@ System.Collections.CollectionBase
         int rowHeight = 0;
         for (int i = 0; i < items.Count; i++)
         {
-            BarItem item = items.GetAt(i);
+            BarItem item = items.GetItem(i);
             if (!(item is TabStrip2) && item.IsActive())
             {
                 if (y > bottom)
                     return;
                 int height = item.GetHeight();
-                if (i == 0 || item.StartsNewRow())
+                if (i == 0 || item.IsSelectable())
                     rowHeight = height;
                 // bounds.X is the item's left edge and bounds.Y its width, as the hit test below
                 // uses them.
                 Point bounds = GetOwner().GetItemBounds(item);
-                if (y + item.GetContentTop() < e.Y && y + item.GetContentHeight() + item.GetContentTop() > e.Y &&
+                if (y + item.GetLabelHeight() < e.Y && y + item.GetContentHeight() + item.GetLabelHeight() > e.Y &&
                     bounds.X < e.X && bounds.X + bounds.Y > e.X)
                 {
                     // A true result means the item consumed the input, so MouseDown and MouseUp
                     // are not sent.
-                    if (item.HandleMouse(e.X, e.Y, bounds.X, bounds.Y,
+                    if (item.HitTestArrow(e.X, e.Y, bounds.X, bounds.Y,
                      pressed))
                         return;
                     if (e.Y <= bottom)
@@ -270,7 +270,7 @@ System.Collections.CollectionBase
                 }
                 if (height > rowHeight)
                     rowHeight = height;
-                if (i == items.Count - 1 || items.GetAt(i + 1).StartsNewRow())
+                if (i == items.Count - 1 || items.GetItem(i + 1).IsSelectable())
                     y += rowHeight;
             }
         }
@@ -299,11 +299,11 @@ System.Collections.CollectionBase
             {
                 int height =
                  item.GetHeight();
-                if (i == 0 || item.StartsNewRow())
+                if (i == 0 || item.IsSelectable())
                     rowHeight = height;
                 if (height > rowHeight)
                     rowHeight = height;
-                if (i == List.Count - 1 || ((BarItem)List[i + 1]).StartsNewRow())
+                if (i == List.Count - 1 || ((BarItem)List[i + 1]).IsSelectable())
                     total += rowHeight;
             }
             else
@@ -367,7 +367,7 @@ System.Collections.CollectionBase
         int index = 0;
         foreach (BarItem existing in List)
         {
-            if (existing.GetKey() == key)
+            if (existing.GetName() == key)
             {
                 base.List[index] = item;
                 return;

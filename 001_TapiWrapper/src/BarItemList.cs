@@ -22,7 +22,7 @@ public sealed class BarItemList : ICollection, IEnumerable, IList
 		// and end 5 give 3 items.
 		if (end >= 0)
 		{
-			singleItem = (TabStrip2)this.owner.GetItems().bnm(end);
+			singleItem = (TabStrip2)this.owner.GetItems().GetAt(end);
 			itemCount = end - start;
 			return;
 		}
@@ -41,7 +41,7 @@ public sealed class BarItemList : ICollection, IEnumerable, IList
 		// An out-of-range index yields null, not an exception; the IList indexer inherits this.
 		if (index >= 0 && index < itemCount)
 		{
-			return owner.GetItems().bnm(startIndex + index);
+			return owner.GetItems().GetAt(startIndex + index);
 		}
 		return null;
 	}
@@ -58,7 +58,7 @@ public sealed class BarItemList : ICollection, IEnumerable, IList
 
 	public int GetIndex()
 	{
-		return owner.GetSections().azj(this);
+		return owner.GetSections().IndexOf(this);
 	}
 
 	public bool IsFirst()
@@ -80,7 +80,7 @@ public sealed class BarItemList : ICollection, IEnumerable, IList
 	{
 		if (singleItem != null)
 		{
-			return ((BarItem)singleItem).__nf8927acf1fccd9e926d7c708();
+			return singleItem.GetCaption();
 		}
 		return null;
 	}
@@ -89,7 +89,7 @@ public sealed class BarItemList : ICollection, IEnumerable, IList
 	{
 		if (singleItem != null)
 		{
-			singleItem.__nf8927acf1fccd9e926d7c708(text);
+			singleItem.SetCaption(text);
 		}
 	}
 
@@ -101,7 +101,7 @@ public sealed class BarItemList : ICollection, IEnumerable, IList
 	{
 		if (singleItem != null)
 		{
-			return singleItem.gyv();
+			return singleItem.Description;
 		}
 		return fallbackText;
 	}
@@ -110,7 +110,7 @@ public sealed class BarItemList : ICollection, IEnumerable, IList
 	{
 		if (singleItem != null)
 		{
-			singleItem.dvm(text);
+			singleItem.Description = text;
 			return;
 		}
 		fallbackText = text;
@@ -125,7 +125,7 @@ public sealed class BarItemList : ICollection, IEnumerable, IList
 	{
 		if (value is BarItem)
 		{
-			int index = owner.GetItems().bnn((BarItem)value);
+			int index = owner.GetItems().IndexOf((BarItem)value);
 			if (index >= startIndex && index < startIndex + itemCount)
 			{
 				return true;
@@ -140,7 +140,7 @@ public sealed class BarItemList : ICollection, IEnumerable, IList
 	{
 		if (value is BarItem)
 		{
-			int index = owner.GetItems().bnn((BarItem)value);
+			int index = owner.GetItems().IndexOf((BarItem)value);
 			if (index >= startIndex && index < startIndex + itemCount)
 			{
 				return index - startIndex;
@@ -199,7 +199,7 @@ public sealed class BarItemList : ICollection, IEnumerable, IList
 	{
 		for (int i = 0; i < itemCount; i++)
 		{
-			array.SetValue(owner.GetItems().bnm(startIndex + i), index + i);
+			array.SetValue(owner.GetItems().GetAt(startIndex + i), index + i);
 		}
 	}
 
@@ -210,6 +210,35 @@ public sealed class BarItemList : ICollection, IEnumerable, IList
 
 	public IEnumerator GetEnumerator()
 	{
-		return new da(this);
+		return new Enumerator(this);
+	}
+
+	/// <summary>
+	/// Walks the section's items through GetItem, so it reads them from the owner as they are.
+	/// </summary>
+	private sealed class Enumerator : IEnumerator
+	{
+		private BarItemList list;
+		private int index = -1;
+
+		public Enumerator(BarItemList list)
+		{
+			this.list = list;
+		}
+
+		public object Current
+		{
+			get{return list.GetItem(index);}
+		}
+
+		public bool MoveNext()
+		{
+			return ++index < list.Count;
+		}
+
+		public void Reset()
+		{
+			index = -1;
+		}
 	}
 }

@@ -53,7 +53,7 @@ internal sealed class BindableComboBox : BarItem
 
     public BindableComboBox(string label, Alignment alignment)
     {
-        SetLabel(label);
+        SetName(label);
         items = new ArrayList();
         SetAlignment(alignment);
         DisplayText = string.Empty;
@@ -89,15 +89,15 @@ internal sealed class BindableComboBox : BarItem
     /// Paints the item and the drop-down arrow at its right edge
     /// </summary>
     ///
-    protected override void PaintDropButton(Graphics g, ref Rectangle itemRect)
+    protected override void PaintContent(Graphics g, ref Rectangle itemRect)
     {
         // Reserves three base units at the right edge for the drop-down arrow before the base
         // class paints the item, so the item text never runs under the arrow.
         itemRect.Width -= 3 * GroupedListControl.BaseUnit;
 
-        base.PaintDropButton(g, ref itemRect);
+        base.PaintContent(g, ref itemRect);
 
-        Image arrow = GroupedListControl.GetArrowImage();
+        Image arrow = GroupedListControl.GetMoreArrowImage();
         Rectangle arrowRect = GroupedListControl.ArrowBounds;
         // ArrowBounds is relative to the arrow slot, so it is moved to start at the reduced item's
         // right edge, inside the width taken off above.
@@ -114,24 +114,24 @@ internal sealed class BindableComboBox : BarItem
     /// Places the shared combo box editor over the item
     /// </summary>
     /// 
-    protected override void ShowEditor(int top, int right)
+    protected internal override void HandleTap(int top, int right)
     {
-        if (IsEditable())
+        if (IsEnabled())
         {
             // When an editor is already attached, it only takes focus again and the activated
             // event is raised again; the host is not set up a second time.
             if (editor != null)
             {
                 editor.FocusEditor();
-                RaiseEditorActivated(this, new ItemChangedEventArgs(this, 0, GetLabel()));
+                RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
                 return;
             }
 
             // Stays true while the shared host is being set up, so that code watching the flag can
             // tell these property changes apart from user edits.
-            IsCreatingControl = true;
+            Updating = true;
 
-            GroupedListControl container = GetContainer();
+            GroupedListControl container = GetOwner();
             ComboBoxHost host = container.GetOrCreateControl(typeof(ComboBoxHost)) as ComboBoxHost;
             if (host != null)
             {
@@ -169,9 +169,9 @@ internal sealed class BindableComboBox : BarItem
 
                 // Cleared only while the activated event is raised, so that handlers see a normal,
                 // settled state.
-                IsCreatingControl = false;
-                RaiseEditorActivated(this, new ItemChangedEventArgs(this, 0, GetLabel()));
-                IsCreatingControl = true;
+                Updating = false;
+                RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
+                Updating = true;
 
                 // Checked again because a handler of the activated event may have detached the
                 // editor.
@@ -187,9 +187,9 @@ internal sealed class BindableComboBox : BarItem
                 }
             }
 
-            IsCreatingControl = false;
-            RaiseEditorShown(this, new ItemChangedEventArgs(this, 0, GetLabel()));
-            base.ShowEditor(top, right);
+            Updating = false;
+            RaiseClick(this, new ItemChangedEventArgs(this, 0, GetName()));
+            base.HandleTap(top, right);
         }
     }
 
@@ -200,7 +200,7 @@ internal sealed class BindableComboBox : BarItem
     /// </summary>
     private bool IsArrowHit(int right, int top)
     {
-        Point mouse = GetContainer().GetLastMousePoint();
+        Point mouse = GetOwner().GetLastMousePoint();
         Rectangle arrowRect = new Rectangle();
 
         switch (GetArrowPlacement())
@@ -212,7 +212,7 @@ internal sealed class BindableComboBox : BarItem
             case ArrowPlacement.LeftOfLabel:
                 // With the label on the right, the arrow sits to the left of the label width and
                 // the content padding.
-                arrowRect.X = right - (GetLabelWidth() + GetContainer().GetContentPadding()) - 4 * GroupedListControl.BaseUnit;
+                arrowRect.X = right - (GetLabelWidth() + GetOwner().GetContentPadding()) - 4 * GroupedListControl.BaseUnit;
                 arrowRect.Y = top;
                 break;
             default:
@@ -230,7 +230,7 @@ internal sealed class BindableComboBox : BarItem
     /// Takes the editor's selection back and releases the editor
     /// </summary>
     /// 
-    protected override void DetachEditor()
+    protected internal override void Deactivate()
     {
         if (editor != null)
         {
@@ -243,19 +243,19 @@ internal sealed class BindableComboBox : BarItem
             SetText(text);
             // The base class detaches before the host is released; editor is set to null in both
             // branches.
-            base.DetachEditor();
+            base.Deactivate();
             editor.Release();
         }
         else
         {
-            base.DetachEditor();
+            base.Deactivate();
         }
         editor = null;
     }
 
     public void ApplyDropDownState(bool droppedDown)
     {
-        SelectItem();
+        Activate();
         if (editor != null)
         {
             editor.GetComboBox().SetDroppedDown(droppedDown);
@@ -312,7 +312,7 @@ internal sealed class BindableComboBox : BarItem
         return editor != null;
     }
 
-    protected override void ShiftEditorTop(int delta)
+    protected internal override void ScrollEditor(int delta)
     {
         if ((editor != null) && (delta != 0))
         {
@@ -320,16 +320,16 @@ internal sealed class BindableComboBox : BarItem
         }
     }
 
-    internal override bool IsEditorFocused()
+    internal override bool HasFocus()
     {
         if (editor != null)
         {
             return editor.IsFocused();
         }
-        return base.IsEditorFocused();
+        return base.HasFocus();
     }
 
-    protected internal override bool HandleDialogKey(Keys key)
+    protected internal override bool ProcessKey(Keys key)
     {
         // Enter is always claimed as a dialog key; Up and Down are claimed only while the list is
         // open, so that when it is closed they move between rows.
@@ -340,7 +340,7 @@ internal sealed class BindableComboBox : BarItem
         return ((key == Keys.Up) || (key == Keys.Down)) && IsDroppedDown();
     }
 
-    protected internal override bool HandlePreviewKey(Keys key)
+    protected internal override bool ProcessKeyUp(Keys key)
     {
         // As a preview key, Enter is claimed only while the list is closed; when the list is open,
         // the combo box gets Enter to accept the choice.
@@ -353,7 +353,7 @@ internal sealed class BindableComboBox : BarItem
 
     public override string ToString()
     {
-        if ((GetLabel() == string.Empty) || (GetLabel() == null))
+        if ((GetName() == string.Empty) || (GetName() == null))
         {
             if (Site != null)
             {
@@ -361,7 +361,7 @@ internal sealed class BindableComboBox : BarItem
             }
             return ResourceStrings.GetString(410353533);
         }
-        return GetLabel();
+        return GetName();
     }
     #endregion
     #region Item lookup
@@ -508,7 +508,7 @@ internal sealed class BindableComboBox : BarItem
             {
                 editor.GetComboBox().SetIndent(value);
             }
-            RefreshItem();
+            UpdateDisplayText();
         }
     }
 
@@ -645,11 +645,11 @@ internal sealed class BindableComboBox : BarItem
         // Created lazily; this needs a container with a BindingContext. SetDataSource and
         // AttachToHost reset it to null.
         if ((currencyManager == null) &&
-            (GetContainer() != null) &&
+            (GetOwner() != null) &&
             (GetDataSource() != null) &&
-            (GetContainer().BindingContext != null))
+            (GetOwner().BindingContext != null))
         {
-            currencyManager = (CurrencyManager)GetContainer().BindingContext[GetDataSource()];
+            currencyManager = (CurrencyManager)GetOwner().BindingContext[GetDataSource()];
             // A selection made before binding is applied to the new manager. An index at or past
             // Count is replaced by the manager's position.
             if (selectedIndex != -1)
@@ -792,9 +792,9 @@ internal sealed class BindableComboBox : BarItem
                 manager.Position = index;
             }
 
-            if (GetContainer() != null)
+            if (GetOwner() != null)
             {
-                GetContainer().PushItemValue(this);
+                GetOwner().PushItemValue(this);
             }
 
             if (editor != null)
@@ -810,7 +810,7 @@ internal sealed class BindableComboBox : BarItem
                 }
             }
 
-            RaiseItemChanged(this, new ItemChangedEventArgs());
+            RaiseValueChanged(this, new ItemChangedEventArgs());
         }
     }
     #endregion
@@ -858,7 +858,7 @@ internal sealed class BindableComboBox : BarItem
         {
             // The value matching the text is put in the cancellable event, and a handler may
             // replace NewText or NewValue before they are applied.
-            ValueChangingEventArgs e = new ValueChangingEventArgs(this, GetItemValue(text), text, false);
+            ValueChangingEventArgs e = new ValueChangingEventArgs(this, ParseValue(text), text, false);
             RaiseValueChanging(this, e);
             if (!e.Cancel)
             {
@@ -870,17 +870,17 @@ internal sealed class BindableComboBox : BarItem
                 {
                     CurrentValue = e.NewValue;
                 }
-                if (GetContainer() != null)
+                if (GetOwner() != null)
                 {
-                    GetContainer().PushItemValue(this);
+                    GetOwner().PushItemValue(this);
                 }
-                if ((GetContainer() != null) &&
+                if ((GetOwner() != null) &&
                     (!IsSettingValues) &&
-                    GetContainer().IsEnabledState())
+                    GetOwner().IsEnabledState())
                 {
-                    GetContainer().Invalidate();
+                    GetOwner().Invalidate();
                 }
-                RaiseItemChanged(this, new ItemChangedEventArgs());
+                RaiseValueChanged(this, new ItemChangedEventArgs());
             }
         }
 
@@ -903,7 +903,7 @@ internal sealed class BindableComboBox : BarItem
 
         if (!silent)
         {
-            ValueChangingEventArgs e = new ValueChangingEventArgs(this, value, GetItemText(value), false);
+            ValueChangingEventArgs e = new ValueChangingEventArgs(this, value, FormatValue(value), false);
             RaiseValueChanging(this, e);
             if (!e.Cancel)
             {
@@ -915,17 +915,17 @@ internal sealed class BindableComboBox : BarItem
                 {
                     DisplayText = e.NewText;
                 }
-                if (GetContainer() != null)
+                if (GetOwner() != null)
                 {
-                    GetContainer().PushItemValue(this);
+                    GetOwner().PushItemValue(this);
                 }
-                if ((GetContainer() != null) &&
+                if ((GetOwner() != null) &&
                     (!IsSettingValues) &&
-                    GetContainer().IsEnabledState())
+                    GetOwner().IsEnabledState())
                 {
-                    GetContainer().Invalidate();
+                    GetOwner().Invalidate();
                 }
-                RaiseItemChanged(this, new ItemChangedEventArgs());
+                RaiseValueChanged(this, new ItemChangedEventArgs());
             }
         }
 
@@ -939,12 +939,12 @@ internal sealed class BindableComboBox : BarItem
     /// Maps a value to its display text. A value that is not in the list falls back to the base
     /// class.
     /// </summary>
-    protected override string GetItemText(object value)
+    protected override string FormatValue(object value)
     {
         int index = FindItemIndex(value, GetValueMember());
         if (index == -1)
         {
-            return base.GetItemText(value);
+            return base.FormatValue(value);
         }
         if (GetCurrencyManager() != null)
         {
@@ -958,12 +958,12 @@ internal sealed class BindableComboBox : BarItem
     /// Maps text to its value through the display member, falling back to the base class when no
     /// item matches.
     /// </summary>
-    protected override object GetItemValue(string text)
+    protected override object ParseValue(string text)
     {
         int index = FindItemIndex(text, GetDisplayMember());
         if (index == -1)
         {
-            return base.GetItemValue(text);
+            return base.ParseValue(text);
         }
         if (GetCurrencyManager() != null)
         {
@@ -1004,7 +1004,7 @@ internal sealed class BindableComboBox : BarItem
     #region Items
     // ..........................................................................
 
-    internal override void AttachToHost(GroupedListControl host)
+    internal override void SetOwner(GroupedListControl host)
     {
         // The manager is recreated for the new host's BindingContext. The index is cleared first
         // so that SetSelectedIndex sees a change and pushes it to the new manager.
@@ -1014,11 +1014,11 @@ internal sealed class BindableComboBox : BarItem
         {
             selectedIndex = -1;
         }
-        base.AttachToHost(host);
+        base.SetOwner(host);
         SetSelectedIndex(index);
     }
 
-    public override void ResetEditor()
+    public override void ClearValue()
     {
         SetSelectedIndex(-1);
         SetValue(null);

@@ -39,7 +39,7 @@ internal sealed class CheckBox : BarItem
     public CheckBox(String text)
     {
         this._threeState = true;
-        this.Caption(text);
+        this.SetName(text);
 
         imgAttr = new ImageAttributes();
         // The colour of the expand image's top-left pixel becomes the transparent key.
@@ -57,28 +57,28 @@ internal sealed class CheckBox : BarItem
             this.CheckState(((CheckBox)value).CheckState());
             this.Armed(((CheckBox)value).Armed());
         }
-        // strTagText is copied from any BarItem, but the three-state, check and armed settings are
+        // DisplayText is copied from any BarItem, but the three-state, check and armed settings are
         // copied only from another CheckBox.
-        this.strTagText = value.Text();
+        this.DisplayText = value.GetText();
 
         imgAttr = new ImageAttributes();
         Color clr = ((Bitmap)GroupedListControl.GetExpandImage()).GetPixel(0, 0);
         imgAttr.SetColorKey(clr, clr);
     }
 
-    protected override void DrawFrame(Graphics graphic, int x, int y)
+    protected internal override void Paint(Graphics graphic, int x, int y)
     {
         // base.DrawFrame may change _appearance. A Highlighted state is put back so PaintCheckBox
         // can still see it.
         ButtonAppearance appearance = _appearance;
-        base.DrawFrame(graphic, x, y);
+        base.Paint(graphic, x, y);
         if (appearance == ButtonAppearance.Highlighted)
         {
             _appearance = ButtonAppearance.Highlighted;
         }
     }
 
-    protected override void PaintCheckBox(Graphics graphic, ref Rectangle bounds)
+    protected override void PaintContent(Graphics graphic, ref Rectangle bounds)
     {
         // The box is drawn inside the item margin, and the text bounds are moved right past the
         // box plus a 2-pixel gap.
@@ -86,18 +86,18 @@ internal sealed class CheckBox : BarItem
         int selY = bounds.Y;
         bounds.X = selX + BoxWidth + 2;
         bounds.Width -= BoxWidth + 2;
-        base.PaintCheckBox(graphic, ref bounds);
+        base.PaintContent(graphic, ref bounds);
         if (_isSelected)
         {
             graphic.FillRectangle(new SolidBrush(Color.White), selX, selY, BoxWidth, BoxHeight);
             graphic.DrawRectangle(new Pen(Color.Black), selX, selY, BoxWidth, BoxHeight);
         }
-        if (Appearance() == ButtonAppearance.Highlighted)
+        if (GetStyle() == ButtonAppearance.Highlighted)
         {
             if (!_isSelected)
             {
                 graphic.DrawRectangle(new Pen(
-                    _isTouchMode && GetColorMode() == ColorMode.Highlight ? SelectedBackColor() : Color.Gray),
+                    _isTouchMode && GetColorMode() == ColorMode.Highlight ? GetSelectedBackColor() : Color.Gray),
                     selX, selY, BoxWidth, BoxHeight);
             }
             // The highlight is consumed by this paint, and DrawFrame restores it before the next
@@ -113,9 +113,9 @@ internal sealed class CheckBox : BarItem
         }
     }
 
-    protected override int GetContentWidth()
+    protected override int GetTextWidth()
     {
-        return base.GetContentWidth() - BoxWidth + 2;
+        return base.GetTextWidth() - BoxWidth + 2;
     }
 
     protected override int GetBoxSpacing()
@@ -128,7 +128,7 @@ internal sealed class CheckBox : BarItem
         switch (CheckState())
         {
             case System.Windows.Forms.CheckState.Indeterminate:
-                return GroupedListControl.GetIndeterminateImage();
+                return GroupedListControl.GetCollapseImage();
             case System.Windows.Forms.CheckState.Checked:
                 return GroupedListControl.GetExpandImage();
             default:
@@ -142,33 +142,33 @@ internal sealed class CheckBox : BarItem
         base.SetPosition(x, y, false);
     }
 
-    protected override void HandleClick(int x, int y)
+    protected internal override void HandleTap(int x, int y)
     {
-        ((Control)HostControl()).Focus();
+        ((Control)GetOwner()).Focus();
         // The first tap on an unselected, unarmed item only selects it. Later taps, or any tap
         // when Armed, cycle Unchecked to Checked, then to Indeterminate in three-state mode or to
         // Unchecked otherwise, and back to Unchecked.
-        if (IsClickable())
+        if (IsEnabled())
         {
             if (!this._isSelected)
             {
-                OnItemSelected(this, new ItemChangedEventArgs(this, 0, Caption()));
-                ((Control)HostControl()).Invalidate();
+                RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
+                ((Control)GetOwner()).Invalidate();
             }
             if (_isSelected || Armed())
             {
                 switch (CheckState())
                 {
                     case System.Windows.Forms.CheckState.Indeterminate:
-                        Value(false);
+                        SetValue(false);
                         break;
 
                     case System.Windows.Forms.CheckState.Unchecked:
-                        Value(true);
+                        SetValue(true);
                         break;
 
                     case System.Windows.Forms.CheckState.Checked:
-                        Value(_threeState ? null : (object)false);
+                        SetValue(_threeState ? null : (object)false);
                         break;
 
                     default:
@@ -176,19 +176,19 @@ internal sealed class CheckBox : BarItem
                 }
             }
             this._isSelected = true;
-            OnItemClicked(this, new ItemChangedEventArgs(this, 0, Caption()));
-            base.HandleClick(x, y);
+            RaiseClick(this, new ItemChangedEventArgs(this, 0, GetName()));
+            base.HandleTap(x, y);
         }
     }
 
-    internal override bool Selected()
+    internal override bool HasFocus()
     {
         return this._isSelected;
     }
 
     public override string ToString()
     {
-        if (Caption() == string.Empty || Caption() == null)
+        if (GetName() == string.Empty || GetName() == null)
         {
             if (Site != null)
             {
@@ -196,13 +196,13 @@ internal sealed class CheckBox : BarItem
             }
             return ResourceStrings.GetString(410352753);
         }
-        return Caption();
+        return GetName();
     }
 
-    protected override void UnSelected()
+    protected internal override void Deactivate()
     {
         this._isSelected = false;
-        base.UnSelected();
+        base.Deactivate();
     }
 
     /// <summary>
@@ -230,28 +230,28 @@ internal sealed class CheckBox : BarItem
         {
             case System.Windows.Forms.CheckState.Indeterminate:
                 // From Indeterminate, forward goes to Unchecked and back goes to Checked.
-                Value(!isNext);
+                SetValue(!isNext);
                 break;
 
             case System.Windows.Forms.CheckState.Unchecked:
                 if (_threeState && isNext == false)
                 {
-                    Value(null);
+                    SetValue(null);
                 }
                 else
                 {
-                    Value(true);
+                    SetValue(true);
                 }
                 break;
 
             case System.Windows.Forms.CheckState.Checked:
                 if (_threeState && isNext)
                 {
-                    Value(null);
+                    SetValue(null);
                 }
                 else
                 {
-                    Value(false);
+                    SetValue(false);
                 }
                 break;
         }
@@ -260,7 +260,7 @@ internal sealed class CheckBox : BarItem
 
     public override void ClearValue()
     {
-        Value(null, true);
+        ChangeValue(null, true);
     }
 
     /// 获取菜单的状态
@@ -268,9 +268,9 @@ internal sealed class CheckBox : BarItem
     {
         // A null value is what Indeterminate means. Any non-null value goes through
         // Convert.ToBoolean.
-        if (Value() == null)
+        if (GetValue() == null)
             return System.Windows.Forms.CheckState.Indeterminate;
-        return Convert.ToBoolean(base.Value()) ? System.Windows.Forms.CheckState.Checked : System.Windows.Forms.CheckState.Unchecked;
+        return Convert.ToBoolean(base.GetValue()) ? System.Windows.Forms.CheckState.Checked : System.Windows.Forms.CheckState.Unchecked;
     }
 
     /// 设置菜单的状态
@@ -279,15 +279,15 @@ internal sealed class CheckBox : BarItem
         switch (value)
         {
             case System.Windows.Forms.CheckState.Indeterminate:
-                Value(null);
+                SetValue(null);
                 break;
 
             case System.Windows.Forms.CheckState.Checked:
-                Value(true);
+                SetValue(true);
                 break;
 
             case System.Windows.Forms.CheckState.Unchecked:
-                Value(false);
+                SetValue(false);
                 break;
 
             default:
@@ -307,9 +307,9 @@ internal sealed class CheckBox : BarItem
         this._threeState = value;
         // Turning three-state off turns an Indeterminate value into Unchecked, so the two-state
         // item never holds null.
-        if (!value && Value() == null)
+        if (!value && GetValue() == null)
         {
-            Value(false);
+            SetValue(false);
         }
     }
 
@@ -329,26 +329,26 @@ internal sealed class CheckBox : BarItem
     public bool Checked()
     {
         // Convert.ToBoolean of null is false, so Indeterminate reads as unchecked here.
-        return Convert.ToBoolean(base.Value());
+        return Convert.ToBoolean(base.GetValue());
     }
 
     /// 设置当前菜单的布尔类型结果.
     public void Checked(bool value)
     {
-        base.Value(value);
+        base.SetValue(value);
     }
 
-    public override string Text()
+    public override string GetText()
     {
-        return strTagText;
+        return DisplayText;
     }
 
-    public override void Text(string value)
+    public override void SetText(string value)
     {
-        if (strTagText != value)
+        if (DisplayText != value)
         {
-            strTagText = value;
-            RedrawMenu();
+            DisplayText = value;
+            UpdateDisplayText();
         }
     }
 
@@ -357,12 +357,12 @@ internal sealed class CheckBox : BarItem
     /// </summary>
     protected override string FormatValue(object value)
     {
-        return Text();
+        return GetText();
     }
 
     protected override object ParseValue(string value)
     {
-        return Value();
+        return GetValue();
     }
 
     public override BarItem Clone()
@@ -370,7 +370,7 @@ internal sealed class CheckBox : BarItem
         // The copy constructor already copies the check state when the source is a CheckBox; the
         // value is set again here as well.
         CheckBox copyItem = new CheckBox(this);
-        copyItem.Value(Value());
+        copyItem.SetValue(GetValue());
         return copyItem;
     }
 }

@@ -75,7 +75,7 @@ internal sealed class DateField : BarItem
     public override BarItem Clone()
     {
         DateField iep = new DateField(this);
-        iep.AssignValue(GetValue());
+        iep.SetValue(GetValue());
         return iep;
     }
 
@@ -86,8 +86,8 @@ internal sealed class DateField : BarItem
         // from file; throws MissingMethodException when the type still cannot be found.
         if (DATE_TIME_PICKER_TYPE == null) 
         {
-            // Try to load type from the loaded assemblies first
-            DATE_TIME_PICKER_TYPE = Type.GetType("System.Windows.Forms.DateTimePicker");
+            // Try to load type from the loaded assemblies first: desktop WinForms holds it
+            DATE_TIME_PICKER_TYPE = typeof(System.Windows.Forms.DateTimePicker);
 
             // Try to load type from the picker assembly then
             if (DATE_TIME_PICKER_TYPE == null)
@@ -110,65 +110,65 @@ internal sealed class DateField : BarItem
     /// </summary>
     /// <param name="lx">Parent left position</param>
     /// <param name="ly">Parent top position</param>
-    protected override void ShowEditor(int lx, int ly)
+    protected internal override void HandleTap(int lx, int ly)
     {
         // When the picker already exists the call only refocuses it and refits the panel, without
         // creating a second control.
-        if (Visible)				// If drop down active;
+        if (IsEnabled())				// If drop down active;
         {
             if (dateTimePicker != null)
             {
                 dateTimePicker.Focus();
-                PanelForfit(this, new ItemChangedEventArgs(this, 0, EditingMode));
+                RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
                 return;
             }
             else
             {
                 // Layout date time picker 
-                DisableValueChanged = true;
+                Updating = true;
 
-                GroupedListControl fatherpanel = FatherPanel;
+                GroupedListControl fatherpanel = GetOwner();
                 // The picker type is only known at run time, so every property, event and method
                 // on it goes through reflection helpers.
                 Control newdtp = fatherpanel.GetOrCreateControl(DATE_TIME_PICKER_TYPE);
                 
                 if (newdtp != null)
                 {
-                    newdtp.ForeColor = Fore;
-                    newdtp.BackColor = Back;
-                    newdtp.Font = Font;
+                    newdtp.ForeColor = GetForeColor();
+                    newdtp.BackColor = GetBackColor();
+                    newdtp.Font = GetFont();
                     newdtp.Enabled = true;
 
-                    SetValueProperty(newdtp, "BorderStyle", BorderStyle.FixedSingle);
-                    SetValueProperty(newdtp, "ShowUpDown", false);
-                    SetValueProperty(newdtp, "Format", (int)dateFormatPart);
-                    SetValueProperty(newdtp, "CustomFormat", format);
-                    SetValueProperty(newdtp, "EditMode", showIcon);
+                    SetReflectedProperty(newdtp, "BorderStyle", BorderStyle.FixedSingle);
+                    SetReflectedProperty(newdtp, "ShowUpDown", false);
+                    SetReflectedProperty(newdtp, "Format", (int)dateFormatPart);
+                    SetReflectedProperty(newdtp, "CustomFormat", format);
+                    SetReflectedProperty(newdtp, "EditMode", showIcon);
                     
                     // If the stored value cannot be given to the picker, it starts at the current
                     // time instead.
                     try
                     {
-                        SetValueProperty(newdtp, "Value", GetDate());
+                        SetReflectedProperty(newdtp, "Value", GetDate());
                     }
                     catch
                     {
-                        SetValueProperty(newdtp, "Value", DateTime.Now);
+                        SetReflectedProperty(newdtp, "Value", DateTime.Now);
                     }
 
                     // Assigned before the ValueChanged handler is hooked, because the handler
                     // ignores events while this field is null.
                     dateTimePicker = newdtp;
 
-                    SetEventHandler(newdtp, "ValueChanged", new EventHandler(DateTimePicker_ValueChanged));
+                    AddReflectedEvent(newdtp, "ValueChanged", new EventHandler(DateTimePicker_ValueChanged));
 
                     newdtp.Bounds = GetEditorBounds(lx);
 
                     // Value changes are briefly allowed so the panel refit can deliver them, then
                     // suppressed again until the picker is shown.
-                    DisableValueChanged = false;
-                    PanelForfit(this, new ItemChangedEventArgs(this, 0, EditingMode));
-                    DisableValueChanged = true;
+                    Updating = false;
+                    RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
+                    Updating = true;
 
                     // Checked again because the refit above may hide the editor and clear the
                     // picker reference.
@@ -183,11 +183,11 @@ internal sealed class DateField : BarItem
                     }
                 }
 
-                DisableValueChanged = false;
+                Updating = false;
 
-                PanelRefreshRequired(this, new ItemChangedEventArgs(this, 0, EditingMode));
+                RaiseClick(this, new ItemChangedEventArgs(this, 0, GetName()));
             }
-            base.ShowEditor(lx, ly);
+            base.HandleTap(lx, ly);
         }
     }
 
@@ -195,7 +195,7 @@ internal sealed class DateField : BarItem
     /// Handle the Return key
     /// </summary>
     /// <param name="keyData">Key</param>
-    protected internal override bool ProcessDialogKey(Keys keyData)
+    protected internal override bool ProcessKey(Keys keyData)
     {
         // The first Return only marks the picker as touched and consumes the key; later Returns
         // are left to the caller.
@@ -215,10 +215,10 @@ internal sealed class DateField : BarItem
     {
         // Hit area is a strip 4 base units wide and one pixel shorter than the item, placed to the
         // left of the given x; its position depends on where the label sits.
-        Point loc = FatherPanel.GetLastMousePoint();
+        Point loc = GetOwner().GetLastMousePoint();
 
         Rectangle rect = new Rectangle();
-        switch (LabelPosition)
+        switch (GetArrowPlacement())
         {
             case ArrowPlacement.No:
             default:
@@ -226,24 +226,24 @@ internal sealed class DateField : BarItem
                 rect.X = lx - ( 4 * GroupedListControl.BaseUnit + GroupedListControl.DefaultCellPadding ); // from rigth left edge of the field panel, width - 4 units
                 rect.Y = ly;
                 rect.Width = 4 * GroupedListControl.BaseUnit;
-                rect.Height = this.Height() - 1;
+                rect.Height = GetHeight() - 1;
 
                 break;
             case ArrowPlacement.Prepend: 
                 // prepend the field
-                rect.X = lx - ( GetLabelWidth() + FatherPanel.GetContentPadding() ) - 4 * GroupedListControl.BaseUnit;
+                rect.X = lx - ( GetLabelWidth() + GetOwner().GetContentPadding() ) - 4 * GroupedListControl.BaseUnit;
                 rect.Y = ly;
                 rect.Width = 4 * GroupedListControl.BaseUnit;
-                rect.Height = this.Height() - 1;
+                rect.Height = GetHeight() - 1;
                 break;
             case ArrowPlacement.Blurb:
             {
                 // Blurb
                 rect.X = lx - ( 4 * GroupedListControl.BaseUnit + GroupedListControl.DefaultCellPadding );
                 // In the blurb layout the strip starts below the blurb text.
-                rect.Y = ly + GetBlurbHeight();
+                rect.Y = ly + GetLabelHeight();
                 rect.Width = 4 * GroupedListControl.BaseUnit;
-                rect.Height = this.Height() - 1;
+                rect.Height = GetHeight() - 1;
                 break;
             }
         }
@@ -257,7 +257,7 @@ internal sealed class DateField : BarItem
     {
         // Events raised after HideEditor cleared the reference are ignored.
         if( dateTimePicker != null)
-            AssignValue(GetValueProperty(dateTimePicker, "Value"));
+            SetValue(GetReflectedProperty(dateTimePicker, "Value"));
     }
 
 
@@ -268,7 +268,7 @@ internal sealed class DateField : BarItem
     /// <summary>
     /// Overriden method to render panel text to screen.
     /// </summary>
-    protected override void DrawContent(Graphics g, ref Rectangle rect)
+    protected override void PaintContent(Graphics g, ref Rectangle rect)
     {
         // Reserves room on the right for the drop-down arrow; the arrow is then drawn starting at
         // the reduced right edge.
@@ -276,7 +276,7 @@ internal sealed class DateField : BarItem
         // A text rendering failure is swallowed so the drop-down arrow still gets drawn.
         try
         {
-            BasicRenderHelper(g, DisplayText(), Font, duTextBrush, rect, GetTextAlignment(), false);
+            DrawText(g, GetText(), GetFont(), textBrush, rect, GetTextAlign(), false);
         }
         catch (Exception)
         {
@@ -285,7 +285,7 @@ internal sealed class DateField : BarItem
         // Drop down render
         if (showIcon)
         {
-            Image image = GroupedListControl.GetArrowImage();  
+            Image image = GroupedListControl.GetMoreArrowImage();  
             Rectangle dropRect = GroupedListControl.ArrowBounds;
             dropRect.Offset(rect.Right, rect.Top);
             g.DrawImage(image, dropRect, 0, 0, image.Width, image.Height, GraphicsUnit.Pixel, imageAttributes);
@@ -295,13 +295,13 @@ internal sealed class DateField : BarItem
     /// <summary>
     /// Overriden date field destructive method. Disposes the picker control
     /// </summary>
-    protected override void HideEditor()
+    protected internal override void Deactivate()
     {
         // Dispose is called through reflection because the picker type is loaded at run time.
         if(dateTimePicker != null)
-            InvokeMethod(dateTimePicker, "Dispose", new object[0]);
+            InvokeReflectedMethod(dateTimePicker, "Dispose", new object[0]);
 
-        base.HideEditor();
+        base.Deactivate();
         // Cleared after the base call so later events and property setters see that no editor
         // exists.
         dateTimePicker = null;
@@ -311,11 +311,11 @@ internal sealed class DateField : BarItem
     /// Overriden date field move method
     /// </summary>
     /// <param name="size">Vertical offset</param>
-    protected override void MoveEditor(int size)
+    protected internal override void ScrollEditor(int size)
     {
         if (dateTimePicker != null)
             dateTimePicker.Top = dateTimePicker.Top + size;
-        base.MoveEditor(size);
+        base.ScrollEditor(size);
     }
 
 #endregion
@@ -323,17 +323,17 @@ internal sealed class DateField : BarItem
     /// <summary>
     /// Determines whether the picker control has the focus
     /// </summary>
-    internal override bool IsFocused()
+    internal override bool HasFocus()
     {
         if (dateTimePicker != null)
             return dateTimePicker.Focused;
-        return base.IsFocused();
+        return base.HasFocus();
     }
 
     /// <summary>
     /// Passes a value to the picker control
     /// </summary>
-    protected override void ApplyValue(object value)
+    protected internal override void ApplyValue(object value)
     {
         if (dateTimePicker != null)
         {
@@ -341,11 +341,11 @@ internal sealed class DateField : BarItem
             // nor string are ignored.
             if (value == null)
             {
-                SetValueProperty(dateTimePicker, "Value", DateTime.Now);
+                SetReflectedProperty(dateTimePicker, "Value", DateTime.Now);
                 return;
             }
             if (value is DateTime || value is string)
-                SetValueProperty(dateTimePicker, "Value", value);
+                SetReflectedProperty(dateTimePicker, "Value", value);
         }
     }
 
@@ -373,7 +373,7 @@ internal sealed class DateField : BarItem
     /// </summary>
     public void SetDate(DateTime value)
     {
-        AssignValue(value);
+        SetValue(value);
     }
 
 
@@ -396,8 +396,8 @@ internal sealed class DateField : BarItem
             // Changes reach a live picker at once; otherwise they are applied when the editor is
             // next created.
             if (dateTimePicker != null)
-                SetValueProperty(dateTimePicker, "Format", dateFormatPart);
-            UpdatePanelProperties();
+                SetReflectedProperty(dateTimePicker, "Format", dateFormatPart);
+            UpdateDisplayText();
         }
     }
     /// <summary>
@@ -427,8 +427,8 @@ internal sealed class DateField : BarItem
         {
             format = value;
             if(dateTimePicker != null)
-                SetValueProperty(dateTimePicker, "CustomFormat", format);
-            UpdatePanelProperties();
+                SetReflectedProperty(dateTimePicker, "CustomFormat", format);
+            UpdateDisplayText();
         }
     }
 
@@ -449,15 +449,15 @@ internal sealed class DateField : BarItem
         {
             showIcon = value;
             if (dateTimePicker != null)
-                SetValueProperty(dateTimePicker, "EditMode", value);
-            UpdatePanelProperties();
+                SetReflectedProperty(dateTimePicker, "EditMode", value);
+            UpdateDisplayText();
         }
     }
 
     /// <summary>
     /// Overriden editing text representation
     /// </summary>
-    public override String DisplayText()
+    public override String GetText()
     {
         try
         {
@@ -497,7 +497,7 @@ internal sealed class DateField : BarItem
     /// <summary>
     /// Parses the editing text representation
     /// </summary>
-    public override void SetDisplayText(String value)
+    public override void SetText(String value)
     {
         // Empty or null input keeps the current value.
         if (value == string.Empty || value == null)
@@ -507,11 +507,11 @@ internal sealed class DateField : BarItem
         {
             // Parses with the current culture first and retries with the invariant culture; if the
             // retry also fails, its exception reaches the caller.
-            AssignValue(Convert.ToDateTime(value, DateTimeFormatInfo.CurrentInfo));
+            SetValue(Convert.ToDateTime(value, DateTimeFormatInfo.CurrentInfo));
         }
         catch (Exception)
         {
-            AssignValue(Convert.ToDateTime(value, DateTimeFormatInfo.InvariantInfo));
+            SetValue(Convert.ToDateTime(value, DateTimeFormatInfo.InvariantInfo));
         }
     }
 
@@ -526,24 +526,24 @@ internal sealed class DateField : BarItem
     /// <summary>
     /// Overriden date field binding setter
     /// </summary>
-    public override void AssignValue(Object value)
+    public override void SetValue(Object value)
     {
         // Null is stored as the current time, so the stored value is never null after this call.
         if (value != null)
         {
             if (value is DateTime)
             {
-                base.AssignValue(value); //DateTime stored as is
+                base.SetValue(value); //DateTime stored as is
             }
             else
             {
                 //String or Integer passed - Convert it before
-                base.AssignValue(Convert.ToDateTime(value, DateTimeFormatInfo.CurrentInfo));
+                base.SetValue(Convert.ToDateTime(value, DateTimeFormatInfo.CurrentInfo));
             }
         }
         else
         {
-            base.AssignValue(DateTime.Now);
+            base.SetValue(DateTime.Now);
         }
     }
     /// <summary>
@@ -552,12 +552,12 @@ internal sealed class DateField : BarItem
     public Boolean IsEditorChecked()
     {
         // False whenever no editor is open.
-        return (dateTimePicker != null && (Boolean)GetValueProperty(dateTimePicker, "Touched"));
+        return (dateTimePicker != null && (Boolean)GetReflectedProperty(dateTimePicker, "Touched"));
     }
 
     public void SetEditorChecked(Boolean touched)
     {
         if (dateTimePicker != null)
-            SetValueProperty(dateTimePicker, "Touched", touched);
+            SetReflectedProperty(dateTimePicker, "Touched", touched);
     }
 }

@@ -52,7 +52,7 @@ internal sealed class DateTimeCell : BarItem
     // Set before Value and FormatString because the FormatString setter picks its default pattern
     // from FormatKind.
     this.FormatKind = DateFormatKind.DateAndTime;
-    this.Value = (object) DateTimeCell.NullDate;
+    this.SetValue((object) DateTimeCell.NullDate);
     this.imageAttributes = new ImageAttributes();
     // Treats white pixels of the drop-down arrow image as transparent so the row background shows
     // through.
@@ -80,9 +80,9 @@ internal sealed class DateTimeCell : BarItem
     this.minDate = CalendarHost.MinimumDate;
     this.maxDate = CalendarHost.MaximumDate;
     // Runs before FormatKind so the label is in place when FormatKind invalidates the cell.
-    this.SetText(text);
+    this.SetName(text);
     this.FormatKind = kind;
-    this.Value = (object) DateTimeCell.NullDate;
+    this.SetValue((object) DateTimeCell.NullDate);
     this.imageAttributes = new ImageAttributes();
     this.imageAttributes.SetColorKey(Color.White, Color.White);
     this.allowNull = false;
@@ -142,7 +142,7 @@ internal sealed class DateTimeCell : BarItem
     }
     return str;
   }
-  protected override void Paint(Graphics graphics, ref Rectangle bounds)
+  protected override void PaintContent(Graphics graphics, ref Rectangle bounds)
   {
     // Reserves three base units on the right for the drop-down arrow; the arrow is then drawn
     // starting at the reduced right edge.
@@ -151,7 +151,7 @@ internal sealed class DateTimeCell : BarItem
     // instead of breaking the paint.
     try
     {
-      this.DrawText(graphics, this.DisplayText, this.GetFont(), (Brush) this.foreBrush, bounds, this.GetStringFormat(), false);
+      this.DrawText(graphics, this.GetText(), this.GetFont(), (Brush) this.foreBrush, bounds, this.GetTextAlign(), false);
       if (this.errorShown)
         this.SetError(string.Empty);
     }
@@ -164,7 +164,7 @@ internal sealed class DateTimeCell : BarItem
     }
     if (!this.showButton)
       return;
-    Image arrow = GroupedListControl.GetDropDownArrow();
+    Image arrow = GroupedListControl.GetMoreArrowImage();
     Rectangle arrowBounds = GroupedListControl.ArrowBounds;
     arrowBounds.Offset(bounds.Right, bounds.Y);
     graphics.DrawImage(arrow, arrowBounds, 0, 0, arrow.Width, arrow.Height, GraphicsUnit.Pixel, this.imageAttributes);
@@ -174,23 +174,23 @@ internal sealed class DateTimeCell : BarItem
     this.SetErrorText(message);
     this.errorShown = false;
   }
-  protected override void OpenEditor(int top, int right)
+  protected internal override void HandleTap(int top, int right)
   {
-    if (this.Editable)
+    if (this.IsEnabled())
     {
       // The editor is already bound to this cell, so it is only refocused and the opened event is
       // raised again.
       if (this.editor != null)
       {
         this.editor.Focus();
-        this.RaiseEditorOpened((object) this, new ItemChangedEventArgs((BarItem) this, 0, this.GetText()));
+        this.RaiseSelected((object) this, new ItemChangedEventArgs((BarItem) this, 0, this.GetName()));
       }
       else
       {
         // updating suppresses change handling while the shared input control is set up and seeded
         // with the current value.
-        this.updating = true;
-        GroupedListControl list = this.GetOwnerList();
+        this.Updating = true;
+        GroupedListControl list = this.GetOwner();
         if (list.GetOrCreateControl(typeof (DateTimeInput)) is DateTimeInput input)
         {
           input.SetOwner(this);
@@ -232,13 +232,13 @@ internal sealed class DateTimeCell : BarItem
           this.editor = input;
           // Subscribed only after seeding, so the SetValueSilently calls above do not feed back
           // into SetValue.
-          this.editor.AddValueChanged(new ValueChangedHandler(this.SetValue));
+          this.editor.AddValueChanged(new DateTimeInput.ValueSetter(this.ApplyValue));
           input.Bounds = this.GetEditorBounds(top);
           // Cleared just for the opened event so handlers may change the cell, then set again
           // while the editor is shown.
-          this.updating = false;
-          this.RaiseEditorOpened((object) this, new ItemChangedEventArgs((BarItem) this, 0, this.GetText()));
-          this.updating = true;
+          this.Updating = false;
+          this.RaiseSelected((object) this, new ItemChangedEventArgs((BarItem) this, 0, this.GetName()));
+          this.Updating = true;
           // An EditorOpened handler may have released the editor, so it is checked again.
           if (this.editor != null)
           {
@@ -249,9 +249,9 @@ internal sealed class DateTimeCell : BarItem
               this.editor.SetPartEnabled(true);
           }
         }
-        this.updating = false;
-        this.RaiseItemClicked((object) this, new ItemChangedEventArgs((BarItem) this, 0, this.GetText()));
-        base.OpenEditor(top, right);
+        this.Updating = false;
+        this.RaiseClick((object) this, new ItemChangedEventArgs((BarItem) this, 0, this.GetName()));
+        base.HandleTap(top, right);
       }
     }
   }
@@ -269,7 +269,7 @@ internal sealed class DateTimeCell : BarItem
   /// Up and Down are taken by the cell only while a picker part is open; otherwise they stay with
   /// list navigation.
   /// </summary>
-  protected internal override bool IsInputKey(Keys keys)
+  protected internal override bool ProcessKey(Keys keys)
   {
     if (keys == Keys.Return)
       return true;
@@ -281,7 +281,7 @@ internal sealed class DateTimeCell : BarItem
     }
     return false;
   }
-  protected internal override bool ProcessDropDownKey(Keys keys)
+  protected internal override bool ProcessKeyUp(Keys keys)
   {
     switch (keys)
     {
@@ -299,7 +299,7 @@ internal sealed class DateTimeCell : BarItem
   /// </summary>
   private bool IsOnArrow(int right, int top)
   {
-    Point mouse = this.GetOwnerList().GetLastMousePoint();
+    Point mouse = this.GetOwner().GetLastMousePoint();
     Rectangle rectangle = new Rectangle();
     switch (this.GetArrowPlacement())
     {
@@ -307,19 +307,19 @@ internal sealed class DateTimeCell : BarItem
         rectangle.X = right - (GroupedListControl.BaseUnit * 4 + GroupedListControl.DefaultCellPadding);
         rectangle.Y = top;
         rectangle.Width = GroupedListControl.BaseUnit * 4;
-        rectangle.Height = this.Height - 1;
+        rectangle.Height = this.GetHeight() - 1;
         break;
-      case ArrowPlacement.Left:
-        rectangle.X = right - (this.GetLabelWidth() + this.GetOwnerList().GetContentPadding()) - GroupedListControl.BaseUnit * 4;
+      case ArrowPlacement.Right:
+        rectangle.X = right - (this.GetLabelWidth() + this.GetOwner().GetContentPadding()) - GroupedListControl.BaseUnit * 4;
         rectangle.Y = top;
         rectangle.Width = GroupedListControl.BaseUnit * 4;
-        rectangle.Height = this.Height - 1;
+        rectangle.Height = this.GetHeight() - 1;
         break;
       case ArrowPlacement.Below:
         rectangle.X = right - (GroupedListControl.BaseUnit * 4 + GroupedListControl.DefaultCellPadding);
         rectangle.Y = top + this.GetLabelHeight();
         rectangle.Width = GroupedListControl.BaseUnit * 4;
-        rectangle.Height = this.Height - 1;
+        rectangle.Height = this.GetHeight() - 1;
         break;
     }
     return rectangle.Contains(mouse.X, mouse.Y);
@@ -328,7 +328,7 @@ internal sealed class DateTimeCell : BarItem
   /// Pushes a value into the open editor only. With no editor open this does nothing, and null is
   /// ignored unless AllowNull.
   /// </summary>
-  protected override void SetValue(object value)
+  protected internal override void ApplyValue(object value)
   {
     if (this.editor == null)
       return;
@@ -347,45 +347,39 @@ internal sealed class DateTimeCell : BarItem
       this.editor.SetValueSilently(value);
     }
   }
-  protected override void ReleaseEditor()
+  protected internal override void Deactivate()
   {
     // Commits before the base release so the edited value reaches the cell while the editor is
     // still attached.
     if (this.editor != null)
       this.editor.CommitAndHide();
-    base.ReleaseEditor();
+    base.Deactivate();
     this.editor = (DateTimeInput) null;
   }
-  protected override void ShiftEditorTop(int offset)
+  protected internal override void ScrollEditor(int offset)
   {
     if (this.editor != null)
       this.editor.Top += offset;
-    base.ShiftEditorTop(offset);
+    base.ScrollEditor(offset);
   }
-  internal override bool HasFocus
+  internal override bool HasFocus()
   {
-    get
-    {
-      if (this.editor != null)
-        return this.editor.HasFocusWithin();
-      return base.HasFocus;
-    }
+    if (this.editor != null)
+      return this.editor.HasFocusWithin();
+    return base.HasFocus();
   }
   public override string ToString()
   {
     // Falls back to the designer site name, then to a resource string, when the cell has no label.
-    if (!(this.GetText() == string.Empty) && this.GetText() != null)
-      return this.GetText();
+    if (!(this.GetName() == string.Empty) && this.GetName() != null)
+      return this.GetName();
     if (this.Site != null)
       return this.Site.Name;
     return ResourceStrings.GetString(410352649);
   }
-  public override Control EditorControl
+  public override Control GetEditorControl()
   {
-    get
-    {
-      return (Control) this.editor;
-    }
+    return (Control) this.editor;
   }
   public DateFormatKind FormatKind
   {
@@ -401,7 +395,7 @@ internal sealed class DateTimeCell : BarItem
       // Reassigning rebuilds the default pattern for the new kind. A custom format is kept
       // unchanged.
       this.FormatString = this.FormatString;
-      this.Invalidate();
+      this.UpdateDisplayText();
     }
   }
   protected bool HasFormatKind()
@@ -420,20 +414,18 @@ internal sealed class DateTimeCell : BarItem
   {
     get
     {
-      object obj = this.Value;
+      object obj = this.GetValue();
       if (obj != null)
         return (DateTime) obj;
       return DateTimeCell.NullDate;
     }
     set
     {
-      this.Value = (object) value;
+      this.SetValue((object) value);
     }
   }
-  public override string DisplayText
+  public override string GetText()
   {
-    get
-    {
       DateTime dateTime = this.CurrentDate;
       if (!(dateTime != DateTimeCell.NullDate))
         return this.NullText;
@@ -446,50 +438,42 @@ internal sealed class DateTimeCell : BarItem
       {
         return this.CurrentDate.ToString();
       }
-    }
-    set
-    {
+  }
+  public override void SetText(string value)
+  {
       // Empty text or NullText clears the value. The Value setter decides whether that becomes
       // null or NullDate.
       if (value == string.Empty || value == this.NullText)
-        this.Value = (object) null;
+        this.SetValue((object) null);
       else
       {
         try
         {
           // Tries the current culture first, then the invariant one; a failure there propagates to
           // the caller.
-          this.Value = (object) Convert.ToDateTime(value, (IFormatProvider) DateTimeFormatInfo.CurrentInfo);
+          this.SetValue((object) Convert.ToDateTime(value, (IFormatProvider) DateTimeFormatInfo.CurrentInfo));
         }
         catch (Exception)
         {
-          this.Value = (object) Convert.ToDateTime(value, (IFormatProvider) DateTimeFormatInfo.InvariantInfo);
+          this.SetValue((object) Convert.ToDateTime(value, (IFormatProvider) DateTimeFormatInfo.InvariantInfo));
         }
       }
-    }
   }
-  public override object Value
+  // Every stored value is normalized to DateTime, or left null only when AllowNull and
+  // clearOnNull are both true. A string that can't be parsed throws.
+  public override void SetValue(object value)
   {
-    get
-    {
-      return base.Value;
-    }
-    // Every stored value is normalized to DateTime, or left null only when AllowNull and
-    // clearOnNull are both true. A string that can't be parsed throws.
-    set
-    {
       if (value != null)
       {
         if (value is DateTime)
-          base.Value = value;
+          base.SetValue(value);
         else
-          base.Value = (object) Convert.ToDateTime(value, (IFormatProvider) DateTimeFormatInfo.CurrentInfo);
+          base.SetValue((object) Convert.ToDateTime(value, (IFormatProvider) DateTimeFormatInfo.CurrentInfo));
       }
       else if (this.AllowNull && DateTimeCell.clearOnNull)
-        base.Value = value;
+        base.SetValue(value);
       else
-        base.Value = (object) DateTimeCell.NullDate;
-    }
+        base.SetValue((object) DateTimeCell.NullDate);
   }
   /// <summary>
   /// Returns empty while the culture default is in use, even though the stored format then holds
@@ -520,13 +504,13 @@ internal sealed class DateTimeCell : BarItem
             this.format = DateTimeFormatInfo.CurrentInfo.ShortDatePattern + ResourceStrings.GetString(410326544) + DateTimeFormatInfo.CurrentInfo.ShortTimePattern;
             break;
         }
-        this.Invalidate();
+        this.UpdateDisplayText();
       }
       else
       {
         this.useDefaultFormat = false;
         this.format = value;
-        this.Invalidate();
+        this.UpdateDisplayText();
       }
     }
   }
@@ -540,9 +524,9 @@ internal sealed class DateTimeCell : BarItem
     {
       this.allowNull = value;
       // Turning AllowNull off replaces a stored null with NullDate so CurrentDate stays valid.
-      if (this.allowNull || this.Value != null)
+      if (this.allowNull || this.GetValue() != null)
         return;
-      this.Value = (object) DateTimeCell.NullDate;
+      this.SetValue((object) DateTimeCell.NullDate);
     }
   }
   public string NullText
@@ -567,7 +551,7 @@ internal sealed class DateTimeCell : BarItem
       if (value == this.showUpDown)
         return;
       this.showUpDown = value;
-      this.Invalidate();
+      this.UpdateDisplayText();
     }
   }
   public bool ShowButton
@@ -586,7 +570,7 @@ internal sealed class DateTimeCell : BarItem
         this.editor.GetTimePart().SetShowButton(value);
         this.editor.GetDatePart().SetShowButton(value);
       }
-      this.Invalidate();
+      this.UpdateDisplayText();
     }
   }
   public DateTime MaxDate
@@ -606,9 +590,9 @@ internal sealed class DateTimeCell : BarItem
       if (value > CalendarHost.MaximumDate)
         throw new ArgumentException(ResourceStrings.GetString(410352836), CalendarHost.MaximumDate.ToString(ResourceStrings.GetString(410352860)));
       this.maxDate = value;
-      if (this.Value == null || this.maxDate >= this.CurrentDate)
+      if (this.GetValue() == null || this.maxDate >= this.CurrentDate)
         return;
-      this.Value = (object) this.maxDate;
+      this.SetValue((object) this.maxDate);
     }
   }
   public DateTime MinDate
@@ -628,9 +612,9 @@ internal sealed class DateTimeCell : BarItem
       if (value < CalendarHost.MinimumDate)
         throw new ArgumentException(ResourceStrings.GetString(410352793), CalendarHost.MinimumDate.ToString(ResourceStrings.GetString(410352860)));
       this.minDate = value;
-      if (this.Value == null || this.minDate <= this.CurrentDate)
+      if (this.GetValue() == null || this.minDate <= this.CurrentDate)
         return;
-      this.Value = (object) this.minDate;
+      this.SetValue((object) this.minDate);
     }
   }
   public bool ShowNowButton
@@ -644,7 +628,7 @@ internal sealed class DateTimeCell : BarItem
       if (this.showNowButton == value)
         return;
       this.showNowButton = value;
-      this.Invalidate();
+      this.UpdateDisplayText();
     }
   }
   public TimeSpan StartTime
@@ -707,7 +691,7 @@ internal sealed class DateTimeCell : BarItem
     // Value is assigned after construction because the copy constructor copies only formatting
     // settings.
     DateTimeCell cell = new DateTimeCell((BarItem) this);
-    cell.Value = this.Value;
+    cell.SetValue(this.GetValue());
     return (BarItem) cell;
   }
 }

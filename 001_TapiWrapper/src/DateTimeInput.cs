@@ -15,7 +15,12 @@ internal sealed class DateTimeInput : System.Windows.Forms.Control {
 	private CalendarHost timePart;
 	private bool nullable;
 	private string displayFormat = null;
-	private ValueChangedHandler valueChanged = null;
+	private ValueSetter valueChanged = null;
+
+	/// <summary>
+	/// Handler that takes the editor's value (the owner's ApplyValue). Never raised here.
+	/// </summary>
+	internal delegate void ValueSetter(object value);
 
     public bool SuppressEvents = false;      /* When set, value changes of the parts are not passed to the owner */
 
@@ -239,9 +244,9 @@ internal sealed class DateTimeInput : System.Windows.Forms.Control {
 			GetOwner().Updating = true;
 			// The owner is marked Updating while its value is written, and write errors are
 			// ignored so the editor still hides.
-			valueChanged -= new ValueChangedHandler(GetOwner().SetValue);
+			valueChanged -= new ValueSetter(GetOwner().ApplyValue);
 			try {
-				GetOwner().Value(ReadValue());
+				GetOwner().SetValue(ReadValue());
 			} catch {
 			}
 			GetOwner().Updating = false;
@@ -288,8 +293,8 @@ internal sealed class DateTimeInput : System.Windows.Forms.Control {
 			}
 		}
 
-		datePart.SetNullText(GetOwner().NullText());
-		timePart.SetNullText(GetOwner().NullText());
+		datePart.SetNullText(GetOwner().NullText);
+		timePart.SetNullText(GetOwner().NullText);
 	}
 
 	public bool IsEditingPart() {
@@ -371,7 +376,7 @@ internal sealed class DateTimeInput : System.Windows.Forms.Control {
 		/* Refresh value, but not while filling in value */
 		if (GetOwner() != null && SuppressEvents == false) {
 			try {
-				GetOwner().Value(ReadValue());
+				GetOwner().SetValue(ReadValue());
 
 				// The time part is disabled while the value is null, except in Time section.
 				if (GetOwner().GetValue() == null && GetSection() != DateFormatKind.Time) {
@@ -413,12 +418,12 @@ internal sealed class DateTimeInput : System.Windows.Forms.Control {
     #region Events
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void AddValueChanged(ValueChangedHandler value) {
+    public void AddValueChanged(ValueSetter value) {
 		valueChanged += value;
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public void RemoveValueChanged(ValueChangedHandler value) {
+    public void RemoveValueChanged(ValueSetter value) {
         valueChanged -= value;
     }
     #endregion

@@ -68,7 +68,7 @@ internal sealed class EllipsisPropertyItem : TextEditor
 		// In this code the Y of the item bounds is used as a width and added to X to find the
 		// right edge.
 		Point itemBounds = GetOwner().GetItemBounds(this);
-		int captionWidth = GetCaptionWidth() + GetOwner().GetContentPadding();
+		int captionWidth = GetLabelWidth() + GetOwner().GetContentPadding();
 		if (GetArrowPlacement() == ArrowPlacement.Right)
 		{
 			int left = itemBounds.X + GroupedListControl.DefaultCellPadding;
@@ -89,7 +89,7 @@ internal sealed class EllipsisPropertyItem : TextEditor
 		{
 			buttonLeft = itemBounds.X + captionWidth + GroupedListControl.DefaultSpacing;
 		}
-		return new Rectangle(buttonLeft, top + GetTopOffset(), ButtonWidth, GetHeight() - 1);
+		return new Rectangle(buttonLeft, top + GetLabelHeight(), ButtonWidth, GetHeight() - 1);
 	}
 
 	protected override Rectangle GetEditorBounds(int top)
@@ -115,9 +115,9 @@ internal sealed class EllipsisPropertyItem : TextEditor
 		return width;
 	}
 
-	protected override void DrawItem(Graphics graphics, int top, int left)
+	protected internal override void Paint(Graphics graphics, int top, int left)
 	{
-		base.DrawItem(graphics, top, left);
+		base.Paint(graphics, top, left);
 		if (IsEllipsisShown())
 		{
 			DrawEllipsisBorder(graphics, GetButtonBounds(top));
@@ -202,7 +202,7 @@ internal sealed class EllipsisPropertyItem : TextEditor
 		base.PaintContent(graphics, ref bounds);
 	}
 
-	protected override void HandleMouseDown(int x, int y, MouseEventArgs e)
+	protected internal override void MouseDown(int x, int y, MouseEventArgs e)
 	{
 		if (IsEnabled())
 		{
@@ -211,7 +211,7 @@ internal sealed class EllipsisPropertyItem : TextEditor
 		}
 	}
 
-	protected override void HandleMouseUp(int x, int y, MouseEventArgs e)
+	protected internal override void MouseUp(int x, int y, MouseEventArgs e)
 	{
 		if (IsEnabled())
 		{
@@ -220,13 +220,13 @@ internal sealed class EllipsisPropertyItem : TextEditor
 		}
 	}
 
-	protected override void DeactivateEditor()
+	protected internal override void Deactivate()
 	{
 		pressed = false;
-		base.DeactivateEditor();
+		base.Deactivate();
 	}
 
-	protected override void ActivateEditor(int top, int left)
+	protected internal override void HandleTap(int top, int left)
 	{
 		if (GetOwner() == null)
 		{
@@ -257,7 +257,7 @@ internal sealed class EllipsisPropertyItem : TextEditor
 			// editing.
 			if (buttonBounds.Contains(mousePoint.X, GetOwner().GetLastMousePoint().Y))
 			{
-				DeactivateEditor();
+				Deactivate();
 				RaiseClick(this, new ItemChangedEventArgs(this, 0, GetName()));
 				return;
 			}
@@ -268,11 +268,11 @@ internal sealed class EllipsisPropertyItem : TextEditor
 			// An editor that is already open is only refocused.
 			if (textHost != null)
 			{
-				textHost.FocusTextBox();
+				textHost.FocusEditor();
 				RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
 				return;
 			}
-			suppressFocusEvents = true;
+			Updating = true;
 			GroupedListControl owner = GetOwner();
 			DisplaySettings host = owner.GetOrCreateControl(typeof(DisplaySettings)) as DisplaySettings;
 			if (host != null)
@@ -289,7 +289,7 @@ internal sealed class EllipsisPropertyItem : TextEditor
 				{
 					host.GetTextBox().TextAlign = GetTextAlign();
 				}
-				host.ApplyStyle(GetEditorStyle());
+				host.ApplyStyle(GetStyle());
 				host.GetTextBox().SetBorderStyle((!GetBorder()) ? BorderStyle.None : BorderStyle.FixedSingle);
 				host.GetTextBox().MaxLength = GetMaxLength();
 				host.GetTextBox().PasswordChar = GetPasswordChar();
@@ -310,22 +310,22 @@ internal sealed class EllipsisPropertyItem : TextEditor
 				textHost = host;
 				textHost.AddTextChanged(HandleTextChanged);
 				textHost.Bounds = GetEditorBounds(top);
-				suppressFocusEvents = false;
+				Updating = false;
 				// Focus events are let through only for Selected; a handler may clear textHost, so
 				// it is checked again.
 				RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
-				suppressFocusEvents = true;
+				Updating = true;
 				if (textHost != null)
 				{
 					textHost.Show();
-					textHost.FocusTextBox();
+					textHost.FocusEditor();
 				}
 			}
-			suppressFocusEvents = false;
+			Updating = false;
 		}
 	}
 
-	protected internal override bool ProcessArrowKey(Keys key)
+	protected internal override bool ProcessKey(Keys key)
 	{
 		if (pressed)
 		{
@@ -342,7 +342,7 @@ internal sealed class EllipsisPropertyItem : TextEditor
 			OpenEditorIfReady();
 			return true;
 		}
-		return base.ProcessArrowKey(key);
+		return base.ProcessKey(key);
 	}
 
 	public override string ToString()
@@ -361,7 +361,7 @@ internal sealed class EllipsisPropertyItem : TextEditor
 	protected override object ParseValue(string text)
 	{
 		// The text is never parsed; the stored raw value is kept whatever was typed.
-		return GetRawValue();
+		return GetValue();
 	}
 
 	protected override string FormatValue(object value)
@@ -419,20 +419,20 @@ internal sealed class EllipsisPropertyItem : TextEditor
 		}
 	}
 
-	public override BarItem CloneItem()
+	public override BarItem Clone()
 	{
 		EllipsisPropertyItem clone = new EllipsisPropertyItem(this);
-		clone.SetRawValue(GetRawValue());
-		clone.SetDisplayText(GetDisplayText());
+		clone.SetValue(GetValue());
+		clone.SetText(GetDisplayText());
 		return clone;
 	}
 
 	public void OpenEditorIfReady()
 	{
 		// Opens only once: nothing happens while an editor is already bound.
-		if (IsVisible() && IsEnabled() && GetAutoOpen() && textHost == null)
+		if (IsActive() && IsEnabled() && GetAutoOpen() && textHost == null)
 		{
-			BeginEdit();
+			Activate();
 		}
 	}
 
@@ -443,7 +443,7 @@ internal sealed class EllipsisPropertyItem : TextEditor
 			Point itemBounds = GetOwner().GetItemBounds(this);
 			if (GetArrowPlacement() == ArrowPlacement.Left || GetArrowPlacement() == ArrowPlacement.Right)
 			{
-				int captionWidth = GetCaptionWidth() + GetOwner().GetContentPadding();
+				int captionWidth = GetLabelWidth() + GetOwner().GetContentPadding();
 				// The caption offset is capped at the item width, so the editor width here cannot
 				// be made negative by the caption alone.
 				int offset = ((itemBounds.Y >= captionWidth) ? captionWidth : itemBounds.Y);

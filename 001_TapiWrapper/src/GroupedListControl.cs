@@ -83,6 +83,11 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
 
     internal static int BaseUnit = 4;
 
+    /// <summary>
+    /// Side of the triangle TextEditor draws when its text overflows.
+    /// </summary>
+    internal static int MarkerSize = 6;
+
     internal static System.Drawing.Rectangle ArrowBounds = new System.Drawing.Rectangle(BaseUnit / 4, BaseUnit * 2, 2 * BaseUnit - 1, BaseUnit);
 
     private static float currentDpiX = 96f;
@@ -179,9 +184,9 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
 
     private GroupedListControl.XmlLoadCallback loadCallback;
 
-    private StringConverters converters;
+    private ValueConverter converters;
 
-    private HintPopup hintPopup;
+    private BalloonControl hintPopup;
 
     private ValueChangedHandler itemPressed;
 
@@ -441,10 +446,12 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
         System.IO.Stream stream = null;
         System.Drawing.Bitmap bitmap = null;
         System.Reflection.Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
-        stream = asm.GetManifestResourceStream(id);
-        // A missing embedded resource is reported with the resource id in the message.
+        // The hidden resource names read as "", which names no resource.
+        stream = id.Length == 0 ? null : asm.GetManifestResourceStream(id);
+        // The embedded bitmaps are not in the repo: a missing one is a blank (transparent)
+        // placeholder of the toggle size.
         if (stream == null) {
-            throw new System.NullReferenceException(ResourceStrings.GetString(410353891) + id);
+            return new System.Drawing.Bitmap(GroupedListControl.ToggleSize.Width, GroupedListControl.ToggleSize.Height);
         }
         bitmap = new System.Drawing.Bitmap(stream);
         return bitmap;
@@ -729,10 +736,10 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
             if (!changing.Cancel) {
                 // If the current tab was active, the new section's tab becomes active, so tab
                 // focus follows the section change.
-                bool followTab = this.GetActiveItem() == this.GetCurrentSection().GetTab();
+                bool followTab = this.GetActiveItem() == this.GetCurrentSection().GetSingle();
                 this.selectedSectionIndex = value;
                 if (followTab) {
-                    this.SetActiveItem(this.GetCurrentSection().GetTab());
+                    this.SetActiveItem(this.GetCurrentSection().GetSingle());
                 }
                 this.contentHeight = this.items.MeasureExtent();
                 this.UpdateScrollBar(this.contentHeight);
@@ -754,7 +761,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
         if (sectionCount > 1) {
             return sectionCount;
         }
-        if (this.GetSections().GetAt(0).GetTab() == null) {
+        if (this.GetSections().GetAt(0).GetSingle() == null) {
             return 0;
         }
         return sectionCount;
@@ -954,7 +961,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
     /// height otherwise.
     /// </summary>
     public int GetTopInset() {
-        if (this.GetCurrentSection() == null || this.GetCurrentSection().GetTab() == null) {
+        if (this.GetCurrentSection() == null || this.GetCurrentSection().GetSingle() == null) {
             return -1;
         }
         if (this.explicitRowHeight >= 0) {
@@ -1098,7 +1105,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
             // Taps in the tab strip band, whether at the bottom or at the top depending on
             // alignment, resolve to the current section's tab.
             if (this.GetScrollBarAlignment() == Orientation.Bottom && point.Y > bottom || this.GetScrollBarAlignment() == Orientation.Top && point.Y < this.GetTopInset()) {
-                return new ItemChangedEventArgs(this.GetCurrentSection().GetTab(), this.GetCurrentSection().GetTab().GetIndex(), this.GetCurrentSection().GetTab().GetName());
+                return new ItemChangedEventArgs(this.GetCurrentSection().GetSingle(), this.GetCurrentSection().GetSingle().GetIndex(), this.GetCurrentSection().GetSingle().GetName());
             }
         }
         if (this.GetScrollBarAlignment() == Orientation.Top) {
@@ -1110,7 +1117,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
         int y = -this.scrollBar.Value;
         int rowHeight = 0;
         for (int i = 0; i < this.GetCurrentSection().Count; i++) {
-            BarItem item = this.GetCurrentSection().GetAt(i);
+            BarItem item = this.GetCurrentSection().GetItem(i);
             if (item.IsActive()) {
                 if (i != 0 && item.IsSelectable()) {
                     y += rowHeight;
@@ -1143,7 +1150,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
                 break;
             }
             section = this.GetSections().GetAt(id);
-        } while (section != null && (section.GetTab() != null && !section.GetTab().IsActive()));
+        } while (section != null && (section.GetSingle() != null && !section.GetSingle().IsActive()));
         if (section != null) {
             this.ClearActiveItem();
             // ClearActiveItem can fail to clear when deactivation keeps focus. In that case the
@@ -1164,7 +1171,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
                 break;
             }
             section = this.GetSections().GetAt(id);
-        } while (section != null && (section.GetTab() != null && !section.GetTab().IsActive()));
+        } while (section != null && (section.GetSingle() != null && !section.GetSingle().IsActive()));
         if (section != null) {
             this.ClearActiveItem();
             if (this.GetActiveItem() == null) {
@@ -1406,14 +1413,14 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
         if (this.GetScrollBarAlignment() == Orientation.Top && clickY < this.GetTopInset()) {
             this.SetActiveItem(null);
             if (clickY >= 0) {
-                this.GetCurrentSection().GetTab().HandleTap(clickX, width);
+                this.GetCurrentSection().GetSingle().HandleTap(clickX, width);
             }
             return ;
         }
         if (this.GetScrollBarAlignment() == Orientation.Bottom && clickY > bottom) {
             this.SetActiveItem(null);
             if (clickY < base.Height) {
-                this.GetCurrentSection().GetTab().HandleTap(clickX, width);
+                this.GetCurrentSection().GetSingle().HandleTap(clickX, width);
             }
             return ;
         }
@@ -1422,7 +1429,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
         bool itemFound = false;
         int rowHeight = 0;
         for (int i = 0; i < this.GetCurrentSection().Count; i++) {
-            BarItem item = this.GetCurrentSection().GetAt(i);
+            BarItem item = this.GetCurrentSection().GetItem(i);
             if (item.IsActive()) {
                 int itemHeight = item.GetHeight();
                 // rowHeight is taken from the selectable item that starts a row, then grown by any
@@ -1484,7 +1491,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
                 }
                 // y advances past a row only at its last item, meaning the next item is selectable
                 // or this is the end of the section.
-                if (i == this.GetCurrentSection().Count - 1 || this.GetCurrentSection().GetAt(i + 1).IsSelectable()) {
+                if (i == this.GetCurrentSection().Count - 1 || this.GetCurrentSection().GetItem(i + 1).IsSelectable()) {
                     y += rowHeight;
                 }
                 if (y > clickY) {
@@ -1553,14 +1560,14 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
                     // the current section, so Up and Down never cross a tab on their own.
                     if (!sectionChecked && section != null && section != this.GetCurrentSection()) {
                         section = this.GetCurrentSection();
-                        item = delta > 0 ? section.GetAt(0) : section.GetAt(section.Count - 1);
+                        item = delta > 0 ? section.GetItem(0) : section.GetItem(section.Count - 1);
                         this.keyIndex = item.GetIndex();
                     }
                     sectionChecked = true;
                     // Only enabled, active items that are neither plain BarItem nor TabStrip2,
                     // inside a section whose tab is active or absent, can take keyboard focus.
                     if (item.GetType() != typeof(BarItem) && item.IsEnabled() && item.IsActive() && item.GetType() != typeof(TabStrip2) && section != null) {
-                        if ((section.GetTab() != null) ? section.GetTab().IsActive() : true) {
+                        if ((section.GetSingle() != null) ? section.GetSingle().IsActive() : true) {
                             this.pendingKeyItem = item;
                             this.keyPending = true;
                             return ;
@@ -1596,11 +1603,11 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
                 if (e.KeyCode == System.Windows.Forms.Keys.Up) {
                     // Scans downward from the section's last index. The scan can continue into
                     // earlier sections, and GetSectionOf filters the candidates.
-                    for (int i = this.GetCurrentSection().GetAt(this.GetCurrentSection().Count - 1).GetIndex(); i >= 0 && i < this.items.Count; i--) {
+                    for (int i = this.GetCurrentSection().GetItem(this.GetCurrentSection().Count - 1).GetIndex(); i >= 0 && i < this.items.Count; i--) {
                         BarItem item = this.items.GetAt(i);
                         BarItemList section = this.GetSections().GetSectionOf(item);
                         if (item.GetType() != typeof(BarItem) && item.IsEnabled() && item.IsActive() && item.GetType() != typeof(TabStrip2) && section != null) {
-                            if ((section.GetTab() != null) ? section.GetTab().IsActive() : true) {
+                            if ((section.GetSingle() != null) ? section.GetSingle().IsActive() : true) {
                                 this.SetActiveItem(item);
                                 break;
                             }
@@ -1610,11 +1617,11 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
                     return ;
                 }
                 if (e.KeyCode == System.Windows.Forms.Keys.Down) {
-                    for (int i = this.GetCurrentSection().GetAt(0).GetIndex(); i >= 0 && i < this.items.Count; i++) {
+                    for (int i = this.GetCurrentSection().GetItem(0).GetIndex(); i >= 0 && i < this.items.Count; i++) {
                         BarItem item = this.items.GetAt(i);
                         BarItemList section = this.GetSections().GetSectionOf(item);
                         if (item.GetType() != typeof(BarItem) && item.IsEnabled() && item.IsActive() && item.GetType() != typeof(TabStrip2) && section != null) {
-                            if ((section.GetTab() != null) ? section.GetTab().IsActive() : true) {
+                            if ((section.GetSingle() != null) ? section.GetSingle().IsActive() : true) {
                                 this.SetActiveItem(item);
                                 break;
                             }
@@ -1682,9 +1689,13 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
 
     /// <summary>
     /// Losing focus to something outside the list and its editor closes the editor and is reported
-    /// as the list losing focus.
+    /// as the list losing focus. Focus moves an item makes while it sets up its editor (Updating)
+    /// are not losses.
     /// </summary>
     private void OnChildLostFocus(object sender, System.EventArgs e) {
+        if (this.ActiveItem != null && this.ActiveItem.Updating) {
+            return;
+        }
         if (!this.HasFocusWithin()) {
             this.SetActiveItem(null);
             this.OnLostFocus(e);
@@ -1709,8 +1720,8 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
         }
         if (item is TabStrip2) {
             foreach (BarItemList section in this.GetSections()) {
-                if (section.GetTab() == item) {
-                    section.Select();
+                if (section.GetSingle() == item) {
+                    section.Activate();
                     break;
                 }
             }
@@ -1722,7 +1733,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
             // not change the current section, the selection was refused and nothing is scrolled.
             for (int i = this.GetSectionCount() - 1; i >= 0; i--) {
                 if (this.GetSections().GetAt(i).GetStartIndex() <= index) {
-                    this.GetSections().GetAt(i).Select();
+                    this.GetSections().GetAt(i).Activate();
                     if (this.GetSections().GetAt(i) == this.GetCurrentSection()) {
                         break;
                     }
@@ -1940,7 +1951,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
     /// </summary>
     internal void ShowHint(string text, int x, int y, bool show) {
         if (show && this.hintPopup == null) {
-            this.hintPopup = this.GetOrCreateControl(typeof(HintPopup)) as HintPopup;
+            this.hintPopup = this.GetOrCreateControl(typeof(BalloonControl)) as BalloonControl;
         }
         if (this.hintPopup != null) {
             this.hintPopup.Text = text;
@@ -2104,8 +2115,8 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
     /// </summary>
     public void ReadLayout(System.Xml.XmlReader reader) {
         try {
-            this.converters = new StringConverters();
-            StringConverters.LoadCallback = this.loadCallback;
+            this.converters = new ValueConverter();
+            ValueConverter.CreatedCallback = this.loadCallback == null ? null : new CallList.CreatedHandler(this.OnValueCreated);
             base.SuspendLayout();
             while (reader.Read()) {
                 string name = reader.Name;
@@ -2116,8 +2127,16 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
         } finally {
             base.ResumeLayout();
             this.converters = null;
-            StringConverters.LoadCallback = null;
+            ValueConverter.CreatedCallback = null;
         }
+    }
+
+    /// <summary>
+    /// Hands each font or binding the converter makes while a layout loads to the load callback,
+    /// as action 2.
+    /// </summary>
+    private void OnValueCreated(object created, object argument) {
+        this.loadCallback(2, created);
     }
 
     /// <summary>
@@ -2164,7 +2183,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
                         if (reader.Name.ToLower() == ResourceStrings.GetString(410354600)) {
                             layoutDpiY = System.Convert.ToInt32(reader.Value);
                         } else {
-                            this.converters.SetProperty(this, reader.Name, reader.Value);
+                            this.converters.ApplyProperty(this, reader.Name, reader.Value);
                         }
                     } catch {
                     }
@@ -2194,9 +2213,9 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
                             this.UpdateScrollBar(this.contentHeight);
                             return;
                         } else if (name == ResourceStrings.GetString(410345033)) {
-                            this.converters.SetProperty(this, reader[ResourceStrings.GetString(410343078)], reader[ResourceStrings.GetString(410345022)]);
+                            this.converters.ApplyProperty(this, reader[ResourceStrings.GetString(410343078)], reader[ResourceStrings.GetString(410345022)]);
                         } else {
-                            this.converters.SetProperty(this, reader.Name, reader.ReadString());
+                            this.converters.ApplyProperty(this, reader.Name, reader.ReadString());
                         }
                     }
                 } catch (System.Exception) {
@@ -2242,7 +2261,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
                             return item;
                         }
                         if (elementName == ResourceStrings.GetString(410345033)) {
-                            this.converters.SetProperty(item, reader[ResourceStrings.GetString(410343078)], reader[ResourceStrings.GetString(410345022)]);
+                            this.converters.ApplyProperty(item, reader[ResourceStrings.GetString(410343078)], reader[ResourceStrings.GetString(410345022)]);
                         }
                     }
                 } catch {

@@ -158,10 +158,10 @@ internal sealed class ListLookupEditor : BarItem
 		// The local entries are not copied; the clone starts with an empty item list and empty
 		// text.
 		items = new ArrayList();
-		myFieldText = String.Empty;
+		DisplayText = String.Empty;
 	}
 
-	public override BarItem CreateViewInfo()
+	public override BarItem Clone()
 	{
 		BindableComboBox clone = new BindableComboBox(this);
 
@@ -181,13 +181,13 @@ internal sealed class ListLookupEditor : BarItem
 		return clone;
 	}
 
-	protected override void DrawArrow(Graphics g, ref Rectangle rBounds)
+	protected override void PaintContent(Graphics g, ref Rectangle rBounds)
 	{
 		// The arrow column is taken off the right side before the base draws, so the base content
 		// never runs under the arrow.
 		rBounds.Width -= mnArrowWidth;
 
-		base.DrawArrow(g, ref rBounds);
+		base.PaintContent(g, ref rBounds);
 
 		int arrowSize = mnArrowWidth / 2;
 
@@ -203,25 +203,25 @@ internal sealed class ListLookupEditor : BarItem
 			new Point(arrowRect.Left + mnArrowWidth / 2, arrowRect.Y + (arrowRect.Height + arrowHeight) / 2),
 			new Point(arrowRect.Left + (mnArrowWidth + arrowSize) / 2 + 1, arrowRect.Y + (arrowRect.Height - arrowHeight) / 2) };
 
-		g.FillPolygon(myBrush, foo);
+		g.FillPolygon(textBrush, foo);
 	}
 
-	protected override void ShowDropDown(int y, int x)
+	protected internal override void HandleTap(int y, int x)
 	{
-		if (_CanShowFieldInstance())
+		if (IsEnabled())
 		{
 			// An editor that is already shown is only refocused; building it again would reset its
 			// properties and hook the change handler a second time.
 			if (selectyCtrl != null) // reactivate
 			{
 				selectyCtrl.Focus();
-				RaiseGotFocus(this, new ItemChangedEventArgs(this, 0, GetName()));
+				RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
 				return;
 			}
 
-			isInFocusState = true;
+			Updating = true;
 
-			GroupedListControl selectyery = GetHost();
+			GroupedListControl selectyery = GetOwner();
 
 			Control selectyotron = selectyery.GetOrCreateControl(InputSelectClass);
 
@@ -263,7 +263,7 @@ internal sealed class ListLookupEditor : BarItem
 				// The index is applied after the data source, because setting the source first
 				// would reset the selection.
 				SetReflectedProperty(selectyotron, ResourceStrings.GetString(410355601), SelectedIndex());
-				selectyotron.Text = this.Text();
+				selectyotron.Text = this.GetText();
 				// The handler is hooked only after the initial index and text are set, so that
 				// setup does not feed back into this item.
 				AddReflectedEvent(selectyotron, ResourceStrings.GetString(410355597), new EventHandler(selectyotron_TextOrIndexChanged));
@@ -276,11 +276,11 @@ internal sealed class ListLookupEditor : BarItem
 
 				// The focus flag is lowered around the GotFocus event and raised again afterwards,
 				// so handlers see the item outside its focus state while they run.
-				isInFocusState = false;
+				Updating = false;
 
-				RaiseGotFocus(this, new ItemChangedEventArgs(this, 0, GetName()));
+				RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
 
-				isInFocusState = true;
+				Updating = true;
 
 				if (selectyCtrl != null)
 				{
@@ -295,15 +295,15 @@ internal sealed class ListLookupEditor : BarItem
 				}
 			}
 
-			isInFocusState = false;
+			Updating = false;
 
-			RaiseDropDownShown(this, new ItemChangedEventArgs(this, 0, GetName()));
+			RaiseClick(this, new ItemChangedEventArgs(this, 0, GetName()));
 
-			base.ShowDropDown(y, x);
+			base.HandleTap(y, x);
 		}
 	}
 
-	protected override void HideDropDown()
+	protected internal override void Deactivate()
 	{
 		if (selectyCtrl != null)
 		{
@@ -318,7 +318,7 @@ internal sealed class ListLookupEditor : BarItem
 
 			SetText(val);
 
-			base.HideDropDown();
+			base.Deactivate();
 			selectyCtrl.Hide();
 
 			// The data source is detached from the shared editor control so it holds no reference
@@ -327,7 +327,7 @@ internal sealed class ListLookupEditor : BarItem
 		}
 		else
 		{
-			base.HideDropDown();
+			base.Deactivate();
 		}
 
 		// selectyCtrl being null is the sign that no editor is open; other members test it before
@@ -337,7 +337,7 @@ internal sealed class ListLookupEditor : BarItem
 
 	public void SetDropDownVisible(bool visible)
 	{
-		UpdateState();
+		Activate();
 
 		if (selectyCtrl != null)
 		{
@@ -474,33 +474,33 @@ internal sealed class ListLookupEditor : BarItem
 		return n;
 	}
 
-	protected override void CommitText(string text, bool silent)
+	protected override void ChangeText(string text, bool silent)
 	{
 		// Unchanged text is ignored; this also keeps re-entrant calls from raising events again.
-		if (myFieldText == text)
+		if (DisplayText == text)
 			return;
 
 		if (!silent)
 		{
 			// Listeners may cancel the change or replace the new text and value through the args.
-			ValueChangingEventArgs args = new ValueChangingEventArgs(this, this.GetItemValue(text), text, false);
+			ValueChangingEventArgs args = new ValueChangingEventArgs(this, this.ParseValue(text), text, false);
 			RaiseValueChanging(this, args);
 
 			if (!args.Cancel)
 			{
-				myFieldText = args.NewText;
-				SelectItemByValue(myFieldText, DisplayMember());
+				DisplayText = args.NewText;
+				SelectItemByValue(DisplayText, DisplayMember());
 
 				// The stored value is only kept when the text matched no entry, since a matched
 				// entry supplies its own value.
 				if (SelectedIndex() == -1)
-					myFieldValue = args.NewValue;
+					CurrentValue = args.NewValue;
 
-				if (GetHost() != null)
-					GetHost().PushItemValue(this);
+				if (GetOwner() != null)
+					GetOwner().PushItemValue(this);
 
-				if (GetHost() != null && !suppressInvalidate && GetHost().IsEnabledState())
-					GetHost().Invalidate();
+				if (GetOwner() != null && !IsSettingValues && GetOwner().IsEnabledState())
+					GetOwner().Invalidate();
 
 				RaiseValueChanged(this, new ItemChangedEventArgs());
 			}
@@ -508,47 +508,47 @@ internal sealed class ListLookupEditor : BarItem
 
 		// With no selection the editor must show the free text, because it has no list entry to
 		// display.
-		if (selectyCtrl != null && SelectedIndex() == -1 && selectyCtrl.Text != myFieldText)
-			selectyCtrl.Text = myFieldText;
+		if (selectyCtrl != null && SelectedIndex() == -1 && selectyCtrl.Text != DisplayText)
+			selectyCtrl.Text = DisplayText;
 	}
 
-	protected override void CommitValue(object value, bool silent)
+	protected override void ChangeValue(object value, bool silent)
 	{
 		// Compares both by reference and with Equals, so two equal boxed values count as no
 		// change.
-		if (myFieldValue == value || myFieldValue != null && myFieldValue.Equals(value))
+		if (CurrentValue == value || CurrentValue != null && CurrentValue.Equals(value))
 			return;
 
 		if (!silent)
 		{
-			ValueChangingEventArgs args = new ValueChangingEventArgs(this, value, this.GetItemText(value), false);
+			ValueChangingEventArgs args = new ValueChangingEventArgs(this, value, this.FormatValue(value), false);
 			RaiseValueChanging(this, args);
 
 			if (!args.Cancel)
 			{
-				myFieldValue = args.NewValue;
-				SelectItemByValue(myFieldValue, ValueMember());
+				CurrentValue = args.NewValue;
+				SelectItemByValue(CurrentValue, ValueMember());
 
 				if (SelectedIndex() == -1)
-					myFieldText = args.NewText;
+					DisplayText = args.NewText;
 
-				if (GetHost() != null)
-					GetHost().PushItemValue(this);
+				if (GetOwner() != null)
+					GetOwner().PushItemValue(this);
 
-				if (GetHost() != null && !suppressInvalidate && GetHost().IsEnabledState())
-					GetHost().Invalidate();
+				if (GetOwner() != null && !IsSettingValues && GetOwner().IsEnabledState())
+					GetOwner().Invalidate();
 
 				RaiseValueChanged(this, new ItemChangedEventArgs());
 			}
 		}
 
-		if (selectyCtrl != null && SelectedIndex() == -1 && selectyCtrl.Text != myFieldText)
-			selectyCtrl.Text = myFieldText;
+		if (selectyCtrl != null && SelectedIndex() == -1 && selectyCtrl.Text != DisplayText)
+			selectyCtrl.Text = DisplayText;
 	}
 
 	private bool _ValidateClick(int x, int y)
 	{
-		Point mouse = GetHost().GetLastMousePoint();
+		Point mouse = GetOwner().GetLastMousePoint();
 		Rectangle buttonRect = new Rectangle();
 
 		switch (GetArrowPlacement())
@@ -558,10 +558,10 @@ internal sealed class ListLookupEditor : BarItem
 				buttonRect.Y = y + GetLabelHeight();
 				break;
 
-			case ArrowPlacement.Left:
+			case ArrowPlacement.Right:
 				// With the arrow on the left, the button sits left of the indent and content
 				// padding rather than beside the cell padding.
-				buttonRect.X = x - (GetIndent() + GetHost().GetContentPadding()) - ButtonWidth();
+				buttonRect.X = x - (GetLabelWidth() + GetOwner().GetContentPadding()) - ButtonWidth();
 				buttonRect.Y = y;
 				break;
 
@@ -577,7 +577,7 @@ internal sealed class ListLookupEditor : BarItem
 		return buttonRect.Contains(mouse.X, mouse.Y);
 	}
 
-	public override void ResetSelection()
+	public override void ClearValue()
 	{
 		SetSelectedIndexInternal(-1);
 
@@ -631,13 +631,13 @@ internal sealed class ListLookupEditor : BarItem
 		return items.IndexOf(value);
 	}
 
-	protected override string GetItemText(object val)
+	protected override string FormatValue(object val)
 	{
 		int n = FindItemIndex(val, ValueMember());
 
 		if (n == -1)
 		{
-			return base.GetItemText(val);
+			return base.FormatValue(val);
 		}
 
 		if (GetBindingManager() != null)
@@ -650,13 +650,13 @@ internal sealed class ListLookupEditor : BarItem
 		}
 	}
 
-	protected override object GetItemValue(string val)
+	protected override object ParseValue(string val)
 	{
 		int n = FindItemIndex(val, DisplayMember());
 
 		if (n == -1)
 		{
-			return base.GetItemValue(val);
+			return base.ParseValue(val);
 		}
 
 		if (GetBindingManager() != null)
@@ -669,7 +669,7 @@ internal sealed class ListLookupEditor : BarItem
 		}
 	}
 
-	protected internal override bool ProcessArrowKey(Keys k)
+	protected internal override bool ProcessKey(Keys k)
 	{
 		if (k == Keys.Left)
 		{
@@ -688,7 +688,7 @@ internal sealed class ListLookupEditor : BarItem
 		return false;
 	}
 
-	protected internal override bool ProcessEnterKey(Keys k)
+	protected internal override bool ProcessKeyUp(Keys k)
 	{
 		if (k == Keys.Enter && !IsDropDownVisible())
 		{
@@ -699,7 +699,7 @@ internal sealed class ListLookupEditor : BarItem
 		return false;
 	}
 
-	protected override void ScrollBy(int y)
+	protected internal override void ScrollEditor(int y)
 	{
 		if (selectyCtrl != null && y != 0)
 		{
@@ -707,13 +707,10 @@ internal sealed class ListLookupEditor : BarItem
 		}
 	}
 
-	override internal bool AcceptsFocus
+	override internal bool HasFocus()
 	{
-		get
-		{
-			if (selectyCtrl != null) return selectyCtrl.Focused;
-			else return base.AcceptsFocus;
-		}
+		if (selectyCtrl != null) return selectyCtrl.Focused;
+		else return base.HasFocus();
 	}
 
 	public object[] GetItemsArray()
@@ -795,7 +792,7 @@ internal sealed class ListLookupEditor : BarItem
 		{
 			// The current value is captured before the source changes, so it can be re-selected in
 			// the new source.
-			myFieldValue = this.Value();
+			CurrentValue = this.GetValue();
 
 			dataSource = value;
 			// The cached manager belongs to the old source; it is rebuilt lazily on the next
@@ -808,17 +805,17 @@ internal sealed class ListLookupEditor : BarItem
 			if (value == null)
 			{
 				SetValue(null);
-				myFieldText = String.Empty;
+				DisplayText = String.Empty;
 				return;
 			}
 
-			if (this.Value() != myFieldValue)
+			if (this.GetValue() != CurrentValue)
 			{
-				SetValue(myFieldValue);
+				SetValue(CurrentValue);
 				return;
 			}
 
-			SelectItemByValue(myFieldValue, valueMember);
+			SelectItemByValue(CurrentValue, valueMember);
 		}
 	}
 
@@ -826,10 +823,10 @@ internal sealed class ListLookupEditor : BarItem
 	{
 		// The manager is created lazily and only once a host with a BindingContext exists. A null
 		// return means the item works from its local list.
-		if (boundDataMonitor == null && GetHost() != null &&
-			GetDataSource() != null && GetHost().BindingContext != null)
+		if (boundDataMonitor == null && GetOwner() != null &&
+			GetDataSource() != null && GetOwner().BindingContext != null)
 		{
-			boundDataMonitor = (CurrencyManager)GetHost().BindingContext[GetDataSource()];
+			boundDataMonitor = (CurrencyManager)GetOwner().BindingContext[GetDataSource()];
 
 			// An index chosen before binding is applied to the new manager; when it is past the
 			// end, the manager's own position is taken instead.
@@ -863,7 +860,7 @@ internal sealed class ListLookupEditor : BarItem
 		{
 			// The shown text is captured before the member changes, so the same text can be kept
 			// or re-matched under the new member.
-			myFieldText = this.Text();
+			DisplayText = this.GetText();
 			displayMember = value;
 
 			if (selectyCtrl != null)
@@ -871,13 +868,13 @@ internal sealed class ListLookupEditor : BarItem
 				SetReflectedProperty(selectyCtrl, ResourceStrings.GetString(410355658), displayMember);
 			}
 
-			if (this.Text() != myFieldText)
+			if (this.GetText() != DisplayText)
 			{
-				SetText(myFieldText);
+				SetText(DisplayText);
 				return;
 			}
 
-			SelectItemByValue(myFieldText, displayMember);
+			SelectItemByValue(DisplayText, displayMember);
 		}
 	}
 
@@ -894,10 +891,10 @@ internal sealed class ListLookupEditor : BarItem
 		if (value != valueMember)
 		{
 			// The value is only captured when an entry is selected; free values are already in
-			// myFieldValue.
+			// CurrentValue.
 			if (SelectedIndex() != -1)
 			{
-				myFieldValue = this.Value();
+				CurrentValue = this.GetValue();
 			}
 
 			valueMember = value;
@@ -907,13 +904,13 @@ internal sealed class ListLookupEditor : BarItem
 				SetReflectedProperty(selectyCtrl, ResourceStrings.GetString(410355672), valueMember);
 			}
 
-			if (this.Value() != myFieldValue)
+			if (this.GetValue() != CurrentValue)
 			{
-				SetValue(myFieldValue);
+				SetValue(CurrentValue);
 				return;
 			}
 
-			SelectItemByValue(myFieldValue, valueMember);
+			SelectItemByValue(CurrentValue, valueMember);
 		}
 	}
 
@@ -948,9 +945,9 @@ internal sealed class ListLookupEditor : BarItem
 				}
 			}
 
-			if (GetHost() != null)
+			if (GetOwner() != null)
 			{
-				GetHost().PushItemValue(this);
+				GetOwner().PushItemValue(this);
 			}
 
 			if (selectyCtrl != null)
@@ -963,7 +960,7 @@ internal sealed class ListLookupEditor : BarItem
 
 				if (selectedIndex == -1)
 				{
-					selectyCtrl.Text = myFieldText;
+					selectyCtrl.Text = DisplayText;
 				}
 			}
 
@@ -999,11 +996,11 @@ internal sealed class ListLookupEditor : BarItem
 		SetValue(val);
 	}
 
-	public override string Text()
+	public override string GetText()
 	{
 		if (SelectedIndex() == -1)
 		{
-			return myFieldText;
+			return DisplayText;
 		}
 
 		if (GetBindingManager() != null && GetBindingManager().Position > -1)
@@ -1022,17 +1019,17 @@ internal sealed class ListLookupEditor : BarItem
 
 	public override void SetText(string value)
 	{
-		// The old text is saved before the base call, so Text() keeps returning it while no entry
+		// The old text is saved before the base call, so GetText() keeps returning it while no entry
 		// is selected.
-		myFieldText = Text();
+		DisplayText = GetText();
 		base.SetText(value);
 	}
 
-	public override object Value()
+	public override object GetValue()
 	{
 		if (SelectedIndex() == -1)
 		{
-			return myFieldValue;
+			return CurrentValue;
 		}
 
 		if (GetBindingManager() != null && GetBindingManager().Position > -1)
@@ -1050,15 +1047,15 @@ internal sealed class ListLookupEditor : BarItem
 
 	public override void SetValue(object value)
 	{
-		// The old value is saved before the base call, so Value() keeps returning it while no
+		// The old value is saved before the base call, so GetValue() keeps returning it while no
 		// entry is selected.
-		myFieldValue = Value();
+		CurrentValue = GetValue();
 		base.SetValue(value);
 	}
 
-	public override Control FieldInstance
+	public override Control GetEditorControl()
 	{
-		get { return selectyCtrl; }
+		return selectyCtrl;
 	}
 
 	public bool IsDropDownVisible()
@@ -1087,7 +1084,7 @@ internal sealed class ListLookupEditor : BarItem
 				SetReflectedProperty(selectyCtrl, ResourceStrings.GetString(410355525), listWidth);
 			}
 
-			_AddConfigure();
+			UpdateDisplayText();
 		}
 	}
 
@@ -1107,7 +1104,7 @@ internal sealed class ListLookupEditor : BarItem
 				SetReflectedProperty(selectyCtrl, ResourceStrings.GetString(410355476), borderWidth);
 			}
 
-			_AddConfigure();
+			UpdateDisplayText();
 		}
 	}
 
@@ -1127,7 +1124,7 @@ internal sealed class ListLookupEditor : BarItem
 				SetReflectedProperty(selectyCtrl, ResourceStrings.GetString(410355512), paddingLeft);
 			}
 
-			_AddConfigure();
+			UpdateDisplayText();
 		}
 	}
 
@@ -1147,7 +1144,7 @@ internal sealed class ListLookupEditor : BarItem
 				SetReflectedProperty(selectyCtrl, ResourceStrings.GetString(410355464), paddingTop);
 			}
 
-			_AddConfigure();
+			UpdateDisplayText();
 		}
 	}
 
@@ -1172,7 +1169,7 @@ internal sealed class ListLookupEditor : BarItem
 				SetReflectedProperty(selectyCtrl, ResourceStrings.GetString(410355577), mnArrowWidth);
 			}
 
-			_AddConfigure();
+			UpdateDisplayText();
 		}
 	}
 
@@ -1192,7 +1189,7 @@ internal sealed class ListLookupEditor : BarItem
 				SetReflectedProperty(selectyCtrl, ResourceStrings.GetString(410355693), showBorder);
 			}
 
-			_AddConfigure();
+			UpdateDisplayText();
 		}
 	}
 
@@ -1222,14 +1219,14 @@ internal sealed class ListLookupEditor : BarItem
 				SetReflectedProperty(selectyCtrl, ResourceStrings.GetString(410355601), SelectedIndex());
 			}
 
-			if (this.Text() != selectyCtrl.Text)
-				selectyCtrl.Text = this.Text();
+			if (this.GetText() != selectyCtrl.Text)
+				selectyCtrl.Text = this.GetText();
 		}
 	}
 
-	protected internal override void OnScale(float sx, float sy)
+	protected internal override void ScaleTo(float sx, float sy)
 	{
-		base.OnScale(sx, sy);
+		base.ScaleTo(sx, sy);
 
 		// Only the editor width property is scaled; the mnArrowWidth field keeps its unscaled
 		// value.

@@ -253,55 +253,55 @@ public sealed class NavigationPane : UserControl
     public void ApplyState(NavigationState state)
     {
         State = state;
-        navBar.GetItems().Find(ResourceStrings.GetString(410321615)).SetVisible(false);
-        navBar.GetItems().Find(ResourceStrings.GetString(410321581)).SetVisible(false);
+        navBar.GetItems().GetByKey(ResourceStrings.GetString(410321615)).SetVisible(false);
+        navBar.GetItems().GetByKey(ResourceStrings.GetString(410321581)).SetVisible(false);
         // This resets that item's value to true on every call. Only Registration sets it back to
         // false, so other steps always leave it true.
-        navBar.GetItems().Find(ResourceStrings.GetString(410321581)).ApplyValue(true);
-        navBar.GetItems().Find(ResourceStrings.GetString(410324239)).SetVisible(false);
-        navBar.GetItems().Find(ResourceStrings.GetString(410321564)).SetVisible(false);
-        navBar.GetItems().Find(ResourceStrings.GetString(410324473)).SetVisible(false);
-        navBar.GetItems().Find(ResourceStrings.GetString(410324312)).SetVisible(false);
-        navBar.GetItems().Find(ResourceStrings.GetString(410324451)).SetVisible(false);
+        navBar.GetItems().GetByKey(ResourceStrings.GetString(410321581)).SetValue(true);
+        navBar.GetItems().GetByKey(ResourceStrings.GetString(410324239)).SetVisible(false);
+        navBar.GetItems().GetByKey(ResourceStrings.GetString(410321564)).SetVisible(false);
+        navBar.GetItems().GetByKey(ResourceStrings.GetString(410324473)).SetVisible(false);
+        navBar.GetItems().GetByKey(ResourceStrings.GetString(410324312)).SetVisible(false);
+        navBar.GetItems().GetByKey(ResourceStrings.GetString(410324451)).SetVisible(false);
 
 		switch (state)
         {
 			// Credentials and Login show the same two fields, with focus on the first of them.
 			case NavigationState.Credentials:
             case NavigationState.Login:
-                navBar.GetItems().Find(ResourceStrings.GetString(410324312)).SetVisible(true);
-                navBar.GetItems().Find(ResourceStrings.GetString(410324451)).SetVisible(true);
-                navBar.GetItems().Find(ResourceStrings.GetString(410324312)).Activate();
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410324312)).SetVisible(true);
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410324451)).SetVisible(true);
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410324312)).Activate();
                 break;
             case NavigationState.Welcome:
-                navBar.GetItems().Find(ResourceStrings.GetString(410321615)).SetVisible(true);
-                navBar.GetItems().Find(ResourceStrings.GetString(410321615)).Activate();
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410321615)).SetVisible(true);
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410321615)).Activate();
                 break;
             case NavigationState.ProviderSelect:
-                navBar.GetItems().Find(ResourceStrings.GetString(410321581)).SetVisible(true);
-                navBar.GetItems().Find(ResourceStrings.GetString(410324239)).SetVisible(true);
-                navBar.GetItems().Find(ResourceStrings.GetString(410321564)).SetVisible(true);
-                navBar.GetItems().Find(ResourceStrings.GetString(410321581)).Activate();
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410321581)).SetVisible(true);
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410324239)).SetVisible(true);
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410321564)).SetVisible(true);
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410321581)).Activate();
                 break;
             case NavigationState.Registration:
-                navBar.GetItems().Find(ResourceStrings.GetString(410321581)).SetVisible(true);
-                navBar.GetItems().Find(ResourceStrings.GetString(410321581)).ApplyValue(false);
-                navBar.GetItems().Find(ResourceStrings.GetString(410324312)).SetVisible(true);
-                navBar.GetItems().Find(ResourceStrings.GetString(410324451)).SetVisible(true);
-                navBar.GetItems().Find(ResourceStrings.GetString(410324312)).Activate();
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410321581)).SetVisible(true);
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410321581)).SetValue(false);
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410324312)).SetVisible(true);
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410324451)).SetVisible(true);
+                navBar.GetItems().GetByKey(ResourceStrings.GetString(410324312)).Activate();
                 break;
 		}
     }
 
     /// <summary>
-    /// A release on an item whose value is DisplaySettings calls Navigator.Show(1), and a drag on
-    /// one calls Navigator.Show(0). Any other value is ignored.
+    /// A release on an item whose value is DisplaySettings shows the input panel (SipShowIM(1)), and
+    /// a drag on one hides it (SipShowIM(0)). Any other value is ignored.
     /// </summary>
     private void HandleItemReleased(object sender, ItemChangedEventArgs e)
     {
         if (e.Source.GetValue() is DisplaySettings)
         {
-            Navigator.Show(1);
+            WindowUtilities.SipShowIM(1);
         }
     }
 
@@ -309,7 +309,7 @@ public sealed class NavigationPane : UserControl
     {
         if (e.Source.GetValue() is DisplaySettings)
         {
-            Navigator.Show(0);
+            WindowUtilities.SipShowIM(0);
         }
     }
 }

@@ -33,7 +33,7 @@ internal sealed class NumericPropertyItem : BarItem
 	{
 		// Runs while minimum and maximum are still 0 and 100, so zero passes the range check in
 		// SetRawValue.
-		SetRawValue(0);
+		SetValue(0);
 		showArrows = true;
 		spinnerBorder = SpinButtonLayout.Default;
 		interval = 12;
@@ -59,7 +59,7 @@ internal sealed class NumericPropertyItem : BarItem
 		}
 	}
 
-	protected override void OpenSpinner(int top, int left)
+	protected internal override void HandleTap(int top, int left)
 	{
 		if (IsEnabled())
 		{
@@ -71,7 +71,7 @@ internal sealed class NumericPropertyItem : BarItem
 				RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
 				return;
 			}
-			suppressFocusEvents = true;
+			Updating = true;
 			GroupedListControl owner = GetOwner();
 			if (owner == null)
 			{
@@ -82,38 +82,38 @@ internal sealed class NumericPropertyItem : BarItem
 			NumericSpinBox spinBox = owner.GetOrCreateControl(typeof(NumericSpinBox)) as NumericSpinBox;
 			if (spinBox != null)
 			{
-				spinBox.SelectedIndex(GetDecimalPlaces());
+				spinBox.SelectedIndex = GetDecimalPlaces();
 				spinBox.Font = GetFont();
-				spinBox.Minimum(GetMinimum());
-				spinBox.Maximum(GetMaximum());
-				spinBox.Increment(GetIncrement());
-				spinBox.TextAlign(GetTextAlign());
-				spinBox.ButtonWidth(GetInterval());
+				spinBox.Minimum = GetMinimum();
+				spinBox.Maximum = GetMaximum();
+				spinBox.Increment = GetIncrement();
+				spinBox.TextAlign = GetTextAlign();
+				spinBox.ButtonWidth = GetInterval();
 				// Hiding the arrows overrides whatever layout was chosen; the chosen layout is
 				// kept and comes back when arrows are shown again.
-				spinBox.SpinButtonLayout((!GetShowArrows()) ? SpinButtonLayout.None : GetSpinnerBorder());
-				spinBox.CustomText(GetNullText());
-				spinBox.HasCustomText(GetAllowNull());
+				spinBox.SpinButtonLayout = (!GetShowArrows()) ? SpinButtonLayout.None : GetSpinnerBorder();
+				spinBox.CustomText = GetNullText();
+				spinBox.HasCustomText = GetAllowNull();
 				// A null stored value is shown with the null text rather than a number.
-				if (GetRawValue() == null)
+				if (GetValue() == null)
 				{
-					spinBox.ShowCustomText(true);
+					spinBox.ShowCustomText = true;
 				}
 				else
 				{
-					spinBox.ShowCustomText(false);
+					spinBox.ShowCustomText = false;
 				}
 				// The handler is bound after the value is set, so loading the initial value does
 				// not write back into the item.
-				spinBox.Value(GetValue());
+				spinBox.Value = GetDecimalValue();
 				spinBox.AddValueChanged(OnSpinnerValueChanged);
 				spinner = spinBox;
 				spinner.Bounds = GetEditorBounds(top);
 				// Focus events are let through only for the Selected event and are blocked again
 				// while the spinner is shown and focused.
-				suppressFocusEvents = false;
+				Updating = false;
 				RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
-				suppressFocusEvents = true;
+				Updating = true;
 				// A Selected handler may close the editor and clear the spinner, so it is checked
 				// again.
 				if (spinner != null)
@@ -123,32 +123,32 @@ internal sealed class NumericPropertyItem : BarItem
 					spinner.Focus();
 				}
 			}
-			suppressFocusEvents = false;
+			Updating = false;
 			RaiseClick(this, new ItemChangedEventArgs(this, 0, GetName()));
-			base.OpenSpinner(top, left);
+			base.HandleTap(top, left);
 		}
 	}
 
-	protected override void CloseSpinner()
+	protected internal override void Deactivate()
 	{
 		if (spinner != null)
 		{
 			// Pending typed text is committed before the value is read back from the spinner.
 			spinner.CommitAndRedraw();
-			if (spinner.ShowCustomText())
+			if (spinner.ShowCustomText)
 			{
-				SetRawValue(null);
+				SetValue(null);
 			}
 			else
 			{
-				SetValue(spinner.Value());
+				SetDecimalValue(spinner.Value);
 			}
 			// The pooled spin box is unbound and hidden instead of disposed, because another item
 			// can reuse it.
 			spinner.RemoveValueChanged(OnSpinnerValueChanged);
 			spinner.Visible = false;
 		}
-		base.CloseSpinner();
+		base.Deactivate();
 		// Cleared after the base close, so base code can still reach the editor through
 		// GetEditorControl.
 		spinner = null;
@@ -167,7 +167,7 @@ internal sealed class NumericPropertyItem : BarItem
 		return GetName();
 	}
 
-	protected override void ShiftSpinnerTop(int offset)
+	protected internal override void ScrollEditor(int offset)
 	{
 		if (spinner != null)
 		{
@@ -184,19 +184,19 @@ internal sealed class NumericPropertyItem : BarItem
 		return base.HasFocus();
 	}
 
-	protected override void ApplyFocusState(object value)
+	protected internal override void ApplyValue(object value)
 	{
 		if (spinner != null)
 		{
-			if (GetRawValue() == null)
+			if (GetValue() == null)
 			{
-				spinner.ShowCustomText(true);
+				spinner.ShowCustomText = true;
 			}
 			else
 			{
-				spinner.ShowCustomText(false);
+				spinner.ShowCustomText = false;
 			}
-			spinner.Value(GetValue());
+			spinner.Value = GetDecimalValue();
 		}
 	}
 
@@ -205,18 +205,18 @@ internal sealed class NumericPropertyItem : BarItem
 		return spinner;
 	}
 
-	public override string GetDisplayText()
+	public override string GetText()
 	{
-		if (GetRawValue() == null)
+		if (GetValue() == null)
 		{
 			return nullText;
 		}
 		// Formatting uses the decimal from GetValue, which is 0 when the stored value cannot be
 		// converted.
-		return string.Format(format, GetValue());
+		return string.Format(format, GetDecimalValue());
 	}
 
-	public override void SetDisplayText(string text)
+	public override void SetText(string text)
 	{
 	}
 
@@ -239,9 +239,9 @@ internal sealed class NumericPropertyItem : BarItem
 		}
 	}
 
-	public decimal GetValue()
+	public decimal GetDecimalValue()
 	{
-		object rawValue = GetRawValue();
+		object rawValue = GetValue();
 		if (rawValue == null)
 		{
 			return 0m;
@@ -257,35 +257,35 @@ internal sealed class NumericPropertyItem : BarItem
 		}
 	}
 
-	public void SetValue(decimal value)
+	public void SetDecimalValue(decimal value)
 	{
-		SetRawValue(value);
+		SetValue(value);
 	}
 
-	protected internal override bool HandleArrowKey(Keys key)
+	protected internal override bool ProcessKey(Keys key)
 	{
 		if (key == Keys.Left)
 		{
 			// A step that would go below the minimum is dropped rather than clamped: with min 0,
 			// step 5 and value 3, Left leaves 3.
-			decimal lower = GetValue() - GetIncrement();
+			decimal lower = GetDecimalValue() - GetIncrement();
 			if (lower >= GetMinimum())
 			{
-				SetValue(lower);
+				SetDecimalValue(lower);
 			}
 			// Left and Right are always consumed, even when no step is taken.
 			return true;
 		}
 		if (key == Keys.Right)
 		{
-			decimal higher = GetValue() + GetIncrement();
+			decimal higher = GetDecimalValue() + GetIncrement();
 			if (higher <= GetMaximum())
 			{
-				SetValue(higher);
+				SetDecimalValue(higher);
 			}
 			return true;
 		}
-		return base.HandleArrowKey(key);
+		return base.ProcessKey(key);
 	}
 
 	public decimal GetMinimum()
@@ -300,7 +300,7 @@ internal sealed class NumericPropertyItem : BarItem
 			minimum = value;
 			if (spinner != null)
 			{
-				spinner.Minimum(minimum);
+				spinner.Minimum = minimum;
 			}
 			// Raising the minimum above the maximum pulls the maximum up as well; SetMaximum then
 			// sees minimum equal to maximum, so the two setters do not recurse.
@@ -310,9 +310,9 @@ internal sealed class NumericPropertyItem : BarItem
 			}
 			// The value is clamped into the new range; SetRawValue would throw if the value were
 			// outside it.
-			if (GetValue() < minimum)
+			if (GetDecimalValue() < minimum)
 			{
-				SetValue(minimum);
+				SetDecimalValue(minimum);
 			}
 		}
 	}
@@ -329,15 +329,15 @@ internal sealed class NumericPropertyItem : BarItem
 			maximum = value;
 			if (spinner != null)
 			{
-				spinner.Maximum(maximum);
+				spinner.Maximum = maximum;
 			}
 			if (GetMinimum() > maximum)
 			{
 				SetMinimum(maximum);
 			}
-			if (GetValue() > maximum)
+			if (GetDecimalValue() > maximum)
 			{
-				SetValue(maximum);
+				SetDecimalValue(maximum);
 			}
 		}
 	}
@@ -354,7 +354,7 @@ internal sealed class NumericPropertyItem : BarItem
 			increment = value;
 			if (spinner != null)
 			{
-				spinner.Increment(increment);
+				spinner.Increment = increment;
 			}
 		}
 	}
@@ -371,17 +371,17 @@ internal sealed class NumericPropertyItem : BarItem
 			decimalPlaces = value;
 			if (spinner != null)
 			{
-				spinner.SelectedIndex(decimalPlaces);
+				spinner.SelectedIndex = decimalPlaces;
 			}
 		}
 	}
 
-	public override object GetRawValue()
+	public override object GetValue()
 	{
-		return base.GetRawValue();
+		return base.GetValue();
 	}
 
-	public override void SetRawValue(object value)
+	public override void SetValue(object value)
 	{
 		decimal newValue;
 		if (value == null)
@@ -416,11 +416,11 @@ internal sealed class NumericPropertyItem : BarItem
 		// for the range check.
 		if (allowNull && value == null)
 		{
-			base.SetRawValue(null);
+			base.SetValue(null);
 		}
 		else
 		{
-			base.SetRawValue(newValue);
+			base.SetValue(newValue);
 		}
 	}
 
@@ -436,7 +436,7 @@ internal sealed class NumericPropertyItem : BarItem
 			showArrows = value;
 			if (spinner != null)
 			{
-				spinner.SpinButtonLayout((!showArrows) ? SpinButtonLayout.None : spinnerBorder);
+				spinner.SpinButtonLayout = (!showArrows) ? SpinButtonLayout.None : spinnerBorder;
 			}
 			UpdateDisplayText();
 		}
@@ -454,7 +454,7 @@ internal sealed class NumericPropertyItem : BarItem
 			spinnerBorder = value;
 			if (spinner != null)
 			{
-				spinner.SpinButtonLayout((!showArrows) ? SpinButtonLayout.None : spinnerBorder);
+				spinner.SpinButtonLayout = (!showArrows) ? SpinButtonLayout.None : spinnerBorder;
 			}
 			UpdateDisplayText();
 		}
@@ -477,7 +477,7 @@ internal sealed class NumericPropertyItem : BarItem
 			interval = value;
 			if (spinner != null)
 			{
-				spinner.ButtonWidth(value);
+				spinner.ButtonWidth = value;
 			}
 			UpdateDisplayText();
 		}
@@ -495,13 +495,13 @@ internal sealed class NumericPropertyItem : BarItem
 			allowNull = value;
 			if (spinner != null)
 			{
-				spinner.HasCustomText(value);
+				spinner.HasCustomText = value;
 			}
 			// When nulls are turned off, the value is reset to the minimum, which also clears any
 			// stored null.
 			if (!value)
 			{
-				SetRawValue(minimum);
+				SetValue(minimum);
 			}
 			UpdateDisplayText();
 		}
@@ -532,30 +532,30 @@ internal sealed class NumericPropertyItem : BarItem
 		{
 			// The spinner's custom-text state counts as null only while nulls are allowed;
 			// otherwise its numeric value is taken.
-			if (GetAllowNull() && spinner.ShowCustomText())
+			if (GetAllowNull() && spinner.ShowCustomText)
 			{
-				SetRawValue(null);
+				SetValue(null);
 			}
 			else
 			{
-				SetValue(spinner.Value());
+				SetDecimalValue(spinner.Value);
 			}
 		}
 	}
 
-	protected internal override void OnScaleChanged(float scaleX, float scaleY)
+	protected internal override void ScaleTo(float scaleX, float scaleY)
 	{
-		base.OnScaleChanged(scaleX, scaleY);
+		base.ScaleTo(scaleX, scaleY);
 		// Stores the scaled button width, for example 12 at scale 1.5 gives 18; the interval field
 		// itself stays unscaled.
-		SetPropertyValue(ResourceStrings.GetString(410355063), (int)((float)interval * scaleX));
+		SetReflectedProperty(ResourceStrings.GetString(410355063), (int)((float)interval * scaleX));
 	}
 
-	public override BarItem CloneItem()
+	public override BarItem Clone()
 	{
 		NumericPropertyItem clone = new NumericPropertyItem(this);
 		// The constructor copies the range first, so the copied value passes the range check.
-		clone.SetRawValue(GetRawValue());
+		clone.SetValue(GetValue());
 		return clone;
 	}
 }

@@ -82,15 +82,15 @@ internal sealed class NumericSpinBox : UserControl
 
 		upButton = new SpinButton();
 		upButton.TabStop = false;
-		upButton.baw(ArrowDirection.Up);
-		upButton.baw(ArrowStyle.Right);
-		upButton.baw(new ButtonClickHandler(OnUpButtonClick));
+		upButton.SetDirection(ArrowDirection.Up);
+		upButton.SetBorderStyle(ArrowStyle.Right);
+		upButton.AddClickHandler(new ButtonClickHandler(OnUpButtonClick));
 
 		downButton = new SpinButton();
 		downButton.TabStop = false;
-		downButton.baw(ArrowDirection.Down);
-		downButton.baw(ArrowStyle.Right);
-		downButton.baw(new ButtonClickHandler(OnDownButtonClick));
+		downButton.SetDirection(ArrowDirection.Down);
+		downButton.SetBorderStyle(ArrowStyle.Right);
+		downButton.AddClickHandler(new ButtonClickHandler(OnDownButtonClick));
 
 		base.Controls.Add(upButton);
 		base.Controls.Add(downButton);
@@ -675,11 +675,11 @@ internal sealed class NumericSpinBox : UserControl
 				secondBounds = new Rectangle(ButtonWidth, 0, ButtonWidth, size.Height);
 				if (upButton != null)
 				{
-					upButton.baw(ArrowStyle.Left);
+					upButton.SetBorderStyle(ArrowStyle.Left);
 				}
 				if (downButton != null)
 				{
-					downButton.baw(ArrowStyle.Left);
+					downButton.SetBorderStyle(ArrowStyle.Left);
 				}
 				break;
 
@@ -689,11 +689,11 @@ internal sealed class NumericSpinBox : UserControl
 				secondBounds = new Rectangle(size.Width - ButtonWidth, 0, ButtonWidth, size.Height);
 				if (upButton != null)
 				{
-					upButton.baw(ArrowStyle.Left);
+					upButton.SetBorderStyle(ArrowStyle.Left);
 				}
 				if (downButton != null)
 				{
-					downButton.baw(ArrowStyle.Right);
+					downButton.SetBorderStyle(ArrowStyle.Right);
 				}
 				break;
 
@@ -706,11 +706,11 @@ internal sealed class NumericSpinBox : UserControl
 				secondBounds = new Rectangle(size.Width / 2, 0, size.Width / 2, ButtonWidth);
 				if (upButton != null)
 				{
-					upButton.baw(ArrowStyle.Top | ArrowStyle.Left);
+					upButton.SetBorderStyle(ArrowStyle.Top | ArrowStyle.Left);
 				}
 				if (downButton != null)
 				{
-					downButton.baw(ArrowStyle.Top);
+					downButton.SetBorderStyle(ArrowStyle.Top);
 				}
 				break;
 
@@ -724,11 +724,11 @@ internal sealed class NumericSpinBox : UserControl
 				secondBounds = new Rectangle(size.Width / 2, size.Height - ButtonWidth, size.Width / 2, ButtonWidth);
 				if (upButton != null)
 				{
-					upButton.baw(ArrowStyle.Bottom | ArrowStyle.Left);
+					upButton.SetBorderStyle(ArrowStyle.Bottom | ArrowStyle.Left);
 				}
 				if (downButton != null)
 				{
-					downButton.baw(ArrowStyle.Bottom);
+					downButton.SetBorderStyle(ArrowStyle.Bottom);
 				}
 				break;
 
@@ -738,11 +738,11 @@ internal sealed class NumericSpinBox : UserControl
 				secondBounds = new Rectangle(0, size.Height - ButtonWidth, size.Width, ButtonWidth);
 				if (upButton != null)
 				{
-					upButton.baw(ArrowStyle.Top);
+					upButton.SetBorderStyle(ArrowStyle.Top);
 				}
 				if (downButton != null)
 				{
-					downButton.baw(ArrowStyle.Bottom);
+					downButton.SetBorderStyle(ArrowStyle.Bottom);
 				}
 				break;
 
@@ -763,11 +763,11 @@ internal sealed class NumericSpinBox : UserControl
 				secondBounds = new Rectangle(size.Width - ButtonWidth, 0, ButtonWidth, size.Height);
 				if (upButton != null)
 				{
-					upButton.baw(ArrowStyle.Right);
+					upButton.SetBorderStyle(ArrowStyle.Right);
 				}
 				if (downButton != null)
 				{
-					downButton.baw(ArrowStyle.Right);
+					downButton.SetBorderStyle(ArrowStyle.Right);
 				}
 				break;
 		}
@@ -810,14 +810,14 @@ internal sealed class NumericSpinBox : UserControl
 			}
 			// The arrow styles of the two buttons are swapped along with their bounds, so each
 			// arrow keeps matching its side. upButton is read here before the null checks below.
-			ArrowStyle upStyle = upButton.gez();
+			ArrowStyle upStyle = upButton.GetBorderStyle();
 			if (upButton != null)
 			{
-				upButton.baw(downButton.gez());
+				upButton.SetBorderStyle(downButton.GetBorderStyle());
 			}
 			if (downButton != null)
 			{
-				downButton.baw(upStyle);
+				downButton.SetBorderStyle(upStyle);
 			}
 		}
 		base.Invalidate();
@@ -1048,9 +1048,9 @@ internal sealed class NumericSpinBox : UserControl
 		// The typed text is parsed before stepping so that the step starts from what the user
 		// entered, not from the last committed value.
 		ParseEditorText(true);
-		// The step is increment times 10^(amh()-1). An amh() of 1 gives one increment, and 2 gives
+		// The step is increment times 10^(GetSteps()-1). An GetSteps() of 1 gives one increment, and 2 gives
 		// ten increments. Value's setter clamps the result and raises ValueChanged.
-		Value = Value + increment * Convert.ToDecimal(Math.Pow(10d, (double)(e.amh() - 1)));
+		Value = Value + increment * Convert.ToDecimal(Math.Pow(10d, (double)(e.GetSteps() - 1)));
 	}
 
 	private void OnDownButtonClick(object sender, SpinEventArgs e)
@@ -1060,7 +1060,7 @@ internal sealed class NumericSpinBox : UserControl
 			ShowEditor();
 		}
 		ParseEditorText(true);
-		Value = Value - increment * Convert.ToDecimal(Math.Pow(10d, (double)(e.amh() - 1)));
+		Value = Value - increment * Convert.ToDecimal(Math.Pow(10d, (double)(e.GetSteps() - 1)));
 	}
 
 	private void OnBrushChanged(object sender, EventArgs e)

@@ -75,31 +75,28 @@ public sealed class TabStrip2 : BarItem
         set { stripModeValuesVisible = value; }
     }
 
-    public override bool IsSelectable
+    public override bool IsSelectable()
     {
-        get { return true; }
+        return true;
     }
 
     public override void SetBorderVisible(bool value)
     {
     }
 
-    public override int ItemHeight
+    public override int GetHeight()
     {
-        get
-        {
-            // The strip's height is the control's top inset while attached to a control.
-            if (GetControl() != null)
-                return GetControl().GetTopInset();
+        // The strip's height is the control's top inset while attached to a control.
+        if (GetOwner() != null)
+            return GetOwner().GetTopInset();
 
-            return base.ItemHeight;
-        }
+        return base.GetHeight();
     }
 
-    public override void SetTabIndex(int value)
+    public override void SetHeight(int value)
     {
-        if (GetControl() != null)
-            GetControl().SetExplicitRowHeight(value);
+        if (GetOwner() != null)
+            GetOwner().SetExplicitRowHeight(value);
     }
 
     public override bool HasBorder
@@ -112,31 +109,36 @@ public sealed class TabStrip2 : BarItem
         base.SetHasBorder(value);
     }
 
-    public override string Caption
+    public override string GetCaption()
     {
-        get { return base.Caption; }
-        set { base.Caption = value; }
+        return base.GetCaption();
     }
 
-    public override bool IsActive
+    public override void SetCaption(string value)
     {
-        get { return isActive; }
-        set
-        {
-            // Invalidate only on a real change, so setting the same value does not repaint.
-            if (isActive != value)
-            {
-                isActive = value;
+        base.SetCaption(value);
+    }
 
-                if (GetControl() != null)
-                    GetControl().Invalidate();
-            }
+    public override bool IsActive()
+    {
+        return isActive;
+    }
+
+    public override void SetVisible(bool value)
+    {
+        // Invalidate only on a real change, so setting the same value does not repaint.
+        if (isActive != value)
+        {
+            isActive = value;
+
+            if (GetOwner() != null)
+                GetOwner().Invalidate();
         }
     }
 
-    public override HorizontalAlignment Alignment
+    public override HorizontalAlignment GetTextAlign()
     {
-        get { return base.Alignment; }
+        return base.GetTextAlign();
     }
 
     public override void SetAlignment(HorizontalAlignment value)
@@ -144,19 +146,19 @@ public sealed class TabStrip2 : BarItem
         base.SetAlignment(value);
     }
 
-    public ArrowPlacement GetOwner()
+    public ArrowPlacement GetLabelPosition()
     {
         return GetArrowPlacement();
     }
 
-    public void SetOwner(ArrowPlacement value)
+    public void SetLabelPosition(ArrowPlacement value)
     {
         SetArrowPlacement(value);
     }
 
     public HorizontalAlignment GetHostAlignment()
     {
-        return GetHorizontalAlignment();
+        return GetTextAlign();
     }
 
     public void SetHostAlignment(HorizontalAlignment value)
@@ -166,28 +168,28 @@ public sealed class TabStrip2 : BarItem
     private ItemLayout GetItemLayout()
     {
         // With no control attached, the paged layout is the default.
-        if (GetControl() != null)
-            return GetControl().GetItemLayout();
+        if (GetOwner() != null)
+            return GetOwner().GetItemLayout();
 
         return ItemLayout.Paged;
     }
 
     private HighlightMode GetHighlightMode()
     {
-        if (GetControl() != null)
-            return GetControl().GetHighlightMode();
+        if (GetOwner() != null)
+            return GetOwner().GetHighlightMode();
 
         return HighlightMode.Horizontal;
     }
 
     private bool ShowSeparators()
     {
-        return GetControl() != null && GetControl().GetShowSeparators();
+        return GetOwner() != null && GetOwner().GetShowSeparators();
     }
 
     private bool IsDragAllowed()
     {
-        return GetControl() != null && GetControl().IsDragAllowed();
+        return GetOwner() != null && GetOwner().IsDragAllowed();
     }
 
     #endregion
@@ -195,13 +197,13 @@ public sealed class TabStrip2 : BarItem
 
     #region Draw impelmentation
 
-    protected override void PaintBackground(Graphics g, int x, int y)
+    protected internal override void Paint(Graphics g, int x, int y)
     {
-        GroupedListControl theStrip = GetControl();
+        GroupedListControl theStrip = GetOwner();
 
         if (theStrip == null) return;
 
-        int height = ItemHeight;
+        int height = GetHeight();
 
         // Nothing is painted for a zero or negative strip height.
         if (height <= 0) return;
@@ -210,16 +212,16 @@ public sealed class TabStrip2 : BarItem
         y = theStrip.GetScrollBarAlignment() == Orientation.Top ? 0 : theStrip.Height - height;
 
         // Draw the background
-        if (GetBackColor() != Color.Transparent || !GetControl().IsFillEnabled())
+        if (GetBackColor() != Color.Transparent || !GetOwner().IsFillEnabled())
             g.FillRectangle(backBrush, 0, y, theStrip.Width, height);
-        else if (GetControl().IsFillEnabled())
+        else if (GetOwner().IsFillEnabled())
         {
             Rectangle rectTopLeft = new Rectangle(0, y, theStrip.Width, height);
-            Rectangle rectBottomRight = new Rectangle(0, 0, GetControl().Width, GetControl().Height);
+            Rectangle rectBottomRight = new Rectangle(0, 0, GetOwner().Width, GetOwner().Height);
 
             // The gradient is computed over the whole control, so the strip shows its slice of the
             // control's background.
-            DirectionalGradientPainter.FillGradientRange(g, rectTopLeft, rectBottomRight, GetControl().GetBackground());
+            DirectionalGradientPainter.FillGradientRange(g, rectTopLeft, rectBottomRight, GetOwner().GetBackground());
         }
 
         // Draw the appropriate layout of the strip
@@ -239,7 +241,7 @@ public sealed class TabStrip2 : BarItem
 
     private void DrawValueRollingMode(Graphics g, int x, int y, int width, int height)
     {
-        GroupedListControl theStrip = GetControl();
+        GroupedListControl theStrip = GetOwner();
         SectionList strip = theStrip.GetSections();
 
         // The edge line goes on the side facing the list. With the strip on top it is drawn at the
@@ -258,10 +260,10 @@ public sealed class TabStrip2 : BarItem
         for (int i = 0; i < count; i++)
         {
             // Is the tab displayable
-            if (strip.GetAt(i).GetStrip().IsActive)
+            if (strip.GetAt(i).GetSingle().IsActive())
             {
                 string value = strip.GetAt(i).GetText();
-                TabStrip2 item = strip.GetAt(i).GetStrip();
+                TabStrip2 item = strip.GetAt(i).GetSingle();
 
                 // Measure text
                 SizeF size = g.MeasureString(value, item.GetFont());
@@ -285,7 +287,7 @@ public sealed class TabStrip2 : BarItem
 
                     if (theStrip.GetSelectedSectionIndex() == i)
                     {
-                        if (GetSelectedBackColor() != Color.Transparent || !GetControl().IsFillEnabled())
+                        if (GetSelectedBackColor() != Color.Transparent || !GetOwner().IsFillEnabled())
                             g.FillRectangle(selectedBackBrush, xpos, y, itemWidth, height);
                     }
                     else
@@ -380,7 +382,7 @@ public sealed class TabStrip2 : BarItem
 
     private void DrawValueNotRollingMode(Graphics g, int x, int y, int width, int height)
     {
-        GroupedListControl theStrip = GetControl();
+        GroupedListControl theStrip = GetOwner();
         Font font = GetCaptionFont();
         string value = null;
 
@@ -472,7 +474,7 @@ public sealed class TabStrip2 : BarItem
 
             // height now holds the text height; the caption rectangles below use it.
             height = Convert.ToInt32(Math.Ceiling(size.Height));
-            textY += (ItemHeight - height) / 2;
+            textY += (GetHeight() - height) / 2;
 
             g.DrawString(value, font, foreBrush, x, textY);
 
@@ -530,7 +532,7 @@ public sealed class TabStrip2 : BarItem
 
     private void DrawValueNotRollingCircleMode(Graphics g, int x, int y, int width, int height)
     {
-        GroupedListControl theStrip = GetControl();
+        GroupedListControl theStrip = GetOwner();
         SectionList strip = theStrip.GetSections();
 
         bool rightToLeft = IsDragAllowed();
@@ -539,7 +541,7 @@ public sealed class TabStrip2 : BarItem
         int visibleCount = 0;
         foreach (BarItemList item in strip)
         {
-            if (item.GetStrip().IsActive)
+            if (item.GetSingle().IsActive())
                 visibleCount++;
         }
 
@@ -557,7 +559,7 @@ public sealed class TabStrip2 : BarItem
             // drawn rightmost.
             int index = rightToLeft ? count - i - 1 : i;
 
-            if (strip.GetAt(index).GetStrip().IsActive)
+            if (strip.GetAt(index).GetSingle().IsActive())
             {
                 if (theStrip.GetSelectedSectionIndex() == index)
                     g.FillEllipse(textBrush, drawXPos, drawYPos, rectangleWidth, rectangleWidth);
@@ -580,14 +582,14 @@ public sealed class TabStrip2 : BarItem
     /// </summary>
     private bool MoveNextValueInternal(int index, int direction)
     {
-        SectionList strip = GetControl().GetSections();
-        int count = GetControl().GetSectionCount();
+        SectionList strip = GetOwner().GetSections();
+        int count = GetOwner().GetSectionCount();
 
         do
         {
             index += direction;
 
-        } while (index < count && index >= 0 && !strip.GetAt(index).GetStrip().IsActive);
+        } while (index < count && index >= 0 && !strip.GetAt(index).GetSingle().IsActive());
 
         return index >= 0 && index != count;
     }
@@ -598,15 +600,15 @@ public sealed class TabStrip2 : BarItem
     /// </summary>
     private void RollBy(int index, int direction)
     {
-        SectionList strip = GetControl().GetSections();
-        int count = GetControl().GetSectionCount();
-        GetControl().CurrentSectionIndex = index;
+        SectionList strip = GetOwner().GetSections();
+        int count = GetOwner().GetSectionCount();
+        GetOwner().CurrentSectionIndex = index;
 
         do
         {
-            GetControl().CurrentSectionIndex += direction;
+            GetOwner().CurrentSectionIndex += direction;
             index += direction;
-        } while (index < count && index > 0 && !strip.GetAt(index).GetStrip().IsActive);
+        } while (index < count && index > 0 && !strip.GetAt(index).GetSingle().IsActive());
     }
 
     #endregion
@@ -614,25 +616,25 @@ public sealed class TabStrip2 : BarItem
 
     #region OnMouseUp Implementation
 
-    protected override void ScrollTo(int x, int y, bool animate)
+    protected override void SetPosition(int x, int y, bool animate)
     {
         // Scrolling is always done without animation, whatever the caller asks for.
-        base.ScrollTo(x, y, false);
+        base.SetPosition(x, y, false);
     }
 
     /// <summary>
     /// The paged and dot layouts hit-test the x passed in. The scrolling layout uses the control's
     /// last mouse point, because it also needs the y for the arrow bands.
     /// </summary>
-    protected override void HandleClick(int x, int y)
+    protected internal override void HandleTap(int x, int y)
     {
         // Keep track of the original x value
         int prevPositionX = x;
 
-        if (GetControl() == null)
+        if (GetOwner() == null)
             return;
 
-        GroupedListControl theStrip = GetControl();
+        GroupedListControl theStrip = GetOwner();
         bool rightToLeft = IsDragAllowed();
         ItemLayout itemLayout = GetItemLayout();
 
@@ -690,7 +692,7 @@ public sealed class TabStrip2 : BarItem
         for (int i = 0; i < count; i++)
         {
             // Only tabs in the visible part of the strip
-            if (i < theStrip.CurrentSectionIndex || !strip.GetAt(i).GetStrip().IsActive)
+            if (i < theStrip.CurrentSectionIndex || !strip.GetAt(i).GetSingle().IsActive())
                 continue;
 
             if (theStrip.IsEditing)
@@ -815,7 +817,7 @@ public sealed class TabStrip2 : BarItem
             }
 
             // Select the tab under the pointer
-            int itemWidth = strip.GetAt(i).GetStrip().selectedItemTextWidth + 10;
+            int itemWidth = strip.GetAt(i).GetSingle().selectedItemTextWidth + 10;
 
             if (rightToLeft)
             {
@@ -849,16 +851,16 @@ public sealed class TabStrip2 : BarItem
 
     private void OnMouseUpCircle(int x, int width)
     {
-        GroupedListControl theStrip = GetControl();
+        GroupedListControl theStrip = GetOwner();
         SectionList strip = theStrip.GetSections();
-        int height = ItemHeight;
+        int height = GetHeight();
         bool rightToLeft = IsDragAllowed();
         int count = theStrip.GetSectionCount();
 
         int visibleCount = 0;
         foreach (BarItemList item in strip)
         {
-            if (item.GetStrip().IsActive)
+            if (item.GetSingle().IsActive())
                 visibleCount++;
         }
 
@@ -870,7 +872,7 @@ public sealed class TabStrip2 : BarItem
         {
             int index = rightToLeft ? count - i - 1 : i;
 
-            if (strip.GetAt(index).GetStrip().IsActive)
+            if (strip.GetAt(index).GetSingle().IsActive())
             {
                 if (x > drawXPos && x < drawXPos + height)
                 {
@@ -889,14 +891,14 @@ public sealed class TabStrip2 : BarItem
         // count at either end.
         if (key == Keys.Left)
         {
-            GroupedListControl theStrip = GetControl();
+            GroupedListControl theStrip = GetOwner();
             theStrip.SelectSection(theStrip.GetSelectedSectionIndex() - 1);
             return true;
         }
 
         if (key == Keys.Right)
         {
-            GroupedListControl theStrip = GetControl();
+            GroupedListControl theStrip = GetOwner();
             theStrip.SelectSection(theStrip.GetSelectedSectionIndex() + 1);
             return true;
         }

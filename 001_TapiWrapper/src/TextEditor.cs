@@ -124,7 +124,7 @@ internal class TextEditor : BarItem {
 	protected override void UpdateDisplayText() {
 		if (format == string.Empty) {
 			/* No formatting, use as is */
-			displayText = DisplayText();
+			displayText = GetText();
 		} else {
 			displayText = string.Format(format, GetValue());
 		}
@@ -155,19 +155,19 @@ internal class TextEditor : BarItem {
 	/// With an active host only focus moves; otherwise the shared control is set up from this
 	/// element's options before it is shown.
 	/// </summary>
-	protected override void ActivateEditor(int x, int y) {
-		if (IsEditable()) {
+	protected internal override void HandleTap(int x, int y) {
+		if (IsEnabled()) {
 			if (textHost != null) {
 				textHost.FocusEditor();
-				RaiseItemChanging(this, new ItemChangedEventArgs(this, 0, GetName()));
+				RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
 			} else {
 				Updating = true;
-				GroupedListControl panel = GetParentList();
+				GroupedListControl panel = GetOwner();
 				DisplaySettings textBox = panel.GetOrCreateControl(typeof(DisplaySettings)) as DisplaySettings;
 				if (textBox != null) {
 					textBox.GetTextBox().Font = GetFont();
 					textBox.GetTextBox().ReadOnly = GetReadOnly();
-					textBox.GetTextBox().Text = DisplayText();
+					textBox.GetTextBox().Text = GetText();
 					textBox.GetTextBox().ScrollBars = GetScrollBars();
 					if (textBox.GetTextBox().Multiline != IsMultiline()) {
 						textBox.GetTextBox().Multiline = IsMultiline();
@@ -191,11 +191,11 @@ internal class TextEditor : BarItem {
 					}
 					textHost = textBox;
 					textHost.AddTextChanged(new System.EventHandler(HandleTextChanged));
-					this.textHost.Bounds = this.GetBounds(x);
+					this.textHost.Bounds = this.GetEditorBounds(x);
 					// Updating is cleared only around RaiseItemChanging and set again while the
 					// host is shown and focused.
 					Updating = false;
-					RaiseItemChanging(this, new ItemChangedEventArgs(this, 0, GetName()));
+					RaiseSelected(this, new ItemChangedEventArgs(this, 0, GetName()));
 					Updating = true;
 					if (textHost != null) {
 						textHost.Show();
@@ -204,8 +204,8 @@ internal class TextEditor : BarItem {
 				}
 				// ItemChanged is raised whether or not a host could be obtained.
 				Updating = false;
-				RaiseItemChanged(this, new ItemChangedEventArgs(this, 0, GetName()));
-				base.ActivateEditor(x, y);
+				RaiseClick(this, new ItemChangedEventArgs(this, 0, GetName()));
+				base.HandleTap(x, y);
 			}
 		}
 	}
@@ -214,14 +214,14 @@ internal class TextEditor : BarItem {
 	/// The host's text is saved before the handler is removed and the host hidden; textHost is
 	/// cleared last, after the base call.
 	/// </summary>
-	protected override void DeactivateEditor() {
+	protected internal override void Deactivate() {
 		if (textHost != null) {
 			/* Saving current node */
-			DisplayText(textHost.Text);
+			SetText(textHost.Text);
 			textHost.RemoveTextChanged(new EventHandler(HandleTextChanged));
 			textHost.Hide();
 		}
-		base.DeactivateEditor();
+		base.Deactivate();
 		textHost = null;
 	}
 
@@ -237,7 +237,7 @@ internal class TextEditor : BarItem {
 		}
 	}
 
-	protected override void OffsetVertical(int dy) {
+	protected internal override void ScrollEditor(int dy) {
 		if (textHost!=null) {
 
 			textHost.Top = textHost.Top+dy;
@@ -252,9 +252,9 @@ internal class TextEditor : BarItem {
 		}
 	}
 
-	protected override void ApplyValue(object value) {
+	protected internal override void ApplyValue(object value) {
 		if (textHost != null) {
-			textHost.Text = DisplayText();
+			textHost.Text = GetText();
 		}
 	}
 	#endregion
@@ -398,7 +398,7 @@ internal class TextEditor : BarItem {
 			selectionLength = textHost.GetTextBox().SelectionLength;
 			textHost.GetTextBox().ScrollToCaret();
 		} else {
-			selectionStart = DisplayText().IndexOf(value);
+			selectionStart = GetText().IndexOf(value);
 			selectionLength = value.Length;
 		}
 		selectedText = value;
@@ -421,10 +421,10 @@ internal class TextEditor : BarItem {
 			textHost.GetTextBox().ScrollToCaret();
 		} else {
 			if (selectionStart >= 0) {
-				if (selectionLength + value > DisplayText().Length) {
-					selectionLength = DisplayText().Length - value;
+				if (selectionLength + value > GetText().Length) {
+					selectionLength = GetText().Length - value;
 				}
-				selectedText = DisplayText().Substring(selectionStart, value);
+				selectedText = GetText().Substring(selectionStart, value);
 			}
 		}
 		selectionLength = value;
@@ -444,10 +444,10 @@ internal class TextEditor : BarItem {
 			textHost.GetTextBox().ScrollToCaret();
 		} else {
 			if (selectionStart >= 0) {
-				if (selectionLength + value > DisplayText().Length) {
-					selectionLength = DisplayText().Length - value;
+				if (selectionLength + value > GetText().Length) {
+					selectionLength = GetText().Length - value;
 				}
-				selectedText = DisplayText().Substring(value, selectionLength);
+				selectedText = GetText().Substring(value, selectionLength);
 			}
 		}
 		selectionStart = value;
@@ -471,13 +471,13 @@ internal class TextEditor : BarItem {
 	#region Event Handling
 	internal void HandleTextChanged(object sender, EventArgs e) {
 		if (textHost != null) {
-			DisplayText(textHost.Text);
+			SetText(textHost.Text);
 		}
 	}
 	#endregion
 
 	#region Public Override Properties
-	public override Control GetControl()
+	public override Control GetEditorControl()
 	{
 		return textHost;
 	}
@@ -490,8 +490,8 @@ internal class TextEditor : BarItem {
 	/// </summary>
 	public override BarItem Clone() {
 		TextEditor panelTe = new TextEditor(this);
-		panelTe.Value(GetValue());
-		panelTe.DisplayText(DisplayText());
+		panelTe.SetValue(GetValue());
+		panelTe.SetText(GetText());
 		return panelTe;
 	}
 	#endregion
@@ -501,7 +501,7 @@ internal class TextEditor : BarItem {
 	/// Returning true keeps Up or Down inside the text box while a carriage return lies before or
 	/// after the selection end; otherwise the key leaves the element.
 	/// </summary>
-	protected internal override bool ProcessArrowKey(Keys keyData) {
+	protected internal override bool ProcessKey(Keys keyData) {
 		if (keyData == Keys.Up && textHost != null) {
 			int cr = textHost.Text.IndexOf(Convert.ToChar(13));
 			if (cr > 0 && cr < textHost.GetTextBox().SelectionStart + textHost.GetTextBox().SelectionLength) {
@@ -528,14 +528,14 @@ internal class TextEditor : BarItem {
 			return true;
 		}
 
-		if (GetParentList() != null && markerVisible == true) {
-			Rectangle marker = GetBounds(0);
+		if (GetOwner() != null && markerVisible == true) {
+			Rectangle marker = GetEditorBounds(0);
 
 			marker.Width-=DisplaySettings.GrooveSize*2;
 
 			if (e>marker.Right - GroupedListControl.MarkerSize && e < marker.Right) {
 
-				GetParentList().ShowHint(displayText, e, a, rtl);
+				GetOwner().ShowHint(displayText, e, a, rtl);
 				return true;
 			}
 		}

@@ -1,0 +1,7 @@
+using System;
+
+// Payload of the ValueHandler delegate. Nothing raises or subscribes to that delegate, so its
+// payload carries no data.
+public sealed class kj : EventArgs
+{
+}
