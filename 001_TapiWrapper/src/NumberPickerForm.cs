@@ -180,7 +180,7 @@ public sealed class NumberPickerForm : Form
 		{
 			// On any failure the list stays empty or partial, and OK then reports that no entry is
 			// available.
-			Logger.Write(ResourceStrings.GetString(410332959), ex);
+			Logger2.WriteException(ResourceStrings.GetString(410332959), ex);
 		}
 
 		// Selecting the first item keeps SelectedIndex valid when OK is pressed.

@@ -1,0 +1,9 @@
+using System.Drawing;
+
+/// <summary>
+/// A form that gives its background picture.
+/// </summary>
+public interface IBitmapProvider
+{
+	Image BackgroundBitmap { get; }
+}
