@@ -32,11 +32,11 @@ public sealed class MainForm : Form
 		InitializeComponent();
 
 		this.Text = ConfigStrings.ConfigValue047;
-		settingsButton.Caption = ConfigStrings.ConfigValue072;
-		callButton.Caption = ConfigStrings.ConfigValue071;
-		aboutButton.Caption = ConfigStrings.ConfigValue001 + ResourceStrings.GetString(410323965);
-		startButton.Caption = ConfigStrings.ConfigValue008;
-		exitButton.Caption = ConfigStrings.ConfigValue036;
+		settingsButton.Text = ConfigStrings.ConfigValue072;
+		callButton.Text = ConfigStrings.ConfigValue071;
+		aboutButton.Text = ConfigStrings.ConfigValue001 + ResourceStrings.GetString(410323965);
+		startButton.Text = ConfigStrings.ConfigValue008;
+		exitButton.Text = ConfigStrings.ConfigValue036;
 
 		string applicationPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
 		Bitmap logo = new Bitmap(applicationPath + ResourceStrings.GetString(410332180));
@@ -104,8 +104,8 @@ public sealed class MainForm : Form
 		button.TransparentColor = Color.Transparent;
 		button.Font = new Font(ResourceStrings.GetString(410322382), 12F, FontStyle.Bold);
 		button.ForeColor = Color.White;
-		button.NormalGradient = new GradientSpec(light, dark, FillMode.TopToBottom);
-		button.PressedGradient = new GradientSpec(dark, light, FillMode.TopToBottom);
+		button.NormalGradient = new GradientSpec(light, dark, FillMode.Vertical);
+		button.PressedGradient = new GradientSpec(dark, light, FillMode.Vertical);
 		button.ImageOffset = new Point(-1, -1);
 		button.ImageSize = new Size(-1, -1);
 		button.ParentBackColor = Color.FromArgb(38, 38, 38);
@@ -139,7 +139,7 @@ public sealed class MainForm : Form
 		this.settingsButton.Name = ResourceStrings.GetString(410332621);
 		this.settingsButton.RoundCorners = true;
 		this.settingsButton.TabIndex = 0;
-		this.settingsButton.Caption = ResourceStrings.GetString(410324373);
+		this.settingsButton.Text = ResourceStrings.GetString(410324373);
 		this.settingsButton.Click += new EventHandler(settingsButton_Click);
 		// 
 		// exitButton
@@ -150,7 +150,7 @@ public sealed class MainForm : Form
 		this.exitButton.Name = ResourceStrings.GetString(410332581);
 		this.exitButton.RoundCorners = true;
 		this.exitButton.TabIndex = 1;
-		this.exitButton.Caption = ResourceStrings.GetString(410332564);
+		this.exitButton.Text = ResourceStrings.GetString(410332564);
 		this.exitButton.Click += new EventHandler(exitButton_Click);
 		// 
 		// startButton
@@ -160,7 +160,7 @@ public sealed class MainForm : Form
 		this.startButton.Location = new Point(0, 198);
 		this.startButton.Name = ResourceStrings.GetString(410332569);
 		this.startButton.TabIndex = 2;
-		this.startButton.Caption = ResourceStrings.GetString(410332552);
+		this.startButton.Text = ResourceStrings.GetString(410332552);
 		this.startButton.Click += new EventHandler(startButton_Click);
 		// 
 		// logoPicture
@@ -180,7 +180,7 @@ public sealed class MainForm : Form
 		this.callButton.Name = ResourceStrings.GetString(410332264);
 		this.callButton.RoundCorners = true;
 		this.callButton.TabIndex = 3;
-		this.callButton.Caption = ResourceStrings.GetString(410324572);
+		this.callButton.Text = ResourceStrings.GetString(410324572);
 		this.callButton.Click += new EventHandler(callButton_Click);
 		// 
 		// aboutButton
@@ -190,7 +190,7 @@ public sealed class MainForm : Form
 		this.aboutButton.Location = new Point(0, 70);
 		this.aboutButton.Name = ResourceStrings.GetString(410332231);
 		this.aboutButton.TabIndex = 5;
-		this.aboutButton.Caption = ResourceStrings.GetString(410332209);
+		this.aboutButton.Text = ResourceStrings.GetString(410332209);
 		this.aboutButton.Click += new EventHandler(aboutButton_Click);
 		// 
 		// MainForm
