@@ -119,7 +119,8 @@ public sealed class js : Form
 			return;
 		}
 
-		cug.SendTextMessage(messageTextBox.Text, numberTextBox.Text.Trim());
+		// SendTextMessage sends to its first argument and stores its second as the text.
+		cug.SendTextMessage(numberTextBox.Text.Trim(), messageTextBox.Text);
 		Close();
 	}
 

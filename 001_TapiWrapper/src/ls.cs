@@ -158,7 +158,8 @@ public sealed class ls : Form
 			return;
 		}
 
-		mainWindow.SendTextMessage(messageTextBox.Text, numberTextBox.Text.Trim());
+		// SendTextMessage sends to its first argument and stores its second as the text.
+		mainWindow.SendTextMessage(numberTextBox.Text.Trim(), messageTextBox.Text);
 		messageTextBox.Text = string.Empty;
 		LoadMessages();
 	}
