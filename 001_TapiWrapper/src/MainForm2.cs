@@ -201,24 +201,24 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 autoDialMenuItem.Checked = true;
 
                 lineManager = new LineManager();
-                lineManager.dov();
+                lineManager.Initialize();
 
                 deviceCaps = new Dictionary<int, ByteBuffer>();
                 // Each device gets its own 1024-byte capabilities buffer, keyed by device index.
-                for (int device = 0; device < lineManager.dou(); ++device)
+                for (int device = 0; device < lineManager.GetDeviceCount(); ++device)
                 {
                     ByteBuffer buffer = new ByteBuffer(1024);
                     buffer.cbo();
 
-                    int apiVersion = lineManager.dou(device);
-                    int result = LineApi.LineGetDevCaps(lineManager.gww(), device, apiVersion, 0, buffer.gln());
+                    int apiVersion = lineManager.NegotiateApiVersion(device);
+                    int result = LineApi.LineGetDevCaps(lineManager.GetLineHandle(), device, apiVersion, 0, buffer.gln());
                     // A result of 0x8000004D makes the code resize the buffer to the size the
                     // buffer reports in cbq and call LineGetDevCaps once more. No other result is
                     // retried.
                     if (unchecked((uint)result) == 0x8000004Du)
                     {
                         buffer.cbn(new byte[buffer.cbq]);
-                        result = LineApi.LineGetDevCaps(lineManager.gww(), device, apiVersion, 0, buffer.gln());
+                        result = LineApi.LineGetDevCaps(lineManager.GetLineHandle(), device, apiVersion, 0, buffer.gln());
                     }
                     buffer.cbn();
 
@@ -238,7 +238,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         foundLine = true;
 
                         TapiWrapper.LINEMEDIAMODE mediaMode = TapiWrapper.LINEMEDIAMODE.INTERACTIVEVOICE;
-                        lineSession = lineManager.dou(kvp.Key, mediaMode, LineCallback.Monitor | LineCallback.Owner);
+                        lineSession = lineManager.OpenLine(kvp.Key, mediaMode, LineCallback.Monitor | LineCallback.Owner);
                     }
                 }
 
@@ -248,7 +248,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     return;
 
                 // Line events reach OnLineEvent on a TAPI thread, not on the UI thread.
-                lineSession.dpg(new CallSession2.od(OnLineEvent));
+                lineSession.AddCallHandler(new CallSession2.CallEventHandler(OnLineEvent));
             }
         }
         catch (Exception ex)
@@ -258,11 +258,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     }
 
     /// <summary>
-    /// All calls go through the single shared instance returned by PhoneService.gma.
+    /// All calls go through the single shared instance returned by PhoneService.GetInstance.
     /// </summary>
     private static PhoneService Service()
     {
-        return PhoneService.gma();
+        return PhoneService.GetInstance();
     }
 
 
@@ -532,9 +532,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             connection = session.gws();
             bool prompted = false;
             // The first check covers the three core fields. The second check, under flag bel, also
-            // requires gge. The third applies only to the account type named by the resource
+            // requires DisplayName. The third applies only to the account type named by the resource
             // string.
-            if (string.IsNullOrEmpty(connection.bmj().Trim()) || string.IsNullOrEmpty(connection.bmo().Trim()) || string.IsNullOrEmpty(connection.bmp().Trim()))
+            if (string.IsNullOrEmpty(connection.Server.Trim()) || string.IsNullOrEmpty(connection.UserName.Trim()) || string.IsNullOrEmpty(connection.Password.Trim()))
             {
                 using (SettingsDialog fm = new SettingsDialog(session))
                 {
@@ -550,7 +550,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
             if (!prompted && AppState.bel)
             {
-                if (string.IsNullOrEmpty(connection.gge().Trim()) || string.IsNullOrEmpty(connection.bmj().Trim()) || string.IsNullOrEmpty(connection.bmo().Trim()) || string.IsNullOrEmpty(connection.bmp().Trim()))
+                if (string.IsNullOrEmpty(connection.DisplayName.Trim()) || string.IsNullOrEmpty(connection.Server.Trim()) || string.IsNullOrEmpty(connection.UserName.Trim()) || string.IsNullOrEmpty(connection.Password.Trim()))
                 {
                     using (SettingsDialog fm = new SettingsDialog(session))
                     {
@@ -567,7 +567,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
             if (!prompted && AppState.bfu.Equals(ResourceStrings.GetString(410323568)))
             {
-                if (string.IsNullOrEmpty(connection.bmj().Trim()) || string.IsNullOrEmpty(connection.bmo().Trim()) || string.IsNullOrEmpty(connection.bmp().Trim()))
+                if (string.IsNullOrEmpty(connection.Server.Trim()) || string.IsNullOrEmpty(connection.UserName.Trim()) || string.IsNullOrEmpty(connection.Password.Trim()))
                 {
                     using (SettingsDialog fm = new SettingsDialog(session))
                     {
@@ -585,28 +585,28 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // values.
             connection = session.gws();
 
-            Service().cly = AppState.bfk;
-            Service().clz = AppState.bfl;
-            Service().cma = AppState.bfm;
-            Service().cmb = AppState.bfn;
-            Service().cmc = AppState.bfo;
-            Service().cmd = AppState.bfp;
-            Service().cme = AppState.bfq;
-            Service().cmf = AppState.bfr;
+            Service().G711Enabled = AppState.bfk;
+            Service().G722Enabled = AppState.bfl;
+            Service().OpusEnabled = AppState.bfm;
+            Service().IlbcEnabled = AppState.bfn;
+            Service().SpeexEnabled = AppState.bfo;
+            Service().GsmEnabled = AppState.bfp;
+            Service().VideoEnabled = AppState.bfq;
+            Service().PresenceEnabled = AppState.bfr;
 
             if (AppState.bfs)
             {
-                Service().gmt(true);
+                Service().SetEncryptionAvailable(true);
             }
             // The handlers are registered as new delegate instances. OnFormClosing removes them
             // with equal delegates, which compare equal because they share the same target and
             // method.
-            PhoneService.cmw(new gl(OnRegistrationState));
-            PhoneService.cmw(new gm(OnIncomingCallEvent));
-            PhoneService.cmw(new gn(OnCallState));
-            PhoneService.cmw(new gp(OnMessageReceived));
-            PhoneService.cmw(new go(OnInfo));
-            PhoneService.cmw(new gr(OnSignal));
+            PhoneService.AddRegStateListener(new gl(OnRegistrationState));
+            PhoneService.AddIncomingCallListener(new gm(OnIncomingCallEvent));
+            PhoneService.AddCallStateListener(new gn(OnCallState));
+            PhoneService.AddMessageListener(new gp(OnMessageReceived));
+            PhoneService.AddDtmfListener(new go(OnInfo));
+            PhoneService.AddMediaStateListener(new gr(OnSignal));
         }
         catch (Exception ex)
         {
@@ -650,15 +650,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 // string, otherwise 10.
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().clt.cln = 0;
+                    Service().SipConfig.Transport = 0;
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324557)))
                 {
-                    Service().clt.cln = 0;
+                    Service().SipConfig.Transport = 0;
                 }
                 else
                 {
-                    Service().clt.cln = 10;
+                    Service().SipConfig.Transport = 10;
                 }
 
                 connection = session.gws();
@@ -667,19 +667,19 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     // When flag bex is set, the region id is worked out from two account fields
                     // and stored only when it is non-negative. A negative id keeps the stored
                     // value.
-                    int regionId = cd.atq(connection.bmo(), connection.bmp());
+                    int regionId = cd.atq(connection.UserName, connection.Password);
                     if (regionId >= 0)
                     {
-                        connection.bmj(regionId);
+                        connection.Port = regionId;
                     }
                 }
 
-                Service().cmw(connection);
+                Service().Account(connection);
 
                 // The service is started only after the connection settings have been pushed into
                 // it.
-                Service().gmb();
-                Service().gmi();
+                Service().Start();
+                Service().RegisterAccount();
 
                 value = session.doe(CallSession.po.dzi);
                 if (string.IsNullOrEmpty(value))
@@ -715,21 +715,21 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 value = session.doe(CallSession.po.dzm);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().gmn(0.9f);
+                    Service().SetMicrophoneLevel(0.9f);
                 }
                 else
                 {
-                    Service().gmn(int.Parse(value) / 10f);
+                    Service().SetMicrophoneLevel(int.Parse(value) / 10f);
                 }
 
                 value = session.doe(CallSession.po.dzn);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().gmo(0.9f);
+                    Service().SetSpeakerLevel(0.9f);
                 }
                 else
                 {
-                    Service().gmo(int.Parse(value) / 10f);
+                    Service().SetSpeakerLevel(int.Parse(value) / 10f);
                 }
 
                 AudioClip.gsh();
@@ -758,7 +758,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     canCall = true;
                     canHangUp = false;
 
-                    Navigator.aae(this, false);
+                    WindowUtilities.SetSipButtonVisible(this, false);
 
                     contacts = new ContactLookup();
 
@@ -793,7 +793,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
     /// <summary>
     /// Takes the same lock as OnLoad so closing cannot overlap startup. The handlers are removed
-    /// first so no callback arrives while the service shuts down in gmf.
+    /// first so no callback arrives while the service shuts down in Shutdown.
     /// </summary>
     private void OnFormClosing(object sender, CancelEventArgs e)
     {
@@ -804,14 +804,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 Logger.bzy(ResourceStrings.GetString(410323651));
                 Cursor.Current = Cursors.WaitCursor;
 
-                PhoneService.cmx(new gl(OnRegistrationState));
-                PhoneService.cmx(new gm(OnIncomingCallEvent));
-                PhoneService.cmx(new gn(OnCallState));
-                PhoneService.cmx(new gp(OnMessageReceived));
-                PhoneService.cmx(new go(OnInfo));
-                PhoneService.cmx(new gr(OnSignal));
+                PhoneService.RemoveRegStateListener(new gl(OnRegistrationState));
+                PhoneService.RemoveIncomingCallListener(new gm(OnIncomingCallEvent));
+                PhoneService.RemoveCallStateListener(new gn(OnCallState));
+                PhoneService.RemoveMessageListener(new gp(OnMessageReceived));
+                PhoneService.RemoveDtmfListener(new go(OnInfo));
+                PhoneService.RemoveMediaStateListener(new gr(OnSignal));
 
-                Service().gmf();
+                Service().Shutdown();
             }
             catch (Exception ex)
             {
@@ -833,7 +833,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     // lineManager is created only when takeover is enabled. Otherwise this throws,
                     // and the catch logs it after the earlier cleanup has already run.
-                    lineManager.gwx();
+                    lineManager.CloseAllLines();
                 }
                 catch (Exception ex)
                 {
@@ -883,8 +883,8 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         try
         {
             Logger.bzy(ResourceStrings.GetString(410326484));
-            // Navigator.aae runs again on each paint with the same argument that OnLoad used.
-            Navigator.aae(this, false);
+            // WindowUtilities.SetSipButtonVisible runs again on each paint with the same argument that OnLoad used.
+            WindowUtilities.SetSipButtonVisible(this, false);
         }
         catch (Exception ex)
         {
@@ -1044,18 +1044,18 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     // The toggle button's text is the on/off state. An empty text means off.
                     if (string.IsNullOrEmpty(toggleButton.Text))
                     {
-                        Service().cmy(false);
+                        Service().SetEncryptedCall(false);
                     }
                     else
                     {
-                        Service().cmy(true);
+                        Service().SetEncryptedCall(true);
                     }
                 }
 
                 SetContactName(phoneNumber);
                 // The service returns the call id, which is used to match later state events to
                 // this record.
-                int callId = Service().cmw(phoneNumber, false);
+                int callId = Service().MakeCall(phoneNumber, false);
                 callRecords.Add(new CallRecord(callId, phoneNumber, br.Outgoing, session));
                 // Index 0 puts the entry at the top of the recent list.
                 AddHistoryEntry(0, phoneNumber, br.Outgoing);
@@ -1085,7 +1085,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // The placeholder caption makes SetContactName skip the contact lookup. Otherwise the
             // first call's display would show the second number.
             SetContactName(ConfigStrings.ConfigValue023);
-            int callId = Service().gmp(phoneNumber);
+            int callId = Service().MakeCallTo(phoneNumber);
             callRecords.Add(new CallRecord(callId, phoneNumber, br.Outgoing, session));
             AddHistoryEntry(0, phoneNumber, br.Outgoing);
         }
@@ -1103,7 +1103,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             {
                 Logger.bzy(ResourceStrings.GetString(410326183));
                 isIncoming = false;
-                Service().gmg();
+                Service().ReleaseCall();
             }
             catch (Exception ex)
             {
@@ -1124,7 +1124,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 // the call audio.
                 StopSound();
                 isIncoming = false;
-                Service().gmj();
+                Service().AnswerCall();
             }
             catch (Exception ex)
             {
@@ -1143,7 +1143,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 Logger.bzy(ResourceStrings.GetString(410326847));
                 StopSound();
                 isIncoming = false;
-                Service().gmm();
+                Service().RejectCall();
             }
             catch (Exception ex)
             {
@@ -1162,7 +1162,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         try
         {
             Logger.bzy(ResourceStrings.GetString(410327024));
-            Service().cmw(text, phoneNumber, AppState.bep);
+            Service().SendMessage(text, phoneNumber, AppState.bep);
 
             // The sent message is also stored locally through SmsSender with the current session.
             SmsSender sender = new SmsSender(phoneNumber, text, ServiceKind.Outgoing);
@@ -1437,12 +1437,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                         if (AppState.bfs)
                         {
-                            Service().cmy(false);
+                            Service().SetEncryptedCall(false);
                         }
 
                         if (isRecording)
                         {
-                            Service().cnb();
+                            Service().StopRecording();
                             isRecording = false;
                             recordingLabel.Visible = false;
                         }
@@ -1622,12 +1622,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                             if (AppState.bfs)
                             {
-                                Service().cmy(false);
+                                Service().SetEncryptedCall(false);
                             }
 
                             if (isRecording)
                             {
-                                Service().cnb();
+                                Service().StopRecording();
                                 isRecording = false;
                                 recordingLabel.Visible = false;
                             }
@@ -2115,7 +2115,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             statusLabel.ForeColor = Color.White;
                             statusText = ConfigStrings.ConfigValue084 + ResourceStrings.GetString(410323965);
-                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().glv().bmo(), statusText);
+                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().Account().UserName, statusText);
                         }
                         break;
 
@@ -2125,7 +2125,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             statusLabel.ForeColor = Color.DarkGray;
                             statusText = ConfigStrings.ConfigValue065;
-                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().glv().bmo(), statusText);
+                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().Account().UserName, statusText);
                         }
                         break;
 
@@ -2137,7 +2137,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             statusLabel.ForeColor = Color.DarkRed;
                             statusText = ConfigStrings.ConfigValue089;
-                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().glv().bmo(), statusText);
+                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().Account().UserName, statusText);
                         }
                         break;
                 }
@@ -2147,7 +2147,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 if (!AppState.bep && AppState.bei && code == 200)
                 {
                     ConnectionInfo nc = session.gws();
-                    string reading = nu.dpa(nc.bmo(), nc.bmp());
+                    string reading = WebLookup.FetchPage(nc.UserName, nc.Password);
                     if (!string.IsNullOrEmpty(reading))
                     {
                         balanceLabel.Text = reading;
@@ -2430,14 +2430,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 // The recording file name is built from the current date and time and placed in
                 // the Personal folder.
                 string fileName = string.Format(ResourceStrings.GetString(410328276), DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
-                Service().gmq(Path.Combine(folder, fileName));
+                Service().DialDtmf(Path.Combine(folder, fileName));
                 isRecording = true;
                 recordingLabel.Visible = true;
                 options.awq().axr(ConfigStrings.ConfigValue064);
             }
             else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue064))
             {
-                Service().cnb();
+                Service().StopRecording();
                 isRecording = false;
                 recordingLabel.Visible = false;
                 options.awq().axr(ConfigStrings.ConfigValue063);
@@ -2500,7 +2500,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             if (isRecording)
             {
-                Service().cnb();
+                Service().StopRecording();
                 isRecording = false;
                 recordingLabel.Visible = false;
             }
@@ -2634,7 +2634,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     if (obj.acl() != -1 && obj.fzx() && !obj.acn())
                     {
                         obj.acn(true);
-                        Service().gmx(obj.acl());
+                        Service().HoldCall(obj.acl());
                     }
                 }
             }
@@ -2648,7 +2648,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     if (obj.acl() != -1 && obj.fzx() && obj.acn())
                     {
                         obj.acn(false);
-                        Service().gmy(obj.acl());
+                        Service().RetrieveCall(obj.acl());
                     }
                 }
             }
@@ -2720,19 +2720,19 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             DrawContext existing = null;
             foreach (DrawContext row in historyList.hhw())
             {
-                if (row.__n3b52485128c5ed5cfdf994cb(1).ToString().Equals(phoneNumber))
+                if (row.GetValue(1).ToString().Equals(phoneNumber))
                 {
-                    if (((row.__nb8cf44beb93c03693de48bce() == 0) && (kind == br.Outgoing)) || ((row.__nb8cf44beb93c03693de48bce() == 1) && ((kind == br.Incoming) || (kind == br.Missed))))
+                    if (((row.Index() == 0) && (kind == br.Outgoing)) || ((row.Index() == 1) && ((kind == br.Incoming) || (kind == br.Missed))))
                     {
                         // An empty count cell is replaced by a fixed resource value before it is
                         // parsed and incremented, so that value must be numeric.
-                        if (string.IsNullOrEmpty(row.__n3b52485128c5ed5cfdf994cb(2).ToString()))
+                        if (string.IsNullOrEmpty(row.GetValue(2).ToString()))
                         {
                             count = ResourceStrings.GetString(410321620);
                         }
                         else
                         {
-                            count = row.__n3b52485128c5ed5cfdf994cb(2).ToString();
+                            count = row.GetValue(2).ToString();
                         }
 
                         existing = row;
@@ -2752,7 +2752,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 // live call moves the row to the top with its new count.
                 if (index != 0)
                 {
-                    existing.__n3b52485128c5ed5cfdf994cb(2, count);
+                    existing.SetValue(2, count);
                 }
                 else
                 {
@@ -2834,7 +2834,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             if (historyList.hii() != null)
             {
-                SetDialedNumber((string)historyList.hii().__n3b52485128c5ed5cfdf994cb(1));
+                SetDialedNumber((string)historyList.hii().GetValue(1));
             }
         }
         catch (Exception ex)
@@ -2857,14 +2857,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 if (AppState.bep)
                 {
                     string instructions = string.Format(ResourceStrings.GetString(410327166), numberLabel.Text);
-                    Service().gmz(instructions);
+                    Service().SendSms(instructions);
 
                     cmi.Text = ConfigStrings.ConfigValue047;
                 }
                 else
                 {
                     ConnectionInfo nc = session.gws();
-                    string value = nu.dpa(nc.bmo(), nc.bmp(), numberLabel.Text);
+                    string value = WebLookup.FetchPageWithParams(nc.UserName, nc.Password, numberLabel.Text);
                     MessageBox.Show(value, ConfigStrings.ConfigValue062 + ResourceStrings.GetString(410322649) + numberLabel.Text);
                 }
 
@@ -2906,45 +2906,45 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 connection = session.gws();
                 if (AppState.bex)
                 {
-                    int regionId = cd.atq(connection.bmo(), connection.bmp());
+                    int regionId = cd.atq(connection.UserName, connection.Password);
                     if (regionId >= 0)
                     {
-                        connection.bmj(regionId);
+                        connection.Port = regionId;
                     }
                 }
-                Service().cmw(connection);
+                Service().Account(connection);
 
-                Service().gml();
+                Service().ReregisterAccount();
             }
             else if (key == ResourceStrings.GetString(410324572))
             {
                 string value = session.doe(CallSession.po.dzh);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().clt.cln = 0;
+                    Service().SipConfig.Transport = 0;
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324557)))
                 {
-                    Service().clt.cln = 0;
+                    Service().SipConfig.Transport = 0;
                 }
                 else
                 {
-                    Service().clt.cln = 10;
+                    Service().SipConfig.Transport = 10;
                 }
 
                 connection = session.gws();
                 if (AppState.bex)
                 {
-                    int regionId = cd.atq(connection.bmo(), connection.bmp());
+                    int regionId = cd.atq(connection.UserName, connection.Password);
                     if (regionId >= 0)
                     {
-                        connection.bmj(regionId);
+                        connection.Port = regionId;
                     }
                 }
-                Service().cmw(connection);
+                Service().Account(connection);
 
-                Service().gmb();
-                Service().gml();
+                Service().Start();
+                Service().ReregisterAccount();
 
                 value = session.doe(CallSession.po.dzi);
                 if (string.IsNullOrEmpty(value))
@@ -2994,21 +2994,21 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 value = session.doe(CallSession.po.dzm);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().gmn(0.9f);
+                    Service().SetMicrophoneLevel(0.9f);
                 }
                 else
                 {
-                    Service().gmn(int.Parse(value) / 10f);
+                    Service().SetMicrophoneLevel(int.Parse(value) / 10f);
                 }
 
                 value = session.doe(CallSession.po.dzn);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().gmo(0.9f);
+                    Service().SetSpeakerLevel(0.9f);
                 }
                 else
                 {
-                    Service().gmo(int.Parse(value) / 10f);
+                    Service().SetSpeakerLevel(int.Parse(value) / 10f);
                 }
             }
             else if (key == ResourceStrings.GetString(410327293))
@@ -3102,7 +3102,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         ConnectionTestForm testForm = new ConnectionTestForm(session);
         testForm.ShowDialog();
-        Service().gml();
+        Service().ReregisterAccount();
     }
 
     private void OnCallingCardClick(object sender, EventArgs e)
@@ -3126,7 +3126,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     Microsoft.WindowsMobile.Telephony.Phone ph = new Microsoft.WindowsMobile.Telephony.Phone();
                     // The dial string is the selected access number, then bfg, the account field
                     // bmp, bfh and the entered number, with no separators added.
-                    ph.Talk(picker.selectedValue + AppState.bfg + connection.bmp() + AppState.bfh + picker.enteredNumber);
+                    ph.Talk(picker.selectedValue + AppState.bfg + connection.Password + AppState.bfh + picker.enteredNumber);
 
                     Logger.bzx(picker.selectedValue + AppState.bfg + AppState.bfh + picker.enteredNumber);
                 }
@@ -3159,7 +3159,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                 // Both voucher fields must be non-empty. The request carries the voucher fields
                 // and two account fields, with the last argument fixed at 1.
-                string url = string.Format(ResourceStrings.GetString(410327864), AppState.bfj, voucherForm.aay, voucherForm.aaz, connection.bmo(), connection.bmp(), 1);
+                string url = string.Format(ResourceStrings.GetString(410327864), AppState.bfj, voucherForm.aay, voucherForm.aaz, connection.UserName, connection.Password, 1);
 
                 HttpWebRequest r = (HttpWebRequest)WebRequest.Create(url);
                 HttpWebResponse w = (HttpWebResponse)r.GetResponse();
@@ -3344,7 +3344,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // With flag bfs set, the feature label follows the service state on every tick.
             if (AppState.bfs)
             {
-                if (Service().gmk())
+                if (Service().IsEncryptedCall())
                 {
                     featureLabel.Visible = true;
                 }
@@ -4125,7 +4125,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         outgoingTemplate.GetItems().efm(outgoingNumber);
         outgoingTemplate.GetItems().efm(outgoingCount);
         outgoingTemplate.GetItems().efm(outgoingIcon);
-        outgoingTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.White);
+        outgoingTemplate.SetForeColor(System.Drawing.Color.White);
         outgoingTemplate.SetBackground(new BackgroundStyle2(System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(20, 20, 20), System.Drawing.Color.FromArgb(20, 20, 20), Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         outgoingTemplate.SetItemHeight(32);
         outgoingTemplate.SetText(null);
@@ -4154,7 +4154,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         incomingTemplate.GetItems().efm(incomingNumber);
         incomingTemplate.GetItems().efm(incomingCount);
         incomingTemplate.GetItems().efm(incomingIcon);
-        incomingTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.White);
+        incomingTemplate.SetForeColor(System.Drawing.Color.White);
         incomingTemplate.SetBackground(new BackgroundStyle2(System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(20, 20, 20), System.Drawing.Color.FromArgb(20, 20, 20), Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         incomingTemplate.SetItemHeight(32);
         incomingTemplate.SetText(null);
@@ -4183,7 +4183,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         outgoingSelectedTemplate.GetItems().efm(outgoingSelectedNumber);
         outgoingSelectedTemplate.GetItems().efm(outgoingSelectedCount);
         outgoingSelectedTemplate.GetItems().efm(outgoingSelectedIcon);
-        outgoingSelectedTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.FromArgb(255, 255, 128));
+        outgoingSelectedTemplate.SetForeColor(System.Drawing.Color.FromArgb(255, 255, 128));
         outgoingSelectedTemplate.SetBackground(new BackgroundStyle2(System.Drawing.SystemColors.ControlLightLight, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, System.Drawing.SystemColors.ControlLightLight, Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         outgoingSelectedTemplate.SetItemHeight(32);
         outgoingSelectedTemplate.SetText(null);
@@ -4211,7 +4211,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         incomingSelectedTemplate.GetItems().efm(incomingSelectedNumber);
         incomingSelectedTemplate.GetItems().efm(incomingSelectedCount);
         incomingSelectedTemplate.GetItems().efm(incomingSelectedIcon);
-        incomingSelectedTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.FromArgb(255, 255, 128));
+        incomingSelectedTemplate.SetForeColor(System.Drawing.Color.FromArgb(255, 255, 128));
         incomingSelectedTemplate.SetBackground(new BackgroundStyle2(System.Drawing.SystemColors.ControlLightLight, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, System.Drawing.SystemColors.ControlLightLight, Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         incomingSelectedTemplate.SetItemHeight(32);
         incomingSelectedTemplate.SetText(null);
