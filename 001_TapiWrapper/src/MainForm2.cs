@@ -164,10 +164,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     /// </summary>
     public MainForm2()
     {
-        Logger.bzx(string.Format(ResourceStrings.GetString(410322981), AppState.bea, base.GetType().Assembly.GetName().Version.ToString()));
+        Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410322981), AppState.bea, base.GetType().Assembly.GetName().Version.ToString()));
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323188));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323188));
 
             keyHook = new MessageHook();
             keyHook.AddHookHandler(new HookEventHandler(OnHookEvent));
@@ -253,7 +253,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323103), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323103), ex);
         }
     }
 
@@ -373,12 +373,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323835));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323835));
             ConfigStrings.LoadConfig(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase), ResourceStrings.GetString(410323804)));
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323785), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323785), ex);
         }
     }
 
@@ -391,7 +391,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323737));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323737));
             this.Text = AppState.bea;
 
             statusLabel.Text = ConfigStrings.ConfigValue084 + ResourceStrings.GetString(410323965);
@@ -514,7 +514,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323915), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323915), ex);
         }
     }
 
@@ -527,7 +527,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323866));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323866));
 
             connection = session.gws();
             bool prompted = false;
@@ -610,7 +610,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323566), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323566), ex);
         }
     }
 
@@ -625,7 +625,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410323507));
+                Logger2.WriteTrace(ResourceStrings.GetString(410323507));
                 // An empty value counts the same as the first resource value, so a fresh install
                 // gets the true branch. A value matching neither resource string leaves the line
                 // setting unchanged.
@@ -698,15 +698,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 value = session.doe(CallSession.po.dzj);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Logger.bzx();
+                    Logger2.EnableLogging();
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324535)))
                 {
-                    Logger.bzx();
+                    Logger2.EnableLogging();
                 }
                 else
                 {
-                    Logger.bzy();
+                    Logger2.DisableLogging();
                 }
 
                 // Stored levels are whole tenths. For example "7" becomes 0.7f, and an empty value
@@ -736,7 +736,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410323488), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410323488), ex);
             }
             finally
             {
@@ -768,7 +768,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 }
                 catch (Exception ex)
                 {
-                    Logger.bzx(ResourceStrings.GetString(410323488), ex);
+                    Logger2.WriteException(ResourceStrings.GetString(410323488), ex);
                 }
             }
         }
@@ -780,13 +780,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323468));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323468));
             // This is the only place that increments the keep-alive count.
             StartKeepAlive();
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323704), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323704), ex);
         }
     }
 
@@ -801,7 +801,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410323651));
+                Logger2.WriteTrace(ResourceStrings.GetString(410323651));
                 Cursor.Current = Cursors.WaitCursor;
 
                 PhoneService.RemoveRegStateListener(new gl(OnRegistrationState));
@@ -815,7 +815,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410323640), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410323640), ex);
             }
             finally
             {
@@ -837,12 +837,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 }
                 catch (Exception ex)
                 {
-                    Logger.bzx(ResourceStrings.GetString(410323640), ex);
+                    Logger2.WriteException(ResourceStrings.GetString(410323640), ex);
                 }
             }
         }
 
-        Logger.bzx(string.Format(ResourceStrings.GetString(410323596), AppState.bea));
+        Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410323596), AppState.bea));
     }
 
 
@@ -850,7 +850,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326372));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326372));
             // The key hook is installed only while the window is active. This lets other apps
             // receive Talk and End when the dialer is in the background.
             isActive = true;
@@ -858,7 +858,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326367), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326367), ex);
         }
     }
 
@@ -867,13 +867,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326317));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326317));
             isActive = false;
             keyHook.SetInstalled(false);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326279), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326279), ex);
         }
     }
 
@@ -882,13 +882,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326484));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326484));
             // WindowUtilities.SetSipButtonVisible runs again on each paint with the same argument that OnLoad used.
             WindowUtilities.SetSipButtonVisible(this, false);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326467), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326467), ex);
         }
     }
 
@@ -901,7 +901,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326421));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326421));
             if ((e.KeyChar >= '0' && e.KeyChar <= '9') || (e.KeyChar >= 'A' && e.KeyChar <= 'Z') || (e.KeyChar >= 'a' && e.KeyChar <= 'z') || e.KeyChar == '`' || e.KeyChar == '~' || e.KeyChar == '!' || e.KeyChar == '@' || e.KeyChar == '#' || e.KeyChar == '$' || e.KeyChar == '%' || e.KeyChar == '^' || e.KeyChar == '&' || e.KeyChar == '*' || e.KeyChar == '(' || e.KeyChar == ')' || e.KeyChar == '-' || e.KeyChar == '_' || e.KeyChar == '=' || e.KeyChar == '+' || e.KeyChar == '[' || e.KeyChar == '{' || e.KeyChar == ']' || e.KeyChar == '}' || e.KeyChar == ';' || e.KeyChar == ':' || e.KeyChar == '\'' || e.KeyChar == '"' || e.KeyChar == '\\' || e.KeyChar == '|' || e.KeyChar == '/' || e.KeyChar == '?' || e.KeyChar == '.' || e.KeyChar == '>' || e.KeyChar == ',' || e.KeyChar == '<')
             {
                 SetDialedNumber(numberLabel.Text + e.KeyChar);
@@ -917,7 +917,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326413), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326413), ex);
         }
     }
 
@@ -938,7 +938,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326096));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326096));
 
             // Only key codes 114 and 115 (Talk and End) are handled. Every other key is chained on
             // to the system.
@@ -1006,7 +1006,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326094), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326094), ex);
         }
     }
 
@@ -1021,7 +1021,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410326035));
+                Logger2.WriteTrace(ResourceStrings.GetString(410326035));
                 if (callState != CallState.Null && callState != CallState.Disconnected)
                 {
                     DialSecondCall();
@@ -1062,7 +1062,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410326018), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410326018), ex);
             }
         }
     }
@@ -1071,7 +1071,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326248));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326248));
             string phoneNumber = numberLabel.Text;
             if (string.IsNullOrEmpty(phoneNumber))
                 return;
@@ -1091,7 +1091,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326232), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326232), ex);
         }
     }
 
@@ -1101,13 +1101,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410326183));
+                Logger2.WriteTrace(ResourceStrings.GetString(410326183));
                 isIncoming = false;
                 Service().ReleaseCall();
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410326163), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410326163), ex);
             }
         }
     }
@@ -1119,7 +1119,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410326906));
+                Logger2.WriteTrace(ResourceStrings.GetString(410326906));
                 // The ring tone is stopped before the service answers so it does not carry into
                 // the call audio.
                 StopSound();
@@ -1128,7 +1128,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410326871), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410326871), ex);
             }
         }
     }
@@ -1140,14 +1140,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410326847));
+                Logger2.WriteTrace(ResourceStrings.GetString(410326847));
                 StopSound();
                 isIncoming = false;
                 Service().RejectCall();
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410326824), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410326824), ex);
             }
         }
     }
@@ -1161,7 +1161,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410327024));
+            Logger2.WriteTrace(ResourceStrings.GetString(410327024));
             Service().SendMessage(text, phoneNumber, AppState.bep);
 
             // The sent message is also stored locally through SmsSender with the current session.
@@ -1174,7 +1174,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327008), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327008), ex);
         }
     }
 
@@ -1188,7 +1188,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326991));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326991));
             if (!isActive)
                 Activate();
 
@@ -1210,7 +1210,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326950), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326950), ex);
         }
     }
 
@@ -1225,7 +1225,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326644));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326644));
             if (msg.ToLower().StartsWith(ResourceStrings.GetString(410326628)))
             {
                 ShowAlertMessage(fileAs, msg);
@@ -1244,7 +1244,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326619), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326619), ex);
         }
     }
 
@@ -1253,7 +1253,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326566));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326566));
 
             notification.Caption = ConfigStrings.ConfigValue006 + ResourceStrings.GetString(410326544) + fileAs;
             // Drops the first six characters of the message before it is shown.
@@ -1270,7 +1270,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326552), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326552), ex);
         }
     }
     #endregion
@@ -1289,12 +1289,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzx(string.Format(ResourceStrings.GetString(410326753), code, phoneName));
+            Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410326753), code, phoneName));
             UpdateStatus(code, phoneName);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326690), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326690), ex);
         }
     }
 
@@ -1317,7 +1317,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(string.Format(ResourceStrings.GetString(410325370), psCaller, msg, psReceiver));
+            Logger2.WriteTrace(string.Format(ResourceStrings.GetString(410325370), psCaller, msg, psReceiver));
             string[] values = Regex.Split(msg, ResourceStrings.GetString(410325284));
 
             for (int i = 0; i < values.Length; ++i)
@@ -1361,7 +1361,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410325057), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410325057), ex);
         }
     }
 
@@ -1385,7 +1385,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzx(string.Format(ResourceStrings.GetString(410325017), callId, state, cause, lpDisplayableAddress));
+                Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410325017), callId, state, cause, lpDisplayableAddress));
 
                 CallRecord currentObj = null;
                 foreach (CallRecord obj in callRecords)
@@ -1421,7 +1421,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         // so the remaining call continues undisturbed.
                         if (callRecords.Count > 0)
                         {
-                            Logger.bzy(ResourceStrings.GetString(410325178));
+                            Logger2.WriteTrace(ResourceStrings.GetString(410325178));
                             return;
                         }
 
@@ -1580,7 +1580,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                         if (callRecords.Count > 0)
                         {
-                            Logger.bzy(ResourceStrings.GetString(410325178));
+                            Logger2.WriteTrace(ResourceStrings.GetString(410325178));
                             return;
                         }
 
@@ -1662,11 +1662,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 }
 
                 this.Refresh();
-                Logger.bzy(ResourceStrings.GetString(410325178));
+                Logger2.WriteTrace(ResourceStrings.GetString(410325178));
             }
             catch (Exception ex)
             {
-                Logger.bzx(string.Format(ResourceStrings.GetString(410325132), (int)state, cause, lpDisplayableAddress), ex);
+                Logger2.WriteException(string.Format(ResourceStrings.GetString(410325132), (int)state, cause, lpDisplayableAddress), ex);
             }
         }
     }
@@ -1684,7 +1684,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410325812));
+            Logger2.WriteTrace(ResourceStrings.GetString(410325812));
             // An incoming call that arrives while another call is active is not shown.
             if (callState == CallState.Null || callState == CallState.Disconnected)
             {
@@ -1693,7 +1693,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410325780), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410325780), ex);
         }
     }
 
@@ -1710,12 +1710,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410325987));
+            Logger2.WriteTrace(ResourceStrings.GetString(410325987));
             HandleMessage(fileAs, msg);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410325964), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410325964), ex);
         }
     }
 
@@ -1736,11 +1736,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410325892));
+            Logger2.WriteTrace(ResourceStrings.GetString(410325892));
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410325627), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410325627), ex);
         }
     }
     #endregion
@@ -2022,7 +2022,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410325557), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410325557), ex);
             }
         }
     }
@@ -2054,7 +2054,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410325528), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410325528), ex);
             }
         }
     }
@@ -2082,7 +2082,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410325743), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410325743), ex);
             }
         }
     }
@@ -2156,7 +2156,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410325638), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410325638), ex);
             }
         }
     }
@@ -2182,7 +2182,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328386), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328386), ex);
             }
         }
     }
@@ -2221,7 +2221,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328343), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328343), ex);
             }
         }
     }
@@ -2243,7 +2243,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328548), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328548), ex);
             }
         }
     }
@@ -2265,7 +2265,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328522), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328522), ex);
             }
         }
     }
@@ -2305,7 +2305,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328478), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328478), ex);
             }
         }
     }
@@ -2341,7 +2341,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328172), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328172), ex);
         }
     }
 
@@ -2364,7 +2364,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328114), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328114), ex);
         }
     }
 
@@ -2391,7 +2391,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328070), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328070), ex);
         }
     }
 
@@ -2445,7 +2445,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328264), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328264), ex);
         }
     }
 
@@ -2469,7 +2469,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328204), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328204), ex);
         }
     }
 
@@ -2487,7 +2487,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328912), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328912), ex);
         }
     }
 
@@ -2516,7 +2516,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328870), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328870), ex);
         }
     }
 
@@ -2528,7 +2528,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410329077), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410329077), ex);
         }
     }
 
@@ -2540,7 +2540,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410329029), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410329029), ex);
         }
     }
 
@@ -2556,7 +2556,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328981), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328981), ex);
         }
     }
 
@@ -2573,7 +2573,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328699), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328699), ex);
         }
     }
 
@@ -2597,7 +2597,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328654), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328654), ex);
         }
     }
 
@@ -2612,7 +2612,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328602), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328602), ex);
         }
     }
 
@@ -2655,7 +2655,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328785), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328785), ex);
         }
     }
 
@@ -2677,7 +2677,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328743), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328743), ex);
         }
     }
 
@@ -2692,7 +2692,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327410), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327410), ex);
         }
     }
     #endregion
@@ -2800,7 +2800,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327369), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327369), ex);
         }
     }
 
@@ -2824,7 +2824,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327508), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327508), ex);
         }
     }
 
@@ -2839,7 +2839,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327459), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327459), ex);
         }
     }
     #endregion
@@ -2877,7 +2877,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327105), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327105), ex);
         }
     }
 
@@ -2885,7 +2885,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410327057));
+            Logger2.WriteTrace(ResourceStrings.GetString(410327057));
             string key = string.Empty;
 
             using (MainForm menu = new MainForm())
@@ -2963,15 +2963,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 value = session.doe(CallSession.po.dzj);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Logger.bzx();
+                    Logger2.EnableLogging();
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324535)))
                 {
-                    Logger.bzx();
+                    Logger2.EnableLogging();
                 }
                 else
                 {
-                    Logger.bzy();
+                    Logger2.DisableLogging();
                 }
 
                 value = session.doe(CallSession.po.dzl);
@@ -3018,7 +3018,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327270), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327270), ex);
         }
     }
 
@@ -3062,7 +3062,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327247), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327247), ex);
         }
     }
 
@@ -3078,7 +3078,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327195), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327195), ex);
         }
     }
     #endregion
@@ -3128,7 +3128,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     // bmp, bfh and the entered number, with no separators added.
                     ph.Talk(picker.selectedValue + AppState.bfg + connection.Password + AppState.bfh + picker.enteredNumber);
 
-                    Logger.bzx(picker.selectedValue + AppState.bfg + AppState.bfh + picker.enteredNumber);
+                    Logger2.WriteEntry(picker.selectedValue + AppState.bfg + AppState.bfh + picker.enteredNumber);
                 }
                 else
                 {
@@ -3137,13 +3137,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     Microsoft.WindowsMobile.Telephony.Phone phone = new Microsoft.WindowsMobile.Telephony.Phone();
                     phone.Talk(picker.selectedValue + AppState.bfg + picker.enteredNumber);
-                    Logger.bzx(picker.selectedValue + AppState.bfg + picker.enteredNumber);
+                    Logger2.WriteEntry(picker.selectedValue + AppState.bfg + picker.enteredNumber);
                 }
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327898), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327898), ex);
         }
     }
 
@@ -3168,7 +3168,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 string html = a.ReadToEnd();
                 w.Close();
 
-                Logger.bzx(ResourceStrings.GetString(410328062) + ResourceStrings.GetString(410328021) + html);
+                Logger2.WriteEntry(ResourceStrings.GetString(410328062) + ResourceStrings.GetString(410328021) + html);
 
                 // The result is the text from six characters after the start of the first marker
                 // up to the second marker. A response missing either marker throws, and the catch
@@ -3187,12 +3187,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             else
             {
-                Logger.bzx(ResourceStrings.GetString(410327655) + voucherForm.aay + ResourceStrings.GetString(410327656) + voucherForm.aaz);
+                Logger2.WriteEntry(ResourceStrings.GetString(410327655) + voucherForm.aay + ResourceStrings.GetString(410327656) + voucherForm.aaz);
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327645), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327645), ex);
             MessageBox.Show(ResourceStrings.GetString(410327951), string.Empty);
         }
     }
@@ -3233,7 +3233,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327574), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327574), ex);
         }
     }
 
@@ -3256,7 +3256,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327789), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327789), ex);
         }
     }
 
@@ -3280,7 +3280,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327735), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327735), ex);
         }
     }
 
@@ -3296,7 +3296,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327710), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327710), ex);
         }
     }
 
@@ -3310,7 +3310,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410330471), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410330471), ex);
         }
     }
 
@@ -3356,7 +3356,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410330400), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410330400), ex);
         }
     }
 
