@@ -684,15 +684,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 value = session.doe(CallSession.po.dzi);
                 if (string.IsNullOrEmpty(value))
                 {
-                    im.cnf();
+                    Logger2.EnableLogging();
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324535)))
                 {
-                    im.cnf();
+                    Logger2.EnableLogging();
                 }
                 else
                 {
-                    im.cng();
+                    Logger2.DisableLogging();
                 }
 
                 value = session.doe(CallSession.po.dzj);
@@ -2949,15 +2949,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 value = session.doe(CallSession.po.dzi);
                 if (string.IsNullOrEmpty(value))
                 {
-                    im.cnf();
+                    Logger2.EnableLogging();
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324535)))
                 {
-                    im.cnf();
+                    Logger2.EnableLogging();
                 }
                 else
                 {
-                    im.cng();
+                    Logger2.DisableLogging();
                 }
 
                 value = session.doe(CallSession.po.dzj);
