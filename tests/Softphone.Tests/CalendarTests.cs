@@ -12,10 +12,107 @@ public class CalendarTests
         for (int i = 0; i < 400 && !done(); i++) { Application.DoEvents(); Thread.Sleep(5); }
     }
 
-    static void Mouse(Control control, string handler, int x, int y)
+    static void Raise(Control control, string handler, EventArgs e)
     {
         control.GetType().GetMethod(handler, BindingFlags.NonPublic | BindingFlags.Instance)
-            .Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+            .Invoke(control, new object[] { e });
+    }
+
+    static void Mouse(Control control, string handler, int x, int y)
+    {
+        Raise(control, handler, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+    }
+
+    static void Key(Control control, Keys key)
+    {
+        Raise(control, "OnKeyUp", new KeyEventArgs(key));
+    }
+
+    // A calendar dropped down below its picker, the way the picker opens it; weeks start on Sunday.
+    static CalendarControl DropDown(Form form, DateTime date)
+    {
+        var host = new CalendarHost { Bounds = new Rectangle(10, 10, 150, 20) };
+        var calendar = new CalendarControl();
+        form.Controls.Add(host);
+        form.Controls.Add(calendar);
+        form.Show();
+        calendar.SetWeekStart(WeekStartDay.Sunday);
+        calendar.SetDisplayDate(date);
+        calendar.ShowAt(true, host.Left, host.Bottom, Color.White, Color.Black, host);
+        Application.DoEvents();
+        return calendar;
+    }
+
+    // The grid cell of a day of March 2024 (the grid starts on Sunday 25 February).
+    static Point MarchCell(int day)
+    {
+        int index = day + 4;
+        return new Point(6 + (index % 7) * 23 + 5, 43 + (index / 7) * 15 + 4);
+    }
+
+    [Fact]
+    public void CalendarDropsDownBelowItsPickerAndEnterClosesIt()
+    {
+        var form = new Form { ClientSize = new Size(240, 320) };
+        CalendarControl calendar = DropDown(form, new DateTime(2024, 3, 10));
+
+        Assert.True(calendar.Visible);
+        Assert.Equal(new Point(10, 30), calendar.Location);
+        Key(calendar, Keys.Enter);
+        Assert.False(calendar.Visible);
+        form.Dispose();
+    }
+
+    [Fact]
+    public void ArrowKeysMoveIntoTheNextMonthWhileTheDeviceMonthKeyDoesNothingOffTheDevice()
+    {
+        var form = new Form { ClientSize = new Size(240, 320) };
+        CalendarControl calendar = DropDown(form, new DateTime(2024, 1, 29));
+        int changes = 0;
+        calendar.AddDateChangedHandler((s, e) => changes++);
+
+        Key(calendar, Keys.Down);
+        Assert.Equal(new DateTime(2024, 2, 5), calendar.GetDisplayDate());
+        Key(calendar, CalendarControl.NextMonthKey);
+        Assert.Equal(new DateTime(2024, 2, 5), calendar.GetDisplayDate());
+        Key(calendar, Keys.Up);
+        Assert.Equal(new DateTime(2024, 1, 29), calendar.GetDisplayDate());
+        Assert.Equal(2, changes);
+        form.Dispose();
+    }
+
+    [Fact]
+    public void APickedDayRaisesDateChangedWithThatDayAndCloses()
+    {
+        var form = new Form { ClientSize = new Size(240, 320) };
+        CalendarControl calendar = DropDown(form, new DateTime(2024, 3, 10));
+        var picked = DateTime.MinValue;
+        calendar.AddDateChangedHandler((s, e) => picked = ((CalendarControl)s).GetDisplayDate());
+
+        Point cell = MarchCell(20);
+        Mouse(calendar, "OnMouseDown", cell.X, cell.Y);
+        Mouse(calendar, "OnMouseUp", cell.X, cell.Y);
+
+        Assert.Equal(new DateTime(2024, 3, 20), picked);
+        Assert.False(calendar.Visible);
+        form.Dispose();
+    }
+
+    [Fact]
+    public void ADayPastTheMaximumIsRefusedAndTheRangeMustStayInsideThePickersRange()
+    {
+        var form = new Form { ClientSize = new Size(240, 320) };
+        CalendarControl calendar = DropDown(form, new DateTime(2024, 3, 10));
+        calendar.SetMaxDate(new DateTime(2024, 3, 15));
+
+        Point cell = MarchCell(20);
+        Mouse(calendar, "OnMouseDown", cell.X, cell.Y);
+        Mouse(calendar, "OnMouseUp", cell.X, cell.Y);
+
+        Assert.Equal(new DateTime(2024, 3, 10), calendar.GetDisplayDate());
+        Assert.Throws<ArgumentException>(() => calendar.SetMinDate(new DateTime(2024, 3, 16)));
+        Assert.Throws<ArgumentException>(() => calendar.SetMinDate(CalendarHost.MinimumDate.AddDays(-1)));
+        form.Dispose();
     }
 
     [Fact]
@@ -63,5 +160,20 @@ public class CalendarTests
         Assert.False(columns.DayList().GetItems()[28].IsEnabled());
         Assert.True(columns.DayList().GetItems()[27].IsEnabled());
         Assert.Equal(27, columns.DayList().GetPageIndex());
+    }
+
+    [Fact]
+    public void DataRowRecordReadsAndWritesItsRowAndRefusesAValueSetOfAnotherLength()
+    {
+        var table = new System.Data.DataTable();
+        table.Columns.Add("Name", typeof(string));
+        table.Columns.Add("Number", typeof(string));
+        System.Data.DataRow row = table.Rows.Add("Ann", "100");
+        var record = new DataRowRecord(row);
+
+        Assert.Equal("100", record.GetValue("Number"));
+        record.SetValue(0, "Bob");
+        Assert.Equal("Bob", row["Name"]);
+        Assert.Throws<ArgumentException>(() => record.LoadFromCollection(new[] { "only one" }));
     }
 }
