@@ -184,4 +184,90 @@ public class ControlsTests
         Assert.Same(list.GetRows().GetItem(0), list.HitTest(0, ItemListView.GetInstance().GetItemHeight() - 1));
         Assert.Null(list.HitTest(0, ItemListView.GetInstance().GetItemHeight()));
     }
+
+    // The keypad as MainForm2.InitializeComponent builds it: page 0 has the digit keys in rows of
+    // three 80x25 keys, page 1 the three call-action keys on the bottom row.
+    static TabStrip Keypad()
+    {
+        TabStrip keypad = new TabStrip();
+        keypad.BackColor = Color.FromArgb(38, 38, 38);
+        PanelItem digits = new PanelItem();
+        string[] labels = { "1", "2", "3", "4", "5", "6", "7", "8", "9", "*", "0", "#" };
+        for (int i = 0; i < labels.Length; i++)
+            digits.GetComponents().Add(Key(new Rectangle(80 * (i % 3), 25 * (i / 3), 80, 25), labels[i]));
+        digits.SetName("");
+        digits.SetInputMode(al.Numeric);
+        PanelItem actions = new PanelItem();
+        for (int i = 0; i < 3; i++)
+            actions.GetComponents().Add(Key(new Rectangle(80 * i, 75, 80, 25), ""));
+        actions.SetInputMode(al.Numeric);
+        keypad.GetPages().Add(digits);
+        keypad.GetPages().Add(actions);
+        keypad.Location = new Point(0, 0);
+        keypad.Size = new Size(240, 100);
+        return keypad;
+    }
+
+    static PanelComponent Key(Rectangle bounds, string text)
+    {
+        PanelComponent key = new PanelComponent();
+        key.SetBorderStyle(BorderStyle.None);
+        key.SetBounds(bounds);
+        key.SetForeColor(Color.White);
+        key.SetBackground(new GradientSettings(Color.Gray, Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key.SetAlignment(PanelComponent.cy.Center);
+        key.SetPressedStartColor(Color.Moccasin);
+        key.SetPressedEndColor(Color.FromArgb(255, 255, 128));
+        key.SetText(text);
+        key.SetLineAlignment(ct.Middle);
+        return key;
+    }
+
+    [Fact]
+    public void KeypadRaisesKeyDownAndKeyUpWithThePressedKey()
+    {
+        TabStrip keypad = Keypad();
+        string down = null, up = null;
+        keypad.AddKeyDownHandler(delegate(object sender, ListItemEventArgs e) { down = e.GetItem().GetText(); e.Handled = true; });
+        // OnKeypadKeyUp on page 1 swaps a key's label; here the handler does the same on the key it gets.
+        keypad.AddKeyUpHandler(delegate(object sender, ListItemEventArgs e) { up = e.GetItem().GetText(); e.GetItem().SetText("x"); });
+        using (Form form = new Form())
+        {
+            form.Controls.Add(keypad);
+            form.Show();
+            Mouse(keypad, 0x201, 100, 30);
+            Assert.Equal("5", down);
+            Assert.Null(up);
+            Assert.Equal(Color.Moccasin.ToArgb(), Pixel(keypad, 100, 30).ToArgb());
+            Mouse(keypad, 0x202, 100, 30);
+            Assert.Equal("5", up);
+            Assert.Equal("x", keypad.GetPages().GetItem(0).GetComponents().GetItem(4).GetText());
+            Assert.Equal(Color.Gray.ToArgb(), Pixel(keypad, 100, 30).ToArgb());
+        }
+    }
+
+    [Fact]
+    public void SwitchingTheKeypadPageChangesTheKeysShown()
+    {
+        TabStrip keypad = Keypad();
+        PanelComponent pressed = null;
+        keypad.AddKeyDownHandler(delegate(object sender, ListItemEventArgs e) { pressed = e.GetItem(); });
+        using (Form form = new Form())
+        {
+            form.Controls.Add(keypad);
+            form.Show();
+            Assert.Equal(0, keypad.GetSelectedIndex());
+            Assert.Equal(Color.Gray.ToArgb(), Pixel(keypad, 10, 10).ToArgb());
+            keypad.SetSelectedIndex(1);
+            Assert.Equal(1, keypad.GetSelectedIndex());
+            Assert.Equal(Color.FromArgb(38, 38, 38).ToArgb(), Pixel(keypad, 10, 10).ToArgb());
+            Mouse(keypad, 0x201, 10, 10);
+            Assert.Null(pressed);
+            Mouse(keypad, 0x202, 10, 10);
+            Mouse(keypad, 0x201, 90, 80);
+            Assert.Same(keypad.GetPages().GetItem(1).GetComponents().GetItem(1), pressed);
+            Mouse(keypad, 0x202, 90, 80);
+            Assert.Throws<ArgumentOutOfRangeException>(() => keypad.GetPages().GetItem(2));
+        }
+    }
 }
