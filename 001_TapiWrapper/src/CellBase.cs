@@ -523,7 +523,7 @@ public class CellBase : MarshalByRefObject
         return binding;
     }
     /// <summary>
-    /// The values are copied into the existing binding instead of replacing it, so the Owner link
+    /// The values are copied into the existing binding instead of replacing it, so the Listener link
     /// is kept. Kinds not listed in the switch are ignored.
     /// </summary>
     public void SetBinding(CellBinding value)

@@ -316,7 +316,7 @@ public class DrawContext : ICollection, IEnumerable
 	}
 
 	/// <summary>
-	/// Also marks the caches valid again.
+	/// Also marks the row to be measured again.
 	/// </summary>
 	internal void ClearCaches()
 	{

@@ -18,7 +18,7 @@ internal sealed partial class WndProcHook
 
 	/// <summary>
 	/// Mode of the HTC navigation wheel. Gesture makes the wheel send its rotation as message
-	/// WM_USER+200.
+	/// WM_USER+200. The code does not show the HTC value; 4 is taken as the gesture mode.
 	/// </summary>
 	internal enum NavMode
 	{
