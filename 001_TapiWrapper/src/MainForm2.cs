@@ -164,10 +164,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     /// </summary>
     public MainForm2()
     {
-        Logger.bzx(string.Format(ResourceStrings.GetString(410322981), AppState.bea, base.GetType().Assembly.GetName().Version.ToString()));
+        Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410322981), AppState.bea, base.GetType().Assembly.GetName().Version.ToString()));
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323188));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323188));
 
             keyHook = new MessageHook();
             keyHook.AddHookHandler(new HookEventHandler(OnHookEvent));
@@ -201,24 +201,24 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 autoDialMenuItem.Checked = true;
 
                 lineManager = new LineManager();
-                lineManager.dov();
+                lineManager.Initialize();
 
                 deviceCaps = new Dictionary<int, ByteBuffer>();
                 // Each device gets its own 1024-byte capabilities buffer, keyed by device index.
-                for (int device = 0; device < lineManager.dou(); ++device)
+                for (int device = 0; device < lineManager.GetDeviceCount(); ++device)
                 {
                     ByteBuffer buffer = new ByteBuffer(1024);
                     buffer.cbo();
 
-                    int apiVersion = lineManager.dou(device);
-                    int result = LineApi.LineGetDevCaps(lineManager.gww(), device, apiVersion, 0, buffer.gln());
+                    int apiVersion = lineManager.NegotiateApiVersion(device);
+                    int result = LineApi.LineGetDevCaps(lineManager.GetLineHandle(), device, apiVersion, 0, buffer.gln());
                     // A result of 0x8000004D makes the code resize the buffer to the size the
                     // buffer reports in cbq and call LineGetDevCaps once more. No other result is
                     // retried.
                     if (unchecked((uint)result) == 0x8000004Du)
                     {
                         buffer.cbn(new byte[buffer.cbq]);
-                        result = LineApi.LineGetDevCaps(lineManager.gww(), device, apiVersion, 0, buffer.gln());
+                        result = LineApi.LineGetDevCaps(lineManager.GetLineHandle(), device, apiVersion, 0, buffer.gln());
                     }
                     buffer.cbn();
 
@@ -238,7 +238,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         foundLine = true;
 
                         TapiWrapper.LINEMEDIAMODE mediaMode = TapiWrapper.LINEMEDIAMODE.INTERACTIVEVOICE;
-                        lineSession = lineManager.dou(kvp.Key, mediaMode, LineCallback.Monitor | LineCallback.Owner);
+                        lineSession = lineManager.OpenLine(kvp.Key, mediaMode, LineCallback.Monitor | LineCallback.Owner);
                     }
                 }
 
@@ -248,21 +248,21 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     return;
 
                 // Line events reach OnLineEvent on a TAPI thread, not on the UI thread.
-                lineSession.dpg(new CallSession2.od(OnLineEvent));
+                lineSession.AddCallHandler(new CallSession2.CallEventHandler(OnLineEvent));
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323103), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323103), ex);
         }
     }
 
     /// <summary>
-    /// All calls go through the single shared instance returned by PhoneService.gma.
+    /// All calls go through the single shared instance returned by PhoneService.GetInstance.
     /// </summary>
     private static PhoneService Service()
     {
-        return PhoneService.gma();
+        return PhoneService.GetInstance();
     }
 
 
@@ -373,12 +373,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323835));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323835));
             ConfigStrings.LoadConfig(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase), ResourceStrings.GetString(410323804)));
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323785), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323785), ex);
         }
     }
 
@@ -391,7 +391,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323737));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323737));
             this.Text = AppState.bea;
 
             statusLabel.Text = ConfigStrings.ConfigValue084 + ResourceStrings.GetString(410323965);
@@ -514,7 +514,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323915), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323915), ex);
         }
     }
 
@@ -527,14 +527,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323866));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323866));
 
             connection = session.gws();
             bool prompted = false;
             // The first check covers the three core fields. The second check, under flag bel, also
-            // requires gge. The third applies only to the account type named by the resource
+            // requires DisplayName. The third applies only to the account type named by the resource
             // string.
-            if (string.IsNullOrEmpty(connection.bmj().Trim()) || string.IsNullOrEmpty(connection.bmo().Trim()) || string.IsNullOrEmpty(connection.bmp().Trim()))
+            if (string.IsNullOrEmpty(connection.Server.Trim()) || string.IsNullOrEmpty(connection.UserName.Trim()) || string.IsNullOrEmpty(connection.Password.Trim()))
             {
                 using (SettingsDialog fm = new SettingsDialog(session))
                 {
@@ -550,7 +550,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
             if (!prompted && AppState.bel)
             {
-                if (string.IsNullOrEmpty(connection.gge().Trim()) || string.IsNullOrEmpty(connection.bmj().Trim()) || string.IsNullOrEmpty(connection.bmo().Trim()) || string.IsNullOrEmpty(connection.bmp().Trim()))
+                if (string.IsNullOrEmpty(connection.DisplayName.Trim()) || string.IsNullOrEmpty(connection.Server.Trim()) || string.IsNullOrEmpty(connection.UserName.Trim()) || string.IsNullOrEmpty(connection.Password.Trim()))
                 {
                     using (SettingsDialog fm = new SettingsDialog(session))
                     {
@@ -567,7 +567,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
             if (!prompted && AppState.bfu.Equals(ResourceStrings.GetString(410323568)))
             {
-                if (string.IsNullOrEmpty(connection.bmj().Trim()) || string.IsNullOrEmpty(connection.bmo().Trim()) || string.IsNullOrEmpty(connection.bmp().Trim()))
+                if (string.IsNullOrEmpty(connection.Server.Trim()) || string.IsNullOrEmpty(connection.UserName.Trim()) || string.IsNullOrEmpty(connection.Password.Trim()))
                 {
                     using (SettingsDialog fm = new SettingsDialog(session))
                     {
@@ -585,32 +585,32 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // values.
             connection = session.gws();
 
-            Service().cly = AppState.bfk;
-            Service().clz = AppState.bfl;
-            Service().cma = AppState.bfm;
-            Service().cmb = AppState.bfn;
-            Service().cmc = AppState.bfo;
-            Service().cmd = AppState.bfp;
-            Service().cme = AppState.bfq;
-            Service().cmf = AppState.bfr;
+            Service().G711Enabled = AppState.bfk;
+            Service().G722Enabled = AppState.bfl;
+            Service().OpusEnabled = AppState.bfm;
+            Service().IlbcEnabled = AppState.bfn;
+            Service().SpeexEnabled = AppState.bfo;
+            Service().GsmEnabled = AppState.bfp;
+            Service().VideoEnabled = AppState.bfq;
+            Service().PresenceEnabled = AppState.bfr;
 
             if (AppState.bfs)
             {
-                Service().gmt(true);
+                Service().SetEncryptionAvailable(true);
             }
             // The handlers are registered as new delegate instances. OnFormClosing removes them
             // with equal delegates, which compare equal because they share the same target and
             // method.
-            PhoneService.cmw(new gl(OnRegistrationState));
-            PhoneService.cmw(new gm(OnIncomingCallEvent));
-            PhoneService.cmw(new gn(OnCallState));
-            PhoneService.cmw(new gp(OnMessageReceived));
-            PhoneService.cmw(new go(OnInfo));
-            PhoneService.cmw(new gr(OnSignal));
+            PhoneService.AddRegStateListener(new gl(OnRegistrationState));
+            PhoneService.AddIncomingCallListener(new gm(OnIncomingCallEvent));
+            PhoneService.AddCallStateListener(new gn(OnCallState));
+            PhoneService.AddMessageListener(new gp(OnMessageReceived));
+            PhoneService.AddDtmfListener(new go(OnInfo));
+            PhoneService.AddMediaStateListener(new gr(OnSignal));
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323566), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323566), ex);
         }
     }
 
@@ -625,7 +625,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410323507));
+                Logger2.WriteTrace(ResourceStrings.GetString(410323507));
                 // An empty value counts the same as the first resource value, so a fresh install
                 // gets the true branch. A value matching neither resource string leaves the line
                 // setting unchanged.
@@ -650,15 +650,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 // string, otherwise 10.
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().clt.cln = 0;
+                    Service().SipConfig.Transport = 0;
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324557)))
                 {
-                    Service().clt.cln = 0;
+                    Service().SipConfig.Transport = 0;
                 }
                 else
                 {
-                    Service().clt.cln = 10;
+                    Service().SipConfig.Transport = 10;
                 }
 
                 connection = session.gws();
@@ -667,46 +667,46 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     // When flag bex is set, the region id is worked out from two account fields
                     // and stored only when it is non-negative. A negative id keeps the stored
                     // value.
-                    int regionId = cd.atq(connection.bmo(), connection.bmp());
+                    int regionId = cd.atq(connection.UserName, connection.Password);
                     if (regionId >= 0)
                     {
-                        connection.bmj(regionId);
+                        connection.Port = regionId;
                     }
                 }
 
-                Service().cmw(connection);
+                Service().Account(connection);
 
                 // The service is started only after the connection settings have been pushed into
                 // it.
-                Service().gmb();
-                Service().gmi();
+                Service().Start();
+                Service().RegisterAccount();
 
                 value = session.doe(CallSession.po.dzi);
                 if (string.IsNullOrEmpty(value))
                 {
-                    im.cnf();
+                    Logger2.EnableLogging();
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324535)))
                 {
-                    im.cnf();
+                    Logger2.EnableLogging();
                 }
                 else
                 {
-                    im.cng();
+                    Logger2.DisableLogging();
                 }
 
                 value = session.doe(CallSession.po.dzj);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Logger.bzx();
+                    Logger2.EnableLogging();
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324535)))
                 {
-                    Logger.bzx();
+                    Logger2.EnableLogging();
                 }
                 else
                 {
-                    Logger.bzy();
+                    Logger2.DisableLogging();
                 }
 
                 // Stored levels are whole tenths. For example "7" becomes 0.7f, and an empty value
@@ -715,28 +715,28 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 value = session.doe(CallSession.po.dzm);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().gmn(0.9f);
+                    Service().SetMicrophoneLevel(0.9f);
                 }
                 else
                 {
-                    Service().gmn(int.Parse(value) / 10f);
+                    Service().SetMicrophoneLevel(int.Parse(value) / 10f);
                 }
 
                 value = session.doe(CallSession.po.dzn);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().gmo(0.9f);
+                    Service().SetSpeakerLevel(0.9f);
                 }
                 else
                 {
-                    Service().gmo(int.Parse(value) / 10f);
+                    Service().SetSpeakerLevel(int.Parse(value) / 10f);
                 }
 
                 AudioClip.gsh();
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410323488), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410323488), ex);
             }
             finally
             {
@@ -758,7 +758,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     canCall = true;
                     canHangUp = false;
 
-                    Navigator.aae(this, false);
+                    WindowUtilities.SetSipButtonVisible(this, false);
 
                     contacts = new ContactLookup();
 
@@ -768,7 +768,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 }
                 catch (Exception ex)
                 {
-                    Logger.bzx(ResourceStrings.GetString(410323488), ex);
+                    Logger2.WriteException(ResourceStrings.GetString(410323488), ex);
                 }
             }
         }
@@ -780,20 +780,20 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323468));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323468));
             // This is the only place that increments the keep-alive count.
             StartKeepAlive();
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323704), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323704), ex);
         }
     }
 
 
     /// <summary>
     /// Takes the same lock as OnLoad so closing cannot overlap startup. The handlers are removed
-    /// first so no callback arrives while the service shuts down in gmf.
+    /// first so no callback arrives while the service shuts down in Shutdown.
     /// </summary>
     private void OnFormClosing(object sender, CancelEventArgs e)
     {
@@ -801,21 +801,21 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410323651));
+                Logger2.WriteTrace(ResourceStrings.GetString(410323651));
                 Cursor.Current = Cursors.WaitCursor;
 
-                PhoneService.cmx(new gl(OnRegistrationState));
-                PhoneService.cmx(new gm(OnIncomingCallEvent));
-                PhoneService.cmx(new gn(OnCallState));
-                PhoneService.cmx(new gp(OnMessageReceived));
-                PhoneService.cmx(new go(OnInfo));
-                PhoneService.cmx(new gr(OnSignal));
+                PhoneService.RemoveRegStateListener(new gl(OnRegistrationState));
+                PhoneService.RemoveIncomingCallListener(new gm(OnIncomingCallEvent));
+                PhoneService.RemoveCallStateListener(new gn(OnCallState));
+                PhoneService.RemoveMessageListener(new gp(OnMessageReceived));
+                PhoneService.RemoveDtmfListener(new go(OnInfo));
+                PhoneService.RemoveMediaStateListener(new gr(OnSignal));
 
-                Service().gmf();
+                Service().Shutdown();
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410323640), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410323640), ex);
             }
             finally
             {
@@ -833,16 +833,16 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     // lineManager is created only when takeover is enabled. Otherwise this throws,
                     // and the catch logs it after the earlier cleanup has already run.
-                    lineManager.gwx();
+                    lineManager.CloseAllLines();
                 }
                 catch (Exception ex)
                 {
-                    Logger.bzx(ResourceStrings.GetString(410323640), ex);
+                    Logger2.WriteException(ResourceStrings.GetString(410323640), ex);
                 }
             }
         }
 
-        Logger.bzx(string.Format(ResourceStrings.GetString(410323596), AppState.bea));
+        Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410323596), AppState.bea));
     }
 
 
@@ -850,7 +850,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326372));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326372));
             // The key hook is installed only while the window is active. This lets other apps
             // receive Talk and End when the dialer is in the background.
             isActive = true;
@@ -858,7 +858,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326367), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326367), ex);
         }
     }
 
@@ -867,13 +867,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326317));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326317));
             isActive = false;
             keyHook.SetInstalled(false);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326279), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326279), ex);
         }
     }
 
@@ -882,13 +882,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326484));
-            // Navigator.aae runs again on each paint with the same argument that OnLoad used.
-            Navigator.aae(this, false);
+            Logger2.WriteTrace(ResourceStrings.GetString(410326484));
+            // WindowUtilities.SetSipButtonVisible runs again on each paint with the same argument that OnLoad used.
+            WindowUtilities.SetSipButtonVisible(this, false);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326467), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326467), ex);
         }
     }
 
@@ -901,7 +901,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326421));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326421));
             if ((e.KeyChar >= '0' && e.KeyChar <= '9') || (e.KeyChar >= 'A' && e.KeyChar <= 'Z') || (e.KeyChar >= 'a' && e.KeyChar <= 'z') || e.KeyChar == '`' || e.KeyChar == '~' || e.KeyChar == '!' || e.KeyChar == '@' || e.KeyChar == '#' || e.KeyChar == '$' || e.KeyChar == '%' || e.KeyChar == '^' || e.KeyChar == '&' || e.KeyChar == '*' || e.KeyChar == '(' || e.KeyChar == ')' || e.KeyChar == '-' || e.KeyChar == '_' || e.KeyChar == '=' || e.KeyChar == '+' || e.KeyChar == '[' || e.KeyChar == '{' || e.KeyChar == ']' || e.KeyChar == '}' || e.KeyChar == ';' || e.KeyChar == ':' || e.KeyChar == '\'' || e.KeyChar == '"' || e.KeyChar == '\\' || e.KeyChar == '|' || e.KeyChar == '/' || e.KeyChar == '?' || e.KeyChar == '.' || e.KeyChar == '>' || e.KeyChar == ',' || e.KeyChar == '<')
             {
                 SetDialedNumber(numberLabel.Text + e.KeyChar);
@@ -917,7 +917,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326413), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326413), ex);
         }
     }
 
@@ -938,7 +938,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326096));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326096));
 
             // Only key codes 114 and 115 (Talk and End) are handled. Every other key is chained on
             // to the system.
@@ -1006,7 +1006,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326094), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326094), ex);
         }
     }
 
@@ -1021,7 +1021,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410326035));
+                Logger2.WriteTrace(ResourceStrings.GetString(410326035));
                 if (callState != CallState.Null && callState != CallState.Disconnected)
                 {
                     DialSecondCall();
@@ -1044,25 +1044,25 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     // The toggle button's text is the on/off state. An empty text means off.
                     if (string.IsNullOrEmpty(toggleButton.Text))
                     {
-                        Service().cmy(false);
+                        Service().SetEncryptedCall(false);
                     }
                     else
                     {
-                        Service().cmy(true);
+                        Service().SetEncryptedCall(true);
                     }
                 }
 
                 SetContactName(phoneNumber);
                 // The service returns the call id, which is used to match later state events to
                 // this record.
-                int callId = Service().cmw(phoneNumber, false);
+                int callId = Service().MakeCall(phoneNumber, false);
                 callRecords.Add(new CallRecord(callId, phoneNumber, br.Outgoing, session));
                 // Index 0 puts the entry at the top of the recent list.
                 AddHistoryEntry(0, phoneNumber, br.Outgoing);
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410326018), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410326018), ex);
             }
         }
     }
@@ -1071,7 +1071,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326248));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326248));
             string phoneNumber = numberLabel.Text;
             if (string.IsNullOrEmpty(phoneNumber))
                 return;
@@ -1085,13 +1085,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // The placeholder caption makes SetContactName skip the contact lookup. Otherwise the
             // first call's display would show the second number.
             SetContactName(ConfigStrings.ConfigValue023);
-            int callId = Service().gmp(phoneNumber);
+            int callId = Service().MakeCallTo(phoneNumber);
             callRecords.Add(new CallRecord(callId, phoneNumber, br.Outgoing, session));
             AddHistoryEntry(0, phoneNumber, br.Outgoing);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326232), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326232), ex);
         }
     }
 
@@ -1101,13 +1101,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410326183));
+                Logger2.WriteTrace(ResourceStrings.GetString(410326183));
                 isIncoming = false;
-                Service().gmg();
+                Service().ReleaseCall();
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410326163), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410326163), ex);
             }
         }
     }
@@ -1119,16 +1119,16 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410326906));
+                Logger2.WriteTrace(ResourceStrings.GetString(410326906));
                 // The ring tone is stopped before the service answers so it does not carry into
                 // the call audio.
                 StopSound();
                 isIncoming = false;
-                Service().gmj();
+                Service().AnswerCall();
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410326871), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410326871), ex);
             }
         }
     }
@@ -1140,14 +1140,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410326847));
+                Logger2.WriteTrace(ResourceStrings.GetString(410326847));
                 StopSound();
                 isIncoming = false;
-                Service().gmm();
+                Service().RejectCall();
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410326824), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410326824), ex);
             }
         }
     }
@@ -1161,8 +1161,8 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410327024));
-            Service().cmw(text, phoneNumber, AppState.bep);
+            Logger2.WriteTrace(ResourceStrings.GetString(410327024));
+            Service().SendMessage(text, phoneNumber, AppState.bep);
 
             // The sent message is also stored locally through SmsSender with the current session.
             SmsSender sender = new SmsSender(phoneNumber, text, ServiceKind.Outgoing);
@@ -1174,7 +1174,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327008), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327008), ex);
         }
     }
 
@@ -1188,7 +1188,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326991));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326991));
             if (!isActive)
                 Activate();
 
@@ -1210,7 +1210,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326950), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326950), ex);
         }
     }
 
@@ -1225,7 +1225,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326644));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326644));
             if (msg.ToLower().StartsWith(ResourceStrings.GetString(410326628)))
             {
                 ShowAlertMessage(fileAs, msg);
@@ -1244,7 +1244,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326619), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326619), ex);
         }
     }
 
@@ -1253,7 +1253,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326566));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326566));
 
             notification.Caption = ConfigStrings.ConfigValue006 + ResourceStrings.GetString(410326544) + fileAs;
             // Drops the first six characters of the message before it is shown.
@@ -1270,7 +1270,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326552), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326552), ex);
         }
     }
     #endregion
@@ -1289,12 +1289,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzx(string.Format(ResourceStrings.GetString(410326753), code, phoneName));
+            Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410326753), code, phoneName));
             UpdateStatus(code, phoneName);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326690), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326690), ex);
         }
     }
 
@@ -1317,7 +1317,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(string.Format(ResourceStrings.GetString(410325370), psCaller, msg, psReceiver));
+            Logger2.WriteTrace(string.Format(ResourceStrings.GetString(410325370), psCaller, msg, psReceiver));
             string[] values = Regex.Split(msg, ResourceStrings.GetString(410325284));
 
             for (int i = 0; i < values.Length; ++i)
@@ -1361,7 +1361,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410325057), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410325057), ex);
         }
     }
 
@@ -1385,7 +1385,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzx(string.Format(ResourceStrings.GetString(410325017), callId, state, cause, lpDisplayableAddress));
+                Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410325017), callId, state, cause, lpDisplayableAddress));
 
                 CallRecord currentObj = null;
                 foreach (CallRecord obj in callRecords)
@@ -1421,7 +1421,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         // so the remaining call continues undisturbed.
                         if (callRecords.Count > 0)
                         {
-                            Logger.bzy(ResourceStrings.GetString(410325178));
+                            Logger2.WriteTrace(ResourceStrings.GetString(410325178));
                             return;
                         }
 
@@ -1437,12 +1437,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                         if (AppState.bfs)
                         {
-                            Service().cmy(false);
+                            Service().SetEncryptedCall(false);
                         }
 
                         if (isRecording)
                         {
-                            Service().cnb();
+                            Service().StopRecording();
                             isRecording = false;
                             recordingLabel.Visible = false;
                         }
@@ -1580,7 +1580,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                         if (callRecords.Count > 0)
                         {
-                            Logger.bzy(ResourceStrings.GetString(410325178));
+                            Logger2.WriteTrace(ResourceStrings.GetString(410325178));
                             return;
                         }
 
@@ -1622,12 +1622,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                             if (AppState.bfs)
                             {
-                                Service().cmy(false);
+                                Service().SetEncryptedCall(false);
                             }
 
                             if (isRecording)
                             {
-                                Service().cnb();
+                                Service().StopRecording();
                                 isRecording = false;
                                 recordingLabel.Visible = false;
                             }
@@ -1662,11 +1662,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 }
 
                 this.Refresh();
-                Logger.bzy(ResourceStrings.GetString(410325178));
+                Logger2.WriteTrace(ResourceStrings.GetString(410325178));
             }
             catch (Exception ex)
             {
-                Logger.bzx(string.Format(ResourceStrings.GetString(410325132), (int)state, cause, lpDisplayableAddress), ex);
+                Logger2.WriteException(string.Format(ResourceStrings.GetString(410325132), (int)state, cause, lpDisplayableAddress), ex);
             }
         }
     }
@@ -1684,7 +1684,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410325812));
+            Logger2.WriteTrace(ResourceStrings.GetString(410325812));
             // An incoming call that arrives while another call is active is not shown.
             if (callState == CallState.Null || callState == CallState.Disconnected)
             {
@@ -1693,7 +1693,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410325780), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410325780), ex);
         }
     }
 
@@ -1710,12 +1710,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410325987));
+            Logger2.WriteTrace(ResourceStrings.GetString(410325987));
             HandleMessage(fileAs, msg);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410325964), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410325964), ex);
         }
     }
 
@@ -1736,11 +1736,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410325892));
+            Logger2.WriteTrace(ResourceStrings.GetString(410325892));
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410325627), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410325627), ex);
         }
     }
     #endregion
@@ -2022,7 +2022,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410325557), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410325557), ex);
             }
         }
     }
@@ -2054,7 +2054,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410325528), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410325528), ex);
             }
         }
     }
@@ -2082,7 +2082,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410325743), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410325743), ex);
             }
         }
     }
@@ -2115,7 +2115,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             statusLabel.ForeColor = Color.White;
                             statusText = ConfigStrings.ConfigValue084 + ResourceStrings.GetString(410323965);
-                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().glv().bmo(), statusText);
+                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().Account().UserName, statusText);
                         }
                         break;
 
@@ -2125,7 +2125,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             statusLabel.ForeColor = Color.DarkGray;
                             statusText = ConfigStrings.ConfigValue065;
-                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().glv().bmo(), statusText);
+                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().Account().UserName, statusText);
                         }
                         break;
 
@@ -2137,7 +2137,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             statusLabel.ForeColor = Color.DarkRed;
                             statusText = ConfigStrings.ConfigValue089;
-                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().glv().bmo(), statusText);
+                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().Account().UserName, statusText);
                         }
                         break;
                 }
@@ -2147,7 +2147,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 if (!AppState.bep && AppState.bei && code == 200)
                 {
                     ConnectionInfo nc = session.gws();
-                    string reading = nu.dpa(nc.bmo(), nc.bmp());
+                    string reading = WebLookup.FetchPage(nc.UserName, nc.Password);
                     if (!string.IsNullOrEmpty(reading))
                     {
                         balanceLabel.Text = reading;
@@ -2156,7 +2156,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410325638), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410325638), ex);
             }
         }
     }
@@ -2182,7 +2182,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328386), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328386), ex);
             }
         }
     }
@@ -2221,7 +2221,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328343), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328343), ex);
             }
         }
     }
@@ -2243,7 +2243,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328548), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328548), ex);
             }
         }
     }
@@ -2265,7 +2265,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328522), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328522), ex);
             }
         }
     }
@@ -2305,7 +2305,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328478), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328478), ex);
             }
         }
     }
@@ -2341,7 +2341,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328172), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328172), ex);
         }
     }
 
@@ -2364,7 +2364,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328114), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328114), ex);
         }
     }
 
@@ -2391,7 +2391,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328070), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328070), ex);
         }
     }
 
@@ -2430,14 +2430,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 // The recording file name is built from the current date and time and placed in
                 // the Personal folder.
                 string fileName = string.Format(ResourceStrings.GetString(410328276), DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
-                Service().gmq(Path.Combine(folder, fileName));
+                Service().DialDtmf(Path.Combine(folder, fileName));
                 isRecording = true;
                 recordingLabel.Visible = true;
                 options.awq().axr(ConfigStrings.ConfigValue064);
             }
             else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue064))
             {
-                Service().cnb();
+                Service().StopRecording();
                 isRecording = false;
                 recordingLabel.Visible = false;
                 options.awq().axr(ConfigStrings.ConfigValue063);
@@ -2445,7 +2445,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328264), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328264), ex);
         }
     }
 
@@ -2469,7 +2469,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328204), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328204), ex);
         }
     }
 
@@ -2487,7 +2487,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328912), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328912), ex);
         }
     }
 
@@ -2500,7 +2500,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             if (isRecording)
             {
-                Service().cnb();
+                Service().StopRecording();
                 isRecording = false;
                 recordingLabel.Visible = false;
             }
@@ -2516,7 +2516,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328870), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328870), ex);
         }
     }
 
@@ -2528,7 +2528,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410329077), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410329077), ex);
         }
     }
 
@@ -2540,7 +2540,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410329029), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410329029), ex);
         }
     }
 
@@ -2556,7 +2556,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328981), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328981), ex);
         }
     }
 
@@ -2573,7 +2573,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328699), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328699), ex);
         }
     }
 
@@ -2597,7 +2597,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328654), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328654), ex);
         }
     }
 
@@ -2612,7 +2612,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328602), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328602), ex);
         }
     }
 
@@ -2634,7 +2634,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     if (obj.acl() != -1 && obj.fzx() && !obj.acn())
                     {
                         obj.acn(true);
-                        Service().gmx(obj.acl());
+                        Service().HoldCall(obj.acl());
                     }
                 }
             }
@@ -2648,14 +2648,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     if (obj.acl() != -1 && obj.fzx() && obj.acn())
                     {
                         obj.acn(false);
-                        Service().gmy(obj.acl());
+                        Service().RetrieveCall(obj.acl());
                     }
                 }
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328785), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328785), ex);
         }
     }
 
@@ -2677,7 +2677,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328743), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328743), ex);
         }
     }
 
@@ -2692,7 +2692,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327410), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327410), ex);
         }
     }
     #endregion
@@ -2720,19 +2720,19 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             DrawContext existing = null;
             foreach (DrawContext row in historyList.hhw())
             {
-                if (row.__n3b52485128c5ed5cfdf994cb(1).ToString().Equals(phoneNumber))
+                if (row.GetValue(1).ToString().Equals(phoneNumber))
                 {
-                    if (((row.__nb8cf44beb93c03693de48bce() == 0) && (kind == br.Outgoing)) || ((row.__nb8cf44beb93c03693de48bce() == 1) && ((kind == br.Incoming) || (kind == br.Missed))))
+                    if (((row.Index() == 0) && (kind == br.Outgoing)) || ((row.Index() == 1) && ((kind == br.Incoming) || (kind == br.Missed))))
                     {
                         // An empty count cell is replaced by a fixed resource value before it is
                         // parsed and incremented, so that value must be numeric.
-                        if (string.IsNullOrEmpty(row.__n3b52485128c5ed5cfdf994cb(2).ToString()))
+                        if (string.IsNullOrEmpty(row.GetValue(2).ToString()))
                         {
                             count = ResourceStrings.GetString(410321620);
                         }
                         else
                         {
-                            count = row.__n3b52485128c5ed5cfdf994cb(2).ToString();
+                            count = row.GetValue(2).ToString();
                         }
 
                         existing = row;
@@ -2752,7 +2752,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 // live call moves the row to the top with its new count.
                 if (index != 0)
                 {
-                    existing.__n3b52485128c5ed5cfdf994cb(2, count);
+                    existing.SetValue(2, count);
                 }
                 else
                 {
@@ -2800,7 +2800,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327369), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327369), ex);
         }
     }
 
@@ -2824,7 +2824,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327508), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327508), ex);
         }
     }
 
@@ -2834,12 +2834,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             if (historyList.hii() != null)
             {
-                SetDialedNumber((string)historyList.hii().__n3b52485128c5ed5cfdf994cb(1));
+                SetDialedNumber((string)historyList.hii().GetValue(1));
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327459), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327459), ex);
         }
     }
     #endregion
@@ -2857,14 +2857,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 if (AppState.bep)
                 {
                     string instructions = string.Format(ResourceStrings.GetString(410327166), numberLabel.Text);
-                    Service().gmz(instructions);
+                    Service().SendSms(instructions);
 
                     cmi.Text = ConfigStrings.ConfigValue047;
                 }
                 else
                 {
                     ConnectionInfo nc = session.gws();
-                    string value = nu.dpa(nc.bmo(), nc.bmp(), numberLabel.Text);
+                    string value = WebLookup.FetchPageWithParams(nc.UserName, nc.Password, numberLabel.Text);
                     MessageBox.Show(value, ConfigStrings.ConfigValue062 + ResourceStrings.GetString(410322649) + numberLabel.Text);
                 }
 
@@ -2877,7 +2877,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327105), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327105), ex);
         }
     }
 
@@ -2885,7 +2885,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410327057));
+            Logger2.WriteTrace(ResourceStrings.GetString(410327057));
             string key = string.Empty;
 
             using (MainForm menu = new MainForm())
@@ -2906,72 +2906,72 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 connection = session.gws();
                 if (AppState.bex)
                 {
-                    int regionId = cd.atq(connection.bmo(), connection.bmp());
+                    int regionId = cd.atq(connection.UserName, connection.Password);
                     if (regionId >= 0)
                     {
-                        connection.bmj(regionId);
+                        connection.Port = regionId;
                     }
                 }
-                Service().cmw(connection);
+                Service().Account(connection);
 
-                Service().gml();
+                Service().ReregisterAccount();
             }
             else if (key == ResourceStrings.GetString(410324572))
             {
                 string value = session.doe(CallSession.po.dzh);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().clt.cln = 0;
+                    Service().SipConfig.Transport = 0;
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324557)))
                 {
-                    Service().clt.cln = 0;
+                    Service().SipConfig.Transport = 0;
                 }
                 else
                 {
-                    Service().clt.cln = 10;
+                    Service().SipConfig.Transport = 10;
                 }
 
                 connection = session.gws();
                 if (AppState.bex)
                 {
-                    int regionId = cd.atq(connection.bmo(), connection.bmp());
+                    int regionId = cd.atq(connection.UserName, connection.Password);
                     if (regionId >= 0)
                     {
-                        connection.bmj(regionId);
+                        connection.Port = regionId;
                     }
                 }
-                Service().cmw(connection);
+                Service().Account(connection);
 
-                Service().gmb();
-                Service().gml();
+                Service().Start();
+                Service().ReregisterAccount();
 
                 value = session.doe(CallSession.po.dzi);
                 if (string.IsNullOrEmpty(value))
                 {
-                    im.cnf();
+                    Logger2.EnableLogging();
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324535)))
                 {
-                    im.cnf();
+                    Logger2.EnableLogging();
                 }
                 else
                 {
-                    im.cng();
+                    Logger2.DisableLogging();
                 }
 
                 value = session.doe(CallSession.po.dzj);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Logger.bzx();
+                    Logger2.EnableLogging();
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324535)))
                 {
-                    Logger.bzx();
+                    Logger2.EnableLogging();
                 }
                 else
                 {
-                    Logger.bzy();
+                    Logger2.DisableLogging();
                 }
 
                 value = session.doe(CallSession.po.dzl);
@@ -2994,21 +2994,21 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 value = session.doe(CallSession.po.dzm);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().gmn(0.9f);
+                    Service().SetMicrophoneLevel(0.9f);
                 }
                 else
                 {
-                    Service().gmn(int.Parse(value) / 10f);
+                    Service().SetMicrophoneLevel(int.Parse(value) / 10f);
                 }
 
                 value = session.doe(CallSession.po.dzn);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().gmo(0.9f);
+                    Service().SetSpeakerLevel(0.9f);
                 }
                 else
                 {
-                    Service().gmo(int.Parse(value) / 10f);
+                    Service().SetSpeakerLevel(int.Parse(value) / 10f);
                 }
             }
             else if (key == ResourceStrings.GetString(410327293))
@@ -3018,7 +3018,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327270), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327270), ex);
         }
     }
 
@@ -3062,7 +3062,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327247), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327247), ex);
         }
     }
 
@@ -3078,7 +3078,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327195), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327195), ex);
         }
     }
     #endregion
@@ -3102,7 +3102,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         ConnectionTestForm testForm = new ConnectionTestForm(session);
         testForm.ShowDialog();
-        Service().gml();
+        Service().ReregisterAccount();
     }
 
     private void OnCallingCardClick(object sender, EventArgs e)
@@ -3126,9 +3126,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     Microsoft.WindowsMobile.Telephony.Phone ph = new Microsoft.WindowsMobile.Telephony.Phone();
                     // The dial string is the selected access number, then bfg, the account field
                     // bmp, bfh and the entered number, with no separators added.
-                    ph.Talk(picker.selectedValue + AppState.bfg + connection.bmp() + AppState.bfh + picker.enteredNumber);
+                    ph.Talk(picker.selectedValue + AppState.bfg + connection.Password + AppState.bfh + picker.enteredNumber);
 
-                    Logger.bzx(picker.selectedValue + AppState.bfg + AppState.bfh + picker.enteredNumber);
+                    Logger2.WriteEntry(picker.selectedValue + AppState.bfg + AppState.bfh + picker.enteredNumber);
                 }
                 else
                 {
@@ -3137,13 +3137,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     Microsoft.WindowsMobile.Telephony.Phone phone = new Microsoft.WindowsMobile.Telephony.Phone();
                     phone.Talk(picker.selectedValue + AppState.bfg + picker.enteredNumber);
-                    Logger.bzx(picker.selectedValue + AppState.bfg + picker.enteredNumber);
+                    Logger2.WriteEntry(picker.selectedValue + AppState.bfg + picker.enteredNumber);
                 }
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327898), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327898), ex);
         }
     }
 
@@ -3159,7 +3159,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                 // Both voucher fields must be non-empty. The request carries the voucher fields
                 // and two account fields, with the last argument fixed at 1.
-                string url = string.Format(ResourceStrings.GetString(410327864), AppState.bfj, voucherForm.aay, voucherForm.aaz, connection.bmo(), connection.bmp(), 1);
+                string url = string.Format(ResourceStrings.GetString(410327864), AppState.bfj, voucherForm.aay, voucherForm.aaz, connection.UserName, connection.Password, 1);
 
                 HttpWebRequest r = (HttpWebRequest)WebRequest.Create(url);
                 HttpWebResponse w = (HttpWebResponse)r.GetResponse();
@@ -3168,7 +3168,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 string html = a.ReadToEnd();
                 w.Close();
 
-                Logger.bzx(ResourceStrings.GetString(410328062) + ResourceStrings.GetString(410328021) + html);
+                Logger2.WriteEntry(ResourceStrings.GetString(410328062) + ResourceStrings.GetString(410328021) + html);
 
                 // The result is the text from six characters after the start of the first marker
                 // up to the second marker. A response missing either marker throws, and the catch
@@ -3187,12 +3187,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             else
             {
-                Logger.bzx(ResourceStrings.GetString(410327655) + voucherForm.aay + ResourceStrings.GetString(410327656) + voucherForm.aaz);
+                Logger2.WriteEntry(ResourceStrings.GetString(410327655) + voucherForm.aay + ResourceStrings.GetString(410327656) + voucherForm.aaz);
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327645), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327645), ex);
             MessageBox.Show(ResourceStrings.GetString(410327951), string.Empty);
         }
     }
@@ -3233,7 +3233,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327574), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327574), ex);
         }
     }
 
@@ -3256,7 +3256,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327789), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327789), ex);
         }
     }
 
@@ -3280,7 +3280,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327735), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327735), ex);
         }
     }
 
@@ -3296,7 +3296,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327710), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327710), ex);
         }
     }
 
@@ -3310,7 +3310,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410330471), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410330471), ex);
         }
     }
 
@@ -3344,7 +3344,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // With flag bfs set, the feature label follows the service state on every tick.
             if (AppState.bfs)
             {
-                if (Service().gmk())
+                if (Service().IsEncryptedCall())
                 {
                     featureLabel.Visible = true;
                 }
@@ -3356,7 +3356,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410330400), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410330400), ex);
         }
     }
 
@@ -4125,7 +4125,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         outgoingTemplate.GetItems().efm(outgoingNumber);
         outgoingTemplate.GetItems().efm(outgoingCount);
         outgoingTemplate.GetItems().efm(outgoingIcon);
-        outgoingTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.White);
+        outgoingTemplate.SetForeColor(System.Drawing.Color.White);
         outgoingTemplate.SetBackground(new BackgroundStyle2(System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(20, 20, 20), System.Drawing.Color.FromArgb(20, 20, 20), Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         outgoingTemplate.SetItemHeight(32);
         outgoingTemplate.SetText(null);
@@ -4154,7 +4154,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         incomingTemplate.GetItems().efm(incomingNumber);
         incomingTemplate.GetItems().efm(incomingCount);
         incomingTemplate.GetItems().efm(incomingIcon);
-        incomingTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.White);
+        incomingTemplate.SetForeColor(System.Drawing.Color.White);
         incomingTemplate.SetBackground(new BackgroundStyle2(System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(20, 20, 20), System.Drawing.Color.FromArgb(20, 20, 20), Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         incomingTemplate.SetItemHeight(32);
         incomingTemplate.SetText(null);
@@ -4183,7 +4183,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         outgoingSelectedTemplate.GetItems().efm(outgoingSelectedNumber);
         outgoingSelectedTemplate.GetItems().efm(outgoingSelectedCount);
         outgoingSelectedTemplate.GetItems().efm(outgoingSelectedIcon);
-        outgoingSelectedTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.FromArgb(255, 255, 128));
+        outgoingSelectedTemplate.SetForeColor(System.Drawing.Color.FromArgb(255, 255, 128));
         outgoingSelectedTemplate.SetBackground(new BackgroundStyle2(System.Drawing.SystemColors.ControlLightLight, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, System.Drawing.SystemColors.ControlLightLight, Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         outgoingSelectedTemplate.SetItemHeight(32);
         outgoingSelectedTemplate.SetText(null);
@@ -4211,7 +4211,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         incomingSelectedTemplate.GetItems().efm(incomingSelectedNumber);
         incomingSelectedTemplate.GetItems().efm(incomingSelectedCount);
         incomingSelectedTemplate.GetItems().efm(incomingSelectedIcon);
-        incomingSelectedTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.FromArgb(255, 255, 128));
+        incomingSelectedTemplate.SetForeColor(System.Drawing.Color.FromArgb(255, 255, 128));
         incomingSelectedTemplate.SetBackground(new BackgroundStyle2(System.Drawing.SystemColors.ControlLightLight, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, System.Drawing.SystemColors.ControlLightLight, Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         incomingSelectedTemplate.SetItemHeight(32);
         incomingSelectedTemplate.SetText(null);
