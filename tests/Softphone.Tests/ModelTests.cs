@@ -116,4 +116,20 @@ public class ModelTests
         }
         Assert.Equal(new[] { "KEYDOWN Talk", "KEYUP End", "KEYDOWN 65" }, seen);
     }
+
+    [Fact]
+    public void LicenceCheckReportsUnlicensedWhateverIsStored()
+    {
+        Assert.False(LicenseChecker.IsLicensed());
+        using (CallSession session = new CallSession())
+        {
+            ConnectionInfo info = session.gws();
+            info.UserName = "alice";
+            info.Password = "secret";
+            session.gws(info);
+            foreach (CallSession.po setting in Enum.GetValues(typeof(CallSession.po)))
+                session.doe(setting, "1");
+        }
+        Assert.False(LicenseChecker.IsLicensed());
+    }
 }
