@@ -15,6 +15,7 @@ public sealed class CallRecord
     private DateTime end = DateTime.Now;
     private bool connected = false;
     private bool held = false;
+    private CallState state = CallState.Null;
 
     public CallRecord(int callId, string number, br kind, CallSession session)
     {
@@ -40,6 +41,11 @@ public sealed class CallRecord
     public void acl(br kind)
     {
         this.kind = kind;
+    }
+
+    internal void acl(CallState state)
+    {
+        this.state = state;
     }
 
     /// <summary>
