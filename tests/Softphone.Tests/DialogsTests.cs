@@ -1,0 +1,178 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Windows.Forms;
+using Xunit;
+
+public class DialogsTests
+{
+    static T Get<T>(object form, string field)
+    {
+        return (T)form.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+    }
+
+    static void Click(Form form, int menuIndex)
+    {
+        form.Menu.MenuItems[menuIndex].PerformClick();
+    }
+
+    /// <summary>
+    /// Runs the action, closing every message box it opens; gives how many it closed.
+    /// </summary>
+    static int ClosingMessageBoxes(Action action)
+    {
+        int closed = 0;
+        Timer timer = new Timer();
+        timer.Interval = 100;
+        timer.Tick += delegate
+        {
+            foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+            {
+                if (open.GetType().Name.Contains("MessageBox"))
+                {
+                    open.Close();
+                    closed++;
+                }
+            }
+        };
+        timer.Start();
+        action();
+        timer.Stop();
+        return closed;
+    }
+
+    static SettingsDialog FilledSettings(CallSession session, string server, string user, string password)
+    {
+        SettingsDialog dialog = new SettingsDialog(session);
+        dialog.Session = session;
+        dialog.Show();
+        Get<TextBox>(dialog, "serverTextBox").Text = server;
+        Get<TextBox>(dialog, "userTextBox").Text = user;
+        Get<TextBox>(dialog, "passwordTextBox").Text = password;
+        return dialog;
+    }
+
+    [Fact]
+    public void SettingsDialogSavesTheAccountAndReturnsYes()
+    {
+        using (CallSession session = new CallSession())
+        using (SettingsDialog dialog = FilledSettings(session, "sip.example.net", "bob", "pw1"))
+        {
+            Click(dialog, 0);
+            Assert.Equal(DialogResult.Yes, dialog.DialogResult);
+        }
+        using (CallSession session = new CallSession())
+        {
+            ConnectionInfo account = session.gws();
+            Assert.Equal("sip.example.net", account.Server);
+            Assert.Equal("bob", account.UserName);
+            Assert.Equal("pw1", account.Password);
+        }
+    }
+
+    [Fact]
+    public void SettingsDialogLeavesTheAccountOnCancelAndRefusesAnEmptyField()
+    {
+        using (CallSession session = new CallSession())
+        {
+            ConnectionInfo before = session.gws();
+            before.UserName = "carol";
+            session.gws(before);
+
+            using (SettingsDialog dialog = FilledSettings(session, "other.example.net", "dave", "pw2"))
+            {
+                Click(dialog, 1);
+                Assert.Equal(DialogResult.Cancel, dialog.DialogResult);
+            }
+            using (SettingsDialog dialog = FilledSettings(session, "other.example.net", "dave", " "))
+            {
+                Assert.Equal(1, ClosingMessageBoxes(() => Click(dialog, 0)));
+                Assert.NotEqual(DialogResult.Yes, dialog.DialogResult);
+            }
+            Assert.Equal("carol", session.gws().UserName);
+        }
+    }
+
+    [Fact]
+    public void CallDialogStoresTheLevelsThatTheMainWindowReads()
+    {
+        using (CallSession session = new CallSession())
+        using (CallDialog dialog = new CallDialog(session))
+        {
+            dialog.Show();
+            Get<NumericUpDown>(dialog, "microphoneLevel").Value = 7;
+            Get<NumericUpDown>(dialog, "speakerLevel").Value = 4;
+            Click(dialog, 0);
+            Assert.Equal("7", session.doe(CallSession.po.dzm));
+            Assert.Equal("4", session.doe(CallSession.po.dzn));
+        }
+    }
+
+    [Fact]
+    public void AboutDialogShowsTheTitleAndVersion()
+    {
+        using (AboutDialog dialog = new AboutDialog())
+        {
+            Assert.Equal(AppState.bea, Get<Label>(dialog, "titleLabel").Text);
+            Assert.Equal(typeof(AboutDialog).Assembly.GetName().Version.ToString(), Get<Label>(dialog, "versionLabel").Text);
+        }
+    }
+
+    [Fact]
+    public void RechargeFormRefusesAnEmptyFieldAndPassesBothTexts()
+    {
+        using (i form = new i())
+        {
+            form.Show();
+            Get<TextBox>(form, "voucherTextBox").Text = "123456";
+            Assert.Equal(1, ClosingMessageBoxes(() => Click(form, 0)));
+            Assert.Equal(string.Empty, form.aay);
+
+            Get<TextBox>(form, "codeTextBox").Text = "9876";
+            Click(form, 0);
+            Assert.Equal("123456", form.aay);
+            Assert.Equal("9876", form.aaz);
+        }
+    }
+
+    [Fact]
+    public void CallLogListsASavedCallFirst()
+    {
+        using (CallSession session = new CallSession())
+        {
+            new CallRecord(5, "5550177", br.Outgoing, session).fzv();
+            using (c log = new c(session, new ContactLookup()))
+            {
+                ListViewItem first = Get<ListView>(log, "callList").Items[0];
+                Assert.Equal("5550177", first.SubItems[1].Text);
+                Assert.Equal(ConfigStrings.ConfigValue088, first.SubItems[0].Text);
+            }
+        }
+    }
+
+    [Fact]
+    public void ConnectionTestGetsNoAddressFromTheHiddenTemplate()
+    {
+        // The placeholders of the template are hidden texts, all "": replacing "" throws, so no
+        // request is made and the form shows its failure text.
+        TcpListener server = new TcpListener(IPAddress.Loopback, 0);
+        server.Start();
+        try
+        {
+            using (CallSession session = new CallSession())
+            using (ConnectionTestForm form = new ConnectionTestForm(session))
+            {
+                form.Show();
+                Get<TextBox>(form, "textBoxInput").Text = "1234";
+                Get<Button>(form, "buttonTest").PerformClick();
+                Label result = Get<Label>(form, "labelResult");
+                Assert.True(result.Visible);
+                Assert.Equal(ResourceStrings.GetString(410344789), result.Text);
+                Assert.False(server.Pending());
+            }
+        }
+        finally { server.Stop(); }
+    }
+}
