@@ -397,75 +397,75 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             statusLabel.Text = ConfigStrings.ConfigValue084 + ResourceStrings.GetString(410323965);
             balanceLabel.Visible = AppState.bei;
 
-            backspaceButton.fsb(lr.czw());
-            backspaceButton.fsc(lr.czx());
+            backspaceButton.NormalImage = lr.czw();
+            backspaceButton.PressedImage = lr.czx();
 
             ImageList il = new ImageList();
             il.Images.Add(lr.dan());
             il.Images.Add(lr.dam());
-            historyList.hif().Add(il);
+            historyList.GetImageLists().Add(il);
 
             if (AppState.bek)
             {
-                smsButton.fsb(lr.daq());
-                smsButton.fsc(lr.dar());
-                smsButton.fsg(true);
+                smsButton.NormalImage = lr.daq();
+                smsButton.PressedImage = lr.dar();
+                smsButton.Enabled = true;
             }
             else
             {
-                smsButton.fsb(lr.das());
-                smsButton.fsg(false);
+                smsButton.NormalImage = lr.das();
+                smsButton.Enabled = false;
             }
 
-            callButton.fsb(lr.czy());
-            callButton.fsc(lr.czz());
+            callButton.NormalImage = lr.czy();
+            callButton.PressedImage = lr.czz();
 
             if (AppState.bfs)
             {
-                toggleButton.fsb(lr.dag());
-                toggleButton.fsc(lr.dah());
-                toggleButton.fsg(true);
+                toggleButton.NormalImage = lr.dag();
+                toggleButton.PressedImage = lr.dah();
+                toggleButton.Enabled = true;
             }
             else
             {
-                toggleButton.fsb(lr.das());
-                toggleButton.fsg(false);
+                toggleButton.NormalImage = lr.das();
+                toggleButton.Enabled = false;
             }
 
             if (!AppState.beh)
             {
-                callMenuButton.fsb(lr.daa());
-                callMenuButton.fsc(lr.dab());
+                callMenuButton.NormalImage = lr.daa();
+                callMenuButton.PressedImage = lr.dab();
             }
             else
             {
-                callMenuButton.fsb(lr.das());
-                callMenuButton.fsg(false);
+                callMenuButton.NormalImage = lr.das();
+                callMenuButton.Enabled = false;
             }
 
-            hangUpButton.fsb(lr.dai());
-            hangUpButton.fsc(lr.daj());
+            hangUpButton.NormalImage = lr.dai();
+            hangUpButton.PressedImage = lr.daj();
 
-            holdButton.fsb(lr.dak());
-            holdButton.fsc(lr.dal());
+            holdButton.NormalImage = lr.dak();
+            holdButton.PressedImage = lr.dal();
 
-            answerButton.fsb(lr.grw());
-            answerButton.fsc(lr.czv());
+            answerButton.NormalImage = lr.grw();
+            answerButton.PressedImage = lr.czv();
 
-            incomingSpacer.fsb(lr.das());
-            incomingSpacer.fsg(false);
+            incomingSpacer.NormalImage = lr.das();
+            incomingSpacer.Enabled = false;
 
-            rejectButton.fsb(lr.dao());
-            rejectButton.fsc(lr.dap());
+            rejectButton.NormalImage = lr.dao();
+            rejectButton.PressedImage = lr.dap();
 
-            historySpacer.fsb(lr.das());
-            historySpacer.fsg(false);
+            historySpacer.NormalImage = lr.das();
+            historySpacer.Enabled = false;
 
-            historyCallButton.fsb(lr.dac());
-            historyCallButton.fsc(lr.dad());
+            historyCallButton.NormalImage = lr.dac();
+            historyCallButton.PressedImage = lr.dad();
 
-            historyMenuButton.fsb(lr.dae());
-            historyMenuButton.fsc(lr.daf());
+            historyMenuButton.NormalImage = lr.dae();
+            historyMenuButton.PressedImage = lr.daf();
 
             leftMenuItem.Text = ConfigStrings.ConfigValue047;
             optionsMenuItem.Text = ConfigStrings.ConfigValue050;
@@ -538,7 +538,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             {
                 using (SettingsDialog fm = new SettingsDialog(session))
                 {
-                    fm.aaf = session;
+                    fm.Session = session;
 
                     if (fm.ShowDialog() != DialogResult.Yes)
                     {
@@ -554,7 +554,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 {
                     using (SettingsDialog fm = new SettingsDialog(session))
                     {
-                        fm.aaf = session;
+                        fm.Session = session;
 
                         if (fm.ShowDialog() != DialogResult.Yes)
                         {
@@ -565,13 +565,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 }
             }
 
-            if (!prompted && AppState.bfu.Equals(ResourceStrings.GetString(410323568)))
+            if (!prompted && AppState.ProviderName.Equals(ResourceStrings.GetString(410323568)))
             {
                 if (string.IsNullOrEmpty(connection.Server.Trim()) || string.IsNullOrEmpty(connection.UserName.Trim()) || string.IsNullOrEmpty(connection.Password.Trim()))
                 {
                     using (SettingsDialog fm = new SettingsDialog(session))
                     {
-                        fm.aaf = session;
+                        fm.Session = session;
 
                         if (fm.ShowDialog() != DialogResult.Yes)
                         {
@@ -1200,8 +1200,8 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             AddHistoryEntry(0, lpDisplayableAddress, br.Incoming);
             // The in-call menu button is hidden for incoming calls. OnCallState restores it at
             // teardown.
-            callMenuButton.fsb(lr.das());
-            callMenuButton.fsg(false);
+            callMenuButton.NormalImage = lr.das();
+            callMenuButton.Enabled = false;
 
             UpdateCallView(CallState.Incoming);
 
@@ -1464,13 +1464,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                         if (!AppState.beh)
                         {
-                            callMenuButton.fsb(lr.daa());
-                            callMenuButton.fsg(true);
+                            callMenuButton.NormalImage = lr.daa();
+                            callMenuButton.Enabled = true;
                         }
                         else
                         {
-                            callMenuButton.fsb(lr.das());
-                            callMenuButton.fsg(false);
+                            callMenuButton.NormalImage = lr.das();
+                            callMenuButton.Enabled = false;
                         }
 
                         UpdateCallView(state);
@@ -1597,7 +1597,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                                 // The audio route follows the current label of keypad key 1, so
                                 // the busy tone plays through whichever output the user last
                                 // chose.
-                                if (keypad.gan().hqq(1).gef().hqo(1).gdc().Equals(ConfigStrings.ConfigValue080))
+                                if (keypad.GetPages().GetItem(1).GetComponents().GetItem(1).GetText().Equals(ConfigStrings.ConfigValue080))
                                 {
                                     LineControl.cuy(lineHandle, LineMode.Handset);
                                 }
@@ -1645,13 +1645,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                             if (!AppState.beh)
                             {
-                                callMenuButton.fsb(lr.daa());
-                                callMenuButton.fsg(true);
+                                callMenuButton.NormalImage = lr.daa();
+                                callMenuButton.Enabled = true;
                             }
                             else
                             {
-                                callMenuButton.fsb(lr.das());
-                                callMenuButton.fsg(false);
+                                callMenuButton.NormalImage = lr.das();
+                                callMenuButton.Enabled = false;
                             }
 
                             UpdateCallView(state);
@@ -1773,10 +1773,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         SetDialedNumber(string.Empty);
                         // The three call-action keys on page 1 are cleared so no stale action is
                         // left for the next call.
-                        keypad.gan().hqq(1).gef().hqo(0).axr(string.Empty);
-                        keypad.gan().hqq(1).gef().hqo(1).axr(string.Empty);
-                        keypad.gan().hqq(1).gef().hqo(2).axr(string.Empty);
-                        keypad.alr(0);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(0).SetText(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(1).SetText(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(2).SetText(string.Empty);
+                        keypad.SetSelectedIndex(0);
                         idlePanel.Visible = true;
                         callPanel.Visible = false;
                         incomingPanel.Visible = false;
@@ -1795,7 +1795,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     case CallState.Calling:
                         historyPanel.Visible = false;
-                        keypad.alr(1);
+                        keypad.SetSelectedIndex(1);
                         idlePanel.Visible = false;
                         callPanel.Visible = true;
                         incomingPanel.Visible = false;
@@ -1828,10 +1828,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                         // During ringing, key 0 toggles the ring tone. HandleCallAction switches
                         // its label between the two values.
-                        keypad.gan().hqq(1).gef().hqo(0).axr(ConfigStrings.ConfigValue051);
-                        keypad.gan().hqq(1).gef().hqo(1).axr(string.Empty);
-                        keypad.gan().hqq(1).gef().hqo(2).axr(string.Empty);
-                        keypad.alr(1);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(0).SetText(ConfigStrings.ConfigValue051);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(1).SetText(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(2).SetText(string.Empty);
+                        keypad.SetSelectedIndex(1);
 
                         idlePanel.Visible = false;
                         callPanel.Visible = false;
@@ -1861,7 +1861,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     case CallState.Early:
                         historyPanel.Visible = false;
-                        keypad.alr(1);
+                        keypad.SetSelectedIndex(1);
                         idlePanel.Visible = false;
                         callPanel.Visible = true;
                         incomingPanel.Visible = false;
@@ -1890,7 +1890,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     case CallState.Connecting:
                         historyPanel.Visible = false;
-                        keypad.alr(1);
+                        keypad.SetSelectedIndex(1);
                         idlePanel.Visible = false;
                         callPanel.Visible = true;
                         incomingPanel.Visible = false;
@@ -1920,12 +1920,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     case CallState.Confirmed:
                         historyPanel.Visible = false;
 
-                        keypad.gan().hqq(1).gef().hqo(0).axr(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(0).SetText(string.Empty);
                         // Key 1 toggles speaker and handset, and key 2 starts and stops recording.
                         // Their labels are also their states.
-                        keypad.gan().hqq(1).gef().hqo(1).axr(ConfigStrings.ConfigValue079);
-                        keypad.gan().hqq(1).gef().hqo(2).axr(ConfigStrings.ConfigValue063);
-                        keypad.alr(1);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(1).SetText(ConfigStrings.ConfigValue079);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(2).SetText(ConfigStrings.ConfigValue063);
+                        keypad.SetSelectedIndex(1);
 
                         idlePanel.Visible = false;
                         callPanel.Visible = true;
@@ -1957,10 +1957,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         historyPanel.Visible = true;
                         SetDialedNumber(string.Empty);
 
-                        keypad.gan().hqq(1).gef().hqo(0).axr(string.Empty);
-                        keypad.gan().hqq(1).gef().hqo(1).axr(string.Empty);
-                        keypad.gan().hqq(1).gef().hqo(2).axr(string.Empty);
-                        keypad.alr(0);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(0).SetText(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(1).SetText(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(2).SetText(string.Empty);
+                        keypad.SetSelectedIndex(0);
 
                         idlePanel.Visible = true;
                         callPanel.Visible = false;
@@ -1983,15 +1983,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     case CallState.Busy:
                         historyPanel.Visible = false;
 
-                        keypad.gan().hqq(1).gef().hqo(0).axr(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(0).SetText(string.Empty);
                         // The label of key 1 is kept if already set, so the audio route chosen
                         // during the call survives into the busy screen.
-                        if (string.IsNullOrEmpty(keypad.gan().hqq(1).gef().hqo(1).gdc()))
+                        if (string.IsNullOrEmpty(keypad.GetPages().GetItem(1).GetComponents().GetItem(1).GetText()))
                         {
-                            keypad.gan().hqq(1).gef().hqo(1).axr(ConfigStrings.ConfigValue079);
+                            keypad.GetPages().GetItem(1).GetComponents().GetItem(1).SetText(ConfigStrings.ConfigValue079);
                         }
-                        keypad.gan().hqq(1).gef().hqo(2).axr(string.Empty);
-                        keypad.alr(1);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(2).SetText(string.Empty);
+                        keypad.SetSelectedIndex(1);
 
                         idlePanel.Visible = false;
                         callPanel.Visible = true;
@@ -2045,7 +2045,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             {
                 historyPanel.Visible = true;
                 SetDialedNumber(string.Empty);
-                keypad.alr(0);
+                keypad.SetSelectedIndex(0);
                 idlePanel.Visible = false;
                 callPanel.Visible = false;
                 incomingPanel.Visible = false;
@@ -2073,7 +2073,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             {
                 historyPanel.Visible = false;
                 SetDialedNumber(string.Empty);
-                keypad.alr(1);
+                keypad.SetSelectedIndex(1);
                 idlePanel.Visible = false;
                 callPanel.Visible = true;
                 incomingPanel.Visible = false;
@@ -2317,7 +2317,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     #region Keypad
     /// <summary>
     /// Keypad page 0 plays key tones on key-down and appends digits on key-up. Page 1 acts on
-    /// key-down and ignores key-up. awp marks the event as handled.
+    /// key-down and ignores key-up. Handled marks the event as handled.
     /// </summary>
     private void OnKeypadKeyDown(object sender, ListItemEventArgs options)
     {
@@ -2326,7 +2326,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             keyPressWatch.Reset();
             keyPressWatch.Start();
 
-            switch (keypad.gao())
+            switch (keypad.GetSelectedIndex())
             {
                 case 0:
                     PlayKeyTone(options);
@@ -2337,7 +2337,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     break;
             }
 
-            options.awp = true;
+            options.Handled = true;
         }
         catch (Exception ex)
         {
@@ -2349,7 +2349,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            switch (keypad.gao())
+            switch (keypad.GetSelectedIndex())
             {
                 case 0:
                     AppendKey(options);
@@ -2360,7 +2360,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     break;
             }
 
-            options.awp = true;
+            options.Handled = true;
         }
         catch (Exception ex)
         {
@@ -2374,7 +2374,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            string key = options.awq().gdc();
+            string key = options.GetItem().GetText();
             string toneSetting = session.doe(CallSession.po.dzk);
 
             // Tones are on by default. A stored value other than the resource string turns them
@@ -2404,27 +2404,27 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            if (options.awq().gdc().Equals(ConfigStrings.ConfigValue051))
+            if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue051))
             {
                 StopSound();
-                options.awq().axr(ConfigStrings.ConfigValue052);
+                options.GetItem().SetText(ConfigStrings.ConfigValue052);
             }
-            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue052))
+            else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue052))
             {
                 StartRinging();
-                options.awq().axr(ConfigStrings.ConfigValue051);
+                options.GetItem().SetText(ConfigStrings.ConfigValue051);
             }
-            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue079))
+            else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue079))
             {
                 LineControl.cuy(lineHandle, LineMode.Handset);
-                options.awq().axr(ConfigStrings.ConfigValue080);
+                options.GetItem().SetText(ConfigStrings.ConfigValue080);
             }
-            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue080))
+            else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue080))
             {
                 LineControl.cuy(lineHandle, LineMode.Speaker);
-                options.awq().axr(ConfigStrings.ConfigValue079);
+                options.GetItem().SetText(ConfigStrings.ConfigValue079);
             }
-            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue063))
+            else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue063))
             {
                 string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 // The recording file name is built from the current date and time and placed in
@@ -2433,14 +2433,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 Service().DialDtmf(Path.Combine(folder, fileName));
                 isRecording = true;
                 recordingLabel.Visible = true;
-                options.awq().axr(ConfigStrings.ConfigValue064);
+                options.GetItem().SetText(ConfigStrings.ConfigValue064);
             }
-            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue064))
+            else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue064))
             {
                 Service().StopRecording();
                 isRecording = false;
                 recordingLabel.Visible = false;
-                options.awq().axr(ConfigStrings.ConfigValue063);
+                options.GetItem().SetText(ConfigStrings.ConfigValue063);
             }
         }
         catch (Exception ex)
@@ -2459,13 +2459,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
             // Holding this key for 1000 ms or longer appends the alternate character instead of
             // the key's own text.
-            if (options.awq().gdc().Equals(ResourceStrings.GetString(410328220)) && keyPressWatch.ElapsedMilliseconds >= 1000)
+            if (options.GetItem().GetText().Equals(ResourceStrings.GetString(410328220)) && keyPressWatch.ElapsedMilliseconds >= 1000)
             {
                 SetDialedNumber(numberLabel.Text + ResourceStrings.GetString(410328196));
                 return;
             }
 
-            SetDialedNumber(numberLabel.Text + options.awq().gdc());
+            SetDialedNumber(numberLabel.Text + options.GetItem().GetText());
         }
         catch (Exception ex)
         {
@@ -2586,12 +2586,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             if (string.IsNullOrEmpty(toggleButton.Text))
             {
-                toggleButton.fsb(lr.dah());
+                toggleButton.NormalImage = lr.dah();
                 toggleButton.Text = ResourceStrings.GetString(410326544);
             }
             else
             {
-                toggleButton.fsb(lr.dag());
+                toggleButton.NormalImage = lr.dag();
                 toggleButton.Text = string.Empty;
             }
         }
@@ -2626,7 +2626,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             if (string.IsNullOrEmpty(holdButton.Text))
             {
-                holdButton.fsb(lr.dal());
+                holdButton.NormalImage = lr.dal();
                 holdButton.Text = ResourceStrings.GetString(410326544);
 
                 foreach (CallRecord obj in callRecords)
@@ -2640,7 +2640,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             else
             {
-                holdButton.fsb(lr.dak());
+                holdButton.NormalImage = lr.dak();
                 holdButton.Text = string.Empty;
 
                 foreach (CallRecord obj in callRecords)
@@ -2667,7 +2667,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             {
                 Dial();
                 historyPanel.Visible = false;
-                keypad.alr(1);
+                keypad.SetSelectedIndex(1);
                 idlePanel.Visible = false;
                 callPanel.Visible = true;
                 incomingPanel.Visible = false;
@@ -2718,7 +2718,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             string count = string.Empty;
             DrawContext existing = null;
-            foreach (DrawContext row in historyList.hhw())
+            foreach (DrawContext row in historyList.GetRows())
             {
                 if (row.GetValue(1).ToString().Equals(phoneNumber))
                 {
@@ -2756,15 +2756,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 }
                 else
                 {
-                    historyList.hhw().hqg(existing);
+                    historyList.GetRows().Remove(existing);
 
                     if (kind == br.Outgoing)
                     {
-                        historyList.hkh(new DrawContext(0, 2, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
+                        historyList.InsertRow(new DrawContext(0, 2, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
                     }
                     else
                     {
-                        historyList.hkh(new DrawContext(1, 3, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
+                        historyList.InsertRow(new DrawContext(1, 3, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
                     }
                 }
             }
@@ -2774,27 +2774,27 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 {
                     // The list keeps at most 10 rows. While loading, extra rows are dropped. A
                     // live call removes the bottom row to make room at the top.
-                    if (historyList.hhw().Count >= 10)
+                    if (historyList.GetRows().Count >= 10)
                     {
                         return;
                     }
                 }
                 else
                 {
-                    if (historyList.hhw().Count >= 10)
+                    if (historyList.GetRows().Count >= 10)
                     {
-                        historyList.hhw().RemoveAt(historyList.hhw().Count - 1);
+                        historyList.GetRows().RemoveAt(historyList.GetRows().Count - 1);
                         --index;
                     }
                 }
 
                 if (kind == br.Outgoing)
                 {
-                    historyList.hkh(new DrawContext(0, 2, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
+                    historyList.InsertRow(new DrawContext(0, 2, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
                 }
                 else
                 {
-                    historyList.hkh(new DrawContext(1, 3, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
+                    historyList.InsertRow(new DrawContext(1, 3, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
                 }
             }
         }
@@ -2819,7 +2819,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             {
                 string phoneDialed = reader.GetString(4);
                 int kind = reader.GetInt32(5);
-                AddHistoryEntry(historyList.hhw().Count, phoneDialed, (br)kind);
+                AddHistoryEntry(historyList.GetRows().Count, phoneDialed, (br)kind);
             }
         }
         catch (Exception ex)
@@ -2832,9 +2832,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            if (historyList.hii() != null)
+            if (historyList.GetSelectedRow() != null)
             {
-                SetDialedNumber((string)historyList.hii().GetValue(1));
+                SetDialedNumber((string)historyList.GetSelectedRow().GetValue(1));
             }
         }
         catch (Exception ex)
@@ -3396,23 +3396,23 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     private void InitializeComponent()
     {
         System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm2));
-        cw keyLayout1 = new cw();
-        cu key1 = new cu();
-        cu key2 = new cu();
-        cu key3 = new cu();
-        cu key4 = new cu();
-        cu key5 = new cu();
-        cu key6 = new cu();
-        cu key7 = new cu();
-        cu key8 = new cu();
-        cu key9 = new cu();
-        cu key10 = new cu();
-        cu key11 = new cu();
-        cu key12 = new cu();
-        cw keyLayout2 = new cw();
-        cu key13 = new cu();
-        cu key14 = new cu();
-        cu key15 = new cu();
+        PanelItem keyLayout1 = new PanelItem();
+        PanelComponent key1 = new PanelComponent();
+        PanelComponent key2 = new PanelComponent();
+        PanelComponent key3 = new PanelComponent();
+        PanelComponent key4 = new PanelComponent();
+        PanelComponent key5 = new PanelComponent();
+        PanelComponent key6 = new PanelComponent();
+        PanelComponent key7 = new PanelComponent();
+        PanelComponent key8 = new PanelComponent();
+        PanelComponent key9 = new PanelComponent();
+        PanelComponent key10 = new PanelComponent();
+        PanelComponent key11 = new PanelComponent();
+        PanelComponent key12 = new PanelComponent();
+        PanelItem keyLayout2 = new PanelItem();
+        PanelComponent key13 = new PanelComponent();
+        PanelComponent key14 = new PanelComponent();
+        PanelComponent key15 = new PanelComponent();
         ItemListView outgoingTemplate = new ItemListView();
         TextCell outgoingName = new TextCell();
         TextCell outgoingNumber = new TextCell();
@@ -3519,227 +3519,227 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.keypad.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
         this.keypad.Dock = System.Windows.Forms.DockStyle.Fill;
 
-        key1.axr(System.Windows.Forms.BorderStyle.None);
-        key1.axs(new System.Drawing.Rectangle(0, 0, 80, 25));
-        key1.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key1.axs(System.Drawing.Color.White);
-        key1.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key1.axr(System.Windows.Forms.Keys.NumPad1);
-        key1.axt(ResourceStrings.GetString(410330540));
-        key1.axr(cu.cy.Center);
-        key1.axs(ResourceStrings.GetString(410330514));
-        key1.axt(System.Drawing.Color.Moccasin);
-        key1.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key1.axr(ResourceStrings.GetString(410321620));
-        key1.axr(ct.Middle);
+        key1.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key1.SetBounds(new System.Drawing.Rectangle(0, 0, 80, 25));
+        key1.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key1.SetForeColor(System.Drawing.Color.White);
+        key1.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key1.SetKeyCode(System.Windows.Forms.Keys.NumPad1);
+        key1.SetLabel(ResourceStrings.GetString(410330540));
+        key1.SetAlignment(PanelComponent.cy.Center);
+        key1.SetName(ResourceStrings.GetString(410330514));
+        key1.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key1.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key1.SetText(ResourceStrings.GetString(410321620));
+        key1.SetLineAlignment(ct.Middle);
 
-        key2.axr(System.Windows.Forms.BorderStyle.None);
-        key2.axs(new System.Drawing.Rectangle(80, 0, 80, 25));
-        key2.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key2.axs(System.Drawing.Color.White);
-        key2.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key2.axr(cu.cy.Center);
-        key2.axs(ResourceStrings.GetString(410330500));
-        key2.axt(System.Drawing.Color.Moccasin);
-        key2.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key2.axr(ResourceStrings.GetString(410330510));
-        key2.axr(ct.Middle);
+        key2.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key2.SetBounds(new System.Drawing.Rectangle(80, 0, 80, 25));
+        key2.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key2.SetForeColor(System.Drawing.Color.White);
+        key2.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key2.SetAlignment(PanelComponent.cy.Center);
+        key2.SetName(ResourceStrings.GetString(410330500));
+        key2.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key2.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key2.SetText(ResourceStrings.GetString(410330510));
+        key2.SetLineAlignment(ct.Middle);
 
-        key3.axr(System.Windows.Forms.BorderStyle.None);
-        key3.axs(new System.Drawing.Rectangle(160, 0, 80, 25));
-        key3.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key3.axs(System.Drawing.Color.White);
-        key3.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key3.axr(System.Windows.Forms.Keys.NumPad3);
-        key3.axt(ResourceStrings.GetString(410330230));
-        key3.axr(cu.cy.Center);
-        key3.axs(ResourceStrings.GetString(410330212));
-        key3.axt(System.Drawing.Color.Moccasin);
-        key3.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key3.axr(ResourceStrings.GetString(410330222));
-        key3.axr(ct.Middle);
+        key3.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key3.SetBounds(new System.Drawing.Rectangle(160, 0, 80, 25));
+        key3.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key3.SetForeColor(System.Drawing.Color.White);
+        key3.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key3.SetKeyCode(System.Windows.Forms.Keys.NumPad3);
+        key3.SetLabel(ResourceStrings.GetString(410330230));
+        key3.SetAlignment(PanelComponent.cy.Center);
+        key3.SetName(ResourceStrings.GetString(410330212));
+        key3.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key3.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key3.SetText(ResourceStrings.GetString(410330222));
+        key3.SetLineAlignment(ct.Middle);
 
-        key4.axr(System.Windows.Forms.BorderStyle.None);
-        key4.axs(new System.Drawing.Rectangle(0, 25, 80, 25));
-        key4.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key4.axs(System.Drawing.Color.White);
-        key4.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key4.axr(System.Windows.Forms.Keys.NumPad4);
-        key4.axt(ResourceStrings.GetString(410330198));
-        key4.axr(cu.cy.Center);
-        key4.axs(ResourceStrings.GetString(410330180));
-        key4.axt(System.Drawing.Color.Moccasin);
-        key4.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key4.axr(ResourceStrings.GetString(410330190));
-        key4.axr(ct.Middle);
+        key4.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key4.SetBounds(new System.Drawing.Rectangle(0, 25, 80, 25));
+        key4.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key4.SetForeColor(System.Drawing.Color.White);
+        key4.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key4.SetKeyCode(System.Windows.Forms.Keys.NumPad4);
+        key4.SetLabel(ResourceStrings.GetString(410330198));
+        key4.SetAlignment(PanelComponent.cy.Center);
+        key4.SetName(ResourceStrings.GetString(410330180));
+        key4.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key4.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key4.SetText(ResourceStrings.GetString(410330190));
+        key4.SetLineAlignment(ct.Middle);
 
-        key5.axr(System.Windows.Forms.BorderStyle.None);
-        key5.axs(new System.Drawing.Rectangle(80, 25, 80, 25));
-        key5.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key5.axs(System.Drawing.Color.White);
-        key5.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key5.axr(System.Windows.Forms.Keys.NumPad5);
-        key5.axt(ResourceStrings.GetString(410330166));
-        key5.axr(cu.cy.Center);
-        key5.axs(ResourceStrings.GetString(410330148));
-        key5.axt(System.Drawing.Color.Moccasin);
-        key5.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key5.axr(ResourceStrings.GetString(410330158));
-        key5.axr(ct.Middle);
+        key5.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key5.SetBounds(new System.Drawing.Rectangle(80, 25, 80, 25));
+        key5.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key5.SetForeColor(System.Drawing.Color.White);
+        key5.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key5.SetKeyCode(System.Windows.Forms.Keys.NumPad5);
+        key5.SetLabel(ResourceStrings.GetString(410330166));
+        key5.SetAlignment(PanelComponent.cy.Center);
+        key5.SetName(ResourceStrings.GetString(410330148));
+        key5.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key5.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key5.SetText(ResourceStrings.GetString(410330158));
+        key5.SetLineAlignment(ct.Middle);
 
-        key6.axr(System.Windows.Forms.BorderStyle.None);
-        key6.axs(new System.Drawing.Rectangle(160, 25, 80, 25));
-        key6.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key6.axs(System.Drawing.Color.White);
-        key6.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key6.axr(System.Windows.Forms.Keys.NumPad6);
-        key6.axt(ResourceStrings.GetString(410330134));
-        key6.axr(cu.cy.Center);
-        key6.axs(ResourceStrings.GetString(410330116));
-        key6.axt(System.Drawing.Color.Moccasin);
-        key6.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key6.axr(ResourceStrings.GetString(410330126));
-        key6.axr(ct.Middle);
+        key6.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key6.SetBounds(new System.Drawing.Rectangle(160, 25, 80, 25));
+        key6.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key6.SetForeColor(System.Drawing.Color.White);
+        key6.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key6.SetKeyCode(System.Windows.Forms.Keys.NumPad6);
+        key6.SetLabel(ResourceStrings.GetString(410330134));
+        key6.SetAlignment(PanelComponent.cy.Center);
+        key6.SetName(ResourceStrings.GetString(410330116));
+        key6.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key6.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key6.SetText(ResourceStrings.GetString(410330126));
+        key6.SetLineAlignment(ct.Middle);
 
-        key7.axr(System.Windows.Forms.BorderStyle.None);
-        key7.axs(new System.Drawing.Rectangle(0, 50, 80, 25));
-        key7.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key7.axs(System.Drawing.Color.White);
-        key7.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key7.axr(System.Windows.Forms.Keys.NumPad7);
-        key7.axt(ResourceStrings.GetString(410330358));
-        key7.axr(cu.cy.Center);
-        key7.axs(ResourceStrings.GetString(410330340));
-        key7.axt(System.Drawing.Color.Moccasin);
-        key7.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key7.axr(ResourceStrings.GetString(410330350));
-        key7.axr(ct.Middle);
+        key7.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key7.SetBounds(new System.Drawing.Rectangle(0, 50, 80, 25));
+        key7.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key7.SetForeColor(System.Drawing.Color.White);
+        key7.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key7.SetKeyCode(System.Windows.Forms.Keys.NumPad7);
+        key7.SetLabel(ResourceStrings.GetString(410330358));
+        key7.SetAlignment(PanelComponent.cy.Center);
+        key7.SetName(ResourceStrings.GetString(410330340));
+        key7.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key7.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key7.SetText(ResourceStrings.GetString(410330350));
+        key7.SetLineAlignment(ct.Middle);
 
-        key8.axr(System.Windows.Forms.BorderStyle.None);
-        key8.axs(new System.Drawing.Rectangle(80, 50, 80, 25));
-        key8.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key8.axs(System.Drawing.Color.White);
-        key8.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key8.axr(System.Windows.Forms.Keys.NumPad8);
-        key8.axt(ResourceStrings.GetString(410330326));
-        key8.axr(cu.cy.Center);
-        key8.axs(ResourceStrings.GetString(410330308));
-        key8.axt(System.Drawing.Color.Moccasin);
-        key8.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key8.axr(ResourceStrings.GetString(410330318));
-        key8.axr(ct.Middle);
+        key8.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key8.SetBounds(new System.Drawing.Rectangle(80, 50, 80, 25));
+        key8.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key8.SetForeColor(System.Drawing.Color.White);
+        key8.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key8.SetKeyCode(System.Windows.Forms.Keys.NumPad8);
+        key8.SetLabel(ResourceStrings.GetString(410330326));
+        key8.SetAlignment(PanelComponent.cy.Center);
+        key8.SetName(ResourceStrings.GetString(410330308));
+        key8.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key8.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key8.SetText(ResourceStrings.GetString(410330318));
+        key8.SetLineAlignment(ct.Middle);
 
-        key9.axr(System.Windows.Forms.BorderStyle.None);
-        key9.axs(new System.Drawing.Rectangle(160, 50, 80, 25));
-        key9.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key9.axs(System.Drawing.Color.White);
-        key9.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key9.axr(System.Windows.Forms.Keys.NumPad9);
-        key9.axt(ResourceStrings.GetString(410330294));
-        key9.axr(cu.cy.Center);
-        key9.axs(ResourceStrings.GetString(410330276));
-        key9.axt(System.Drawing.Color.Moccasin);
-        key9.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key9.axr(ResourceStrings.GetString(410330286));
-        key9.axr(ct.Middle);
+        key9.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key9.SetBounds(new System.Drawing.Rectangle(160, 50, 80, 25));
+        key9.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key9.SetForeColor(System.Drawing.Color.White);
+        key9.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key9.SetKeyCode(System.Windows.Forms.Keys.NumPad9);
+        key9.SetLabel(ResourceStrings.GetString(410330294));
+        key9.SetAlignment(PanelComponent.cy.Center);
+        key9.SetName(ResourceStrings.GetString(410330276));
+        key9.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key9.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key9.SetText(ResourceStrings.GetString(410330286));
+        key9.SetLineAlignment(ct.Middle);
 
-        key10.axr(System.Windows.Forms.BorderStyle.None);
-        key10.axs(new System.Drawing.Rectangle(0, 75, 80, 25));
-        key10.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold));
-        key10.axs(System.Drawing.Color.White);
-        key10.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key10.axr(cu.cy.Center);
-        key10.axs(ResourceStrings.GetString(410330262));
-        key10.axt(System.Drawing.Color.Moccasin);
-        key10.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key10.axr(ResourceStrings.GetString(410330246));
-        key10.axr(ct.Middle);
+        key10.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key10.SetBounds(new System.Drawing.Rectangle(0, 75, 80, 25));
+        key10.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold));
+        key10.SetForeColor(System.Drawing.Color.White);
+        key10.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key10.SetAlignment(PanelComponent.cy.Center);
+        key10.SetName(ResourceStrings.GetString(410330262));
+        key10.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key10.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key10.SetText(ResourceStrings.GetString(410330246));
+        key10.SetLineAlignment(ct.Middle);
 
-        key11.axr(System.Windows.Forms.BorderStyle.None);
-        key11.axs(new System.Drawing.Rectangle(80, 75, 80, 25));
-        key11.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key11.axs(System.Drawing.Color.White);
-        key11.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key11.axr(System.Windows.Forms.Keys.NumPad0);
-        key11.axt(ResourceStrings.GetString(410330254));
-        key11.axr(cu.cy.Center);
-        key11.axs(ResourceStrings.GetString(410331004));
-        key11.axt(System.Drawing.Color.Moccasin);
-        key11.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key11.axr(ResourceStrings.GetString(410328220));
-        key11.axr(ct.Middle);
+        key11.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key11.SetBounds(new System.Drawing.Rectangle(80, 75, 80, 25));
+        key11.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key11.SetForeColor(System.Drawing.Color.White);
+        key11.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key11.SetKeyCode(System.Windows.Forms.Keys.NumPad0);
+        key11.SetLabel(ResourceStrings.GetString(410330254));
+        key11.SetAlignment(PanelComponent.cy.Center);
+        key11.SetName(ResourceStrings.GetString(410331004));
+        key11.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key11.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key11.SetText(ResourceStrings.GetString(410328220));
+        key11.SetLineAlignment(ct.Middle);
 
-        key12.axr(System.Windows.Forms.BorderStyle.None);
-        key12.axs(new System.Drawing.Rectangle(160, 75, 80, 25));
-        key12.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold));
-        key12.axs(System.Drawing.Color.White);
-        key12.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key12.axr(cu.cy.Center);
-        key12.axs(ResourceStrings.GetString(410330982));
-        key12.axt(System.Drawing.Color.Moccasin);
-        key12.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key12.axr(ResourceStrings.GetString(410330965));
-        key12.axr(ct.Middle);
+        key12.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key12.SetBounds(new System.Drawing.Rectangle(160, 75, 80, 25));
+        key12.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold));
+        key12.SetForeColor(System.Drawing.Color.White);
+        key12.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key12.SetAlignment(PanelComponent.cy.Center);
+        key12.SetName(ResourceStrings.GetString(410330982));
+        key12.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key12.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key12.SetText(ResourceStrings.GetString(410330965));
+        key12.SetLineAlignment(ct.Middle);
 
-        keyLayout1.gef().fuf(key1);
-        keyLayout1.gef().fuf(key2);
-        keyLayout1.gef().fuf(key3);
-        keyLayout1.gef().fuf(key4);
-        keyLayout1.gef().fuf(key5);
-        keyLayout1.gef().fuf(key6);
-        keyLayout1.gef().fuf(key7);
-        keyLayout1.gef().fuf(key8);
-        keyLayout1.gef().fuf(key9);
-        keyLayout1.gef().fuf(key10);
-        keyLayout1.gef().fuf(key11);
-        keyLayout1.gef().fuf(key12);
-        keyLayout1.ayp(ResourceStrings.GetString(410330973));
-        keyLayout1.ayp(al.Numeric);
+        keyLayout1.GetComponents().Add(key1);
+        keyLayout1.GetComponents().Add(key2);
+        keyLayout1.GetComponents().Add(key3);
+        keyLayout1.GetComponents().Add(key4);
+        keyLayout1.GetComponents().Add(key5);
+        keyLayout1.GetComponents().Add(key6);
+        keyLayout1.GetComponents().Add(key7);
+        keyLayout1.GetComponents().Add(key8);
+        keyLayout1.GetComponents().Add(key9);
+        keyLayout1.GetComponents().Add(key10);
+        keyLayout1.GetComponents().Add(key11);
+        keyLayout1.GetComponents().Add(key12);
+        keyLayout1.SetName(ResourceStrings.GetString(410330973));
+        keyLayout1.SetInputMode(al.Numeric);
 
-        key13.axs(new System.Drawing.Rectangle(0, 75, 80, 25));
-        key13.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
-        key13.axs(System.Drawing.Color.White);
-        key13.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key13.axr(cu.cy.Center);
-        key13.axs(ResourceStrings.GetString(410330944));
-        key13.axt(System.Drawing.Color.Moccasin);
-        key13.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key13.axr(ct.Middle);
+        key13.SetBounds(new System.Drawing.Rectangle(0, 75, 80, 25));
+        key13.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        key13.SetForeColor(System.Drawing.Color.White);
+        key13.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key13.SetAlignment(PanelComponent.cy.Center);
+        key13.SetName(ResourceStrings.GetString(410330944));
+        key13.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key13.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key13.SetLineAlignment(ct.Middle);
 
-        key14.axs(new System.Drawing.Rectangle(80, 75, 80, 25));
-        key14.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
-        key14.axs(System.Drawing.Color.White);
-        key14.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key14.axr(cu.cy.Center);
-        key14.axs(ResourceStrings.GetString(410330933));
-        key14.axt(System.Drawing.Color.Moccasin);
-        key14.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key14.axr(ct.Middle);
+        key14.SetBounds(new System.Drawing.Rectangle(80, 75, 80, 25));
+        key14.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        key14.SetForeColor(System.Drawing.Color.White);
+        key14.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key14.SetAlignment(PanelComponent.cy.Center);
+        key14.SetName(ResourceStrings.GetString(410330933));
+        key14.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key14.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key14.SetLineAlignment(ct.Middle);
 
-        key15.axs(new System.Drawing.Rectangle(160, 75, 80, 25));
-        key15.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
-        key15.axs(System.Drawing.Color.White);
-        key15.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key15.axr(cu.cy.Center);
-        key15.axs(ResourceStrings.GetString(410330939));
-        key15.axt(System.Drawing.Color.Moccasin);
-        key15.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key15.axr(ct.Middle);
+        key15.SetBounds(new System.Drawing.Rectangle(160, 75, 80, 25));
+        key15.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        key15.SetForeColor(System.Drawing.Color.White);
+        key15.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key15.SetAlignment(PanelComponent.cy.Center);
+        key15.SetName(ResourceStrings.GetString(410330939));
+        key15.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key15.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key15.SetLineAlignment(ct.Middle);
 
-        keyLayout2.gef().fuf(key13);
-        keyLayout2.gef().fuf(key14);
-        keyLayout2.gef().fuf(key15);
-        keyLayout2.ayp(ResourceStrings.GetString(410330926));
-        keyLayout2.ayp(al.Numeric);
-        this.keypad.gan().fur(keyLayout1);
-        this.keypad.gan().fur(keyLayout2);
+        keyLayout2.GetComponents().Add(key13);
+        keyLayout2.GetComponents().Add(key14);
+        keyLayout2.GetComponents().Add(key15);
+        keyLayout2.SetName(ResourceStrings.GetString(410330926));
+        keyLayout2.SetInputMode(al.Numeric);
+        this.keypad.GetPages().Add(keyLayout1);
+        this.keypad.GetPages().Add(keyLayout2);
         this.keypad.Location = new System.Drawing.Point(0, 0);
         this.keypad.Name = ResourceStrings.GetString(410330899);
-        this.keypad.alr(new System.Drawing.Size(240, 100));
+        this.keypad.Size = new System.Drawing.Size(240, 100);
         this.keypad.TabIndex = 0;
         this.keypad.TabStop = false;
-        this.keypad.alt(new cs(this.OnKeypadKeyUp));
-        this.keypad.alr(new cs(this.OnKeypadKeyDown));
+        this.keypad.AddKeyUpHandler(new cs(this.OnKeypadKeyUp));
+        this.keypad.AddKeyDownHandler(new cs(this.OnKeypadKeyDown));
 
         this.idlePanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
         this.idlePanel.Controls.Add(this.callButton);
@@ -3750,78 +3750,78 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.idlePanel.Name = ResourceStrings.GetString(410330880);
         this.idlePanel.Size = new System.Drawing.Size(240, 35);
 
-        this.callButton.fsj(false);
+        this.callButton.AutoSize = false;
         this.callButton.BackColor = System.Drawing.Color.Transparent;
-        this.callButton.fsb(System.Drawing.Color.Black);
-        this.callButton.fse(true);
-        this.callButton.fsb(ImageButton.ButtonBorder.None);
-        this.callButton.fsl(false);
+        this.callButton.BorderColor = System.Drawing.Color.Black;
+        this.callButton.RoundCorners = true;
+        this.callButton.Border = ImageButton.ButtonBorder.None;
+        this.callButton.ShowFocus = false;
         this.callButton.Dock = System.Windows.Forms.DockStyle.Fill;
-        this.callButton.fsg(System.Drawing.Color.Transparent);
+        this.callButton.TransparentColor = System.Drawing.Color.Transparent;
         this.callButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.callButton.ForeColor = System.Drawing.Color.Lime;
-        this.callButton.fsb(new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal));
-        this.callButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.callButton.fsc(new System.Drawing.Point(-1, -1));
+        this.callButton.NormalGradient = new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal);
+        this.callButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.callButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.callButton.Location = new System.Drawing.Point(70, 0);
-        this.callButton.fsb(new System.Drawing.Size(-1, -1));
+        this.callButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.callButton.Name = ResourceStrings.GetString(410331127);
-        this.callButton.fse(System.Drawing.Color.PowderBlue);
-        this.callButton.fsc(System.Drawing.Color.SteelBlue);
+        this.callButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.callButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.callButton.Size = new System.Drawing.Size(100, 35);
-        this.callButton.fsd(true);
+        this.callButton.DoubleBuffered = true;
         this.callButton.TabIndex = 8;
-        this.callButton.fsb(new System.Drawing.Point(-1, 15));
-        this.callButton.fsc(new System.Drawing.Size(-1, -1));
+        this.callButton.TextOffset = new System.Drawing.Point(-1, 15);
+        this.callButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.callButton.Click += new System.EventHandler(this.OnCallClick);
 
-        this.toggleButton.fsj(false);
+        this.toggleButton.AutoSize = false;
         this.toggleButton.BackColor = System.Drawing.Color.Transparent;
-        this.toggleButton.fsb(System.Drawing.Color.Black);
-        this.toggleButton.fse(true);
-        this.toggleButton.fsb(ImageButton.ButtonBorder.None);
-        this.toggleButton.fsl(false);
+        this.toggleButton.BorderColor = System.Drawing.Color.Black;
+        this.toggleButton.RoundCorners = true;
+        this.toggleButton.Border = ImageButton.ButtonBorder.None;
+        this.toggleButton.ShowFocus = false;
         this.toggleButton.Dock = System.Windows.Forms.DockStyle.Right;
-        this.toggleButton.fsg(System.Drawing.Color.Transparent);
-        this.toggleButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.toggleButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.toggleButton.fsc(new System.Drawing.Point(-1, -1));
+        this.toggleButton.TransparentColor = System.Drawing.Color.Transparent;
+        this.toggleButton.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.toggleButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.toggleButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.toggleButton.Location = new System.Drawing.Point(170, 0);
-        this.toggleButton.fsb(new System.Drawing.Size(-1, -1));
+        this.toggleButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.toggleButton.Name = ResourceStrings.GetString(410331110);
-        this.toggleButton.fse(System.Drawing.Color.PowderBlue);
-        this.toggleButton.fsc(System.Drawing.Color.SteelBlue);
+        this.toggleButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.toggleButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.toggleButton.Size = new System.Drawing.Size(70, 35);
-        this.toggleButton.fsd(true);
+        this.toggleButton.DoubleBuffered = true;
         this.toggleButton.TabIndex = 6;
-        this.toggleButton.fsb(new System.Drawing.Point(-1, -1));
-        this.toggleButton.fsc(new System.Drawing.Size(-1, -1));
+        this.toggleButton.TextOffset = new System.Drawing.Point(-1, -1);
+        this.toggleButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.toggleButton.Click += new System.EventHandler(this.OnToggleClick);
 
-        this.smsButton.fsj(false);
+        this.smsButton.AutoSize = false;
         this.smsButton.BackColor = System.Drawing.Color.Transparent;
-        this.smsButton.fsb(System.Drawing.Color.Black);
-        this.smsButton.fse(true);
-        this.smsButton.fsb(ImageButton.ButtonBorder.None);
-        this.smsButton.fsl(false);
+        this.smsButton.BorderColor = System.Drawing.Color.Black;
+        this.smsButton.RoundCorners = true;
+        this.smsButton.Border = ImageButton.ButtonBorder.None;
+        this.smsButton.ShowFocus = false;
         this.smsButton.Dock = System.Windows.Forms.DockStyle.Left;
-        this.smsButton.fsg(System.Drawing.Color.Transparent);
+        this.smsButton.TransparentColor = System.Drawing.Color.Transparent;
         this.smsButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.smsButton.ForeColor = System.Drawing.Color.White;
-        this.smsButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.smsButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.smsButton.fsc(new System.Drawing.Point(-1, -1));
+        this.smsButton.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.smsButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.smsButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.smsButton.Location = new System.Drawing.Point(0, 0);
-        this.smsButton.fsb(new System.Drawing.Size(-1, -1));
+        this.smsButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.smsButton.Name = ResourceStrings.GetString(410331103);
-        this.smsButton.fse(System.Drawing.Color.PowderBlue);
-        this.smsButton.fsc(System.Drawing.Color.SteelBlue);
+        this.smsButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.smsButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.smsButton.Size = new System.Drawing.Size(70, 35);
-        this.smsButton.fsd(true);
+        this.smsButton.DoubleBuffered = true;
         this.smsButton.TabIndex = 5;
-        this.smsButton.fsb(bd.Center);
-        this.smsButton.fsb(new System.Drawing.Point(-1, -1));
-        this.smsButton.fsc(new System.Drawing.Size(-1, -1));
+        this.smsButton.TextAlignment = HorizontalAlignment.Center;
+        this.smsButton.TextOffset = new System.Drawing.Point(-1, -1);
+        this.smsButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.smsButton.Click += new System.EventHandler(this.OnSmsClick);
 
         this.bottomPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
@@ -3845,75 +3845,75 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.callPanel.Size = new System.Drawing.Size(240, 35);
         this.callPanel.Visible = false;
 
-        this.hangUpButton.fsj(false);
+        this.hangUpButton.AutoSize = false;
         this.hangUpButton.BackColor = System.Drawing.Color.Transparent;
-        this.hangUpButton.fsb(System.Drawing.Color.Black);
-        this.hangUpButton.fse(true);
-        this.hangUpButton.fsb(ImageButton.ButtonBorder.None);
-        this.hangUpButton.fsl(false);
+        this.hangUpButton.BorderColor = System.Drawing.Color.Black;
+        this.hangUpButton.RoundCorners = true;
+        this.hangUpButton.Border = ImageButton.ButtonBorder.None;
+        this.hangUpButton.ShowFocus = false;
         this.hangUpButton.Dock = System.Windows.Forms.DockStyle.Fill;
-        this.hangUpButton.fsg(System.Drawing.Color.Transparent);
+        this.hangUpButton.TransparentColor = System.Drawing.Color.Transparent;
         this.hangUpButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.hangUpButton.ForeColor = System.Drawing.Color.Red;
-        this.hangUpButton.fsb(new GradientSpec(System.Drawing.Color.Maroon, System.Drawing.Color.Black, FillMode.Horizontal));
-        this.hangUpButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.hangUpButton.fsc(new System.Drawing.Point(-1, -1));
+        this.hangUpButton.NormalGradient = new GradientSpec(System.Drawing.Color.Maroon, System.Drawing.Color.Black, FillMode.Horizontal);
+        this.hangUpButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.hangUpButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.hangUpButton.Location = new System.Drawing.Point(70, 0);
-        this.hangUpButton.fsb(new System.Drawing.Size(-1, -1));
+        this.hangUpButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.hangUpButton.Name = ResourceStrings.GetString(410331041);
-        this.hangUpButton.fse(System.Drawing.Color.PowderBlue);
-        this.hangUpButton.fsc(System.Drawing.Color.SteelBlue);
+        this.hangUpButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.hangUpButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.hangUpButton.Size = new System.Drawing.Size(100, 35);
-        this.hangUpButton.fsd(true);
+        this.hangUpButton.DoubleBuffered = true;
         this.hangUpButton.TabIndex = 9;
-        this.hangUpButton.fsb(new System.Drawing.Point(-1, 15));
-        this.hangUpButton.fsc(new System.Drawing.Size(-1, -1));
+        this.hangUpButton.TextOffset = new System.Drawing.Point(-1, 15);
+        this.hangUpButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.hangUpButton.Click += new System.EventHandler(this.OnHangUpClick);
 
-        this.holdButton.fsj(false);
+        this.holdButton.AutoSize = false;
         this.holdButton.BackColor = System.Drawing.Color.Transparent;
-        this.holdButton.fsb(System.Drawing.Color.Black);
-        this.holdButton.fse(true);
-        this.holdButton.fsb(ImageButton.ButtonBorder.None);
-        this.holdButton.fsl(false);
+        this.holdButton.BorderColor = System.Drawing.Color.Black;
+        this.holdButton.RoundCorners = true;
+        this.holdButton.Border = ImageButton.ButtonBorder.None;
+        this.holdButton.ShowFocus = false;
         this.holdButton.Dock = System.Windows.Forms.DockStyle.Right;
-        this.holdButton.fsg(System.Drawing.Color.Transparent);
-        this.holdButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.holdButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.holdButton.fsc(new System.Drawing.Point(-1, -1));
+        this.holdButton.TransparentColor = System.Drawing.Color.Transparent;
+        this.holdButton.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.holdButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.holdButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.holdButton.Location = new System.Drawing.Point(170, 0);
-        this.holdButton.fsb(new System.Drawing.Size(-1, -1));
+        this.holdButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.holdButton.Name = ResourceStrings.GetString(410331025);
-        this.holdButton.fse(System.Drawing.Color.PowderBlue);
-        this.holdButton.fsc(System.Drawing.Color.SteelBlue);
+        this.holdButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.holdButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.holdButton.Size = new System.Drawing.Size(70, 35);
-        this.holdButton.fsd(true);
+        this.holdButton.DoubleBuffered = true;
         this.holdButton.TabIndex = 7;
-        this.holdButton.fsb(new System.Drawing.Point(-1, -1));
-        this.holdButton.fsc(new System.Drawing.Size(-1, -1));
+        this.holdButton.TextOffset = new System.Drawing.Point(-1, -1);
+        this.holdButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.holdButton.Click += new System.EventHandler(this.OnHoldClick);
 
-        this.callMenuButton.fsj(false);
+        this.callMenuButton.AutoSize = false;
         this.callMenuButton.BackColor = System.Drawing.Color.Transparent;
-        this.callMenuButton.fsb(System.Drawing.Color.Black);
-        this.callMenuButton.fse(true);
-        this.callMenuButton.fsb(ImageButton.ButtonBorder.None);
-        this.callMenuButton.fsl(false);
+        this.callMenuButton.BorderColor = System.Drawing.Color.Black;
+        this.callMenuButton.RoundCorners = true;
+        this.callMenuButton.Border = ImageButton.ButtonBorder.None;
+        this.callMenuButton.ShowFocus = false;
         this.callMenuButton.Dock = System.Windows.Forms.DockStyle.Left;
-        this.callMenuButton.fsg(System.Drawing.Color.Transparent);
-        this.callMenuButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.callMenuButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.callMenuButton.fsc(new System.Drawing.Point(-1, -1));
+        this.callMenuButton.TransparentColor = System.Drawing.Color.Transparent;
+        this.callMenuButton.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.callMenuButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.callMenuButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.callMenuButton.Location = new System.Drawing.Point(0, 0);
-        this.callMenuButton.fsb(new System.Drawing.Size(-1, -1));
+        this.callMenuButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.callMenuButton.Name = ResourceStrings.GetString(410331008);
-        this.callMenuButton.fse(System.Drawing.Color.PowderBlue);
-        this.callMenuButton.fsc(System.Drawing.Color.SteelBlue);
+        this.callMenuButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.callMenuButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.callMenuButton.Size = new System.Drawing.Size(70, 35);
-        this.callMenuButton.fsd(true);
+        this.callMenuButton.DoubleBuffered = true;
         this.callMenuButton.TabIndex = 6;
-        this.callMenuButton.fsb(new System.Drawing.Point(-1, -1));
-        this.callMenuButton.fsc(new System.Drawing.Size(-1, -1));
+        this.callMenuButton.TextOffset = new System.Drawing.Point(-1, -1);
+        this.callMenuButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.callMenuButton.Click += new System.EventHandler(this.OnCallMenuClick);
 
         this.incomingPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
@@ -3926,76 +3926,76 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.incomingPanel.Size = new System.Drawing.Size(240, 35);
         this.incomingPanel.Visible = false;
 
-        this.incomingSpacer.fsj(false);
+        this.incomingSpacer.AutoSize = false;
         this.incomingSpacer.BackColor = System.Drawing.Color.Transparent;
-        this.incomingSpacer.fsb(System.Drawing.Color.Black);
-        this.incomingSpacer.fse(true);
-        this.incomingSpacer.fsb(ImageButton.ButtonBorder.None);
-        this.incomingSpacer.fsl(false);
+        this.incomingSpacer.BorderColor = System.Drawing.Color.Black;
+        this.incomingSpacer.RoundCorners = true;
+        this.incomingSpacer.Border = ImageButton.ButtonBorder.None;
+        this.incomingSpacer.ShowFocus = false;
         this.incomingSpacer.Dock = System.Windows.Forms.DockStyle.Fill;
-        this.incomingSpacer.fsg(System.Drawing.Color.Transparent);
-        this.incomingSpacer.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.incomingSpacer.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.incomingSpacer.fsc(new System.Drawing.Point(-1, -1));
+        this.incomingSpacer.TransparentColor = System.Drawing.Color.Transparent;
+        this.incomingSpacer.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.incomingSpacer.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.incomingSpacer.ImageOffset = new System.Drawing.Point(-1, -1);
         this.incomingSpacer.Location = new System.Drawing.Point(110, 0);
-        this.incomingSpacer.fsb(new System.Drawing.Size(-1, -1));
+        this.incomingSpacer.ImageSize = new System.Drawing.Size(-1, -1);
         this.incomingSpacer.Name = ResourceStrings.GetString(410330735);
-        this.incomingSpacer.fse(System.Drawing.Color.PowderBlue);
-        this.incomingSpacer.fsc(System.Drawing.Color.SteelBlue);
+        this.incomingSpacer.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.incomingSpacer.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.incomingSpacer.Size = new System.Drawing.Size(20, 35);
-        this.incomingSpacer.fsd(true);
+        this.incomingSpacer.DoubleBuffered = true;
         this.incomingSpacer.TabIndex = 12;
-        this.incomingSpacer.fsb(new System.Drawing.Point(-1, -1));
-        this.incomingSpacer.fsc(new System.Drawing.Size(-1, -1));
+        this.incomingSpacer.TextOffset = new System.Drawing.Point(-1, -1);
+        this.incomingSpacer.TextMargin = new System.Drawing.Size(-1, -1);
 
-        this.answerButton.fsj(false);
+        this.answerButton.AutoSize = false;
         this.answerButton.BackColor = System.Drawing.Color.Transparent;
-        this.answerButton.fsb(System.Drawing.Color.Black);
-        this.answerButton.fse(true);
-        this.answerButton.fsb(ImageButton.ButtonBorder.None);
-        this.answerButton.fsl(false);
+        this.answerButton.BorderColor = System.Drawing.Color.Black;
+        this.answerButton.RoundCorners = true;
+        this.answerButton.Border = ImageButton.ButtonBorder.None;
+        this.answerButton.ShowFocus = false;
         this.answerButton.Dock = System.Windows.Forms.DockStyle.Left;
-        this.answerButton.fsg(System.Drawing.Color.Transparent);
+        this.answerButton.TransparentColor = System.Drawing.Color.Transparent;
         this.answerButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.answerButton.ForeColor = System.Drawing.Color.Lime;
-        this.answerButton.fsb(new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal));
-        this.answerButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.answerButton.fsc(new System.Drawing.Point(-1, -1));
+        this.answerButton.NormalGradient = new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal);
+        this.answerButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.answerButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.answerButton.Location = new System.Drawing.Point(0, 0);
-        this.answerButton.fsb(new System.Drawing.Size(-1, -1));
+        this.answerButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.answerButton.Name = ResourceStrings.GetString(410330712);
-        this.answerButton.fse(System.Drawing.Color.PowderBlue);
-        this.answerButton.fsc(System.Drawing.Color.SteelBlue);
+        this.answerButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.answerButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.answerButton.Size = new System.Drawing.Size(110, 35);
-        this.answerButton.fsd(true);
+        this.answerButton.DoubleBuffered = true;
         this.answerButton.TabIndex = 11;
-        this.answerButton.fsb(new System.Drawing.Point(-1, 15));
-        this.answerButton.fsc(new System.Drawing.Size(-1, -1));
+        this.answerButton.TextOffset = new System.Drawing.Point(-1, 15);
+        this.answerButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.answerButton.Click += new System.EventHandler(this.OnAnswerClick);
 
-        this.rejectButton.fsj(false);
+        this.rejectButton.AutoSize = false;
         this.rejectButton.BackColor = System.Drawing.Color.Transparent;
-        this.rejectButton.fsb(System.Drawing.Color.Black);
-        this.rejectButton.fse(true);
-        this.rejectButton.fsb(ImageButton.ButtonBorder.None);
-        this.rejectButton.fsl(false);
+        this.rejectButton.BorderColor = System.Drawing.Color.Black;
+        this.rejectButton.RoundCorners = true;
+        this.rejectButton.Border = ImageButton.ButtonBorder.None;
+        this.rejectButton.ShowFocus = false;
         this.rejectButton.Dock = System.Windows.Forms.DockStyle.Right;
-        this.rejectButton.fsg(System.Drawing.Color.Transparent);
+        this.rejectButton.TransparentColor = System.Drawing.Color.Transparent;
         this.rejectButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.rejectButton.ForeColor = System.Drawing.Color.Red;
-        this.rejectButton.fsb(new GradientSpec(System.Drawing.Color.Maroon, System.Drawing.Color.Black, FillMode.Horizontal));
-        this.rejectButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.rejectButton.fsc(new System.Drawing.Point(-1, -1));
+        this.rejectButton.NormalGradient = new GradientSpec(System.Drawing.Color.Maroon, System.Drawing.Color.Black, FillMode.Horizontal);
+        this.rejectButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.rejectButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.rejectButton.Location = new System.Drawing.Point(130, 0);
-        this.rejectButton.fsb(new System.Drawing.Size(-1, -1));
+        this.rejectButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.rejectButton.Name = ResourceStrings.GetString(410330677);
-        this.rejectButton.fse(System.Drawing.Color.PowderBlue);
-        this.rejectButton.fsc(System.Drawing.Color.SteelBlue);
+        this.rejectButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.rejectButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.rejectButton.Size = new System.Drawing.Size(110, 35);
-        this.rejectButton.fsd(true);
+        this.rejectButton.DoubleBuffered = true;
         this.rejectButton.TabIndex = 10;
-        this.rejectButton.fsb(new System.Drawing.Point(-1, 15));
-        this.rejectButton.fsc(new System.Drawing.Size(-1, -1));
+        this.rejectButton.TextOffset = new System.Drawing.Point(-1, 15);
+        this.rejectButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.rejectButton.Click += new System.EventHandler(this.OnRejectClick);
 
         this.historyButtonPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
@@ -4008,78 +4008,78 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.historyButtonPanel.Size = new System.Drawing.Size(240, 35);
         this.historyButtonPanel.Visible = false;
 
-        this.historyCallButton.fsj(false);
+        this.historyCallButton.AutoSize = false;
         this.historyCallButton.BackColor = System.Drawing.Color.Transparent;
-        this.historyCallButton.fsb(System.Drawing.Color.Black);
-        this.historyCallButton.fse(true);
-        this.historyCallButton.fsb(ImageButton.ButtonBorder.None);
-        this.historyCallButton.fsl(false);
+        this.historyCallButton.BorderColor = System.Drawing.Color.Black;
+        this.historyCallButton.RoundCorners = true;
+        this.historyCallButton.Border = ImageButton.ButtonBorder.None;
+        this.historyCallButton.ShowFocus = false;
         this.historyCallButton.Dock = System.Windows.Forms.DockStyle.Fill;
-        this.historyCallButton.fsg(System.Drawing.Color.Transparent);
+        this.historyCallButton.TransparentColor = System.Drawing.Color.Transparent;
         this.historyCallButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.historyCallButton.ForeColor = System.Drawing.Color.Lime;
-        this.historyCallButton.fsb(new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal));
-        this.historyCallButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.historyCallButton.fsc(new System.Drawing.Point(-1, -1));
+        this.historyCallButton.NormalGradient = new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal);
+        this.historyCallButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.historyCallButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.historyCallButton.Location = new System.Drawing.Point(70, 0);
-        this.historyCallButton.fsb(new System.Drawing.Size(-1, -1));
+        this.historyCallButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.historyCallButton.Name = ResourceStrings.GetString(410330645);
-        this.historyCallButton.fse(System.Drawing.Color.PowderBlue);
-        this.historyCallButton.fsc(System.Drawing.Color.SteelBlue);
+        this.historyCallButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.historyCallButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.historyCallButton.Size = new System.Drawing.Size(100, 35);
-        this.historyCallButton.fsd(true);
+        this.historyCallButton.DoubleBuffered = true;
         this.historyCallButton.TabIndex = 8;
-        this.historyCallButton.fsb(new System.Drawing.Point(-1, 15));
-        this.historyCallButton.fsc(new System.Drawing.Size(-1, -1));
+        this.historyCallButton.TextOffset = new System.Drawing.Point(-1, 15);
+        this.historyCallButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.historyCallButton.Click += new System.EventHandler(this.OnHistoryCallClick);
 
-        this.historyMenuButton.fsj(false);
+        this.historyMenuButton.AutoSize = false;
         this.historyMenuButton.BackColor = System.Drawing.Color.Transparent;
-        this.historyMenuButton.fsb(System.Drawing.Color.Black);
-        this.historyMenuButton.fse(true);
-        this.historyMenuButton.fsb(ImageButton.ButtonBorder.None);
-        this.historyMenuButton.fsl(false);
+        this.historyMenuButton.BorderColor = System.Drawing.Color.Black;
+        this.historyMenuButton.RoundCorners = true;
+        this.historyMenuButton.Border = ImageButton.ButtonBorder.None;
+        this.historyMenuButton.ShowFocus = false;
         this.historyMenuButton.Dock = System.Windows.Forms.DockStyle.Right;
-        this.historyMenuButton.fsg(System.Drawing.Color.Transparent);
-        this.historyMenuButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.historyMenuButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.historyMenuButton.fsc(new System.Drawing.Point(-1, -1));
+        this.historyMenuButton.TransparentColor = System.Drawing.Color.Transparent;
+        this.historyMenuButton.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.historyMenuButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.historyMenuButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.historyMenuButton.Location = new System.Drawing.Point(170, 0);
-        this.historyMenuButton.fsb(new System.Drawing.Size(-1, -1));
+        this.historyMenuButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.historyMenuButton.Name = ResourceStrings.GetString(410330637);
-        this.historyMenuButton.fse(System.Drawing.Color.PowderBlue);
-        this.historyMenuButton.fsc(System.Drawing.Color.SteelBlue);
+        this.historyMenuButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.historyMenuButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.historyMenuButton.Size = new System.Drawing.Size(70, 35);
-        this.historyMenuButton.fsd(true);
+        this.historyMenuButton.DoubleBuffered = true;
         this.historyMenuButton.TabIndex = 6;
-        this.historyMenuButton.fsb(new System.Drawing.Point(-1, -1));
-        this.historyMenuButton.fsc(new System.Drawing.Size(-1, -1));
+        this.historyMenuButton.TextOffset = new System.Drawing.Point(-1, -1);
+        this.historyMenuButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.historyMenuButton.Click += new System.EventHandler(this.OnHistoryMenuClick);
 
-        this.historySpacer.fsj(false);
+        this.historySpacer.AutoSize = false;
         this.historySpacer.BackColor = System.Drawing.Color.Transparent;
-        this.historySpacer.fsb(System.Drawing.Color.Black);
-        this.historySpacer.fse(true);
-        this.historySpacer.fsb(ImageButton.ButtonBorder.None);
-        this.historySpacer.fsl(false);
+        this.historySpacer.BorderColor = System.Drawing.Color.Black;
+        this.historySpacer.RoundCorners = true;
+        this.historySpacer.Border = ImageButton.ButtonBorder.None;
+        this.historySpacer.ShowFocus = false;
         this.historySpacer.Dock = System.Windows.Forms.DockStyle.Left;
-        this.historySpacer.fsg(System.Drawing.Color.Transparent);
+        this.historySpacer.TransparentColor = System.Drawing.Color.Transparent;
         this.historySpacer.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.historySpacer.ForeColor = System.Drawing.Color.White;
-        this.historySpacer.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.historySpacer.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.historySpacer.fsc(new System.Drawing.Point(-1, -1));
+        this.historySpacer.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.historySpacer.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.historySpacer.ImageOffset = new System.Drawing.Point(-1, -1);
         this.historySpacer.Location = new System.Drawing.Point(0, 0);
-        this.historySpacer.fsb(new System.Drawing.Size(-1, -1));
+        this.historySpacer.ImageSize = new System.Drawing.Size(-1, -1);
         this.historySpacer.Name = ResourceStrings.GetString(410330853);
-        this.historySpacer.fse(System.Drawing.Color.PowderBlue);
-        this.historySpacer.fsc(System.Drawing.Color.SteelBlue);
+        this.historySpacer.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.historySpacer.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.historySpacer.Size = new System.Drawing.Size(70, 35);
-        this.historySpacer.fsd(true);
+        this.historySpacer.DoubleBuffered = true;
         this.historySpacer.TabIndex = 5;
-        this.historySpacer.fsb(bd.Center);
-        this.historySpacer.fsb(new System.Drawing.Point(-1, -1));
-        this.historySpacer.fsc(new System.Drawing.Size(-1, -1));
+        this.historySpacer.TextAlignment = HorizontalAlignment.Center;
+        this.historySpacer.TextOffset = new System.Drawing.Point(-1, -1);
+        this.historySpacer.TextMargin = new System.Drawing.Size(-1, -1);
 
         this.historyPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
         this.historyPanel.Controls.Add(this.historyList);
@@ -4089,17 +4089,17 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.historyPanel.Name = ResourceStrings.GetString(410321952);
         this.historyPanel.Size = new System.Drawing.Size(240, 133);
 
-        this.historyList.fdo(System.Drawing.Color.FromArgb(20, 20, 20));
+        this.historyList.BackColor = System.Drawing.Color.FromArgb(20, 20, 20);
         this.historyList.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-        this.historyList.hhw().Clear();
+        this.historyList.GetRows().Clear();
         this.historyList.Dock = System.Windows.Forms.DockStyle.Fill;
-        this.historyList.hhv(System.Drawing.Color.Black);
+        this.historyList.ForeColor = System.Drawing.Color.Black;
         this.historyList.Location = new System.Drawing.Point(0, 52);
         this.historyList.Name = ResourceStrings.GetString(410330845);
-        this.historyList.fdn(15);
-        this.historyList.fdv(1);
-        this.historyList.fdn(gf.Single);
-        this.historyList.fdx(false);
+        this.historyList.SetScrollBarWidth(15);
+        this.historyList.SetScrollStep(1);
+        this.historyList.SetSelectionMode(gf.Single);
+        this.historyList.SetScrollBarVisible(false);
         this.historyList.Size = new System.Drawing.Size(240, 81);
         this.historyList.TabIndex = 22;
 
@@ -4114,17 +4114,17 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         outgoingCount.SetLocation(new System.Drawing.Point(0, 16));
         outgoingCount.SetName(ResourceStrings.GetString(410330783));
         outgoingCount.SetSize(new System.Drawing.Size(32, 16));
-        outgoingIcon.avp(true);
-        outgoingIcon.GetBinding().bln(ResourceStrings.GetString(410328220));
-        outgoingIcon.avt(0);
-        outgoingIcon.avj(0);
+        outgoingIcon.SetUseColorKey(true);
+        outgoingIcon.GetBinding().SetLiteral(ResourceStrings.GetString(410328220));
+        outgoingIcon.SetImageIndex(0);
+        outgoingIcon.SetImageListIndex(0);
         outgoingIcon.SetLocation(new System.Drawing.Point(0, 0));
         outgoingIcon.SetName(ResourceStrings.GetString(410330767));
         outgoingIcon.SetSize(new System.Drawing.Size(16, 16));
-        outgoingTemplate.GetItems().efm(outgoingName);
-        outgoingTemplate.GetItems().efm(outgoingNumber);
-        outgoingTemplate.GetItems().efm(outgoingCount);
-        outgoingTemplate.GetItems().efm(outgoingIcon);
+        outgoingTemplate.GetItems().Add(outgoingName);
+        outgoingTemplate.GetItems().Add(outgoingNumber);
+        outgoingTemplate.GetItems().Add(outgoingCount);
+        outgoingTemplate.GetItems().Add(outgoingIcon);
         outgoingTemplate.SetForeColor(System.Drawing.Color.White);
         outgoingTemplate.SetBackground(new BackgroundStyle2(System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(20, 20, 20), System.Drawing.Color.FromArgb(20, 20, 20), Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         outgoingTemplate.SetItemHeight(32);
@@ -4143,17 +4143,17 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         incomingCount.SetName(ResourceStrings.GetString(410330783));
         incomingCount.SetSize(new System.Drawing.Size(32, 16));
         incomingCount.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
-        incomingIcon.avp(true);
-        incomingIcon.GetBinding().bln(ResourceStrings.GetString(410321620));
-        incomingIcon.avt(1);
-        incomingIcon.avj(0);
+        incomingIcon.SetUseColorKey(true);
+        incomingIcon.GetBinding().SetLiteral(ResourceStrings.GetString(410321620));
+        incomingIcon.SetImageIndex(1);
+        incomingIcon.SetImageListIndex(0);
         incomingIcon.SetLocation(new System.Drawing.Point(0, 0));
         incomingIcon.SetName(ResourceStrings.GetString(410330767));
         incomingIcon.SetSize(new System.Drawing.Size(16, 16));
-        incomingTemplate.GetItems().efm(incomingName);
-        incomingTemplate.GetItems().efm(incomingNumber);
-        incomingTemplate.GetItems().efm(incomingCount);
-        incomingTemplate.GetItems().efm(incomingIcon);
+        incomingTemplate.GetItems().Add(incomingName);
+        incomingTemplate.GetItems().Add(incomingNumber);
+        incomingTemplate.GetItems().Add(incomingCount);
+        incomingTemplate.GetItems().Add(incomingIcon);
         incomingTemplate.SetForeColor(System.Drawing.Color.White);
         incomingTemplate.SetBackground(new BackgroundStyle2(System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(20, 20, 20), System.Drawing.Color.FromArgb(20, 20, 20), Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         incomingTemplate.SetItemHeight(32);
@@ -4172,17 +4172,17 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         outgoingSelectedCount.SetName(ResourceStrings.GetString(410330783));
         outgoingSelectedCount.SetSize(new System.Drawing.Size(32, 16));
         outgoingSelectedCount.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
-        outgoingSelectedIcon.avp(true);
-        outgoingSelectedIcon.GetBinding().bln(ResourceStrings.GetString(410328220));
-        outgoingSelectedIcon.avt(0);
-        outgoingSelectedIcon.avj(0);
+        outgoingSelectedIcon.SetUseColorKey(true);
+        outgoingSelectedIcon.GetBinding().SetLiteral(ResourceStrings.GetString(410328220));
+        outgoingSelectedIcon.SetImageIndex(0);
+        outgoingSelectedIcon.SetImageListIndex(0);
         outgoingSelectedIcon.SetLocation(new System.Drawing.Point(0, 0));
         outgoingSelectedIcon.SetName(ResourceStrings.GetString(410330767));
         outgoingSelectedIcon.SetSize(new System.Drawing.Size(16, 16));
-        outgoingSelectedTemplate.GetItems().efm(outgoingSelectedName);
-        outgoingSelectedTemplate.GetItems().efm(outgoingSelectedNumber);
-        outgoingSelectedTemplate.GetItems().efm(outgoingSelectedCount);
-        outgoingSelectedTemplate.GetItems().efm(outgoingSelectedIcon);
+        outgoingSelectedTemplate.GetItems().Add(outgoingSelectedName);
+        outgoingSelectedTemplate.GetItems().Add(outgoingSelectedNumber);
+        outgoingSelectedTemplate.GetItems().Add(outgoingSelectedCount);
+        outgoingSelectedTemplate.GetItems().Add(outgoingSelectedIcon);
         outgoingSelectedTemplate.SetForeColor(System.Drawing.Color.FromArgb(255, 255, 128));
         outgoingSelectedTemplate.SetBackground(new BackgroundStyle2(System.Drawing.SystemColors.ControlLightLight, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, System.Drawing.SystemColors.ControlLightLight, Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         outgoingSelectedTemplate.SetItemHeight(32);
@@ -4200,28 +4200,28 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         incomingSelectedCount.SetName(ResourceStrings.GetString(410330783));
         incomingSelectedCount.SetSize(new System.Drawing.Size(32, 16));
         incomingSelectedCount.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
-        incomingSelectedIcon.avp(true);
-        incomingSelectedIcon.GetBinding().bln(ResourceStrings.GetString(410321620));
-        incomingSelectedIcon.avt(1);
-        incomingSelectedIcon.avj(0);
+        incomingSelectedIcon.SetUseColorKey(true);
+        incomingSelectedIcon.GetBinding().SetLiteral(ResourceStrings.GetString(410321620));
+        incomingSelectedIcon.SetImageIndex(1);
+        incomingSelectedIcon.SetImageListIndex(0);
         incomingSelectedIcon.SetLocation(new System.Drawing.Point(0, 0));
         incomingSelectedIcon.SetName(ResourceStrings.GetString(410330767));
         incomingSelectedIcon.SetSize(new System.Drawing.Size(16, 16));
-        incomingSelectedTemplate.GetItems().efm(incomingSelectedName);
-        incomingSelectedTemplate.GetItems().efm(incomingSelectedNumber);
-        incomingSelectedTemplate.GetItems().efm(incomingSelectedCount);
-        incomingSelectedTemplate.GetItems().efm(incomingSelectedIcon);
+        incomingSelectedTemplate.GetItems().Add(incomingSelectedName);
+        incomingSelectedTemplate.GetItems().Add(incomingSelectedNumber);
+        incomingSelectedTemplate.GetItems().Add(incomingSelectedCount);
+        incomingSelectedTemplate.GetItems().Add(incomingSelectedIcon);
         incomingSelectedTemplate.SetForeColor(System.Drawing.Color.FromArgb(255, 255, 128));
         incomingSelectedTemplate.SetBackground(new BackgroundStyle2(System.Drawing.SystemColors.ControlLightLight, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, System.Drawing.SystemColors.ControlLightLight, Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         incomingSelectedTemplate.SetItemHeight(32);
         incomingSelectedTemplate.SetText(null);
 
-        this.historyList.hhz().eyo(outgoingTemplate);
-        this.historyList.hhz().eyo(incomingTemplate);
-        this.historyList.hhz().eyo(outgoingSelectedTemplate);
-        this.historyList.hhz().eyo(incomingSelectedTemplate);
-        this.historyList.fdr(true);
-        this.historyList.fdn(new ke(this.OnHistoryItemSelected));
+        this.historyList.GetFields().Add(outgoingTemplate);
+        this.historyList.GetFields().Add(incomingTemplate);
+        this.historyList.GetFields().Add(outgoingSelectedTemplate);
+        this.historyList.GetFields().Add(incomingSelectedTemplate);
+        this.historyList.SetShowSelection(true);
+        this.historyList.AddSelectionChanged(new ChangeHandler2(this.OnHistoryItemSelected));
 
         this.dialPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
         this.dialPanel.Controls.Add(this.numberLabel);
@@ -4240,28 +4240,28 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.numberLabel.Size = new System.Drawing.Size(200, 30);
         this.numberLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
 
-        this.backspaceButton.fsj(false);
+        this.backspaceButton.AutoSize = false;
         this.backspaceButton.BackColor = System.Drawing.Color.Transparent;
-        this.backspaceButton.fsb(System.Drawing.Color.Black);
-        this.backspaceButton.fse(true);
-        this.backspaceButton.fsb(ImageButton.ButtonBorder.None);
-        this.backspaceButton.fsl(false);
+        this.backspaceButton.BorderColor = System.Drawing.Color.Black;
+        this.backspaceButton.RoundCorners = true;
+        this.backspaceButton.Border = ImageButton.ButtonBorder.None;
+        this.backspaceButton.ShowFocus = false;
         this.backspaceButton.Dock = System.Windows.Forms.DockStyle.Right;
-        this.backspaceButton.fsg(System.Drawing.Color.Transparent);
-        this.backspaceButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.backspaceButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.backspaceButton.fsc(new System.Drawing.Point(-1, -1));
+        this.backspaceButton.TransparentColor = System.Drawing.Color.Transparent;
+        this.backspaceButton.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.backspaceButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.backspaceButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.backspaceButton.Location = new System.Drawing.Point(200, 22);
-        this.backspaceButton.fsb(new System.Drawing.Size(-1, -1));
+        this.backspaceButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.backspaceButton.Name = ResourceStrings.GetString(410329412);
-        this.backspaceButton.fse(System.Drawing.Color.PowderBlue);
-        this.backspaceButton.fsc(System.Drawing.Color.SteelBlue);
+        this.backspaceButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.backspaceButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.backspaceButton.Size = new System.Drawing.Size(40, 30);
-        this.backspaceButton.fsd(true);
+        this.backspaceButton.DoubleBuffered = true;
         this.backspaceButton.TabIndex = 9;
-        this.backspaceButton.fsb(new System.Drawing.Point(-1, -1));
+        this.backspaceButton.TextOffset = new System.Drawing.Point(-1, -1);
         this.backspaceButton.Visible = false;
-        this.backspaceButton.fsc(new System.Drawing.Size(-1, -1));
+        this.backspaceButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.backspaceButton.Click += new System.EventHandler(this.OnBackspaceClick);
 
         this.statusPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
