@@ -208,19 +208,19 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 for (int device = 0; device < lineManager.GetDeviceCount(); ++device)
                 {
                     ByteBuffer buffer = new ByteBuffer(1024);
-                    buffer.cbo();
+                    buffer.Alloc();
 
                     int apiVersion = lineManager.NegotiateApiVersion(device);
-                    int result = LineApi.LineGetDevCaps(lineManager.GetLineHandle(), device, apiVersion, 0, buffer.gln());
+                    int result = LineApi.LineGetDevCaps(lineManager.GetLineHandle(), device, apiVersion, 0, buffer.Get());
                     // A result of 0x8000004D makes the code resize the buffer to the size the
-                    // buffer reports in cbq and call LineGetDevCaps once more. No other result is
+                    // buffer reports in NeededSize and call LineGetDevCaps once more. No other result is
                     // retried.
                     if (unchecked((uint)result) == 0x8000004Du)
                     {
-                        buffer.cbn(new byte[buffer.cbq]);
-                        result = LineApi.LineGetDevCaps(lineManager.GetLineHandle(), device, apiVersion, 0, buffer.gln());
+                        buffer.Set(new byte[buffer.NeededSize]);
+                        result = LineApi.LineGetDevCaps(lineManager.GetLineHandle(), device, apiVersion, 0, buffer.Get());
                     }
-                    buffer.cbn();
+                    buffer.Dealloc();
 
                     deviceCaps.Add(device, buffer);
                 }
@@ -233,7 +233,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 foreach (KeyValuePair<int, ByteBuffer> kvp in deviceCaps)
                 {
                     ByteBuffer buffer = kvp.Value;
-                    if (buffer != null && buffer.cds().StartsWith(ResourceStrings.GetString(410323120)))
+                    if (buffer != null && buffer.GetLineName().StartsWith(ResourceStrings.GetString(410323120)))
                     {
                         foundLine = true;
 
@@ -313,11 +313,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     /// </summary>
     private void OnLineEvent(PhoneEvent phoneEvent)
     {
-        LineApi.LineSetCallPrivilege(phoneEvent.grx(), CallPrivilege.Owner);
-        phoneEvent.gsd();
-        if (phoneEvent.grz().cek == kd.Outbound)
+        LineApi.LineSetCallPrivilege(phoneEvent.GetHandle(), CallPrivilege.Owner);
+        phoneEvent.InvalidateCallInfo();
+        if (phoneEvent.GetCallInfo().dwOrigin == kd.Outbound)
         {
-            phoneEvent.dbr(new PhoneEvent.nn(OnCallInfo));
+            phoneEvent.AddCallInfoHandler(new PhoneEvent.CallInfoHandler(OnCallInfo));
         }
     }
 
@@ -334,22 +334,22 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             return;
         }
 
-        phoneEvent.gsd();
+        phoneEvent.InvalidateCallInfo();
         // The call is taken over only when takeover is enabled and no number has been read yet.
         // This guard stops a second info message from dialing twice.
-        if (autoDialEnabled && string.IsNullOrEmpty(phoneEvent.gse().Trim()))
+        if (autoDialEnabled && string.IsNullOrEmpty(phoneEvent.GetDialedNumber().Trim()))
         {
             try
             {
-                // The dialed number is read as UTF-16 from the raw message at offset cey. The
-                // length is cex minus 2 bytes, which drops the last UTF-16 code unit.
-                phoneEvent.gsg(Encoding.Unicode.GetString(phoneEvent.grz().gln(), message.cey, message.cex - 2));
-                if (!string.IsNullOrEmpty(phoneEvent.gse().Trim()))
+                // The dialed number is read as UTF-16 from the raw message at offset dwCalledIDOffset. The
+                // length is dwCalledIDSize minus 2 bytes, which drops the last UTF-16 code unit.
+                phoneEvent.SetDialedNumber(Encoding.Unicode.GetString(phoneEvent.GetCallInfo().Get(), message.dwCalledIDOffset, message.dwCalledIDSize - 2));
+                if (!string.IsNullOrEmpty(phoneEvent.GetDialedNumber().Trim()))
                 {
-                    SetDialedNumber(phoneEvent.gse());
+                    SetDialedNumber(phoneEvent.GetDialedNumber());
                     // The mobile call is handed off before the window is raised and the number is
                     // dialed over the internet service.
-                    phoneEvent.dbr();
+                    phoneEvent.Drop();
                     this.WindowState = FormWindowState.Normal;
                     this.Visible = true;
                     this.BringToFront();
@@ -1157,15 +1157,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
 
     #region Activities
-    public void SendTextMessage(string text, string phoneNumber)
+    public void SendTextMessage(string phoneNumber, string text)
     {
         try
         {
             Logger2.WriteTrace(ResourceStrings.GetString(410327024));
-            Service().SendMessage(text, phoneNumber, AppState.bep);
+            Service().SendMessage(phoneNumber, text, AppState.bep);
 
             // The sent message is also stored locally through SmsSender with the current session.
-            SmsSender sender = new SmsSender(phoneNumber, text, ServiceKind.Outgoing);
+            SmsSender sender = new SmsSender(text, phoneNumber, ServiceKind.Outgoing);
             sender.cuv(false);
             sender.cuv(session);
             sender.gqn();
