@@ -164,10 +164,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     /// </summary>
     public MainForm2()
     {
-        Logger.bzx(string.Format(ResourceStrings.GetString(410322981), AppState.bea, base.GetType().Assembly.GetName().Version.ToString()));
+        Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410322981), AppState.bea, base.GetType().Assembly.GetName().Version.ToString()));
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323188));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323188));
 
             keyHook = new MessageHook();
             keyHook.AddHookHandler(new HookEventHandler(OnHookEvent));
@@ -201,26 +201,26 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 autoDialMenuItem.Checked = true;
 
                 lineManager = new LineManager();
-                lineManager.dov();
+                lineManager.Initialize();
 
                 deviceCaps = new Dictionary<int, ByteBuffer>();
                 // Each device gets its own 1024-byte capabilities buffer, keyed by device index.
-                for (int device = 0; device < lineManager.dou(); ++device)
+                for (int device = 0; device < lineManager.GetDeviceCount(); ++device)
                 {
                     ByteBuffer buffer = new ByteBuffer(1024);
-                    buffer.cbo();
+                    buffer.Alloc();
 
-                    int apiVersion = lineManager.dou(device);
-                    int result = LineApi.LineGetDevCaps(lineManager.gww(), device, apiVersion, 0, buffer.gln());
+                    int apiVersion = lineManager.NegotiateApiVersion(device);
+                    int result = LineApi.LineGetDevCaps(lineManager.GetLineHandle(), device, apiVersion, 0, buffer.Get());
                     // A result of 0x8000004D makes the code resize the buffer to the size the
-                    // buffer reports in cbq and call LineGetDevCaps once more. No other result is
+                    // buffer reports in NeededSize and call LineGetDevCaps once more. No other result is
                     // retried.
                     if (unchecked((uint)result) == 0x8000004Du)
                     {
-                        buffer.cbn(new byte[buffer.cbq]);
-                        result = LineApi.LineGetDevCaps(lineManager.gww(), device, apiVersion, 0, buffer.gln());
+                        buffer.Set(new byte[buffer.NeededSize]);
+                        result = LineApi.LineGetDevCaps(lineManager.GetLineHandle(), device, apiVersion, 0, buffer.Get());
                     }
-                    buffer.cbn();
+                    buffer.Dealloc();
 
                     deviceCaps.Add(device, buffer);
                 }
@@ -233,12 +233,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 foreach (KeyValuePair<int, ByteBuffer> kvp in deviceCaps)
                 {
                     ByteBuffer buffer = kvp.Value;
-                    if (buffer != null && buffer.cds().StartsWith(ResourceStrings.GetString(410323120)))
+                    if (buffer != null && buffer.GetLineName().StartsWith(ResourceStrings.GetString(410323120)))
                     {
                         foundLine = true;
 
                         TapiWrapper.LINEMEDIAMODE mediaMode = TapiWrapper.LINEMEDIAMODE.INTERACTIVEVOICE;
-                        lineSession = lineManager.dou(kvp.Key, mediaMode, LineCallback.Monitor | LineCallback.Owner);
+                        lineSession = lineManager.OpenLine(kvp.Key, mediaMode, LineCallback.Monitor | LineCallback.Owner);
                     }
                 }
 
@@ -248,21 +248,21 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     return;
 
                 // Line events reach OnLineEvent on a TAPI thread, not on the UI thread.
-                lineSession.dpg(new CallSession2.od(OnLineEvent));
+                lineSession.AddCallHandler(new CallSession2.CallEventHandler(OnLineEvent));
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323103), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323103), ex);
         }
     }
 
     /// <summary>
-    /// All calls go through the single shared instance returned by PhoneService.gma.
+    /// All calls go through the single shared instance returned by PhoneService.GetInstance.
     /// </summary>
     private static PhoneService Service()
     {
-        return PhoneService.gma();
+        return PhoneService.GetInstance();
     }
 
 
@@ -313,11 +313,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     /// </summary>
     private void OnLineEvent(PhoneEvent phoneEvent)
     {
-        LineApi.LineSetCallPrivilege(phoneEvent.grx(), CallPrivilege.Owner);
-        phoneEvent.gsd();
-        if (phoneEvent.grz().cek == kd.Outbound)
+        LineApi.LineSetCallPrivilege(phoneEvent.GetHandle(), CallPrivilege.Owner);
+        phoneEvent.InvalidateCallInfo();
+        if (phoneEvent.GetCallInfo().dwOrigin == kd.Outbound)
         {
-            phoneEvent.dbr(new PhoneEvent.nn(OnCallInfo));
+            phoneEvent.AddCallInfoHandler(new PhoneEvent.CallInfoHandler(OnCallInfo));
         }
     }
 
@@ -334,22 +334,22 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             return;
         }
 
-        phoneEvent.gsd();
+        phoneEvent.InvalidateCallInfo();
         // The call is taken over only when takeover is enabled and no number has been read yet.
         // This guard stops a second info message from dialing twice.
-        if (autoDialEnabled && string.IsNullOrEmpty(phoneEvent.gse().Trim()))
+        if (autoDialEnabled && string.IsNullOrEmpty(phoneEvent.GetDialedNumber().Trim()))
         {
             try
             {
-                // The dialed number is read as UTF-16 from the raw message at offset cey. The
-                // length is cex minus 2 bytes, which drops the last UTF-16 code unit.
-                phoneEvent.gsg(Encoding.Unicode.GetString(phoneEvent.grz().gln(), message.cey, message.cex - 2));
-                if (!string.IsNullOrEmpty(phoneEvent.gse().Trim()))
+                // The dialed number is read as UTF-16 from the raw message at offset dwCalledIDOffset. The
+                // length is dwCalledIDSize minus 2 bytes, which drops the last UTF-16 code unit.
+                phoneEvent.SetDialedNumber(Encoding.Unicode.GetString(phoneEvent.GetCallInfo().Get(), message.dwCalledIDOffset, message.dwCalledIDSize - 2));
+                if (!string.IsNullOrEmpty(phoneEvent.GetDialedNumber().Trim()))
                 {
-                    SetDialedNumber(phoneEvent.gse());
+                    SetDialedNumber(phoneEvent.GetDialedNumber());
                     // The mobile call is handed off before the window is raised and the number is
                     // dialed over the internet service.
-                    phoneEvent.dbr();
+                    phoneEvent.Drop();
                     this.WindowState = FormWindowState.Normal;
                     this.Visible = true;
                     this.BringToFront();
@@ -373,12 +373,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323835));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323835));
             ConfigStrings.LoadConfig(Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase), ResourceStrings.GetString(410323804)));
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323785), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323785), ex);
         }
     }
 
@@ -391,81 +391,81 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323737));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323737));
             this.Text = AppState.bea;
 
             statusLabel.Text = ConfigStrings.ConfigValue084 + ResourceStrings.GetString(410323965);
             balanceLabel.Visible = AppState.bei;
 
-            backspaceButton.fsb(lr.czw());
-            backspaceButton.fsc(lr.czx());
+            backspaceButton.NormalImage = lr.czw();
+            backspaceButton.PressedImage = lr.czx();
 
             ImageList il = new ImageList();
             il.Images.Add(lr.dan());
             il.Images.Add(lr.dam());
-            historyList.hif().Add(il);
+            historyList.GetImageLists().Add(il);
 
             if (AppState.bek)
             {
-                smsButton.fsb(lr.daq());
-                smsButton.fsc(lr.dar());
-                smsButton.fsg(true);
+                smsButton.NormalImage = lr.daq();
+                smsButton.PressedImage = lr.dar();
+                smsButton.Enabled = true;
             }
             else
             {
-                smsButton.fsb(lr.das());
-                smsButton.fsg(false);
+                smsButton.NormalImage = lr.das();
+                smsButton.Enabled = false;
             }
 
-            callButton.fsb(lr.czy());
-            callButton.fsc(lr.czz());
+            callButton.NormalImage = lr.czy();
+            callButton.PressedImage = lr.czz();
 
             if (AppState.bfs)
             {
-                toggleButton.fsb(lr.dag());
-                toggleButton.fsc(lr.dah());
-                toggleButton.fsg(true);
+                toggleButton.NormalImage = lr.dag();
+                toggleButton.PressedImage = lr.dah();
+                toggleButton.Enabled = true;
             }
             else
             {
-                toggleButton.fsb(lr.das());
-                toggleButton.fsg(false);
+                toggleButton.NormalImage = lr.das();
+                toggleButton.Enabled = false;
             }
 
             if (!AppState.beh)
             {
-                callMenuButton.fsb(lr.daa());
-                callMenuButton.fsc(lr.dab());
+                callMenuButton.NormalImage = lr.daa();
+                callMenuButton.PressedImage = lr.dab();
             }
             else
             {
-                callMenuButton.fsb(lr.das());
-                callMenuButton.fsg(false);
+                callMenuButton.NormalImage = lr.das();
+                callMenuButton.Enabled = false;
             }
 
-            hangUpButton.fsb(lr.dai());
-            hangUpButton.fsc(lr.daj());
+            hangUpButton.NormalImage = lr.dai();
+            hangUpButton.PressedImage = lr.daj();
 
-            holdButton.fsb(lr.dak());
-            holdButton.fsc(lr.dal());
+            holdButton.NormalImage = lr.dak();
+            holdButton.PressedImage = lr.dal();
 
-            answerButton.fsb(lr.grw());
-            answerButton.fsc(lr.czv());
+            answerButton.NormalImage = lr.grw();
+            answerButton.PressedImage = lr.czv();
 
-            incomingSpacer.fsb(lr.das());
-            incomingSpacer.fsg(false);
+            incomingSpacer.NormalImage = lr.das();
+            incomingSpacer.Enabled = false;
 
-            rejectButton.fsb(lr.dao());
-            rejectButton.fsc(lr.dap());
+            rejectButton.NormalImage = lr.dao();
+            rejectButton.PressedImage = lr.dap();
 
-            historySpacer.fsb(lr.das());
-            historySpacer.fsg(false);
+            historySpacer.NormalImage = lr.das();
+            historySpacer.Enabled = false;
 
-            historyCallButton.fsb(lr.dac());
-            historyCallButton.fsc(lr.dad());
+            historyCallButton.NormalImage = lr.dac();
+            historyCallButton.PressedImage = lr.dad();
 
-            historyMenuButton.fsb(lr.dae());
-            historyMenuButton.fsc(lr.daf());
+            historyMenuButton.NormalImage = lr.dae();
+            historyMenuButton.PressedImage = lr.daf();
 
             leftMenuItem.Text = ConfigStrings.ConfigValue047;
             optionsMenuItem.Text = ConfigStrings.ConfigValue050;
@@ -514,7 +514,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323915), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323915), ex);
         }
     }
 
@@ -527,18 +527,18 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323866));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323866));
 
             connection = session.gws();
             bool prompted = false;
             // The first check covers the three core fields. The second check, under flag bel, also
-            // requires gge. The third applies only to the account type named by the resource
+            // requires DisplayName. The third applies only to the account type named by the resource
             // string.
-            if (string.IsNullOrEmpty(connection.bmj().Trim()) || string.IsNullOrEmpty(connection.bmo().Trim()) || string.IsNullOrEmpty(connection.bmp().Trim()))
+            if (string.IsNullOrEmpty(connection.Server.Trim()) || string.IsNullOrEmpty(connection.UserName.Trim()) || string.IsNullOrEmpty(connection.Password.Trim()))
             {
                 using (SettingsDialog fm = new SettingsDialog(session))
                 {
-                    fm.aaf = session;
+                    fm.Session = session;
 
                     if (fm.ShowDialog() != DialogResult.Yes)
                     {
@@ -550,11 +550,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
             if (!prompted && AppState.bel)
             {
-                if (string.IsNullOrEmpty(connection.gge().Trim()) || string.IsNullOrEmpty(connection.bmj().Trim()) || string.IsNullOrEmpty(connection.bmo().Trim()) || string.IsNullOrEmpty(connection.bmp().Trim()))
+                if (string.IsNullOrEmpty(connection.DisplayName.Trim()) || string.IsNullOrEmpty(connection.Server.Trim()) || string.IsNullOrEmpty(connection.UserName.Trim()) || string.IsNullOrEmpty(connection.Password.Trim()))
                 {
                     using (SettingsDialog fm = new SettingsDialog(session))
                     {
-                        fm.aaf = session;
+                        fm.Session = session;
 
                         if (fm.ShowDialog() != DialogResult.Yes)
                         {
@@ -565,13 +565,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 }
             }
 
-            if (!prompted && AppState.bfu.Equals(ResourceStrings.GetString(410323568)))
+            if (!prompted && AppState.ProviderName.Equals(ResourceStrings.GetString(410323568)))
             {
-                if (string.IsNullOrEmpty(connection.bmj().Trim()) || string.IsNullOrEmpty(connection.bmo().Trim()) || string.IsNullOrEmpty(connection.bmp().Trim()))
+                if (string.IsNullOrEmpty(connection.Server.Trim()) || string.IsNullOrEmpty(connection.UserName.Trim()) || string.IsNullOrEmpty(connection.Password.Trim()))
                 {
                     using (SettingsDialog fm = new SettingsDialog(session))
                     {
-                        fm.aaf = session;
+                        fm.Session = session;
 
                         if (fm.ShowDialog() != DialogResult.Yes)
                         {
@@ -585,32 +585,32 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // values.
             connection = session.gws();
 
-            Service().cly = AppState.bfk;
-            Service().clz = AppState.bfl;
-            Service().cma = AppState.bfm;
-            Service().cmb = AppState.bfn;
-            Service().cmc = AppState.bfo;
-            Service().cmd = AppState.bfp;
-            Service().cme = AppState.bfq;
-            Service().cmf = AppState.bfr;
+            Service().G711Enabled = AppState.bfk;
+            Service().G722Enabled = AppState.bfl;
+            Service().OpusEnabled = AppState.bfm;
+            Service().IlbcEnabled = AppState.bfn;
+            Service().SpeexEnabled = AppState.bfo;
+            Service().GsmEnabled = AppState.bfp;
+            Service().VideoEnabled = AppState.bfq;
+            Service().PresenceEnabled = AppState.bfr;
 
             if (AppState.bfs)
             {
-                Service().gmt(true);
+                Service().SetEncryptionAvailable(true);
             }
             // The handlers are registered as new delegate instances. OnFormClosing removes them
             // with equal delegates, which compare equal because they share the same target and
             // method.
-            PhoneService.cmw(new gl(OnRegistrationState));
-            PhoneService.cmw(new gm(OnIncomingCallEvent));
-            PhoneService.cmw(new gn(OnCallState));
-            PhoneService.cmw(new gp(OnMessageReceived));
-            PhoneService.cmw(new go(OnInfo));
-            PhoneService.cmw(new gr(OnSignal));
+            PhoneService.AddRegStateListener(new gl(OnRegistrationState));
+            PhoneService.AddIncomingCallListener(new gm(OnIncomingCallEvent));
+            PhoneService.AddCallStateListener(new gn(OnCallState));
+            PhoneService.AddMessageListener(new gp(OnMessageReceived));
+            PhoneService.AddDtmfListener(new go(OnInfo));
+            PhoneService.AddMediaStateListener(new gr(OnSignal));
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323566), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323566), ex);
         }
     }
 
@@ -625,7 +625,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410323507));
+                Logger2.WriteTrace(ResourceStrings.GetString(410323507));
                 // An empty value counts the same as the first resource value, so a fresh install
                 // gets the true branch. A value matching neither resource string leaves the line
                 // setting unchanged.
@@ -650,15 +650,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 // string, otherwise 10.
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().clt.cln = 0;
+                    Service().SipConfig.Transport = 0;
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324557)))
                 {
-                    Service().clt.cln = 0;
+                    Service().SipConfig.Transport = 0;
                 }
                 else
                 {
-                    Service().clt.cln = 10;
+                    Service().SipConfig.Transport = 10;
                 }
 
                 connection = session.gws();
@@ -667,46 +667,46 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     // When flag bex is set, the region id is worked out from two account fields
                     // and stored only when it is non-negative. A negative id keeps the stored
                     // value.
-                    int regionId = cd.atq(connection.bmo(), connection.bmp());
+                    int regionId = cd.atq(connection.UserName, connection.Password);
                     if (regionId >= 0)
                     {
-                        connection.bmj(regionId);
+                        connection.Port = regionId;
                     }
                 }
 
-                Service().cmw(connection);
+                Service().Account(connection);
 
                 // The service is started only after the connection settings have been pushed into
                 // it.
-                Service().gmb();
-                Service().gmi();
+                Service().Start();
+                Service().RegisterAccount();
 
                 value = session.doe(CallSession.po.dzi);
                 if (string.IsNullOrEmpty(value))
                 {
-                    im.cnf();
+                    Logger2.EnableLogging();
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324535)))
                 {
-                    im.cnf();
+                    Logger2.EnableLogging();
                 }
                 else
                 {
-                    im.cng();
+                    Logger2.DisableLogging();
                 }
 
                 value = session.doe(CallSession.po.dzj);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Logger.bzx();
+                    Logger2.EnableLogging();
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324535)))
                 {
-                    Logger.bzx();
+                    Logger2.EnableLogging();
                 }
                 else
                 {
-                    Logger.bzy();
+                    Logger2.DisableLogging();
                 }
 
                 // Stored levels are whole tenths. For example "7" becomes 0.7f, and an empty value
@@ -715,28 +715,28 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 value = session.doe(CallSession.po.dzm);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().gmn(0.9f);
+                    Service().SetMicrophoneLevel(0.9f);
                 }
                 else
                 {
-                    Service().gmn(int.Parse(value) / 10f);
+                    Service().SetMicrophoneLevel(int.Parse(value) / 10f);
                 }
 
                 value = session.doe(CallSession.po.dzn);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().gmo(0.9f);
+                    Service().SetSpeakerLevel(0.9f);
                 }
                 else
                 {
-                    Service().gmo(int.Parse(value) / 10f);
+                    Service().SetSpeakerLevel(int.Parse(value) / 10f);
                 }
 
                 AudioClip.gsh();
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410323488), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410323488), ex);
             }
             finally
             {
@@ -758,7 +758,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     canCall = true;
                     canHangUp = false;
 
-                    Navigator.aae(this, false);
+                    WindowUtilities.SetSipButtonVisible(this, false);
 
                     contacts = new ContactLookup();
 
@@ -768,7 +768,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 }
                 catch (Exception ex)
                 {
-                    Logger.bzx(ResourceStrings.GetString(410323488), ex);
+                    Logger2.WriteException(ResourceStrings.GetString(410323488), ex);
                 }
             }
         }
@@ -780,20 +780,20 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410323468));
+            Logger2.WriteTrace(ResourceStrings.GetString(410323468));
             // This is the only place that increments the keep-alive count.
             StartKeepAlive();
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410323704), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410323704), ex);
         }
     }
 
 
     /// <summary>
     /// Takes the same lock as OnLoad so closing cannot overlap startup. The handlers are removed
-    /// first so no callback arrives while the service shuts down in gmf.
+    /// first so no callback arrives while the service shuts down in Shutdown.
     /// </summary>
     private void OnFormClosing(object sender, CancelEventArgs e)
     {
@@ -801,21 +801,21 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410323651));
+                Logger2.WriteTrace(ResourceStrings.GetString(410323651));
                 Cursor.Current = Cursors.WaitCursor;
 
-                PhoneService.cmx(new gl(OnRegistrationState));
-                PhoneService.cmx(new gm(OnIncomingCallEvent));
-                PhoneService.cmx(new gn(OnCallState));
-                PhoneService.cmx(new gp(OnMessageReceived));
-                PhoneService.cmx(new go(OnInfo));
-                PhoneService.cmx(new gr(OnSignal));
+                PhoneService.RemoveRegStateListener(new gl(OnRegistrationState));
+                PhoneService.RemoveIncomingCallListener(new gm(OnIncomingCallEvent));
+                PhoneService.RemoveCallStateListener(new gn(OnCallState));
+                PhoneService.RemoveMessageListener(new gp(OnMessageReceived));
+                PhoneService.RemoveDtmfListener(new go(OnInfo));
+                PhoneService.RemoveMediaStateListener(new gr(OnSignal));
 
-                Service().gmf();
+                Service().Shutdown();
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410323640), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410323640), ex);
             }
             finally
             {
@@ -833,16 +833,16 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     // lineManager is created only when takeover is enabled. Otherwise this throws,
                     // and the catch logs it after the earlier cleanup has already run.
-                    lineManager.gwx();
+                    lineManager.CloseAllLines();
                 }
                 catch (Exception ex)
                 {
-                    Logger.bzx(ResourceStrings.GetString(410323640), ex);
+                    Logger2.WriteException(ResourceStrings.GetString(410323640), ex);
                 }
             }
         }
 
-        Logger.bzx(string.Format(ResourceStrings.GetString(410323596), AppState.bea));
+        Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410323596), AppState.bea));
     }
 
 
@@ -850,7 +850,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326372));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326372));
             // The key hook is installed only while the window is active. This lets other apps
             // receive Talk and End when the dialer is in the background.
             isActive = true;
@@ -858,7 +858,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326367), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326367), ex);
         }
     }
 
@@ -867,13 +867,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326317));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326317));
             isActive = false;
             keyHook.SetInstalled(false);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326279), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326279), ex);
         }
     }
 
@@ -882,13 +882,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326484));
-            // Navigator.aae runs again on each paint with the same argument that OnLoad used.
-            Navigator.aae(this, false);
+            Logger2.WriteTrace(ResourceStrings.GetString(410326484));
+            // WindowUtilities.SetSipButtonVisible runs again on each paint with the same argument that OnLoad used.
+            WindowUtilities.SetSipButtonVisible(this, false);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326467), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326467), ex);
         }
     }
 
@@ -901,7 +901,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326421));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326421));
             if ((e.KeyChar >= '0' && e.KeyChar <= '9') || (e.KeyChar >= 'A' && e.KeyChar <= 'Z') || (e.KeyChar >= 'a' && e.KeyChar <= 'z') || e.KeyChar == '`' || e.KeyChar == '~' || e.KeyChar == '!' || e.KeyChar == '@' || e.KeyChar == '#' || e.KeyChar == '$' || e.KeyChar == '%' || e.KeyChar == '^' || e.KeyChar == '&' || e.KeyChar == '*' || e.KeyChar == '(' || e.KeyChar == ')' || e.KeyChar == '-' || e.KeyChar == '_' || e.KeyChar == '=' || e.KeyChar == '+' || e.KeyChar == '[' || e.KeyChar == '{' || e.KeyChar == ']' || e.KeyChar == '}' || e.KeyChar == ';' || e.KeyChar == ':' || e.KeyChar == '\'' || e.KeyChar == '"' || e.KeyChar == '\\' || e.KeyChar == '|' || e.KeyChar == '/' || e.KeyChar == '?' || e.KeyChar == '.' || e.KeyChar == '>' || e.KeyChar == ',' || e.KeyChar == '<')
             {
                 SetDialedNumber(numberLabel.Text + e.KeyChar);
@@ -917,7 +917,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326413), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326413), ex);
         }
     }
 
@@ -938,7 +938,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326096));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326096));
 
             // Only key codes 114 and 115 (Talk and End) are handled. Every other key is chained on
             // to the system.
@@ -1006,7 +1006,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326094), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326094), ex);
         }
     }
 
@@ -1021,7 +1021,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410326035));
+                Logger2.WriteTrace(ResourceStrings.GetString(410326035));
                 if (callState != CallState.Null && callState != CallState.Disconnected)
                 {
                     DialSecondCall();
@@ -1044,25 +1044,25 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     // The toggle button's text is the on/off state. An empty text means off.
                     if (string.IsNullOrEmpty(toggleButton.Text))
                     {
-                        Service().cmy(false);
+                        Service().SetEncryptedCall(false);
                     }
                     else
                     {
-                        Service().cmy(true);
+                        Service().SetEncryptedCall(true);
                     }
                 }
 
                 SetContactName(phoneNumber);
                 // The service returns the call id, which is used to match later state events to
                 // this record.
-                int callId = Service().cmw(phoneNumber, false);
+                int callId = Service().MakeCall(phoneNumber, false);
                 callRecords.Add(new CallRecord(callId, phoneNumber, br.Outgoing, session));
                 // Index 0 puts the entry at the top of the recent list.
                 AddHistoryEntry(0, phoneNumber, br.Outgoing);
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410326018), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410326018), ex);
             }
         }
     }
@@ -1071,7 +1071,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326248));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326248));
             string phoneNumber = numberLabel.Text;
             if (string.IsNullOrEmpty(phoneNumber))
                 return;
@@ -1085,13 +1085,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // The placeholder caption makes SetContactName skip the contact lookup. Otherwise the
             // first call's display would show the second number.
             SetContactName(ConfigStrings.ConfigValue023);
-            int callId = Service().gmp(phoneNumber);
+            int callId = Service().MakeCallTo(phoneNumber);
             callRecords.Add(new CallRecord(callId, phoneNumber, br.Outgoing, session));
             AddHistoryEntry(0, phoneNumber, br.Outgoing);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326232), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326232), ex);
         }
     }
 
@@ -1101,13 +1101,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410326183));
+                Logger2.WriteTrace(ResourceStrings.GetString(410326183));
                 isIncoming = false;
-                Service().gmg();
+                Service().ReleaseCall();
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410326163), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410326163), ex);
             }
         }
     }
@@ -1119,16 +1119,16 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410326906));
+                Logger2.WriteTrace(ResourceStrings.GetString(410326906));
                 // The ring tone is stopped before the service answers so it does not carry into
                 // the call audio.
                 StopSound();
                 isIncoming = false;
-                Service().gmj();
+                Service().AnswerCall();
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410326871), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410326871), ex);
             }
         }
     }
@@ -1140,14 +1140,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzy(ResourceStrings.GetString(410326847));
+                Logger2.WriteTrace(ResourceStrings.GetString(410326847));
                 StopSound();
                 isIncoming = false;
-                Service().gmm();
+                Service().RejectCall();
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410326824), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410326824), ex);
             }
         }
     }
@@ -1157,15 +1157,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
 
     #region Activities
-    public void SendTextMessage(string text, string phoneNumber)
+    public void SendTextMessage(string phoneNumber, string text)
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410327024));
-            Service().cmw(text, phoneNumber, AppState.bep);
+            Logger2.WriteTrace(ResourceStrings.GetString(410327024));
+            Service().SendMessage(phoneNumber, text, AppState.bep);
 
             // The sent message is also stored locally through SmsSender with the current session.
-            SmsSender sender = new SmsSender(phoneNumber, text, ServiceKind.Outgoing);
+            SmsSender sender = new SmsSender(text, phoneNumber, ServiceKind.Outgoing);
             sender.cuv(false);
             sender.cuv(session);
             sender.gqn();
@@ -1174,7 +1174,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327008), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327008), ex);
         }
     }
 
@@ -1188,7 +1188,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326991));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326991));
             if (!isActive)
                 Activate();
 
@@ -1200,8 +1200,8 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             AddHistoryEntry(0, lpDisplayableAddress, br.Incoming);
             // The in-call menu button is hidden for incoming calls. OnCallState restores it at
             // teardown.
-            callMenuButton.fsb(lr.das());
-            callMenuButton.fsg(false);
+            callMenuButton.NormalImage = lr.das();
+            callMenuButton.Enabled = false;
 
             UpdateCallView(CallState.Incoming);
 
@@ -1210,7 +1210,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326950), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326950), ex);
         }
     }
 
@@ -1225,7 +1225,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326644));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326644));
             if (msg.ToLower().StartsWith(ResourceStrings.GetString(410326628)))
             {
                 ShowAlertMessage(fileAs, msg);
@@ -1244,7 +1244,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326619), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326619), ex);
         }
     }
 
@@ -1253,7 +1253,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410326566));
+            Logger2.WriteTrace(ResourceStrings.GetString(410326566));
 
             notification.Caption = ConfigStrings.ConfigValue006 + ResourceStrings.GetString(410326544) + fileAs;
             // Drops the first six characters of the message before it is shown.
@@ -1270,7 +1270,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326552), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326552), ex);
         }
     }
     #endregion
@@ -1289,12 +1289,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzx(string.Format(ResourceStrings.GetString(410326753), code, phoneName));
+            Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410326753), code, phoneName));
             UpdateStatus(code, phoneName);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410326690), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410326690), ex);
         }
     }
 
@@ -1317,7 +1317,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(string.Format(ResourceStrings.GetString(410325370), psCaller, msg, psReceiver));
+            Logger2.WriteTrace(string.Format(ResourceStrings.GetString(410325370), psCaller, msg, psReceiver));
             string[] values = Regex.Split(msg, ResourceStrings.GetString(410325284));
 
             for (int i = 0; i < values.Length; ++i)
@@ -1361,7 +1361,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410325057), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410325057), ex);
         }
     }
 
@@ -1385,7 +1385,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             try
             {
-                Logger.bzx(string.Format(ResourceStrings.GetString(410325017), callId, state, cause, lpDisplayableAddress));
+                Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410325017), callId, state, cause, lpDisplayableAddress));
 
                 CallRecord currentObj = null;
                 foreach (CallRecord obj in callRecords)
@@ -1421,7 +1421,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         // so the remaining call continues undisturbed.
                         if (callRecords.Count > 0)
                         {
-                            Logger.bzy(ResourceStrings.GetString(410325178));
+                            Logger2.WriteTrace(ResourceStrings.GetString(410325178));
                             return;
                         }
 
@@ -1437,12 +1437,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                         if (AppState.bfs)
                         {
-                            Service().cmy(false);
+                            Service().SetEncryptedCall(false);
                         }
 
                         if (isRecording)
                         {
-                            Service().cnb();
+                            Service().StopRecording();
                             isRecording = false;
                             recordingLabel.Visible = false;
                         }
@@ -1464,13 +1464,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                         if (!AppState.beh)
                         {
-                            callMenuButton.fsb(lr.daa());
-                            callMenuButton.fsg(true);
+                            callMenuButton.NormalImage = lr.daa();
+                            callMenuButton.Enabled = true;
                         }
                         else
                         {
-                            callMenuButton.fsb(lr.das());
-                            callMenuButton.fsg(false);
+                            callMenuButton.NormalImage = lr.das();
+                            callMenuButton.Enabled = false;
                         }
 
                         UpdateCallView(state);
@@ -1580,7 +1580,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                         if (callRecords.Count > 0)
                         {
-                            Logger.bzy(ResourceStrings.GetString(410325178));
+                            Logger2.WriteTrace(ResourceStrings.GetString(410325178));
                             return;
                         }
 
@@ -1597,7 +1597,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                                 // The audio route follows the current label of keypad key 1, so
                                 // the busy tone plays through whichever output the user last
                                 // chose.
-                                if (keypad.gan().hqq(1).gef().hqo(1).gdc().Equals(ConfigStrings.ConfigValue080))
+                                if (keypad.GetPages().GetItem(1).GetComponents().GetItem(1).GetText().Equals(ConfigStrings.ConfigValue080))
                                 {
                                     LineControl.cuy(lineHandle, LineMode.Handset);
                                 }
@@ -1622,12 +1622,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                             if (AppState.bfs)
                             {
-                                Service().cmy(false);
+                                Service().SetEncryptedCall(false);
                             }
 
                             if (isRecording)
                             {
-                                Service().cnb();
+                                Service().StopRecording();
                                 isRecording = false;
                                 recordingLabel.Visible = false;
                             }
@@ -1645,13 +1645,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                             if (!AppState.beh)
                             {
-                                callMenuButton.fsb(lr.daa());
-                                callMenuButton.fsg(true);
+                                callMenuButton.NormalImage = lr.daa();
+                                callMenuButton.Enabled = true;
                             }
                             else
                             {
-                                callMenuButton.fsb(lr.das());
-                                callMenuButton.fsg(false);
+                                callMenuButton.NormalImage = lr.das();
+                                callMenuButton.Enabled = false;
                             }
 
                             UpdateCallView(state);
@@ -1662,11 +1662,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 }
 
                 this.Refresh();
-                Logger.bzy(ResourceStrings.GetString(410325178));
+                Logger2.WriteTrace(ResourceStrings.GetString(410325178));
             }
             catch (Exception ex)
             {
-                Logger.bzx(string.Format(ResourceStrings.GetString(410325132), (int)state, cause, lpDisplayableAddress), ex);
+                Logger2.WriteException(string.Format(ResourceStrings.GetString(410325132), (int)state, cause, lpDisplayableAddress), ex);
             }
         }
     }
@@ -1684,7 +1684,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410325812));
+            Logger2.WriteTrace(ResourceStrings.GetString(410325812));
             // An incoming call that arrives while another call is active is not shown.
             if (callState == CallState.Null || callState == CallState.Disconnected)
             {
@@ -1693,7 +1693,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410325780), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410325780), ex);
         }
     }
 
@@ -1710,12 +1710,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410325987));
+            Logger2.WriteTrace(ResourceStrings.GetString(410325987));
             HandleMessage(fileAs, msg);
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410325964), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410325964), ex);
         }
     }
 
@@ -1736,11 +1736,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410325892));
+            Logger2.WriteTrace(ResourceStrings.GetString(410325892));
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410325627), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410325627), ex);
         }
     }
     #endregion
@@ -1773,10 +1773,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         SetDialedNumber(string.Empty);
                         // The three call-action keys on page 1 are cleared so no stale action is
                         // left for the next call.
-                        keypad.gan().hqq(1).gef().hqo(0).axr(string.Empty);
-                        keypad.gan().hqq(1).gef().hqo(1).axr(string.Empty);
-                        keypad.gan().hqq(1).gef().hqo(2).axr(string.Empty);
-                        keypad.alr(0);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(0).SetText(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(1).SetText(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(2).SetText(string.Empty);
+                        keypad.SetSelectedIndex(0);
                         idlePanel.Visible = true;
                         callPanel.Visible = false;
                         incomingPanel.Visible = false;
@@ -1795,7 +1795,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     case CallState.Calling:
                         historyPanel.Visible = false;
-                        keypad.alr(1);
+                        keypad.SetSelectedIndex(1);
                         idlePanel.Visible = false;
                         callPanel.Visible = true;
                         incomingPanel.Visible = false;
@@ -1828,10 +1828,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                         // During ringing, key 0 toggles the ring tone. HandleCallAction switches
                         // its label between the two values.
-                        keypad.gan().hqq(1).gef().hqo(0).axr(ConfigStrings.ConfigValue051);
-                        keypad.gan().hqq(1).gef().hqo(1).axr(string.Empty);
-                        keypad.gan().hqq(1).gef().hqo(2).axr(string.Empty);
-                        keypad.alr(1);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(0).SetText(ConfigStrings.ConfigValue051);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(1).SetText(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(2).SetText(string.Empty);
+                        keypad.SetSelectedIndex(1);
 
                         idlePanel.Visible = false;
                         callPanel.Visible = false;
@@ -1861,7 +1861,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     case CallState.Early:
                         historyPanel.Visible = false;
-                        keypad.alr(1);
+                        keypad.SetSelectedIndex(1);
                         idlePanel.Visible = false;
                         callPanel.Visible = true;
                         incomingPanel.Visible = false;
@@ -1890,7 +1890,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     case CallState.Connecting:
                         historyPanel.Visible = false;
-                        keypad.alr(1);
+                        keypad.SetSelectedIndex(1);
                         idlePanel.Visible = false;
                         callPanel.Visible = true;
                         incomingPanel.Visible = false;
@@ -1920,12 +1920,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     case CallState.Confirmed:
                         historyPanel.Visible = false;
 
-                        keypad.gan().hqq(1).gef().hqo(0).axr(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(0).SetText(string.Empty);
                         // Key 1 toggles speaker and handset, and key 2 starts and stops recording.
                         // Their labels are also their states.
-                        keypad.gan().hqq(1).gef().hqo(1).axr(ConfigStrings.ConfigValue079);
-                        keypad.gan().hqq(1).gef().hqo(2).axr(ConfigStrings.ConfigValue063);
-                        keypad.alr(1);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(1).SetText(ConfigStrings.ConfigValue079);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(2).SetText(ConfigStrings.ConfigValue063);
+                        keypad.SetSelectedIndex(1);
 
                         idlePanel.Visible = false;
                         callPanel.Visible = true;
@@ -1957,10 +1957,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         historyPanel.Visible = true;
                         SetDialedNumber(string.Empty);
 
-                        keypad.gan().hqq(1).gef().hqo(0).axr(string.Empty);
-                        keypad.gan().hqq(1).gef().hqo(1).axr(string.Empty);
-                        keypad.gan().hqq(1).gef().hqo(2).axr(string.Empty);
-                        keypad.alr(0);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(0).SetText(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(1).SetText(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(2).SetText(string.Empty);
+                        keypad.SetSelectedIndex(0);
 
                         idlePanel.Visible = true;
                         callPanel.Visible = false;
@@ -1983,15 +1983,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     case CallState.Busy:
                         historyPanel.Visible = false;
 
-                        keypad.gan().hqq(1).gef().hqo(0).axr(string.Empty);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(0).SetText(string.Empty);
                         // The label of key 1 is kept if already set, so the audio route chosen
                         // during the call survives into the busy screen.
-                        if (string.IsNullOrEmpty(keypad.gan().hqq(1).gef().hqo(1).gdc()))
+                        if (string.IsNullOrEmpty(keypad.GetPages().GetItem(1).GetComponents().GetItem(1).GetText()))
                         {
-                            keypad.gan().hqq(1).gef().hqo(1).axr(ConfigStrings.ConfigValue079);
+                            keypad.GetPages().GetItem(1).GetComponents().GetItem(1).SetText(ConfigStrings.ConfigValue079);
                         }
-                        keypad.gan().hqq(1).gef().hqo(2).axr(string.Empty);
-                        keypad.alr(1);
+                        keypad.GetPages().GetItem(1).GetComponents().GetItem(2).SetText(string.Empty);
+                        keypad.SetSelectedIndex(1);
 
                         idlePanel.Visible = false;
                         callPanel.Visible = true;
@@ -2022,7 +2022,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410325557), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410325557), ex);
             }
         }
     }
@@ -2045,7 +2045,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             {
                 historyPanel.Visible = true;
                 SetDialedNumber(string.Empty);
-                keypad.alr(0);
+                keypad.SetSelectedIndex(0);
                 idlePanel.Visible = false;
                 callPanel.Visible = false;
                 incomingPanel.Visible = false;
@@ -2054,7 +2054,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410325528), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410325528), ex);
             }
         }
     }
@@ -2073,7 +2073,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             {
                 historyPanel.Visible = false;
                 SetDialedNumber(string.Empty);
-                keypad.alr(1);
+                keypad.SetSelectedIndex(1);
                 idlePanel.Visible = false;
                 callPanel.Visible = true;
                 incomingPanel.Visible = false;
@@ -2082,7 +2082,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410325743), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410325743), ex);
             }
         }
     }
@@ -2115,7 +2115,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             statusLabel.ForeColor = Color.White;
                             statusText = ConfigStrings.ConfigValue084 + ResourceStrings.GetString(410323965);
-                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().glv().bmo(), statusText);
+                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().Account().UserName, statusText);
                         }
                         break;
 
@@ -2125,7 +2125,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             statusLabel.ForeColor = Color.DarkGray;
                             statusText = ConfigStrings.ConfigValue065;
-                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().glv().bmo(), statusText);
+                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().Account().UserName, statusText);
                         }
                         break;
 
@@ -2137,7 +2137,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             statusLabel.ForeColor = Color.DarkRed;
                             statusText = ConfigStrings.ConfigValue089;
-                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().glv().bmo(), statusText);
+                            statusLabel.Text = string.Format(ResourceStrings.GetString(410325648), Service().Account().UserName, statusText);
                         }
                         break;
                 }
@@ -2147,7 +2147,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 if (!AppState.bep && AppState.bei && code == 200)
                 {
                     ConnectionInfo nc = session.gws();
-                    string reading = nu.dpa(nc.bmo(), nc.bmp());
+                    string reading = WebLookup.FetchPage(nc.UserName, nc.Password);
                     if (!string.IsNullOrEmpty(reading))
                     {
                         balanceLabel.Text = reading;
@@ -2156,7 +2156,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410325638), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410325638), ex);
             }
         }
     }
@@ -2182,7 +2182,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328386), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328386), ex);
             }
         }
     }
@@ -2221,7 +2221,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328343), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328343), ex);
             }
         }
     }
@@ -2243,7 +2243,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328548), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328548), ex);
             }
         }
     }
@@ -2265,7 +2265,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328522), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328522), ex);
             }
         }
     }
@@ -2305,7 +2305,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             catch (Exception ex)
             {
-                Logger.bzx(ResourceStrings.GetString(410328478), ex);
+                Logger2.WriteException(ResourceStrings.GetString(410328478), ex);
             }
         }
     }
@@ -2317,7 +2317,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     #region Keypad
     /// <summary>
     /// Keypad page 0 plays key tones on key-down and appends digits on key-up. Page 1 acts on
-    /// key-down and ignores key-up. awp marks the event as handled.
+    /// key-down and ignores key-up. Handled marks the event as handled.
     /// </summary>
     private void OnKeypadKeyDown(object sender, ListItemEventArgs options)
     {
@@ -2326,7 +2326,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             keyPressWatch.Reset();
             keyPressWatch.Start();
 
-            switch (keypad.gao())
+            switch (keypad.GetSelectedIndex())
             {
                 case 0:
                     PlayKeyTone(options);
@@ -2337,11 +2337,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     break;
             }
 
-            options.awp = true;
+            options.Handled = true;
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328172), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328172), ex);
         }
     }
 
@@ -2349,7 +2349,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            switch (keypad.gao())
+            switch (keypad.GetSelectedIndex())
             {
                 case 0:
                     AppendKey(options);
@@ -2360,11 +2360,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     break;
             }
 
-            options.awp = true;
+            options.Handled = true;
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328114), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328114), ex);
         }
     }
 
@@ -2374,7 +2374,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            string key = options.awq().gdc();
+            string key = options.GetItem().GetText();
             string toneSetting = session.doe(CallSession.po.dzk);
 
             // Tones are on by default. A stored value other than the resource string turns them
@@ -2391,7 +2391,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328070), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328070), ex);
         }
     }
 
@@ -2404,48 +2404,48 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            if (options.awq().gdc().Equals(ConfigStrings.ConfigValue051))
+            if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue051))
             {
                 StopSound();
-                options.awq().axr(ConfigStrings.ConfigValue052);
+                options.GetItem().SetText(ConfigStrings.ConfigValue052);
             }
-            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue052))
+            else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue052))
             {
                 StartRinging();
-                options.awq().axr(ConfigStrings.ConfigValue051);
+                options.GetItem().SetText(ConfigStrings.ConfigValue051);
             }
-            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue079))
+            else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue079))
             {
                 LineControl.cuy(lineHandle, LineMode.Handset);
-                options.awq().axr(ConfigStrings.ConfigValue080);
+                options.GetItem().SetText(ConfigStrings.ConfigValue080);
             }
-            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue080))
+            else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue080))
             {
                 LineControl.cuy(lineHandle, LineMode.Speaker);
-                options.awq().axr(ConfigStrings.ConfigValue079);
+                options.GetItem().SetText(ConfigStrings.ConfigValue079);
             }
-            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue063))
+            else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue063))
             {
                 string folder = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
                 // The recording file name is built from the current date and time and placed in
                 // the Personal folder.
                 string fileName = string.Format(ResourceStrings.GetString(410328276), DateTime.Today.Year, DateTime.Today.Month, DateTime.Today.Day, DateTime.Now.Hour, DateTime.Now.Minute, DateTime.Now.Second);
-                Service().gmq(Path.Combine(folder, fileName));
+                Service().DialDtmf(Path.Combine(folder, fileName));
                 isRecording = true;
                 recordingLabel.Visible = true;
-                options.awq().axr(ConfigStrings.ConfigValue064);
+                options.GetItem().SetText(ConfigStrings.ConfigValue064);
             }
-            else if (options.awq().gdc().Equals(ConfigStrings.ConfigValue064))
+            else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue064))
             {
-                Service().cnb();
+                Service().StopRecording();
                 isRecording = false;
                 recordingLabel.Visible = false;
-                options.awq().axr(ConfigStrings.ConfigValue063);
+                options.GetItem().SetText(ConfigStrings.ConfigValue063);
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328264), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328264), ex);
         }
     }
 
@@ -2459,17 +2459,17 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
             // Holding this key for 1000 ms or longer appends the alternate character instead of
             // the key's own text.
-            if (options.awq().gdc().Equals(ResourceStrings.GetString(410328220)) && keyPressWatch.ElapsedMilliseconds >= 1000)
+            if (options.GetItem().GetText().Equals(ResourceStrings.GetString(410328220)) && keyPressWatch.ElapsedMilliseconds >= 1000)
             {
                 SetDialedNumber(numberLabel.Text + ResourceStrings.GetString(410328196));
                 return;
             }
 
-            SetDialedNumber(numberLabel.Text + options.awq().gdc());
+            SetDialedNumber(numberLabel.Text + options.GetItem().GetText());
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328204), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328204), ex);
         }
     }
 
@@ -2487,7 +2487,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328912), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328912), ex);
         }
     }
 
@@ -2500,7 +2500,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             if (isRecording)
             {
-                Service().cnb();
+                Service().StopRecording();
                 isRecording = false;
                 recordingLabel.Visible = false;
             }
@@ -2516,7 +2516,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328870), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328870), ex);
         }
     }
 
@@ -2528,7 +2528,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410329077), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410329077), ex);
         }
     }
 
@@ -2540,7 +2540,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410329029), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410329029), ex);
         }
     }
 
@@ -2556,7 +2556,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328981), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328981), ex);
         }
     }
 
@@ -2573,7 +2573,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328699), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328699), ex);
         }
     }
 
@@ -2586,18 +2586,18 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             if (string.IsNullOrEmpty(toggleButton.Text))
             {
-                toggleButton.fsb(lr.dah());
+                toggleButton.NormalImage = lr.dah();
                 toggleButton.Text = ResourceStrings.GetString(410326544);
             }
             else
             {
-                toggleButton.fsb(lr.dag());
+                toggleButton.NormalImage = lr.dag();
                 toggleButton.Text = string.Empty;
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328654), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328654), ex);
         }
     }
 
@@ -2612,7 +2612,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328602), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328602), ex);
         }
     }
 
@@ -2626,7 +2626,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             if (string.IsNullOrEmpty(holdButton.Text))
             {
-                holdButton.fsb(lr.dal());
+                holdButton.NormalImage = lr.dal();
                 holdButton.Text = ResourceStrings.GetString(410326544);
 
                 foreach (CallRecord obj in callRecords)
@@ -2634,13 +2634,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     if (obj.acl() != -1 && obj.fzx() && !obj.acn())
                     {
                         obj.acn(true);
-                        Service().gmx(obj.acl());
+                        Service().HoldCall(obj.acl());
                     }
                 }
             }
             else
             {
-                holdButton.fsb(lr.dak());
+                holdButton.NormalImage = lr.dak();
                 holdButton.Text = string.Empty;
 
                 foreach (CallRecord obj in callRecords)
@@ -2648,14 +2648,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     if (obj.acl() != -1 && obj.fzx() && obj.acn())
                     {
                         obj.acn(false);
-                        Service().gmy(obj.acl());
+                        Service().RetrieveCall(obj.acl());
                     }
                 }
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328785), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328785), ex);
         }
     }
 
@@ -2667,7 +2667,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             {
                 Dial();
                 historyPanel.Visible = false;
-                keypad.alr(1);
+                keypad.SetSelectedIndex(1);
                 idlePanel.Visible = false;
                 callPanel.Visible = true;
                 incomingPanel.Visible = false;
@@ -2677,7 +2677,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410328743), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410328743), ex);
         }
     }
 
@@ -2692,7 +2692,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327410), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327410), ex);
         }
     }
     #endregion
@@ -2718,21 +2718,21 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             string count = string.Empty;
             DrawContext existing = null;
-            foreach (DrawContext row in historyList.hhw())
+            foreach (DrawContext row in historyList.GetRows())
             {
-                if (row.__n3b52485128c5ed5cfdf994cb(1).ToString().Equals(phoneNumber))
+                if (row.GetValue(1).ToString().Equals(phoneNumber))
                 {
-                    if (((row.__nb8cf44beb93c03693de48bce() == 0) && (kind == br.Outgoing)) || ((row.__nb8cf44beb93c03693de48bce() == 1) && ((kind == br.Incoming) || (kind == br.Missed))))
+                    if (((row.Index() == 0) && (kind == br.Outgoing)) || ((row.Index() == 1) && ((kind == br.Incoming) || (kind == br.Missed))))
                     {
                         // An empty count cell is replaced by a fixed resource value before it is
                         // parsed and incremented, so that value must be numeric.
-                        if (string.IsNullOrEmpty(row.__n3b52485128c5ed5cfdf994cb(2).ToString()))
+                        if (string.IsNullOrEmpty(row.GetValue(2).ToString()))
                         {
                             count = ResourceStrings.GetString(410321620);
                         }
                         else
                         {
-                            count = row.__n3b52485128c5ed5cfdf994cb(2).ToString();
+                            count = row.GetValue(2).ToString();
                         }
 
                         existing = row;
@@ -2752,19 +2752,19 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 // live call moves the row to the top with its new count.
                 if (index != 0)
                 {
-                    existing.__n3b52485128c5ed5cfdf994cb(2, count);
+                    existing.SetValue(2, count);
                 }
                 else
                 {
-                    historyList.hhw().hqg(existing);
+                    historyList.GetRows().Remove(existing);
 
                     if (kind == br.Outgoing)
                     {
-                        historyList.hkh(new DrawContext(0, 2, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
+                        historyList.InsertRow(new DrawContext(0, 2, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
                     }
                     else
                     {
-                        historyList.hkh(new DrawContext(1, 3, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
+                        historyList.InsertRow(new DrawContext(1, 3, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
                     }
                 }
             }
@@ -2774,33 +2774,33 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 {
                     // The list keeps at most 10 rows. While loading, extra rows are dropped. A
                     // live call removes the bottom row to make room at the top.
-                    if (historyList.hhw().Count >= 10)
+                    if (historyList.GetRows().Count >= 10)
                     {
                         return;
                     }
                 }
                 else
                 {
-                    if (historyList.hhw().Count >= 10)
+                    if (historyList.GetRows().Count >= 10)
                     {
-                        historyList.hhw().RemoveAt(historyList.hhw().Count - 1);
+                        historyList.GetRows().RemoveAt(historyList.GetRows().Count - 1);
                         --index;
                     }
                 }
 
                 if (kind == br.Outgoing)
                 {
-                    historyList.hkh(new DrawContext(0, 2, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
+                    historyList.InsertRow(new DrawContext(0, 2, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
                 }
                 else
                 {
-                    historyList.hkh(new DrawContext(1, 3, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
+                    historyList.InsertRow(new DrawContext(1, 3, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
                 }
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327369), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327369), ex);
         }
     }
 
@@ -2819,12 +2819,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             {
                 string phoneDialed = reader.GetString(4);
                 int kind = reader.GetInt32(5);
-                AddHistoryEntry(historyList.hhw().Count, phoneDialed, (br)kind);
+                AddHistoryEntry(historyList.GetRows().Count, phoneDialed, (br)kind);
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327508), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327508), ex);
         }
     }
 
@@ -2832,14 +2832,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            if (historyList.hii() != null)
+            if (historyList.GetSelectedRow() != null)
             {
-                SetDialedNumber((string)historyList.hii().__n3b52485128c5ed5cfdf994cb(1));
+                SetDialedNumber((string)historyList.GetSelectedRow().GetValue(1));
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327459), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327459), ex);
         }
     }
     #endregion
@@ -2857,14 +2857,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 if (AppState.bep)
                 {
                     string instructions = string.Format(ResourceStrings.GetString(410327166), numberLabel.Text);
-                    Service().gmz(instructions);
+                    Service().SendSms(instructions);
 
                     cmi.Text = ConfigStrings.ConfigValue047;
                 }
                 else
                 {
                     ConnectionInfo nc = session.gws();
-                    string value = nu.dpa(nc.bmo(), nc.bmp(), numberLabel.Text);
+                    string value = WebLookup.FetchPageWithParams(nc.UserName, nc.Password, numberLabel.Text);
                     MessageBox.Show(value, ConfigStrings.ConfigValue062 + ResourceStrings.GetString(410322649) + numberLabel.Text);
                 }
 
@@ -2877,7 +2877,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327105), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327105), ex);
         }
     }
 
@@ -2885,7 +2885,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            Logger.bzy(ResourceStrings.GetString(410327057));
+            Logger2.WriteTrace(ResourceStrings.GetString(410327057));
             string key = string.Empty;
 
             using (MainForm menu = new MainForm())
@@ -2906,72 +2906,72 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 connection = session.gws();
                 if (AppState.bex)
                 {
-                    int regionId = cd.atq(connection.bmo(), connection.bmp());
+                    int regionId = cd.atq(connection.UserName, connection.Password);
                     if (regionId >= 0)
                     {
-                        connection.bmj(regionId);
+                        connection.Port = regionId;
                     }
                 }
-                Service().cmw(connection);
+                Service().Account(connection);
 
-                Service().gml();
+                Service().ReregisterAccount();
             }
             else if (key == ResourceStrings.GetString(410324572))
             {
                 string value = session.doe(CallSession.po.dzh);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().clt.cln = 0;
+                    Service().SipConfig.Transport = 0;
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324557)))
                 {
-                    Service().clt.cln = 0;
+                    Service().SipConfig.Transport = 0;
                 }
                 else
                 {
-                    Service().clt.cln = 10;
+                    Service().SipConfig.Transport = 10;
                 }
 
                 connection = session.gws();
                 if (AppState.bex)
                 {
-                    int regionId = cd.atq(connection.bmo(), connection.bmp());
+                    int regionId = cd.atq(connection.UserName, connection.Password);
                     if (regionId >= 0)
                     {
-                        connection.bmj(regionId);
+                        connection.Port = regionId;
                     }
                 }
-                Service().cmw(connection);
+                Service().Account(connection);
 
-                Service().gmb();
-                Service().gml();
+                Service().Start();
+                Service().ReregisterAccount();
 
                 value = session.doe(CallSession.po.dzi);
                 if (string.IsNullOrEmpty(value))
                 {
-                    im.cnf();
+                    Logger2.EnableLogging();
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324535)))
                 {
-                    im.cnf();
+                    Logger2.EnableLogging();
                 }
                 else
                 {
-                    im.cng();
+                    Logger2.DisableLogging();
                 }
 
                 value = session.doe(CallSession.po.dzj);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Logger.bzx();
+                    Logger2.EnableLogging();
                 }
                 else if (value.Equals(ResourceStrings.GetString(410324535)))
                 {
-                    Logger.bzx();
+                    Logger2.EnableLogging();
                 }
                 else
                 {
-                    Logger.bzy();
+                    Logger2.DisableLogging();
                 }
 
                 value = session.doe(CallSession.po.dzl);
@@ -2994,21 +2994,21 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 value = session.doe(CallSession.po.dzm);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().gmn(0.9f);
+                    Service().SetMicrophoneLevel(0.9f);
                 }
                 else
                 {
-                    Service().gmn(int.Parse(value) / 10f);
+                    Service().SetMicrophoneLevel(int.Parse(value) / 10f);
                 }
 
                 value = session.doe(CallSession.po.dzn);
                 if (string.IsNullOrEmpty(value))
                 {
-                    Service().gmo(0.9f);
+                    Service().SetSpeakerLevel(0.9f);
                 }
                 else
                 {
-                    Service().gmo(int.Parse(value) / 10f);
+                    Service().SetSpeakerLevel(int.Parse(value) / 10f);
                 }
             }
             else if (key == ResourceStrings.GetString(410327293))
@@ -3018,7 +3018,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327270), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327270), ex);
         }
     }
 
@@ -3062,7 +3062,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327247), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327247), ex);
         }
     }
 
@@ -3078,7 +3078,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327195), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327195), ex);
         }
     }
     #endregion
@@ -3102,7 +3102,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         ConnectionTestForm testForm = new ConnectionTestForm(session);
         testForm.ShowDialog();
-        Service().gml();
+        Service().ReregisterAccount();
     }
 
     private void OnCallingCardClick(object sender, EventArgs e)
@@ -3126,9 +3126,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     Microsoft.WindowsMobile.Telephony.Phone ph = new Microsoft.WindowsMobile.Telephony.Phone();
                     // The dial string is the selected access number, then bfg, the account field
                     // bmp, bfh and the entered number, with no separators added.
-                    ph.Talk(picker.selectedValue + AppState.bfg + connection.bmp() + AppState.bfh + picker.enteredNumber);
+                    ph.Talk(picker.selectedValue + AppState.bfg + connection.Password + AppState.bfh + picker.enteredNumber);
 
-                    Logger.bzx(picker.selectedValue + AppState.bfg + AppState.bfh + picker.enteredNumber);
+                    Logger2.WriteEntry(picker.selectedValue + AppState.bfg + AppState.bfh + picker.enteredNumber);
                 }
                 else
                 {
@@ -3137,13 +3137,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     Microsoft.WindowsMobile.Telephony.Phone phone = new Microsoft.WindowsMobile.Telephony.Phone();
                     phone.Talk(picker.selectedValue + AppState.bfg + picker.enteredNumber);
-                    Logger.bzx(picker.selectedValue + AppState.bfg + picker.enteredNumber);
+                    Logger2.WriteEntry(picker.selectedValue + AppState.bfg + picker.enteredNumber);
                 }
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327898), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327898), ex);
         }
     }
 
@@ -3159,7 +3159,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                 // Both voucher fields must be non-empty. The request carries the voucher fields
                 // and two account fields, with the last argument fixed at 1.
-                string url = string.Format(ResourceStrings.GetString(410327864), AppState.bfj, voucherForm.aay, voucherForm.aaz, connection.bmo(), connection.bmp(), 1);
+                string url = string.Format(ResourceStrings.GetString(410327864), AppState.bfj, voucherForm.aay, voucherForm.aaz, connection.UserName, connection.Password, 1);
 
                 HttpWebRequest r = (HttpWebRequest)WebRequest.Create(url);
                 HttpWebResponse w = (HttpWebResponse)r.GetResponse();
@@ -3168,7 +3168,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 string html = a.ReadToEnd();
                 w.Close();
 
-                Logger.bzx(ResourceStrings.GetString(410328062) + ResourceStrings.GetString(410328021) + html);
+                Logger2.WriteEntry(ResourceStrings.GetString(410328062) + ResourceStrings.GetString(410328021) + html);
 
                 // The result is the text from six characters after the start of the first marker
                 // up to the second marker. A response missing either marker throws, and the catch
@@ -3187,12 +3187,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             else
             {
-                Logger.bzx(ResourceStrings.GetString(410327655) + voucherForm.aay + ResourceStrings.GetString(410327656) + voucherForm.aaz);
+                Logger2.WriteEntry(ResourceStrings.GetString(410327655) + voucherForm.aay + ResourceStrings.GetString(410327656) + voucherForm.aaz);
             }
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327645), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327645), ex);
             MessageBox.Show(ResourceStrings.GetString(410327951), string.Empty);
         }
     }
@@ -3233,7 +3233,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327574), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327574), ex);
         }
     }
 
@@ -3256,7 +3256,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327789), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327789), ex);
         }
     }
 
@@ -3280,7 +3280,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327735), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327735), ex);
         }
     }
 
@@ -3296,7 +3296,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410327710), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410327710), ex);
         }
     }
 
@@ -3310,7 +3310,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410330471), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410330471), ex);
         }
     }
 
@@ -3344,7 +3344,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // With flag bfs set, the feature label follows the service state on every tick.
             if (AppState.bfs)
             {
-                if (Service().gmk())
+                if (Service().IsEncryptedCall())
                 {
                     featureLabel.Visible = true;
                 }
@@ -3356,7 +3356,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         }
         catch (Exception ex)
         {
-            Logger.bzx(ResourceStrings.GetString(410330400), ex);
+            Logger2.WriteException(ResourceStrings.GetString(410330400), ex);
         }
     }
 
@@ -3396,23 +3396,23 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     private void InitializeComponent()
     {
         System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(MainForm2));
-        cw keyLayout1 = new cw();
-        cu key1 = new cu();
-        cu key2 = new cu();
-        cu key3 = new cu();
-        cu key4 = new cu();
-        cu key5 = new cu();
-        cu key6 = new cu();
-        cu key7 = new cu();
-        cu key8 = new cu();
-        cu key9 = new cu();
-        cu key10 = new cu();
-        cu key11 = new cu();
-        cu key12 = new cu();
-        cw keyLayout2 = new cw();
-        cu key13 = new cu();
-        cu key14 = new cu();
-        cu key15 = new cu();
+        PanelItem keyLayout1 = new PanelItem();
+        PanelComponent key1 = new PanelComponent();
+        PanelComponent key2 = new PanelComponent();
+        PanelComponent key3 = new PanelComponent();
+        PanelComponent key4 = new PanelComponent();
+        PanelComponent key5 = new PanelComponent();
+        PanelComponent key6 = new PanelComponent();
+        PanelComponent key7 = new PanelComponent();
+        PanelComponent key8 = new PanelComponent();
+        PanelComponent key9 = new PanelComponent();
+        PanelComponent key10 = new PanelComponent();
+        PanelComponent key11 = new PanelComponent();
+        PanelComponent key12 = new PanelComponent();
+        PanelItem keyLayout2 = new PanelItem();
+        PanelComponent key13 = new PanelComponent();
+        PanelComponent key14 = new PanelComponent();
+        PanelComponent key15 = new PanelComponent();
         ItemListView outgoingTemplate = new ItemListView();
         TextCell outgoingName = new TextCell();
         TextCell outgoingNumber = new TextCell();
@@ -3519,227 +3519,227 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.keypad.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
         this.keypad.Dock = System.Windows.Forms.DockStyle.Fill;
 
-        key1.axr(System.Windows.Forms.BorderStyle.None);
-        key1.axs(new System.Drawing.Rectangle(0, 0, 80, 25));
-        key1.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key1.axs(System.Drawing.Color.White);
-        key1.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key1.axr(System.Windows.Forms.Keys.NumPad1);
-        key1.axt(ResourceStrings.GetString(410330540));
-        key1.axr(cu.cy.Center);
-        key1.axs(ResourceStrings.GetString(410330514));
-        key1.axt(System.Drawing.Color.Moccasin);
-        key1.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key1.axr(ResourceStrings.GetString(410321620));
-        key1.axr(ct.Middle);
+        key1.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key1.SetBounds(new System.Drawing.Rectangle(0, 0, 80, 25));
+        key1.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key1.SetForeColor(System.Drawing.Color.White);
+        key1.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key1.SetKeyCode(System.Windows.Forms.Keys.NumPad1);
+        key1.SetLabel(ResourceStrings.GetString(410330540));
+        key1.SetAlignment(PanelComponent.cy.Center);
+        key1.SetName(ResourceStrings.GetString(410330514));
+        key1.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key1.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key1.SetText(ResourceStrings.GetString(410321620));
+        key1.SetLineAlignment(ct.Middle);
 
-        key2.axr(System.Windows.Forms.BorderStyle.None);
-        key2.axs(new System.Drawing.Rectangle(80, 0, 80, 25));
-        key2.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key2.axs(System.Drawing.Color.White);
-        key2.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key2.axr(cu.cy.Center);
-        key2.axs(ResourceStrings.GetString(410330500));
-        key2.axt(System.Drawing.Color.Moccasin);
-        key2.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key2.axr(ResourceStrings.GetString(410330510));
-        key2.axr(ct.Middle);
+        key2.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key2.SetBounds(new System.Drawing.Rectangle(80, 0, 80, 25));
+        key2.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key2.SetForeColor(System.Drawing.Color.White);
+        key2.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key2.SetAlignment(PanelComponent.cy.Center);
+        key2.SetName(ResourceStrings.GetString(410330500));
+        key2.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key2.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key2.SetText(ResourceStrings.GetString(410330510));
+        key2.SetLineAlignment(ct.Middle);
 
-        key3.axr(System.Windows.Forms.BorderStyle.None);
-        key3.axs(new System.Drawing.Rectangle(160, 0, 80, 25));
-        key3.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key3.axs(System.Drawing.Color.White);
-        key3.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key3.axr(System.Windows.Forms.Keys.NumPad3);
-        key3.axt(ResourceStrings.GetString(410330230));
-        key3.axr(cu.cy.Center);
-        key3.axs(ResourceStrings.GetString(410330212));
-        key3.axt(System.Drawing.Color.Moccasin);
-        key3.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key3.axr(ResourceStrings.GetString(410330222));
-        key3.axr(ct.Middle);
+        key3.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key3.SetBounds(new System.Drawing.Rectangle(160, 0, 80, 25));
+        key3.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key3.SetForeColor(System.Drawing.Color.White);
+        key3.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key3.SetKeyCode(System.Windows.Forms.Keys.NumPad3);
+        key3.SetLabel(ResourceStrings.GetString(410330230));
+        key3.SetAlignment(PanelComponent.cy.Center);
+        key3.SetName(ResourceStrings.GetString(410330212));
+        key3.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key3.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key3.SetText(ResourceStrings.GetString(410330222));
+        key3.SetLineAlignment(ct.Middle);
 
-        key4.axr(System.Windows.Forms.BorderStyle.None);
-        key4.axs(new System.Drawing.Rectangle(0, 25, 80, 25));
-        key4.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key4.axs(System.Drawing.Color.White);
-        key4.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key4.axr(System.Windows.Forms.Keys.NumPad4);
-        key4.axt(ResourceStrings.GetString(410330198));
-        key4.axr(cu.cy.Center);
-        key4.axs(ResourceStrings.GetString(410330180));
-        key4.axt(System.Drawing.Color.Moccasin);
-        key4.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key4.axr(ResourceStrings.GetString(410330190));
-        key4.axr(ct.Middle);
+        key4.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key4.SetBounds(new System.Drawing.Rectangle(0, 25, 80, 25));
+        key4.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key4.SetForeColor(System.Drawing.Color.White);
+        key4.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key4.SetKeyCode(System.Windows.Forms.Keys.NumPad4);
+        key4.SetLabel(ResourceStrings.GetString(410330198));
+        key4.SetAlignment(PanelComponent.cy.Center);
+        key4.SetName(ResourceStrings.GetString(410330180));
+        key4.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key4.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key4.SetText(ResourceStrings.GetString(410330190));
+        key4.SetLineAlignment(ct.Middle);
 
-        key5.axr(System.Windows.Forms.BorderStyle.None);
-        key5.axs(new System.Drawing.Rectangle(80, 25, 80, 25));
-        key5.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key5.axs(System.Drawing.Color.White);
-        key5.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key5.axr(System.Windows.Forms.Keys.NumPad5);
-        key5.axt(ResourceStrings.GetString(410330166));
-        key5.axr(cu.cy.Center);
-        key5.axs(ResourceStrings.GetString(410330148));
-        key5.axt(System.Drawing.Color.Moccasin);
-        key5.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key5.axr(ResourceStrings.GetString(410330158));
-        key5.axr(ct.Middle);
+        key5.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key5.SetBounds(new System.Drawing.Rectangle(80, 25, 80, 25));
+        key5.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key5.SetForeColor(System.Drawing.Color.White);
+        key5.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key5.SetKeyCode(System.Windows.Forms.Keys.NumPad5);
+        key5.SetLabel(ResourceStrings.GetString(410330166));
+        key5.SetAlignment(PanelComponent.cy.Center);
+        key5.SetName(ResourceStrings.GetString(410330148));
+        key5.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key5.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key5.SetText(ResourceStrings.GetString(410330158));
+        key5.SetLineAlignment(ct.Middle);
 
-        key6.axr(System.Windows.Forms.BorderStyle.None);
-        key6.axs(new System.Drawing.Rectangle(160, 25, 80, 25));
-        key6.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key6.axs(System.Drawing.Color.White);
-        key6.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key6.axr(System.Windows.Forms.Keys.NumPad6);
-        key6.axt(ResourceStrings.GetString(410330134));
-        key6.axr(cu.cy.Center);
-        key6.axs(ResourceStrings.GetString(410330116));
-        key6.axt(System.Drawing.Color.Moccasin);
-        key6.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key6.axr(ResourceStrings.GetString(410330126));
-        key6.axr(ct.Middle);
+        key6.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key6.SetBounds(new System.Drawing.Rectangle(160, 25, 80, 25));
+        key6.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key6.SetForeColor(System.Drawing.Color.White);
+        key6.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key6.SetKeyCode(System.Windows.Forms.Keys.NumPad6);
+        key6.SetLabel(ResourceStrings.GetString(410330134));
+        key6.SetAlignment(PanelComponent.cy.Center);
+        key6.SetName(ResourceStrings.GetString(410330116));
+        key6.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key6.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key6.SetText(ResourceStrings.GetString(410330126));
+        key6.SetLineAlignment(ct.Middle);
 
-        key7.axr(System.Windows.Forms.BorderStyle.None);
-        key7.axs(new System.Drawing.Rectangle(0, 50, 80, 25));
-        key7.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key7.axs(System.Drawing.Color.White);
-        key7.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key7.axr(System.Windows.Forms.Keys.NumPad7);
-        key7.axt(ResourceStrings.GetString(410330358));
-        key7.axr(cu.cy.Center);
-        key7.axs(ResourceStrings.GetString(410330340));
-        key7.axt(System.Drawing.Color.Moccasin);
-        key7.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key7.axr(ResourceStrings.GetString(410330350));
-        key7.axr(ct.Middle);
+        key7.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key7.SetBounds(new System.Drawing.Rectangle(0, 50, 80, 25));
+        key7.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key7.SetForeColor(System.Drawing.Color.White);
+        key7.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key7.SetKeyCode(System.Windows.Forms.Keys.NumPad7);
+        key7.SetLabel(ResourceStrings.GetString(410330358));
+        key7.SetAlignment(PanelComponent.cy.Center);
+        key7.SetName(ResourceStrings.GetString(410330340));
+        key7.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key7.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key7.SetText(ResourceStrings.GetString(410330350));
+        key7.SetLineAlignment(ct.Middle);
 
-        key8.axr(System.Windows.Forms.BorderStyle.None);
-        key8.axs(new System.Drawing.Rectangle(80, 50, 80, 25));
-        key8.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key8.axs(System.Drawing.Color.White);
-        key8.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key8.axr(System.Windows.Forms.Keys.NumPad8);
-        key8.axt(ResourceStrings.GetString(410330326));
-        key8.axr(cu.cy.Center);
-        key8.axs(ResourceStrings.GetString(410330308));
-        key8.axt(System.Drawing.Color.Moccasin);
-        key8.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key8.axr(ResourceStrings.GetString(410330318));
-        key8.axr(ct.Middle);
+        key8.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key8.SetBounds(new System.Drawing.Rectangle(80, 50, 80, 25));
+        key8.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key8.SetForeColor(System.Drawing.Color.White);
+        key8.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key8.SetKeyCode(System.Windows.Forms.Keys.NumPad8);
+        key8.SetLabel(ResourceStrings.GetString(410330326));
+        key8.SetAlignment(PanelComponent.cy.Center);
+        key8.SetName(ResourceStrings.GetString(410330308));
+        key8.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key8.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key8.SetText(ResourceStrings.GetString(410330318));
+        key8.SetLineAlignment(ct.Middle);
 
-        key9.axr(System.Windows.Forms.BorderStyle.None);
-        key9.axs(new System.Drawing.Rectangle(160, 50, 80, 25));
-        key9.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key9.axs(System.Drawing.Color.White);
-        key9.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key9.axr(System.Windows.Forms.Keys.NumPad9);
-        key9.axt(ResourceStrings.GetString(410330294));
-        key9.axr(cu.cy.Center);
-        key9.axs(ResourceStrings.GetString(410330276));
-        key9.axt(System.Drawing.Color.Moccasin);
-        key9.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key9.axr(ResourceStrings.GetString(410330286));
-        key9.axr(ct.Middle);
+        key9.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key9.SetBounds(new System.Drawing.Rectangle(160, 50, 80, 25));
+        key9.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key9.SetForeColor(System.Drawing.Color.White);
+        key9.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key9.SetKeyCode(System.Windows.Forms.Keys.NumPad9);
+        key9.SetLabel(ResourceStrings.GetString(410330294));
+        key9.SetAlignment(PanelComponent.cy.Center);
+        key9.SetName(ResourceStrings.GetString(410330276));
+        key9.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key9.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key9.SetText(ResourceStrings.GetString(410330286));
+        key9.SetLineAlignment(ct.Middle);
 
-        key10.axr(System.Windows.Forms.BorderStyle.None);
-        key10.axs(new System.Drawing.Rectangle(0, 75, 80, 25));
-        key10.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold));
-        key10.axs(System.Drawing.Color.White);
-        key10.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key10.axr(cu.cy.Center);
-        key10.axs(ResourceStrings.GetString(410330262));
-        key10.axt(System.Drawing.Color.Moccasin);
-        key10.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key10.axr(ResourceStrings.GetString(410330246));
-        key10.axr(ct.Middle);
+        key10.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key10.SetBounds(new System.Drawing.Rectangle(0, 75, 80, 25));
+        key10.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold));
+        key10.SetForeColor(System.Drawing.Color.White);
+        key10.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key10.SetAlignment(PanelComponent.cy.Center);
+        key10.SetName(ResourceStrings.GetString(410330262));
+        key10.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key10.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key10.SetText(ResourceStrings.GetString(410330246));
+        key10.SetLineAlignment(ct.Middle);
 
-        key11.axr(System.Windows.Forms.BorderStyle.None);
-        key11.axs(new System.Drawing.Rectangle(80, 75, 80, 25));
-        key11.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
-        key11.axs(System.Drawing.Color.White);
-        key11.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key11.axr(System.Windows.Forms.Keys.NumPad0);
-        key11.axt(ResourceStrings.GetString(410330254));
-        key11.axr(cu.cy.Center);
-        key11.axs(ResourceStrings.GetString(410331004));
-        key11.axt(System.Drawing.Color.Moccasin);
-        key11.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key11.axr(ResourceStrings.GetString(410328220));
-        key11.axr(ct.Middle);
+        key11.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key11.SetBounds(new System.Drawing.Rectangle(80, 75, 80, 25));
+        key11.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
+        key11.SetForeColor(System.Drawing.Color.White);
+        key11.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key11.SetKeyCode(System.Windows.Forms.Keys.NumPad0);
+        key11.SetLabel(ResourceStrings.GetString(410330254));
+        key11.SetAlignment(PanelComponent.cy.Center);
+        key11.SetName(ResourceStrings.GetString(410331004));
+        key11.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key11.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key11.SetText(ResourceStrings.GetString(410328220));
+        key11.SetLineAlignment(ct.Middle);
 
-        key12.axr(System.Windows.Forms.BorderStyle.None);
-        key12.axs(new System.Drawing.Rectangle(160, 75, 80, 25));
-        key12.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold));
-        key12.axs(System.Drawing.Color.White);
-        key12.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key12.axr(cu.cy.Center);
-        key12.axs(ResourceStrings.GetString(410330982));
-        key12.axt(System.Drawing.Color.Moccasin);
-        key12.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key12.axr(ResourceStrings.GetString(410330965));
-        key12.axr(ct.Middle);
+        key12.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
+        key12.SetBounds(new System.Drawing.Rectangle(160, 75, 80, 25));
+        key12.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold));
+        key12.SetForeColor(System.Drawing.Color.White);
+        key12.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key12.SetAlignment(PanelComponent.cy.Center);
+        key12.SetName(ResourceStrings.GetString(410330982));
+        key12.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key12.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key12.SetText(ResourceStrings.GetString(410330965));
+        key12.SetLineAlignment(ct.Middle);
 
-        keyLayout1.gef().fuf(key1);
-        keyLayout1.gef().fuf(key2);
-        keyLayout1.gef().fuf(key3);
-        keyLayout1.gef().fuf(key4);
-        keyLayout1.gef().fuf(key5);
-        keyLayout1.gef().fuf(key6);
-        keyLayout1.gef().fuf(key7);
-        keyLayout1.gef().fuf(key8);
-        keyLayout1.gef().fuf(key9);
-        keyLayout1.gef().fuf(key10);
-        keyLayout1.gef().fuf(key11);
-        keyLayout1.gef().fuf(key12);
-        keyLayout1.ayp(ResourceStrings.GetString(410330973));
-        keyLayout1.ayp(al.Numeric);
+        keyLayout1.GetComponents().Add(key1);
+        keyLayout1.GetComponents().Add(key2);
+        keyLayout1.GetComponents().Add(key3);
+        keyLayout1.GetComponents().Add(key4);
+        keyLayout1.GetComponents().Add(key5);
+        keyLayout1.GetComponents().Add(key6);
+        keyLayout1.GetComponents().Add(key7);
+        keyLayout1.GetComponents().Add(key8);
+        keyLayout1.GetComponents().Add(key9);
+        keyLayout1.GetComponents().Add(key10);
+        keyLayout1.GetComponents().Add(key11);
+        keyLayout1.GetComponents().Add(key12);
+        keyLayout1.SetName(ResourceStrings.GetString(410330973));
+        keyLayout1.SetInputMode(al.Numeric);
 
-        key13.axs(new System.Drawing.Rectangle(0, 75, 80, 25));
-        key13.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
-        key13.axs(System.Drawing.Color.White);
-        key13.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key13.axr(cu.cy.Center);
-        key13.axs(ResourceStrings.GetString(410330944));
-        key13.axt(System.Drawing.Color.Moccasin);
-        key13.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key13.axr(ct.Middle);
+        key13.SetBounds(new System.Drawing.Rectangle(0, 75, 80, 25));
+        key13.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        key13.SetForeColor(System.Drawing.Color.White);
+        key13.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key13.SetAlignment(PanelComponent.cy.Center);
+        key13.SetName(ResourceStrings.GetString(410330944));
+        key13.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key13.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key13.SetLineAlignment(ct.Middle);
 
-        key14.axs(new System.Drawing.Rectangle(80, 75, 80, 25));
-        key14.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
-        key14.axs(System.Drawing.Color.White);
-        key14.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key14.axr(cu.cy.Center);
-        key14.axs(ResourceStrings.GetString(410330933));
-        key14.axt(System.Drawing.Color.Moccasin);
-        key14.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key14.axr(ct.Middle);
+        key14.SetBounds(new System.Drawing.Rectangle(80, 75, 80, 25));
+        key14.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        key14.SetForeColor(System.Drawing.Color.White);
+        key14.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key14.SetAlignment(PanelComponent.cy.Center);
+        key14.SetName(ResourceStrings.GetString(410330933));
+        key14.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key14.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key14.SetLineAlignment(ct.Middle);
 
-        key15.axs(new System.Drawing.Rectangle(160, 75, 80, 25));
-        key15.axr(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
-        key15.axs(System.Drawing.Color.White);
-        key15.axr(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key15.axr(cu.cy.Center);
-        key15.axs(ResourceStrings.GetString(410330939));
-        key15.axt(System.Drawing.Color.Moccasin);
-        key15.axu(System.Drawing.Color.FromArgb(255, 255, 128));
-        key15.axr(ct.Middle);
+        key15.SetBounds(new System.Drawing.Rectangle(160, 75, 80, 25));
+        key15.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
+        key15.SetForeColor(System.Drawing.Color.White);
+        key15.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
+        key15.SetAlignment(PanelComponent.cy.Center);
+        key15.SetName(ResourceStrings.GetString(410330939));
+        key15.SetPressedStartColor(System.Drawing.Color.Moccasin);
+        key15.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
+        key15.SetLineAlignment(ct.Middle);
 
-        keyLayout2.gef().fuf(key13);
-        keyLayout2.gef().fuf(key14);
-        keyLayout2.gef().fuf(key15);
-        keyLayout2.ayp(ResourceStrings.GetString(410330926));
-        keyLayout2.ayp(al.Numeric);
-        this.keypad.gan().fur(keyLayout1);
-        this.keypad.gan().fur(keyLayout2);
+        keyLayout2.GetComponents().Add(key13);
+        keyLayout2.GetComponents().Add(key14);
+        keyLayout2.GetComponents().Add(key15);
+        keyLayout2.SetName(ResourceStrings.GetString(410330926));
+        keyLayout2.SetInputMode(al.Numeric);
+        this.keypad.GetPages().Add(keyLayout1);
+        this.keypad.GetPages().Add(keyLayout2);
         this.keypad.Location = new System.Drawing.Point(0, 0);
         this.keypad.Name = ResourceStrings.GetString(410330899);
-        this.keypad.alr(new System.Drawing.Size(240, 100));
+        this.keypad.Size = new System.Drawing.Size(240, 100);
         this.keypad.TabIndex = 0;
         this.keypad.TabStop = false;
-        this.keypad.alt(new cs(this.OnKeypadKeyUp));
-        this.keypad.alr(new cs(this.OnKeypadKeyDown));
+        this.keypad.AddKeyUpHandler(new cs(this.OnKeypadKeyUp));
+        this.keypad.AddKeyDownHandler(new cs(this.OnKeypadKeyDown));
 
         this.idlePanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
         this.idlePanel.Controls.Add(this.callButton);
@@ -3750,78 +3750,78 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.idlePanel.Name = ResourceStrings.GetString(410330880);
         this.idlePanel.Size = new System.Drawing.Size(240, 35);
 
-        this.callButton.fsj(false);
+        this.callButton.AutoSize = false;
         this.callButton.BackColor = System.Drawing.Color.Transparent;
-        this.callButton.fsb(System.Drawing.Color.Black);
-        this.callButton.fse(true);
-        this.callButton.fsb(ImageButton.ButtonBorder.None);
-        this.callButton.fsl(false);
+        this.callButton.BorderColor = System.Drawing.Color.Black;
+        this.callButton.RoundCorners = true;
+        this.callButton.Border = ImageButton.ButtonBorder.None;
+        this.callButton.ShowFocus = false;
         this.callButton.Dock = System.Windows.Forms.DockStyle.Fill;
-        this.callButton.fsg(System.Drawing.Color.Transparent);
+        this.callButton.TransparentColor = System.Drawing.Color.Transparent;
         this.callButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.callButton.ForeColor = System.Drawing.Color.Lime;
-        this.callButton.fsb(new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal));
-        this.callButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.callButton.fsc(new System.Drawing.Point(-1, -1));
+        this.callButton.NormalGradient = new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal);
+        this.callButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.callButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.callButton.Location = new System.Drawing.Point(70, 0);
-        this.callButton.fsb(new System.Drawing.Size(-1, -1));
+        this.callButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.callButton.Name = ResourceStrings.GetString(410331127);
-        this.callButton.fse(System.Drawing.Color.PowderBlue);
-        this.callButton.fsc(System.Drawing.Color.SteelBlue);
+        this.callButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.callButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.callButton.Size = new System.Drawing.Size(100, 35);
-        this.callButton.fsd(true);
+        this.callButton.DoubleBuffered = true;
         this.callButton.TabIndex = 8;
-        this.callButton.fsb(new System.Drawing.Point(-1, 15));
-        this.callButton.fsc(new System.Drawing.Size(-1, -1));
+        this.callButton.TextOffset = new System.Drawing.Point(-1, 15);
+        this.callButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.callButton.Click += new System.EventHandler(this.OnCallClick);
 
-        this.toggleButton.fsj(false);
+        this.toggleButton.AutoSize = false;
         this.toggleButton.BackColor = System.Drawing.Color.Transparent;
-        this.toggleButton.fsb(System.Drawing.Color.Black);
-        this.toggleButton.fse(true);
-        this.toggleButton.fsb(ImageButton.ButtonBorder.None);
-        this.toggleButton.fsl(false);
+        this.toggleButton.BorderColor = System.Drawing.Color.Black;
+        this.toggleButton.RoundCorners = true;
+        this.toggleButton.Border = ImageButton.ButtonBorder.None;
+        this.toggleButton.ShowFocus = false;
         this.toggleButton.Dock = System.Windows.Forms.DockStyle.Right;
-        this.toggleButton.fsg(System.Drawing.Color.Transparent);
-        this.toggleButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.toggleButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.toggleButton.fsc(new System.Drawing.Point(-1, -1));
+        this.toggleButton.TransparentColor = System.Drawing.Color.Transparent;
+        this.toggleButton.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.toggleButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.toggleButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.toggleButton.Location = new System.Drawing.Point(170, 0);
-        this.toggleButton.fsb(new System.Drawing.Size(-1, -1));
+        this.toggleButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.toggleButton.Name = ResourceStrings.GetString(410331110);
-        this.toggleButton.fse(System.Drawing.Color.PowderBlue);
-        this.toggleButton.fsc(System.Drawing.Color.SteelBlue);
+        this.toggleButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.toggleButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.toggleButton.Size = new System.Drawing.Size(70, 35);
-        this.toggleButton.fsd(true);
+        this.toggleButton.DoubleBuffered = true;
         this.toggleButton.TabIndex = 6;
-        this.toggleButton.fsb(new System.Drawing.Point(-1, -1));
-        this.toggleButton.fsc(new System.Drawing.Size(-1, -1));
+        this.toggleButton.TextOffset = new System.Drawing.Point(-1, -1);
+        this.toggleButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.toggleButton.Click += new System.EventHandler(this.OnToggleClick);
 
-        this.smsButton.fsj(false);
+        this.smsButton.AutoSize = false;
         this.smsButton.BackColor = System.Drawing.Color.Transparent;
-        this.smsButton.fsb(System.Drawing.Color.Black);
-        this.smsButton.fse(true);
-        this.smsButton.fsb(ImageButton.ButtonBorder.None);
-        this.smsButton.fsl(false);
+        this.smsButton.BorderColor = System.Drawing.Color.Black;
+        this.smsButton.RoundCorners = true;
+        this.smsButton.Border = ImageButton.ButtonBorder.None;
+        this.smsButton.ShowFocus = false;
         this.smsButton.Dock = System.Windows.Forms.DockStyle.Left;
-        this.smsButton.fsg(System.Drawing.Color.Transparent);
+        this.smsButton.TransparentColor = System.Drawing.Color.Transparent;
         this.smsButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.smsButton.ForeColor = System.Drawing.Color.White;
-        this.smsButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.smsButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.smsButton.fsc(new System.Drawing.Point(-1, -1));
+        this.smsButton.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.smsButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.smsButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.smsButton.Location = new System.Drawing.Point(0, 0);
-        this.smsButton.fsb(new System.Drawing.Size(-1, -1));
+        this.smsButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.smsButton.Name = ResourceStrings.GetString(410331103);
-        this.smsButton.fse(System.Drawing.Color.PowderBlue);
-        this.smsButton.fsc(System.Drawing.Color.SteelBlue);
+        this.smsButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.smsButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.smsButton.Size = new System.Drawing.Size(70, 35);
-        this.smsButton.fsd(true);
+        this.smsButton.DoubleBuffered = true;
         this.smsButton.TabIndex = 5;
-        this.smsButton.fsb(bd.Center);
-        this.smsButton.fsb(new System.Drawing.Point(-1, -1));
-        this.smsButton.fsc(new System.Drawing.Size(-1, -1));
+        this.smsButton.TextAlignment = HorizontalAlignment.Center;
+        this.smsButton.TextOffset = new System.Drawing.Point(-1, -1);
+        this.smsButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.smsButton.Click += new System.EventHandler(this.OnSmsClick);
 
         this.bottomPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
@@ -3845,75 +3845,75 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.callPanel.Size = new System.Drawing.Size(240, 35);
         this.callPanel.Visible = false;
 
-        this.hangUpButton.fsj(false);
+        this.hangUpButton.AutoSize = false;
         this.hangUpButton.BackColor = System.Drawing.Color.Transparent;
-        this.hangUpButton.fsb(System.Drawing.Color.Black);
-        this.hangUpButton.fse(true);
-        this.hangUpButton.fsb(ImageButton.ButtonBorder.None);
-        this.hangUpButton.fsl(false);
+        this.hangUpButton.BorderColor = System.Drawing.Color.Black;
+        this.hangUpButton.RoundCorners = true;
+        this.hangUpButton.Border = ImageButton.ButtonBorder.None;
+        this.hangUpButton.ShowFocus = false;
         this.hangUpButton.Dock = System.Windows.Forms.DockStyle.Fill;
-        this.hangUpButton.fsg(System.Drawing.Color.Transparent);
+        this.hangUpButton.TransparentColor = System.Drawing.Color.Transparent;
         this.hangUpButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.hangUpButton.ForeColor = System.Drawing.Color.Red;
-        this.hangUpButton.fsb(new GradientSpec(System.Drawing.Color.Maroon, System.Drawing.Color.Black, FillMode.Horizontal));
-        this.hangUpButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.hangUpButton.fsc(new System.Drawing.Point(-1, -1));
+        this.hangUpButton.NormalGradient = new GradientSpec(System.Drawing.Color.Maroon, System.Drawing.Color.Black, FillMode.Horizontal);
+        this.hangUpButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.hangUpButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.hangUpButton.Location = new System.Drawing.Point(70, 0);
-        this.hangUpButton.fsb(new System.Drawing.Size(-1, -1));
+        this.hangUpButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.hangUpButton.Name = ResourceStrings.GetString(410331041);
-        this.hangUpButton.fse(System.Drawing.Color.PowderBlue);
-        this.hangUpButton.fsc(System.Drawing.Color.SteelBlue);
+        this.hangUpButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.hangUpButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.hangUpButton.Size = new System.Drawing.Size(100, 35);
-        this.hangUpButton.fsd(true);
+        this.hangUpButton.DoubleBuffered = true;
         this.hangUpButton.TabIndex = 9;
-        this.hangUpButton.fsb(new System.Drawing.Point(-1, 15));
-        this.hangUpButton.fsc(new System.Drawing.Size(-1, -1));
+        this.hangUpButton.TextOffset = new System.Drawing.Point(-1, 15);
+        this.hangUpButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.hangUpButton.Click += new System.EventHandler(this.OnHangUpClick);
 
-        this.holdButton.fsj(false);
+        this.holdButton.AutoSize = false;
         this.holdButton.BackColor = System.Drawing.Color.Transparent;
-        this.holdButton.fsb(System.Drawing.Color.Black);
-        this.holdButton.fse(true);
-        this.holdButton.fsb(ImageButton.ButtonBorder.None);
-        this.holdButton.fsl(false);
+        this.holdButton.BorderColor = System.Drawing.Color.Black;
+        this.holdButton.RoundCorners = true;
+        this.holdButton.Border = ImageButton.ButtonBorder.None;
+        this.holdButton.ShowFocus = false;
         this.holdButton.Dock = System.Windows.Forms.DockStyle.Right;
-        this.holdButton.fsg(System.Drawing.Color.Transparent);
-        this.holdButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.holdButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.holdButton.fsc(new System.Drawing.Point(-1, -1));
+        this.holdButton.TransparentColor = System.Drawing.Color.Transparent;
+        this.holdButton.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.holdButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.holdButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.holdButton.Location = new System.Drawing.Point(170, 0);
-        this.holdButton.fsb(new System.Drawing.Size(-1, -1));
+        this.holdButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.holdButton.Name = ResourceStrings.GetString(410331025);
-        this.holdButton.fse(System.Drawing.Color.PowderBlue);
-        this.holdButton.fsc(System.Drawing.Color.SteelBlue);
+        this.holdButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.holdButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.holdButton.Size = new System.Drawing.Size(70, 35);
-        this.holdButton.fsd(true);
+        this.holdButton.DoubleBuffered = true;
         this.holdButton.TabIndex = 7;
-        this.holdButton.fsb(new System.Drawing.Point(-1, -1));
-        this.holdButton.fsc(new System.Drawing.Size(-1, -1));
+        this.holdButton.TextOffset = new System.Drawing.Point(-1, -1);
+        this.holdButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.holdButton.Click += new System.EventHandler(this.OnHoldClick);
 
-        this.callMenuButton.fsj(false);
+        this.callMenuButton.AutoSize = false;
         this.callMenuButton.BackColor = System.Drawing.Color.Transparent;
-        this.callMenuButton.fsb(System.Drawing.Color.Black);
-        this.callMenuButton.fse(true);
-        this.callMenuButton.fsb(ImageButton.ButtonBorder.None);
-        this.callMenuButton.fsl(false);
+        this.callMenuButton.BorderColor = System.Drawing.Color.Black;
+        this.callMenuButton.RoundCorners = true;
+        this.callMenuButton.Border = ImageButton.ButtonBorder.None;
+        this.callMenuButton.ShowFocus = false;
         this.callMenuButton.Dock = System.Windows.Forms.DockStyle.Left;
-        this.callMenuButton.fsg(System.Drawing.Color.Transparent);
-        this.callMenuButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.callMenuButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.callMenuButton.fsc(new System.Drawing.Point(-1, -1));
+        this.callMenuButton.TransparentColor = System.Drawing.Color.Transparent;
+        this.callMenuButton.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.callMenuButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.callMenuButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.callMenuButton.Location = new System.Drawing.Point(0, 0);
-        this.callMenuButton.fsb(new System.Drawing.Size(-1, -1));
+        this.callMenuButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.callMenuButton.Name = ResourceStrings.GetString(410331008);
-        this.callMenuButton.fse(System.Drawing.Color.PowderBlue);
-        this.callMenuButton.fsc(System.Drawing.Color.SteelBlue);
+        this.callMenuButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.callMenuButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.callMenuButton.Size = new System.Drawing.Size(70, 35);
-        this.callMenuButton.fsd(true);
+        this.callMenuButton.DoubleBuffered = true;
         this.callMenuButton.TabIndex = 6;
-        this.callMenuButton.fsb(new System.Drawing.Point(-1, -1));
-        this.callMenuButton.fsc(new System.Drawing.Size(-1, -1));
+        this.callMenuButton.TextOffset = new System.Drawing.Point(-1, -1);
+        this.callMenuButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.callMenuButton.Click += new System.EventHandler(this.OnCallMenuClick);
 
         this.incomingPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
@@ -3926,76 +3926,76 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.incomingPanel.Size = new System.Drawing.Size(240, 35);
         this.incomingPanel.Visible = false;
 
-        this.incomingSpacer.fsj(false);
+        this.incomingSpacer.AutoSize = false;
         this.incomingSpacer.BackColor = System.Drawing.Color.Transparent;
-        this.incomingSpacer.fsb(System.Drawing.Color.Black);
-        this.incomingSpacer.fse(true);
-        this.incomingSpacer.fsb(ImageButton.ButtonBorder.None);
-        this.incomingSpacer.fsl(false);
+        this.incomingSpacer.BorderColor = System.Drawing.Color.Black;
+        this.incomingSpacer.RoundCorners = true;
+        this.incomingSpacer.Border = ImageButton.ButtonBorder.None;
+        this.incomingSpacer.ShowFocus = false;
         this.incomingSpacer.Dock = System.Windows.Forms.DockStyle.Fill;
-        this.incomingSpacer.fsg(System.Drawing.Color.Transparent);
-        this.incomingSpacer.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.incomingSpacer.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.incomingSpacer.fsc(new System.Drawing.Point(-1, -1));
+        this.incomingSpacer.TransparentColor = System.Drawing.Color.Transparent;
+        this.incomingSpacer.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.incomingSpacer.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.incomingSpacer.ImageOffset = new System.Drawing.Point(-1, -1);
         this.incomingSpacer.Location = new System.Drawing.Point(110, 0);
-        this.incomingSpacer.fsb(new System.Drawing.Size(-1, -1));
+        this.incomingSpacer.ImageSize = new System.Drawing.Size(-1, -1);
         this.incomingSpacer.Name = ResourceStrings.GetString(410330735);
-        this.incomingSpacer.fse(System.Drawing.Color.PowderBlue);
-        this.incomingSpacer.fsc(System.Drawing.Color.SteelBlue);
+        this.incomingSpacer.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.incomingSpacer.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.incomingSpacer.Size = new System.Drawing.Size(20, 35);
-        this.incomingSpacer.fsd(true);
+        this.incomingSpacer.DoubleBuffered = true;
         this.incomingSpacer.TabIndex = 12;
-        this.incomingSpacer.fsb(new System.Drawing.Point(-1, -1));
-        this.incomingSpacer.fsc(new System.Drawing.Size(-1, -1));
+        this.incomingSpacer.TextOffset = new System.Drawing.Point(-1, -1);
+        this.incomingSpacer.TextMargin = new System.Drawing.Size(-1, -1);
 
-        this.answerButton.fsj(false);
+        this.answerButton.AutoSize = false;
         this.answerButton.BackColor = System.Drawing.Color.Transparent;
-        this.answerButton.fsb(System.Drawing.Color.Black);
-        this.answerButton.fse(true);
-        this.answerButton.fsb(ImageButton.ButtonBorder.None);
-        this.answerButton.fsl(false);
+        this.answerButton.BorderColor = System.Drawing.Color.Black;
+        this.answerButton.RoundCorners = true;
+        this.answerButton.Border = ImageButton.ButtonBorder.None;
+        this.answerButton.ShowFocus = false;
         this.answerButton.Dock = System.Windows.Forms.DockStyle.Left;
-        this.answerButton.fsg(System.Drawing.Color.Transparent);
+        this.answerButton.TransparentColor = System.Drawing.Color.Transparent;
         this.answerButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.answerButton.ForeColor = System.Drawing.Color.Lime;
-        this.answerButton.fsb(new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal));
-        this.answerButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.answerButton.fsc(new System.Drawing.Point(-1, -1));
+        this.answerButton.NormalGradient = new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal);
+        this.answerButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.answerButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.answerButton.Location = new System.Drawing.Point(0, 0);
-        this.answerButton.fsb(new System.Drawing.Size(-1, -1));
+        this.answerButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.answerButton.Name = ResourceStrings.GetString(410330712);
-        this.answerButton.fse(System.Drawing.Color.PowderBlue);
-        this.answerButton.fsc(System.Drawing.Color.SteelBlue);
+        this.answerButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.answerButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.answerButton.Size = new System.Drawing.Size(110, 35);
-        this.answerButton.fsd(true);
+        this.answerButton.DoubleBuffered = true;
         this.answerButton.TabIndex = 11;
-        this.answerButton.fsb(new System.Drawing.Point(-1, 15));
-        this.answerButton.fsc(new System.Drawing.Size(-1, -1));
+        this.answerButton.TextOffset = new System.Drawing.Point(-1, 15);
+        this.answerButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.answerButton.Click += new System.EventHandler(this.OnAnswerClick);
 
-        this.rejectButton.fsj(false);
+        this.rejectButton.AutoSize = false;
         this.rejectButton.BackColor = System.Drawing.Color.Transparent;
-        this.rejectButton.fsb(System.Drawing.Color.Black);
-        this.rejectButton.fse(true);
-        this.rejectButton.fsb(ImageButton.ButtonBorder.None);
-        this.rejectButton.fsl(false);
+        this.rejectButton.BorderColor = System.Drawing.Color.Black;
+        this.rejectButton.RoundCorners = true;
+        this.rejectButton.Border = ImageButton.ButtonBorder.None;
+        this.rejectButton.ShowFocus = false;
         this.rejectButton.Dock = System.Windows.Forms.DockStyle.Right;
-        this.rejectButton.fsg(System.Drawing.Color.Transparent);
+        this.rejectButton.TransparentColor = System.Drawing.Color.Transparent;
         this.rejectButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.rejectButton.ForeColor = System.Drawing.Color.Red;
-        this.rejectButton.fsb(new GradientSpec(System.Drawing.Color.Maroon, System.Drawing.Color.Black, FillMode.Horizontal));
-        this.rejectButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.rejectButton.fsc(new System.Drawing.Point(-1, -1));
+        this.rejectButton.NormalGradient = new GradientSpec(System.Drawing.Color.Maroon, System.Drawing.Color.Black, FillMode.Horizontal);
+        this.rejectButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.rejectButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.rejectButton.Location = new System.Drawing.Point(130, 0);
-        this.rejectButton.fsb(new System.Drawing.Size(-1, -1));
+        this.rejectButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.rejectButton.Name = ResourceStrings.GetString(410330677);
-        this.rejectButton.fse(System.Drawing.Color.PowderBlue);
-        this.rejectButton.fsc(System.Drawing.Color.SteelBlue);
+        this.rejectButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.rejectButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.rejectButton.Size = new System.Drawing.Size(110, 35);
-        this.rejectButton.fsd(true);
+        this.rejectButton.DoubleBuffered = true;
         this.rejectButton.TabIndex = 10;
-        this.rejectButton.fsb(new System.Drawing.Point(-1, 15));
-        this.rejectButton.fsc(new System.Drawing.Size(-1, -1));
+        this.rejectButton.TextOffset = new System.Drawing.Point(-1, 15);
+        this.rejectButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.rejectButton.Click += new System.EventHandler(this.OnRejectClick);
 
         this.historyButtonPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
@@ -4008,78 +4008,78 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.historyButtonPanel.Size = new System.Drawing.Size(240, 35);
         this.historyButtonPanel.Visible = false;
 
-        this.historyCallButton.fsj(false);
+        this.historyCallButton.AutoSize = false;
         this.historyCallButton.BackColor = System.Drawing.Color.Transparent;
-        this.historyCallButton.fsb(System.Drawing.Color.Black);
-        this.historyCallButton.fse(true);
-        this.historyCallButton.fsb(ImageButton.ButtonBorder.None);
-        this.historyCallButton.fsl(false);
+        this.historyCallButton.BorderColor = System.Drawing.Color.Black;
+        this.historyCallButton.RoundCorners = true;
+        this.historyCallButton.Border = ImageButton.ButtonBorder.None;
+        this.historyCallButton.ShowFocus = false;
         this.historyCallButton.Dock = System.Windows.Forms.DockStyle.Fill;
-        this.historyCallButton.fsg(System.Drawing.Color.Transparent);
+        this.historyCallButton.TransparentColor = System.Drawing.Color.Transparent;
         this.historyCallButton.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.historyCallButton.ForeColor = System.Drawing.Color.Lime;
-        this.historyCallButton.fsb(new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal));
-        this.historyCallButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.historyCallButton.fsc(new System.Drawing.Point(-1, -1));
+        this.historyCallButton.NormalGradient = new GradientSpec(System.Drawing.Color.FromArgb(0, 140, 0), System.Drawing.Color.FromArgb(0, 32, 0), FillMode.Horizontal);
+        this.historyCallButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.historyCallButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.historyCallButton.Location = new System.Drawing.Point(70, 0);
-        this.historyCallButton.fsb(new System.Drawing.Size(-1, -1));
+        this.historyCallButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.historyCallButton.Name = ResourceStrings.GetString(410330645);
-        this.historyCallButton.fse(System.Drawing.Color.PowderBlue);
-        this.historyCallButton.fsc(System.Drawing.Color.SteelBlue);
+        this.historyCallButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.historyCallButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.historyCallButton.Size = new System.Drawing.Size(100, 35);
-        this.historyCallButton.fsd(true);
+        this.historyCallButton.DoubleBuffered = true;
         this.historyCallButton.TabIndex = 8;
-        this.historyCallButton.fsb(new System.Drawing.Point(-1, 15));
-        this.historyCallButton.fsc(new System.Drawing.Size(-1, -1));
+        this.historyCallButton.TextOffset = new System.Drawing.Point(-1, 15);
+        this.historyCallButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.historyCallButton.Click += new System.EventHandler(this.OnHistoryCallClick);
 
-        this.historyMenuButton.fsj(false);
+        this.historyMenuButton.AutoSize = false;
         this.historyMenuButton.BackColor = System.Drawing.Color.Transparent;
-        this.historyMenuButton.fsb(System.Drawing.Color.Black);
-        this.historyMenuButton.fse(true);
-        this.historyMenuButton.fsb(ImageButton.ButtonBorder.None);
-        this.historyMenuButton.fsl(false);
+        this.historyMenuButton.BorderColor = System.Drawing.Color.Black;
+        this.historyMenuButton.RoundCorners = true;
+        this.historyMenuButton.Border = ImageButton.ButtonBorder.None;
+        this.historyMenuButton.ShowFocus = false;
         this.historyMenuButton.Dock = System.Windows.Forms.DockStyle.Right;
-        this.historyMenuButton.fsg(System.Drawing.Color.Transparent);
-        this.historyMenuButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.historyMenuButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.historyMenuButton.fsc(new System.Drawing.Point(-1, -1));
+        this.historyMenuButton.TransparentColor = System.Drawing.Color.Transparent;
+        this.historyMenuButton.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.historyMenuButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.historyMenuButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.historyMenuButton.Location = new System.Drawing.Point(170, 0);
-        this.historyMenuButton.fsb(new System.Drawing.Size(-1, -1));
+        this.historyMenuButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.historyMenuButton.Name = ResourceStrings.GetString(410330637);
-        this.historyMenuButton.fse(System.Drawing.Color.PowderBlue);
-        this.historyMenuButton.fsc(System.Drawing.Color.SteelBlue);
+        this.historyMenuButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.historyMenuButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.historyMenuButton.Size = new System.Drawing.Size(70, 35);
-        this.historyMenuButton.fsd(true);
+        this.historyMenuButton.DoubleBuffered = true;
         this.historyMenuButton.TabIndex = 6;
-        this.historyMenuButton.fsb(new System.Drawing.Point(-1, -1));
-        this.historyMenuButton.fsc(new System.Drawing.Size(-1, -1));
+        this.historyMenuButton.TextOffset = new System.Drawing.Point(-1, -1);
+        this.historyMenuButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.historyMenuButton.Click += new System.EventHandler(this.OnHistoryMenuClick);
 
-        this.historySpacer.fsj(false);
+        this.historySpacer.AutoSize = false;
         this.historySpacer.BackColor = System.Drawing.Color.Transparent;
-        this.historySpacer.fsb(System.Drawing.Color.Black);
-        this.historySpacer.fse(true);
-        this.historySpacer.fsb(ImageButton.ButtonBorder.None);
-        this.historySpacer.fsl(false);
+        this.historySpacer.BorderColor = System.Drawing.Color.Black;
+        this.historySpacer.RoundCorners = true;
+        this.historySpacer.Border = ImageButton.ButtonBorder.None;
+        this.historySpacer.ShowFocus = false;
         this.historySpacer.Dock = System.Windows.Forms.DockStyle.Left;
-        this.historySpacer.fsg(System.Drawing.Color.Transparent);
+        this.historySpacer.TransparentColor = System.Drawing.Color.Transparent;
         this.historySpacer.Font = new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold);
         this.historySpacer.ForeColor = System.Drawing.Color.White;
-        this.historySpacer.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.historySpacer.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.historySpacer.fsc(new System.Drawing.Point(-1, -1));
+        this.historySpacer.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.historySpacer.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.historySpacer.ImageOffset = new System.Drawing.Point(-1, -1);
         this.historySpacer.Location = new System.Drawing.Point(0, 0);
-        this.historySpacer.fsb(new System.Drawing.Size(-1, -1));
+        this.historySpacer.ImageSize = new System.Drawing.Size(-1, -1);
         this.historySpacer.Name = ResourceStrings.GetString(410330853);
-        this.historySpacer.fse(System.Drawing.Color.PowderBlue);
-        this.historySpacer.fsc(System.Drawing.Color.SteelBlue);
+        this.historySpacer.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.historySpacer.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.historySpacer.Size = new System.Drawing.Size(70, 35);
-        this.historySpacer.fsd(true);
+        this.historySpacer.DoubleBuffered = true;
         this.historySpacer.TabIndex = 5;
-        this.historySpacer.fsb(bd.Center);
-        this.historySpacer.fsb(new System.Drawing.Point(-1, -1));
-        this.historySpacer.fsc(new System.Drawing.Size(-1, -1));
+        this.historySpacer.TextAlignment = HorizontalAlignment.Center;
+        this.historySpacer.TextOffset = new System.Drawing.Point(-1, -1);
+        this.historySpacer.TextMargin = new System.Drawing.Size(-1, -1);
 
         this.historyPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
         this.historyPanel.Controls.Add(this.historyList);
@@ -4089,17 +4089,17 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.historyPanel.Name = ResourceStrings.GetString(410321952);
         this.historyPanel.Size = new System.Drawing.Size(240, 133);
 
-        this.historyList.fdo(System.Drawing.Color.FromArgb(20, 20, 20));
+        this.historyList.BackColor = System.Drawing.Color.FromArgb(20, 20, 20);
         this.historyList.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-        this.historyList.hhw().Clear();
+        this.historyList.GetRows().Clear();
         this.historyList.Dock = System.Windows.Forms.DockStyle.Fill;
-        this.historyList.hhv(System.Drawing.Color.Black);
+        this.historyList.ForeColor = System.Drawing.Color.Black;
         this.historyList.Location = new System.Drawing.Point(0, 52);
         this.historyList.Name = ResourceStrings.GetString(410330845);
-        this.historyList.fdn(15);
-        this.historyList.fdv(1);
-        this.historyList.fdn(gf.Single);
-        this.historyList.fdx(false);
+        this.historyList.SetScrollBarWidth(15);
+        this.historyList.SetScrollStep(1);
+        this.historyList.SetSelectionMode(gf.Single);
+        this.historyList.SetScrollBarVisible(false);
         this.historyList.Size = new System.Drawing.Size(240, 81);
         this.historyList.TabIndex = 22;
 
@@ -4114,18 +4114,18 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         outgoingCount.SetLocation(new System.Drawing.Point(0, 16));
         outgoingCount.SetName(ResourceStrings.GetString(410330783));
         outgoingCount.SetSize(new System.Drawing.Size(32, 16));
-        outgoingIcon.avp(true);
-        outgoingIcon.GetBinding().bln(ResourceStrings.GetString(410328220));
-        outgoingIcon.avt(0);
-        outgoingIcon.avj(0);
+        outgoingIcon.SetUseColorKey(true);
+        outgoingIcon.GetBinding().SetLiteral(ResourceStrings.GetString(410328220));
+        outgoingIcon.SetImageIndex(0);
+        outgoingIcon.SetImageListIndex(0);
         outgoingIcon.SetLocation(new System.Drawing.Point(0, 0));
         outgoingIcon.SetName(ResourceStrings.GetString(410330767));
         outgoingIcon.SetSize(new System.Drawing.Size(16, 16));
-        outgoingTemplate.GetItems().efm(outgoingName);
-        outgoingTemplate.GetItems().efm(outgoingNumber);
-        outgoingTemplate.GetItems().efm(outgoingCount);
-        outgoingTemplate.GetItems().efm(outgoingIcon);
-        outgoingTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.White);
+        outgoingTemplate.GetItems().Add(outgoingName);
+        outgoingTemplate.GetItems().Add(outgoingNumber);
+        outgoingTemplate.GetItems().Add(outgoingCount);
+        outgoingTemplate.GetItems().Add(outgoingIcon);
+        outgoingTemplate.SetForeColor(System.Drawing.Color.White);
         outgoingTemplate.SetBackground(new BackgroundStyle2(System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(20, 20, 20), System.Drawing.Color.FromArgb(20, 20, 20), Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         outgoingTemplate.SetItemHeight(32);
         outgoingTemplate.SetText(null);
@@ -4143,18 +4143,18 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         incomingCount.SetName(ResourceStrings.GetString(410330783));
         incomingCount.SetSize(new System.Drawing.Size(32, 16));
         incomingCount.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
-        incomingIcon.avp(true);
-        incomingIcon.GetBinding().bln(ResourceStrings.GetString(410321620));
-        incomingIcon.avt(1);
-        incomingIcon.avj(0);
+        incomingIcon.SetUseColorKey(true);
+        incomingIcon.GetBinding().SetLiteral(ResourceStrings.GetString(410321620));
+        incomingIcon.SetImageIndex(1);
+        incomingIcon.SetImageListIndex(0);
         incomingIcon.SetLocation(new System.Drawing.Point(0, 0));
         incomingIcon.SetName(ResourceStrings.GetString(410330767));
         incomingIcon.SetSize(new System.Drawing.Size(16, 16));
-        incomingTemplate.GetItems().efm(incomingName);
-        incomingTemplate.GetItems().efm(incomingNumber);
-        incomingTemplate.GetItems().efm(incomingCount);
-        incomingTemplate.GetItems().efm(incomingIcon);
-        incomingTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.White);
+        incomingTemplate.GetItems().Add(incomingName);
+        incomingTemplate.GetItems().Add(incomingNumber);
+        incomingTemplate.GetItems().Add(incomingCount);
+        incomingTemplate.GetItems().Add(incomingIcon);
+        incomingTemplate.SetForeColor(System.Drawing.Color.White);
         incomingTemplate.SetBackground(new BackgroundStyle2(System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(30, 30, 30), System.Drawing.Color.FromArgb(20, 20, 20), System.Drawing.Color.FromArgb(20, 20, 20), Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         incomingTemplate.SetItemHeight(32);
         incomingTemplate.SetText(null);
@@ -4172,18 +4172,18 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         outgoingSelectedCount.SetName(ResourceStrings.GetString(410330783));
         outgoingSelectedCount.SetSize(new System.Drawing.Size(32, 16));
         outgoingSelectedCount.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
-        outgoingSelectedIcon.avp(true);
-        outgoingSelectedIcon.GetBinding().bln(ResourceStrings.GetString(410328220));
-        outgoingSelectedIcon.avt(0);
-        outgoingSelectedIcon.avj(0);
+        outgoingSelectedIcon.SetUseColorKey(true);
+        outgoingSelectedIcon.GetBinding().SetLiteral(ResourceStrings.GetString(410328220));
+        outgoingSelectedIcon.SetImageIndex(0);
+        outgoingSelectedIcon.SetImageListIndex(0);
         outgoingSelectedIcon.SetLocation(new System.Drawing.Point(0, 0));
         outgoingSelectedIcon.SetName(ResourceStrings.GetString(410330767));
         outgoingSelectedIcon.SetSize(new System.Drawing.Size(16, 16));
-        outgoingSelectedTemplate.GetItems().efm(outgoingSelectedName);
-        outgoingSelectedTemplate.GetItems().efm(outgoingSelectedNumber);
-        outgoingSelectedTemplate.GetItems().efm(outgoingSelectedCount);
-        outgoingSelectedTemplate.GetItems().efm(outgoingSelectedIcon);
-        outgoingSelectedTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.FromArgb(255, 255, 128));
+        outgoingSelectedTemplate.GetItems().Add(outgoingSelectedName);
+        outgoingSelectedTemplate.GetItems().Add(outgoingSelectedNumber);
+        outgoingSelectedTemplate.GetItems().Add(outgoingSelectedCount);
+        outgoingSelectedTemplate.GetItems().Add(outgoingSelectedIcon);
+        outgoingSelectedTemplate.SetForeColor(System.Drawing.Color.FromArgb(255, 255, 128));
         outgoingSelectedTemplate.SetBackground(new BackgroundStyle2(System.Drawing.SystemColors.ControlLightLight, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, System.Drawing.SystemColors.ControlLightLight, Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         outgoingSelectedTemplate.SetItemHeight(32);
         outgoingSelectedTemplate.SetText(null);
@@ -4200,28 +4200,28 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         incomingSelectedCount.SetName(ResourceStrings.GetString(410330783));
         incomingSelectedCount.SetSize(new System.Drawing.Size(32, 16));
         incomingSelectedCount.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
-        incomingSelectedIcon.avp(true);
-        incomingSelectedIcon.GetBinding().bln(ResourceStrings.GetString(410321620));
-        incomingSelectedIcon.avt(1);
-        incomingSelectedIcon.avj(0);
+        incomingSelectedIcon.SetUseColorKey(true);
+        incomingSelectedIcon.GetBinding().SetLiteral(ResourceStrings.GetString(410321620));
+        incomingSelectedIcon.SetImageIndex(1);
+        incomingSelectedIcon.SetImageListIndex(0);
         incomingSelectedIcon.SetLocation(new System.Drawing.Point(0, 0));
         incomingSelectedIcon.SetName(ResourceStrings.GetString(410330767));
         incomingSelectedIcon.SetSize(new System.Drawing.Size(16, 16));
-        incomingSelectedTemplate.GetItems().efm(incomingSelectedName);
-        incomingSelectedTemplate.GetItems().efm(incomingSelectedNumber);
-        incomingSelectedTemplate.GetItems().efm(incomingSelectedCount);
-        incomingSelectedTemplate.GetItems().efm(incomingSelectedIcon);
-        incomingSelectedTemplate.__n74e328deba9461af22d333cb(System.Drawing.Color.FromArgb(255, 255, 128));
+        incomingSelectedTemplate.GetItems().Add(incomingSelectedName);
+        incomingSelectedTemplate.GetItems().Add(incomingSelectedNumber);
+        incomingSelectedTemplate.GetItems().Add(incomingSelectedCount);
+        incomingSelectedTemplate.GetItems().Add(incomingSelectedIcon);
+        incomingSelectedTemplate.SetForeColor(System.Drawing.Color.FromArgb(255, 255, 128));
         incomingSelectedTemplate.SetBackground(new BackgroundStyle2(System.Drawing.SystemColors.ControlLightLight, System.Drawing.Color.Transparent, System.Drawing.Color.Transparent, System.Drawing.SystemColors.ControlLightLight, Renvaren.Controls.AdvancedList.FillDirection.Vertical));
         incomingSelectedTemplate.SetItemHeight(32);
         incomingSelectedTemplate.SetText(null);
 
-        this.historyList.hhz().eyo(outgoingTemplate);
-        this.historyList.hhz().eyo(incomingTemplate);
-        this.historyList.hhz().eyo(outgoingSelectedTemplate);
-        this.historyList.hhz().eyo(incomingSelectedTemplate);
-        this.historyList.fdr(true);
-        this.historyList.fdn(new ke(this.OnHistoryItemSelected));
+        this.historyList.GetFields().Add(outgoingTemplate);
+        this.historyList.GetFields().Add(incomingTemplate);
+        this.historyList.GetFields().Add(outgoingSelectedTemplate);
+        this.historyList.GetFields().Add(incomingSelectedTemplate);
+        this.historyList.SetShowSelection(true);
+        this.historyList.AddSelectionChanged(new ChangeHandler2(this.OnHistoryItemSelected));
 
         this.dialPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
         this.dialPanel.Controls.Add(this.numberLabel);
@@ -4240,28 +4240,28 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.numberLabel.Size = new System.Drawing.Size(200, 30);
         this.numberLabel.TextAlign = System.Drawing.ContentAlignment.TopRight;
 
-        this.backspaceButton.fsj(false);
+        this.backspaceButton.AutoSize = false;
         this.backspaceButton.BackColor = System.Drawing.Color.Transparent;
-        this.backspaceButton.fsb(System.Drawing.Color.Black);
-        this.backspaceButton.fse(true);
-        this.backspaceButton.fsb(ImageButton.ButtonBorder.None);
-        this.backspaceButton.fsl(false);
+        this.backspaceButton.BorderColor = System.Drawing.Color.Black;
+        this.backspaceButton.RoundCorners = true;
+        this.backspaceButton.Border = ImageButton.ButtonBorder.None;
+        this.backspaceButton.ShowFocus = false;
         this.backspaceButton.Dock = System.Windows.Forms.DockStyle.Right;
-        this.backspaceButton.fsg(System.Drawing.Color.Transparent);
-        this.backspaceButton.fsb(new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal));
-        this.backspaceButton.fsc(new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal));
-        this.backspaceButton.fsc(new System.Drawing.Point(-1, -1));
+        this.backspaceButton.TransparentColor = System.Drawing.Color.Transparent;
+        this.backspaceButton.NormalGradient = new GradientSpec(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(10, 10, 10), FillMode.Horizontal);
+        this.backspaceButton.PressedGradient = new GradientSpec(System.Drawing.Color.Black, System.Drawing.Color.LightGray, FillMode.Horizontal);
+        this.backspaceButton.ImageOffset = new System.Drawing.Point(-1, -1);
         this.backspaceButton.Location = new System.Drawing.Point(200, 22);
-        this.backspaceButton.fsb(new System.Drawing.Size(-1, -1));
+        this.backspaceButton.ImageSize = new System.Drawing.Size(-1, -1);
         this.backspaceButton.Name = ResourceStrings.GetString(410329412);
-        this.backspaceButton.fse(System.Drawing.Color.PowderBlue);
-        this.backspaceButton.fsc(System.Drawing.Color.SteelBlue);
+        this.backspaceButton.ParentBackColor = System.Drawing.Color.PowderBlue;
+        this.backspaceButton.PressedBorderColor = System.Drawing.Color.SteelBlue;
         this.backspaceButton.Size = new System.Drawing.Size(40, 30);
-        this.backspaceButton.fsd(true);
+        this.backspaceButton.DoubleBuffered = true;
         this.backspaceButton.TabIndex = 9;
-        this.backspaceButton.fsb(new System.Drawing.Point(-1, -1));
+        this.backspaceButton.TextOffset = new System.Drawing.Point(-1, -1);
         this.backspaceButton.Visible = false;
-        this.backspaceButton.fsc(new System.Drawing.Size(-1, -1));
+        this.backspaceButton.TextMargin = new System.Drawing.Size(-1, -1);
         this.backspaceButton.Click += new System.EventHandler(this.OnBackspaceClick);
 
         this.statusPanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
