@@ -29,7 +29,7 @@ public sealed class SettingsDialog : Form
 	private TextBox authUserTextBox;
 	private TextBox proxyTextBox;
 	private TextBox portTextBox;
-	private CheckBox keyToneCheckBox;
+	private System.Windows.Forms.CheckBox keyToneCheckBox;
 
 	/// <summary>
 	/// The session the values are read from and saved to. Callers pass it both to the
@@ -84,7 +84,7 @@ public sealed class SettingsDialog : Form
 		this.authUserTextBox = new TextBox();
 		this.proxyTextBox = new TextBox();
 		this.portTextBox = new TextBox();
-		this.keyToneCheckBox = new CheckBox();
+		this.keyToneCheckBox = new System.Windows.Forms.CheckBox();
 		this.SuspendLayout();
 		// 
 		// mainMenu
