@@ -177,12 +177,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
             // If the check fails, the app waits one second and asks again. It stops when the user
             // answers No or when the second check returns the expected resource value.
-            if (!cc.atp())
+            if (!LicenseChecker.IsLicensed())
             {
                 do
                 {
                     Thread.Sleep(1000);
-                } while ((DialogResult.No != MessageBox.Show(cc.gct() + ResourceStrings.GetString(410323173) + ConfigStrings.ConfigValue098, ConfigStrings.ConfigValue092, MessageBoxButtons.YesNo, MessageBoxIcon.None, MessageBoxDefaultButton.Button1)) && !cc.atp(ResourceStrings.GetString(410323180)).Equals(ResourceStrings.GetString(410323136)));
+                } while ((DialogResult.No != MessageBox.Show(LicenseChecker.GetDeviceCode() + ResourceStrings.GetString(410323173) + ConfigStrings.ConfigValue098, ConfigStrings.ConfigValue092, MessageBoxButtons.YesNo, MessageBoxIcon.None, MessageBoxDefaultButton.Button1)) && !LicenseChecker.CheckLicense(ResourceStrings.GetString(410323180), string.Empty).Equals(ResourceStrings.GetString(410323136)));
             }
 
             // Starts the background worker from e.fzm before the form exists. The worker does not
