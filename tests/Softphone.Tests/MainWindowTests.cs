@@ -15,17 +15,22 @@ public class MainWindowTests
 {
     static readonly int FarEndPort = FarEndPortOf();
 
+    /// <summary>Sounds go to the null-sink stand-in (stubs/alsa/null.conf): without a sound
+    /// device Mono's SoundPlayer never finishes a sound and the runner cannot unload.</summary>
+    static MainWindowTests()
+    {
+        DirectoryInfo dir = new FileInfo(typeof(MainWindowTests).Assembly.Location).Directory;
+        while (!File.Exists(Path.Combine(dir.FullName, "stubs/alsa/null.conf")))
+            dir = dir.Parent;
+        Environment.SetEnvironmentVariable("ALSA_CONFIG_PATH", "/usr/share/alsa/alsa.conf:" + Path.Combine(dir.FullName, "stubs/alsa/null.conf"));
+    }
+
+    /// <summary>The engine stand-in listens once per process, on the port named when it starts:
+    /// the port TelephonyTests names, whichever class starts the engine first.</summary>
     static int FarEndPortOf()
     {
-        string named = Environment.GetEnvironmentVariable("SOFTPHONE_FAR_END_PORT");
-        if (!string.IsNullOrEmpty(named))
-            return int.Parse(named);
-        TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        Environment.SetEnvironmentVariable("SOFTPHONE_FAR_END_PORT", port.ToString());
-        return port;
+        System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(TelephonyTests).TypeHandle);
+        return int.Parse(Environment.GetEnvironmentVariable("SOFTPHONE_FAR_END_PORT"));
     }
 
     sealed class FarEnd : IDisposable
@@ -70,7 +75,10 @@ public class MainWindowTests
     static MainForm2 Open()
     {
         using (CallSession session = new CallSession())
+        {
             session.gws(new ConnectionInfo { UserName = "alice", Server = "127.0.0.1", Password = "secret" });
+            session.doe(CallSession.po.dzj, string.Empty);
+        }
         System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 100 };
         bool asked = false;
         answer.Tick += delegate
@@ -103,6 +111,19 @@ public class MainWindowTests
             Do(form, "OnFormKeyPress", form, new KeyPressEventArgs(key));
     }
 
+    /// <summary>Closes the window; its line dispatch thread must end with it.</summary>
+    static void Close(MainForm2 form)
+    {
+        Thread dispatch = LineThread(form);
+        form.Close();
+        Until(() => !dispatch.IsAlive);
+    }
+
+    static Thread LineThread(MainForm2 form)
+    {
+        return (Thread)typeof(LineManager).GetField("m_Thread", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Get<LineManager>(form, "lineManager"));
+    }
+
     static string Number(MainForm2 form) { return Get<Label>(form, "numberLabel").Text; }
 
     [Fact]
@@ -123,6 +144,111 @@ public class MainWindowTests
                 Assert.False(Get<Panel>(form, "idlePanel").Visible);
             }
         }
-        finally { form.Close(); }
+        finally { Close(form); }
+    }
+
+    static void CallAndConnect(MainForm2 form, FarEnd far, string number)
+    {
+        Type(form, number);
+        Do(form, "OnCallClick", form, EventArgs.Empty);
+        Assert.StartsWith("invite ", far.Hear());
+        Until(() => form.callState == CallState.Confirmed);
+    }
+
+    [Fact]
+    public void HangingUpEndsTheCallAndKeepsItInTheHistory()
+    {
+        MainForm2 form = Open();
+        try
+        {
+            using (FarEnd far = new FarEnd())
+            {
+                CallList history = Get<CallList>(form, "historyList");
+                CallAndConnect(form, far, "5552001");
+                Do(form, "OnHangUpClick", form, EventArgs.Empty);
+                Assert.StartsWith("bye ", far.Hear());
+                Until(() => form.callState == CallState.Disconnected && Get<Panel>(form, "idlePanel").Visible);
+                Assert.Equal("5552001", history.GetRows().GetItem(0).GetValue(1));
+                Assert.Empty(form.callRecords);
+            }
+        }
+        finally { Close(form); }
+    }
+
+    [Fact]
+    public void HoldPutsTheConnectedCallOnHold()
+    {
+        MainForm2 form = Open();
+        System.Collections.Concurrent.BlockingCollection<string> media = new System.Collections.Concurrent.BlockingCollection<string>();
+        ItemHandler listener = state => media.Add(state.ToString());
+        PhoneService.AddErrorListener(listener);
+        try
+        {
+            using (FarEnd far = new FarEnd())
+            {
+                CallAndConnect(form, far, "5554001");
+                while (media.TryTake(out string drop)) { }
+                Do(form, "OnHoldClick", form, EventArgs.Empty);
+                Assert.True(form.callRecords[0].acn());
+                Until(() => media.Count > 0);
+                Assert.Equal("LocalHold", media.Take());
+            }
+        }
+        finally
+        {
+            PhoneService.RemoveErrorListener(listener);
+            Close(form);
+        }
+    }
+
+    [Fact]
+    public void ReceivedMessageIsTakenAsServiceInformation()
+    {
+        // Every hidden text is "": a message always carries the service prefix and reaches OnInfo,
+        // whose split pattern is hidden too, so its first record has no fields and it is logged.
+        MainForm2 form = Open();
+        try
+        {
+            using (FarEnd far = new FarEnd())
+            {
+                string log = new FileInfo("\\lanmenia_log.txt").FullName;
+                long before = new FileInfo(log).Length;
+                far.Say("message carol hi alice");
+                Until(() => File.ReadAllText(log).Substring((int)before).Contains("IndexOutOfRangeException"));
+                Assert.Equal(CallState.Null, form.callState);
+                Assert.True(Get<Panel>(form, "idlePanel").Visible);
+            }
+        }
+        finally { Close(form); }
+    }
+
+    [Fact]
+    public void PickedHistoryRowFillsTheNumber()
+    {
+        MainForm2 form = Open();
+        try
+        {
+            using (FarEnd far = new FarEnd())
+            {
+                CallAndConnect(form, far, "5556001");
+                Do(form, "OnHangUpClick", form, EventArgs.Empty);
+                Until(() => form.callState == CallState.Disconnected && Number(form) == "");
+                CallList history = Get<CallList>(form, "historyList");
+                typeof(CallList).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(history, new object[] { new KeyEventArgs(Keys.Down) });
+                Assert.Equal("5556001", Number(form));
+            }
+        }
+        finally { Close(form); }
+    }
+
+    [Fact]
+    public void ClosingShutsTheEngineAndEndsTheLineThread()
+    {
+        MainForm2 form = Open();
+        Thread dispatch = LineThread(form);
+        Assert.True(dispatch.IsAlive);
+        form.Close();
+        Until(() => !dispatch.IsAlive);
+        Assert.Equal(-1, PhoneService.GetInstance().MakeCallTo("5557001"));
     }
 }
