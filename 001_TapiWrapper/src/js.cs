@@ -119,7 +119,6 @@ public sealed class js : Form
 			return;
 		}
 
-		// SendTextMessage sends to its first argument and stores its second as the text.
 		cug.SendTextMessage(numberTextBox.Text.Trim(), messageTextBox.Text);
 		Close();
 	}

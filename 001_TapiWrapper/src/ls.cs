@@ -158,7 +158,6 @@ public sealed class ls : Form
 			return;
 		}
 
-		// SendTextMessage sends to its first argument and stores its second as the text.
 		mainWindow.SendTextMessage(numberTextBox.Text.Trim(), messageTextBox.Text);
 		messageTextBox.Text = string.Empty;
 		LoadMessages();

@@ -1,4 +1,7 @@
 using System;
+using System.IO;
+using System.Runtime.CompilerServices;
+using System.Runtime.Serialization;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
@@ -174,5 +177,73 @@ public class DialogsTests
             }
         }
         finally { server.Stop(); }
+    }
+
+    /// <summary>
+    /// The far end of the SIP-engine stand-in; the port is the one the telephony tests name.
+    /// </summary>
+    static StreamReader FarEnd(TcpClient client)
+    {
+        client.Connect(IPAddress.Loopback, int.Parse(Environment.GetEnvironmentVariable("SOFTPHONE_FAR_END_PORT")));
+        client.ReceiveTimeout = 5000;
+        StreamReader reader = new StreamReader(client.GetStream());
+        Assert.Equal("hello", reader.ReadLine());
+        return reader;
+    }
+
+    /// <summary>
+    /// A main window with only its session, on an engine registered with an account; the
+    /// dialogs use nothing else of it.
+    /// </summary>
+    static MainForm2 MainWindow(CallSession session, ConnectionInfo account)
+    {
+        RuntimeHelpers.RunClassConstructor(typeof(TelephonyTests).TypeHandle);
+        PhoneService service = PhoneService.GetInstance();
+        service.Account(account);
+        service.Start();
+        service.RegisterAccount();
+        MainForm2 main = (MainForm2)FormatterServices.GetUninitializedObject(typeof(MainForm2));
+        GC.SuppressFinalize(main);
+        typeof(MainForm2).GetField("session", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(main, session);
+        return main;
+    }
+
+    [Fact]
+    public void SmsFormSendsToTheFarEndAndListsTheMessage()
+    {
+        ConnectionInfo account = new ConnectionInfo { UserName = "erin", Server = "127.0.0.1", Password = "pw" };
+        using (CallSession session = new CallSession())
+        using (TcpClient client = new TcpClient())
+        using (ls form = new ls())
+        {
+            form.dbe(MainWindow(session, account));
+            StreamReader far = FarEnd(client);
+            form.dbe(session);
+            form.Show();
+            Get<TextBox>(form, "numberTextBox").Text = "5550100";
+            Get<TextBox>(form, "messageTextBox").Text = "see you at 8";
+            Click(form, 0);
+            Assert.Equal("message " + account.FormatUri("5550100") + " see you at 8", far.ReadLine());
+            Assert.Equal("5550100: see you at 8", Get<ListBox>(form, "messageList").Items[0]);
+        }
+    }
+
+    [Fact]
+    public void ComposeFormSendsToTheGivenNumber()
+    {
+        ConnectionInfo account = new ConnectionInfo { UserName = "erin", Server = "127.0.0.1", Password = "pw" };
+        using (CallSession session = new CallSession())
+        using (TcpClient client = new TcpClient())
+        using (js form = new js())
+        {
+            form.cui = "5550101";
+            form.cuh = false;
+            form.cug = MainWindow(session, account);
+            StreamReader far = FarEnd(client);
+            form.Show();
+            Get<TextBox>(form, "messageTextBox").Text = "on my way";
+            Click(form, 0);
+            Assert.Equal("message " + account.FormatUri("5550101") + " on my way", far.ReadLine());
+        }
     }
 }
