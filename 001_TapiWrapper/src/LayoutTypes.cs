@@ -1,8 +1,8 @@
 /// <summary>
-/// Where a LayoutItem places its text and image, and where ScrollingImageView aligns its row or
+/// Where a LayoutItem or a cell places its text and image, and where ScrollingImageView aligns its row or
 /// column of items. Center is the view's default and lays out like MiddleCenter.
 /// </summary>
-internal enum Alignment2
+public enum Alignment2
 {
 	TopLeft,
 	TopCenter,

@@ -16,7 +16,7 @@ using System.Reflection;
 			// fields/properties
 			private BackgroundStyle mAppearance;
 
-			private ContentAlignment2 mCaptionAlignment;
+			private Alignment2 mCaptionAlignment;
 			private Point mCaptionPosition;
 
 			private Font mFont;
@@ -31,7 +31,7 @@ using System.Reflection;
 			private Color mTransparentColor;
 			private bool mIsTransparent;
 
-			private ContentAlignment2 mImageAlignment;
+			private Alignment2 mImageAlignment;
 			private Point mImagePosition;
 			private bool mRelativeImagePos;
 
@@ -49,10 +49,10 @@ using System.Reflection;
 			{
 				mAppearance = BackgroundStyle.OneState;
 				mFont = new Font(ResourceStrings.GetString(410322382),8, FontStyle.Regular);
-				mCaptionAlignment = ContentAlignment2.MiddleCenter;
+				mCaptionAlignment = Alignment2.MiddleCenter;
 				// (-1,-1) means the position is computed from the alignment.
 				mCaptionPosition = new Point(-1,-1);
-				mImageAlignment = ContentAlignment2.MiddleCenter;
+				mImageAlignment = Alignment2.MiddleCenter;
 				mImagePosition = new Point(-1,-1);
 				mImageAttributes = new ImageAttributes();
 	
@@ -253,7 +253,7 @@ using System.Reflection;
 			}
 
 			private RectangleF CalculateObjectPosition(  Point customPosition,
-				ContentAlignment2 alignment,
+				Alignment2 alignment,
 				float cx, 
 				float cy,
 				Rectangle inRect)
@@ -273,31 +273,31 @@ using System.Reflection;
 					//predefined position
 					switch(alignment)
 					{
-						case ContentAlignment2.TopCenter:
+						case Alignment2.TopCenter:
 							textPos.X += (inRect.Width - cx)/2;
 							break;
-						case ContentAlignment2.TopRight:
+						case Alignment2.TopRight:
 							textPos.X += inRect.Width - cx;
 							break;
-						case ContentAlignment2.MiddleLeft:							
+						case Alignment2.MiddleLeft:							
 							textPos.Y += (inRect.Height - cy)/2;
 							break;
-						case ContentAlignment2.MiddleCenter:
+						case Alignment2.MiddleCenter:
 							textPos.X += (inRect.Width - cx)/2;							
 							textPos.Y += (inRect.Height - cy)/2;
 							break;
-						case ContentAlignment2.MiddleRight:
+						case Alignment2.MiddleRight:
 							textPos.X += inRect.Width - cx;							
 							textPos.Y += (inRect.Height - cy)/2;
 							break;
-						case ContentAlignment2.BottomLeft:							
+						case Alignment2.BottomLeft:							
 							textPos.Y += inRect.Height - cy;
 							break;
-						case ContentAlignment2.BottomCenter:
+						case Alignment2.BottomCenter:
 							textPos.X += (inRect.Width - cx)/2;							
 							textPos.Y += inRect.Height - cy;
 							break;
-						case ContentAlignment2.BottomRight:
+						case Alignment2.BottomRight:
 							textPos.X += inRect.Width - cx;							
 							textPos.Y += inRect.Height - cy;
 							break;
@@ -490,13 +490,13 @@ using System.Reflection;
 			}
 	
 			/// <summary> Gets the text alignment. </summary>
-			public ContentAlignment2 GetTextAlignment() 
+			public Alignment2 GetTextAlignment() 
 			{ 
 				return  mCaptionAlignment;
 			}
 
 			/// <summary> Sets the text alignment. </summary>
-			public void SetTextAlignment(ContentAlignment2 value) 
+			public void SetTextAlignment(Alignment2 value) 
 			{
 				if (mCaptionAlignment != value)
 				{
@@ -508,7 +508,7 @@ using System.Reflection;
 			/// <summary> Returns true if the text alignment is not default... </summary>
 			protected bool ShouldSerializeTextAlignment() 
 			{
-				return (mCaptionAlignment != ContentAlignment2.MiddleCenter);
+				return (mCaptionAlignment != Alignment2.MiddleCenter);
 			}
 	
 			/// <summary> Gets the text position. Default = (-1,-1) (which mean that position is calculated using the text alignment). </summary>
@@ -685,13 +685,13 @@ using System.Reflection;
 			}
 
 			/// <summary> Gets the image alignment. </summary>
-			public ContentAlignment2 GetImageAlignment() 
+			public Alignment2 GetImageAlignment() 
 			{ 
 				return mImageAlignment;
 			}
 
 			/// <summary> Sets the image alignment. </summary>
-			public void SetImageAlignment(ContentAlignment2 value) 
+			public void SetImageAlignment(Alignment2 value) 
 			{
 				if (mImageAlignment != value)
 				{
@@ -703,7 +703,7 @@ using System.Reflection;
 			/// <summary> Determines whether the image alignment should be persisted. </summary>
 			protected bool ShouldSerializeImageAlignment() 
 			{
-				return (mImageAlignment != ContentAlignment2.MiddleCenter);
+				return (mImageAlignment != Alignment2.MiddleCenter);
 			}
 	
 			/// <summary> Gets the image position. Default = (-1,-1) (which mean that position is calculated using the image alignment). </summary>

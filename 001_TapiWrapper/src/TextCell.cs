@@ -8,7 +8,7 @@ public partial class TextCell : CellBase
 
     private Font font;
     private string format = null;
-    private ContentAlignment2 alignment;
+    private Alignment2 alignment;
     private System.Drawing.Color highlightTextColor;
     private System.Drawing.Color highlightColor;
     private string searchText = string.Empty;
@@ -19,7 +19,7 @@ public partial class TextCell : CellBase
 	{
         // The default face name comes from the resource table, at size 8 regular.
         font = new Font(ResourceStrings.GetString(410322382), 8, FontStyle.Regular);
-        alignment = ContentAlignment2.TopLeft;
+        alignment = Alignment2.TopLeft;
         format = null;
         highlightTextColor = SystemColors.HighlightText;
         highlightColor = SystemColors.Highlight;
@@ -51,11 +51,11 @@ public partial class TextCell : CellBase
         }
     }
 
-    public virtual ContentAlignment2 GetAlignment()
+    public virtual Alignment2 GetAlignment()
 	{
 		return alignment;
 	}
-	public virtual void SetAlignment(ContentAlignment2 value)
+	public virtual void SetAlignment(Alignment2 value)
 	{
 		if (alignment != value)
 		{
@@ -66,7 +66,7 @@ public partial class TextCell : CellBase
 
     protected virtual bool HasAlignment()
     {
-        return alignment != ContentAlignment2.TopLeft;
+        return alignment != Alignment2.TopLeft;
     }
 
 	public virtual string GetFormat()
@@ -292,47 +292,47 @@ public partial class TextCell : CellBase
         }
 
         Font font = this.font;
-        ContentAlignment2 fmt = alignment;
+        Alignment2 fmt = alignment;
 
         HorizontalAlignment halign;
         TextCell.Justification valign;
 
         switch (fmt)
         {
-            case ContentAlignment2.TopCenter:
+            case Alignment2.TopCenter:
                 halign = HorizontalAlignment.Center;
                 valign = Justification.Near;
                 break;
-            case ContentAlignment2.MiddleCenter:
+            case Alignment2.MiddleCenter:
                 halign = HorizontalAlignment.Center;
                 valign = Justification.Center;
                 break;
-            case ContentAlignment2.BottomCenter:
+            case Alignment2.BottomCenter:
                 halign = HorizontalAlignment.Center;
                 valign = Justification.Far;
                 break;
-            case ContentAlignment2.TopLeft:
+            case Alignment2.TopLeft:
             default:
                 halign = HorizontalAlignment.Left;
                 valign = Justification.Near;
                 break;
-            case ContentAlignment2.MiddleLeft:
+            case Alignment2.MiddleLeft:
                 halign = HorizontalAlignment.Left;
                 valign = Justification.Center;
                 break;
-            case ContentAlignment2.BottomLeft:
+            case Alignment2.BottomLeft:
                 halign = HorizontalAlignment.Left;
                 valign = Justification.Far;
                 break;
-            case ContentAlignment2.TopRight:
+            case Alignment2.TopRight:
                 halign = HorizontalAlignment.Right;
                 valign = Justification.Near;
                 break;
-            case ContentAlignment2.MiddleRight:
+            case Alignment2.MiddleRight:
                 halign = HorizontalAlignment.Right;
                 valign = Justification.Center;
                 break;
-            case ContentAlignment2.BottomRight:
+            case Alignment2.BottomRight:
                 halign = HorizontalAlignment.Right;
                 valign = Justification.Far;
                 break;
