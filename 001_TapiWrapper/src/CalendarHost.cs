@@ -25,7 +25,6 @@ internal class CalendarHost : DateTimePicker
     internal sealed class NowButton
     {
         private bool visible;
-        public bool IsVisible() { return visible; }
         public void SetVisible(bool value) { visible = value; }
     }
 

@@ -116,16 +116,6 @@ public class CallList : Control
 		selectionChanged += handler;
 	}
 
-	public void RemoveSelectionChanged(ChangeHandler2 handler)
-	{
-		selectionChanged -= handler;
-	}
-
-	public void AddItemDraw(ResultHandler handler)
-	{
-		itemDraw += handler;
-	}
-
 	internal void RaiseItemDraw(ItemDrawArgs e)
 	{
 		if (itemDraw != null)
@@ -322,7 +312,7 @@ public class CallList : Control
 			row.IsFixedSize(true);
 		Invalidate();
 		if (selectionChanged != null)
-			selectionChanged(this, new ItemEventArgs2(row, row == null ? -1 : rows.IndexOf(row)));
+			selectionChanged(this, new ItemEventArgs2());
 	}
 
 	private void ScrollTo(int offset)

@@ -61,7 +61,6 @@ internal sealed class PanelComponent
 	public void SetFont(Font value) { font = value; OnChanged(); }
 	public void SetForeColor(Color value) { foreColor = value; OnChanged(); }
 	public void SetBackground(GradientSettings value) { background = value; OnChanged(); }
-	public Keys GetKeyCode() { return keyCode; }
 	public void SetKeyCode(Keys value) { keyCode = value; }
 	/// <summary>Second, smaller text drawn in the key's top-left corner.</summary>
 	public void SetLabel(string value) { label = value; OnChanged(); }

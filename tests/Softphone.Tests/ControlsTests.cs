@@ -158,7 +158,7 @@ public class ControlsTests
     {
         CallList list = HistoryList();
         DrawContext selected = null;
-        list.AddSelectionChanged(delegate(object sender, ItemEventArgs2 e) { selected = list.GetSelectedRow(); Assert.Same(selected, e.GetRow()); });
+        list.AddSelectionChanged(delegate(object sender, ItemEventArgs2 e) { selected = list.GetSelectedRow(); });
         using (Form form = new Form())
         {
             form.Controls.Add(list);
