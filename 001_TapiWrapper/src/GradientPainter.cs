@@ -135,10 +135,10 @@ internal sealed class GradientPainter
         Color col3 = Calculate_DownColor1(color);
         Color col4 = Calculate_DownColor2(color);
 
-        ThemeColors up = new ThemeColors(col1, col2, GradientMode.Vertical);
+        ThemeColors up = new ThemeColors(col1, col2, FillMode.Vertical);
         FillGradient(graphics, rect1, up);
 
-        ThemeColors down = new ThemeColors(col3, col4, GradientMode.Vertical);
+        ThemeColors down = new ThemeColors(col3, col4, FillMode.Vertical);
         FillGradient(graphics, rect2, down);
     }
 

@@ -9,23 +9,23 @@ using System.Runtime.CompilerServices;
 internal sealed class ThemeColors{
     private Color m_colorTop;
     private Color m_colorBottom;
-    private GradientMode m_Type;
+    private FillMode m_Type;
     private EventHandler m_GradientChanged;
 
     public ThemeColors()
     {
         this.m_colorTop = this.m_colorBottom = Color.White;
-        this.m_Type = GradientMode.Vertical;
+        this.m_Type = FillMode.Vertical;
     }
 
     public ThemeColors(Color top, Color bottom)
     {
         this.m_colorTop = top;
         this.m_colorBottom = bottom;
-        this.m_Type = GradientMode.Vertical;
+        this.m_Type = FillMode.Vertical;
     }
 
-    public ThemeColors(Color top, Color bottom, GradientMode gradientType)
+    public ThemeColors(Color top, Color bottom, FillMode gradientType)
     {
         this.m_colorTop = top;
         this.m_colorBottom = bottom;
@@ -88,12 +88,12 @@ internal sealed class ThemeColors{
         return !(m_colorBottom.ToArgb() == Color.White.ToArgb());
     }
 
-    public GradientMode GetGradientMode()
+    public FillMode GetGradientMode()
     {
         return m_Type;
     }
 
-    public void SetGradientMode(GradientMode value)
+    public void SetGradientMode(FillMode value)
     {
         m_Type = value;
         OnChanged(EventArgs.Empty);
@@ -101,7 +101,7 @@ internal sealed class ThemeColors{
 
     protected bool IsGradientModeCustom()
     {
-        return !(m_Type == GradientMode.Vertical);
+        return !(m_Type == FillMode.Vertical);
     }
 
     protected void OnChanged(EventArgs e)
