@@ -1,19 +1,12 @@
 /// <summary>
 /// Where a BarItem's label stands against its value: left of it (the default), right of it, or
-/// above it. The item files name the same three places differently.
+/// above it.
 /// </summary>
 public enum ArrowPlacement
 {
     Left = 0,
-    No = 0,
     Right = 1,
-    Prepend = 1,
-    LeftOfLabel = 1,
-    Top = 2,
-    Below = 2,
-    BelowLabel = 2,
-    Blurb = 2,
-    Bottom = 2
+    Top = 2
 }
 
 /// <summary>

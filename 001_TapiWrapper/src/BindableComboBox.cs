@@ -205,11 +205,11 @@ internal sealed class BindableComboBox : BarItem
 
         switch (GetArrowPlacement())
         {
-            case ArrowPlacement.BelowLabel:
+            case ArrowPlacement.Top:
                 arrowRect.X = right - (4 * GroupedListControl.BaseUnit + GroupedListControl.DefaultCellPadding);
                 arrowRect.Y = top + GetLabelHeight();
                 break;
-            case ArrowPlacement.LeftOfLabel:
+            case ArrowPlacement.Right:
                 // With the label on the right, the arrow sits to the left of the label width and
                 // the content padding.
                 arrowRect.X = right - (GetLabelWidth() + GetOwner().GetContentPadding()) - 4 * GroupedListControl.BaseUnit;

@@ -220,7 +220,7 @@ internal sealed class DateField : BarItem
         Rectangle rect = new Rectangle();
         switch (GetArrowPlacement())
         {
-            case ArrowPlacement.No:
+            case ArrowPlacement.Left:
             default:
                 // field panel only
                 rect.X = lx - ( 4 * GroupedListControl.BaseUnit + GroupedListControl.DefaultCellPadding ); // from rigth left edge of the field panel, width - 4 units
@@ -229,14 +229,14 @@ internal sealed class DateField : BarItem
                 rect.Height = GetHeight() - 1;
 
                 break;
-            case ArrowPlacement.Prepend: 
+            case ArrowPlacement.Right: 
                 // prepend the field
                 rect.X = lx - ( GetLabelWidth() + GetOwner().GetContentPadding() ) - 4 * GroupedListControl.BaseUnit;
                 rect.Y = ly;
                 rect.Width = 4 * GroupedListControl.BaseUnit;
                 rect.Height = GetHeight() - 1;
                 break;
-            case ArrowPlacement.Blurb:
+            case ArrowPlacement.Top:
             {
                 // Blurb
                 rect.X = lx - ( 4 * GroupedListControl.BaseUnit + GroupedListControl.DefaultCellPadding );

@@ -315,7 +315,7 @@ internal sealed class DateTimeCell : BarItem
         rectangle.Width = GroupedListControl.BaseUnit * 4;
         rectangle.Height = this.GetHeight() - 1;
         break;
-      case ArrowPlacement.Below:
+      case ArrowPlacement.Top:
         rectangle.X = right - (GroupedListControl.BaseUnit * 4 + GroupedListControl.DefaultCellPadding);
         rectangle.Y = top + this.GetLabelHeight();
         rectangle.Width = GroupedListControl.BaseUnit * 4;

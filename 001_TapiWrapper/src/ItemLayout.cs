@@ -1,16 +1,12 @@
 /// <summary>
-/// GroupedListControl's tab-strip look. GroupedListControl names the layouts by band height
-/// (Default, Compact, Large) and TabStrip2 by what it draws (Paged, Dots, Scrolling): Large takes the
-/// FooterHeight band, which the scrolling strip's stacked arrows (two ArrowSize heights) fill.
+/// GroupedListControl's tab-strip look: Default pages, Compact draws dots, Large scrolls. Large takes
+/// the FooterHeight band, which the scrolling strip's stacked arrows (two ArrowSize heights) fill.
 /// </summary>
 public enum ItemLayout
 {
     Default = 0,
-    Paged = 0,
     Compact = 1,
-    Dots = 1,
-    Large = 2,
-    Scrolling = 2
+    Large = 2
 }
 
 /// <summary>

@@ -553,7 +553,7 @@ internal sealed class ListLookupEditor : BarItem
 
 		switch (GetArrowPlacement())
 		{
-			case ArrowPlacement.Bottom:
+			case ArrowPlacement.Top:
 				buttonRect.X = x - (ButtonWidth() + GroupedListControl.DefaultCellPadding);
 				buttonRect.Y = y + GetLabelHeight();
 				break;

@@ -171,7 +171,7 @@ public sealed class TabStrip2 : BarItem
         if (GetOwner() != null)
             return GetOwner().GetItemLayout();
 
-        return ItemLayout.Paged;
+        return ItemLayout.Default;
     }
 
     private HighlightMode GetHighlightMode()
@@ -227,10 +227,10 @@ public sealed class TabStrip2 : BarItem
         // Draw the appropriate layout of the strip
         switch (GetItemLayout())
         {
-            case ItemLayout.Scrolling:
+            case ItemLayout.Large:
                 DrawValueRollingMode(g, 0, y, theStrip.Width, height);
                 break;
-            case ItemLayout.Dots:
+            case ItemLayout.Compact:
                 DrawValueNotRollingCircleMode(g, 0, y, theStrip.Width, height);
                 break;
             default:
@@ -638,13 +638,13 @@ public sealed class TabStrip2 : BarItem
         bool rightToLeft = IsDragAllowed();
         ItemLayout itemLayout = GetItemLayout();
 
-        if (itemLayout == ItemLayout.Dots)
+        if (itemLayout == ItemLayout.Compact)
         {
             OnMouseUpCircle(prevPositionX, theStrip.Width);
             return;
         }
 
-        if (itemLayout != ItemLayout.Scrolling)
+        if (itemLayout != ItemLayout.Large)
         {
             // The second arrow moves back
             if (theStrip.GetSelectedSectionIndex() != 0 && prevPositionX > selectedItemX &&
