@@ -35,7 +35,7 @@ internal sealed class NumericPropertyItem : BarItem
 		// SetRawValue.
 		SetValue(0);
 		showArrows = true;
-		spinnerBorder = SpinButtonLayout.Default;
+		spinnerBorder = SpinButtonLayout.Right;
 		interval = 12;
 		allowNull = false;
 		nullText = ResourceStrings.GetString(410352660);
@@ -462,7 +462,7 @@ internal sealed class NumericPropertyItem : BarItem
 
 	protected bool HasSpinnerBorder()
 	{
-		return spinnerBorder != SpinButtonLayout.Default;
+		return spinnerBorder != SpinButtonLayout.Right;
 	}
 
 	public int GetInterval()

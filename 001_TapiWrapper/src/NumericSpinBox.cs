@@ -66,7 +66,7 @@ internal sealed class NumericSpinBox : UserControl
 		hasCustomText = false;
 		customText = ResourceStrings.GetString(410352660);
 		showCustomText = false;
-		backgroundStyle = BackgroundStyle.Plain;
+		backgroundStyle = BackgroundStyle.OneState;
 		editorBackColor = Color.Transparent;
 		backgroundBrush = new GradientSettings2(Color.LightGray, Color.Black);
 		backgroundBrush.AddChangedHandler(new EventHandler(OnBrushChanged));
@@ -82,13 +82,13 @@ internal sealed class NumericSpinBox : UserControl
 
 		upButton = new SpinButton();
 		upButton.TabStop = false;
-		upButton.SetDirection(ArrowDirection.Up);
+		upButton.SetDirection(ArrowDirection.UP);
 		upButton.SetBorderStyle(ArrowStyle.Right);
 		upButton.AddClickHandler(new ButtonClickHandler(OnUpButtonClick));
 
 		downButton = new SpinButton();
 		downButton.TabStop = false;
-		downButton.SetDirection(ArrowDirection.Down);
+		downButton.SetDirection(ArrowDirection.DOWN);
 		downButton.SetBorderStyle(ArrowStyle.Right);
 		downButton.AddClickHandler(new ButtonClickHandler(OnDownButtonClick));
 
@@ -470,7 +470,7 @@ internal sealed class NumericSpinBox : UserControl
 
 	protected bool ShouldSerializeBackgroundStyle()
 	{
-		return backgroundStyle != BackgroundStyle.Plain;
+		return backgroundStyle != BackgroundStyle.OneState;
 	}
 
 	public GradientSettings2 BackgroundBrush

@@ -87,10 +87,10 @@ internal sealed class ShapePainter
         // styles shift it one pixel left, away from the border line.
         switch (style)
         {
-            case ArrowStyle.LF_BORDER_TYPE:
+            case ArrowStyle.Left:
                 x++;
                 break;
-            case ArrowStyle.RG_BORDER_TYPE:
+            case ArrowStyle.Right:
                 x--;
                 break;
             case ArrowStyle.NONE:
@@ -177,13 +177,13 @@ internal sealed class ShapePainter
             graph.DrawRectangle(this.GetPen(color), iOffsetX, iOffsetY, size.Width - 1 - 2 * iOffsetX, size.Height - 1 - 2 * iOffsetY);
             return;
         }
-        if ((borderStyle & ArrowStyle.LF_BORDER_TYPE) != 0)
+        if ((borderStyle & ArrowStyle.Left) != 0)
             graph.DrawLine(this.GetPen(color), iOffsetX, 0, iOffsetX, size.Height);
-        if ((borderStyle & ArrowStyle.RG_BORDER_TYPE) != 0)
+        if ((borderStyle & ArrowStyle.Right) != 0)
             graph.DrawLine(this.GetPen(color), size.Width - 1, 0, size.Width - 1, size.Height);
-        if ((borderStyle & ArrowStyle.TP_BORDER_TYPE) != 0)
+        if ((borderStyle & ArrowStyle.Top) != 0)
             graph.DrawLine(this.GetPen(color), 0, iOffsetY, size.Width, iOffsetY);
-        if ((borderStyle & ArrowStyle.BM_BORDER_TYPE) != 0)
+        if ((borderStyle & ArrowStyle.Bottom) != 0)
             graph.DrawLine(this.GetPen(color), 0, size.Height - 1, size.Width, size.Height - 1);
     }
 }

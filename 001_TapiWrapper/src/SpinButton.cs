@@ -3,49 +3,38 @@ using System.Drawing;
 using System.Windows.Forms;
 
 /// <summary>
-/// Direction of the glyph ShapePainter draws on a spin button (both spellings of each one), or a
-/// plus or minus sign.
+/// Direction of the glyph ShapePainter draws on a spin button, or a plus or minus sign.
 /// </summary>
 internal enum ArrowDirection
 {
-    Up = 0,
     UP = 0,
-    Down = 1,
     DOWN = 1,
-    Left = 2,
     LEFT = 2,
-    Right = 3,
     RIGHT = 3,
     ADDITION = 4,
     SUBTRACTION = 5
 }
 
 /// <summary>
-/// The sides of a spin button that get a border line (both spellings of each side); a rectangle
-/// border stands alone.
+/// The sides of a spin button that get a border line; a rectangle border stands alone.
 /// </summary>
 [Flags]
 internal enum ArrowStyle
 {
     NONE = 0,
     Left = 1,
-    LF_BORDER_TYPE = 1,
     Right = 2,
-    RG_BORDER_TYPE = 2,
     Top = 4,
-    TP_BORDER_TYPE = 4,
     Bottom = 8,
-    BM_BORDER_TYPE = 8,
     RECT_BORDER_TYPE = 16
 }
 
 /// <summary>
-/// Where NumericSpinBox puts its two buttons; Default is the right side.
+/// Where NumericSpinBox puts its two buttons; Right is the default.
 /// </summary>
 internal enum SpinButtonLayout
 {
     Right = 0,
-    Default = 0,
     Left,
     Split,
     Top,
@@ -64,12 +53,11 @@ internal enum ButtonsSide
 }
 
 /// <summary>
-/// Background of NumericSpinBox and of ODBEdit_E's ButtonCell: one plain colour (Plain, called
-/// OneState there), a gradient made from the back colour, or the given gradient.
+/// Background of NumericSpinBox and of ODBEdit_E's ButtonCell: one plain colour (OneState), a
+/// gradient made from the back colour, or the given gradient.
 /// </summary>
 public enum BackgroundStyle
 {
-    Plain = 0,
     OneState = 0,
     AutoGradient,
     Gradient
