@@ -345,15 +345,6 @@ internal sealed class LayoutItem
 		return transparent;
 	}
 
-	public void IsTransparent(bool value)
-	{
-		if (transparent != value)
-		{
-			transparent = value;
-			NotifyChanged();
-		}
-	}
-
 	protected bool IsUnderlineEnabled()
 	{
 		return underline;
