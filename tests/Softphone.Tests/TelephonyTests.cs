@@ -192,6 +192,14 @@ public class TelephonyTests
     }
 
     [Fact]
+    public void MicrophoneAndSpeakerLevelsAreSet()
+    {
+        PhoneService service = Registered();
+        Assert.Null(Record.Exception(() => service.SetMicrophoneLevel(0.5f)));
+        Assert.Null(Record.Exception(() => service.SetSpeakerLevel(0.9f)));
+    }
+
+    [Fact]
     public void RegisterWithoutAnAccountThrowsAndIsLogged()
     {
         PhoneService service = PhoneService.GetInstance();
