@@ -59,17 +59,12 @@ public class CallList : Control
 		set { borderStyle = value; Invalidate(); }
 	}
 
-	public static Brush GetBrush(Color color)
+	public static SolidBrush GetSolidBrush(Color color)
 	{
-		Brush brush = (Brush)brushes[color];
+		SolidBrush brush = (SolidBrush)brushes[color];
 		if (brush == null)
 			brushes[color] = brush = new SolidBrush(color);
 		return brush;
-	}
-
-	public static Brush GetSolidBrush(Color color)
-	{
-		return GetBrush(color);
 	}
 
 	public static Pen GetPen(Color color)
@@ -329,7 +324,7 @@ public class CallList : Control
 	protected override void OnPaint(PaintEventArgs e)
 	{
 		Graphics g = e.Graphics;
-		g.FillRectangle(GetBrush(BackColor), ClientRectangle);
+		g.FillRectangle(GetSolidBrush(BackColor), ClientRectangle);
 		tooltipAreas.Clear();
 		int width = Width - (IsScrollBarVisible() ? scrollBarWidth : 0);
 		int top = -scrollOffset;
@@ -345,9 +340,9 @@ public class CallList : Control
 		{
 			int content = GetContentHeight();
 			Rectangle bar = new Rectangle(width, 0, scrollBarWidth, Height);
-			g.FillRectangle(GetBrush(SystemColors.ScrollBar), bar);
+			g.FillRectangle(GetSolidBrush(SystemColors.ScrollBar), bar);
 			int thumb = Math.Max(8, Height * Height / content);
-			g.FillRectangle(GetBrush(SystemColors.ControlDark), width + 1, (Height - thumb) * scrollOffset / Math.Max(1, content - Height), scrollBarWidth - 2, thumb);
+			g.FillRectangle(GetSolidBrush(SystemColors.ControlDark), width + 1, (Height - thumb) * scrollOffset / Math.Max(1, content - Height), scrollBarWidth - 2, thumb);
 		}
 		if (borderStyle != BorderStyle.None)
 			ControlPaint.DrawBorder(g, ClientRectangle, SystemColors.WindowFrame, borderStyle == BorderStyle.FixedSingle ? ButtonBorderStyle.Solid : ButtonBorderStyle.Inset);

@@ -143,7 +143,7 @@ public class CellBase : MarshalByRefObject
 
         if (c != CallList.NoColor)
         {
-    		g.FillRectangle(CallList.GetBrush(c),rect);
+    		g.FillRectangle(CallList.GetSolidBrush(c),rect);
         }
     }
 

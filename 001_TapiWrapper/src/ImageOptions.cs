@@ -142,7 +142,7 @@ internal sealed class ImageOptions
             }
             this.mTransparentColor = aValue;
             imageAttributes.ClearColorKey();
-            if( mTransparentColor != BrushFactory.TransparentColor )
+            if( mTransparentColor != CallList.TransparentColor )
             {
                 imageAttributes.SetColorKey( mTransparentColor, mTransparentColor );
             }

@@ -1533,17 +1533,17 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 		// Brushes are recreated only when their colour no longer matches the current setting.
 		if (textBrush == null || textBrush.Color != GetTextColor())
 		{
-			textBrush = BrushFactory.GetSolidBrush(GetTextColor());
+			textBrush = CallList.GetSolidBrush(GetTextColor());
 		}
 
 		if (selectionBrush == null || selectionBrush.Color != GetBorderColor())
 		{
-			selectionBrush = BrushFactory.GetSolidBrush(GetBorderColor());
+			selectionBrush = CallList.GetSolidBrush(GetBorderColor());
 		}
 
 		if (selectedTextBrush == null || selectedTextBrush.Color != GetSelectedTextColor())
 		{
-			selectedTextBrush = BrushFactory.GetSolidBrush(GetSelectedTextColor());
+			selectedTextBrush = CallList.GetSolidBrush(GetSelectedTextColor());
 		}
 	}
 

@@ -1809,29 +1809,29 @@ internal sealed class ItemListBox : CollectionBase
 
     /// <summary>
     /// Brushes are re-fetched only when the matching colour has changed. They come from
-    /// BrushFactory and are not disposed here.
+    /// CallList and are not disposed here.
     /// </summary>
     private void UpdateBrushes()
     {
         if ((this.foreBrush == null) || (this.foreBrush.Color != this.GetForeColor()))
         {
-            this.foreBrush = BrushFactory.GetSolidBrush(this.GetForeColor());
+            this.foreBrush = CallList.GetSolidBrush(this.GetForeColor());
         }
         if ((this.backBrush == null) || (this.backBrush.Color != this.GetBackColor()))
         {
-            this.backBrush = BrushFactory.GetSolidBrush(this.GetBackColor());
+            this.backBrush = CallList.GetSolidBrush(this.GetBackColor());
         }
         if ((this.highlightBrush == null) || (this.highlightBrush.Color != this.GetHighlightColor()))
         {
-            this.highlightBrush = BrushFactory.GetSolidBrush(this.GetHighlightColor());
+            this.highlightBrush = CallList.GetSolidBrush(this.GetHighlightColor());
         }
         if ((this.highlightTextBrush == null) || (this.highlightTextBrush.Color != this.GetHighlightTextColor()))
         {
-            this.highlightTextBrush = BrushFactory.GetSolidBrush(this.GetHighlightTextColor());
+            this.highlightTextBrush = CallList.GetSolidBrush(this.GetHighlightTextColor());
         }
         if ((this.disabledBrush == null) || (this.disabledBrush.Color != this.GetDisabledColor()))
         {
-            this.disabledBrush = BrushFactory.GetSolidBrush(this.GetDisabledColor());
+            this.disabledBrush = CallList.GetSolidBrush(this.GetDisabledColor());
         }
     }
 

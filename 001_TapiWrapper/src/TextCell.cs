@@ -186,7 +186,7 @@ public partial class TextCell : CellBase
         rect2.Y += 1;
         rect2.Width -= 3;
         rect2.Height -= 1;
-        Brush brush = CallList.GetBrush(GetColor(ColorRole.Fore));
+        Brush brush = CallList.GetSolidBrush(GetColor(ColorRole.Fore));
         // DrawWrappedText returns false when some text did not fit. In that case a marker triangle
         // is drawn and the full text is registered as a tooltip.
         if (!DrawWrappedText(g, text1, brush, rect2))
@@ -343,8 +343,8 @@ public partial class TextCell : CellBase
         if (searchText != string.Empty)
             hiliIndex = sText.ToLower().IndexOf(searchText.ToLower());
 
-		Brush brHilite = CallList.GetBrush(GetHighlightTextColor());
-		Brush brHiliteBg = CallList.GetBrush(GetHighlightColor());
+		Brush brHilite = CallList.GetSolidBrush(GetHighlightTextColor());
+		Brush brHiliteBg = CallList.GetSolidBrush(GetHighlightColor());
 
         bool wholeRowsOnly = true;
 
