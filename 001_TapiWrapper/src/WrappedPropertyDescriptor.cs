@@ -266,7 +266,7 @@ internal sealed class WrappedPropertyDescriptor : PropertyDescriptor
                     shouldSerializeValue = ValueConverter.ParseFont((string)shouldSerializeValue);
 
                 if (PropertyType == typeof(DateTime) && shouldSerializeValue is string)
-                    shouldSerializeValue = DateTime.Parse((string)shouldSerializeValue, System.Globalization.CultureInfo.InvariantCulture);
+                    shouldSerializeValue = PropertyValueParser.ParseDateTime((string)shouldSerializeValue);
 
                 // Integer defaults are turned into decimal so object.Equals can match a decimal
                 // property value.
