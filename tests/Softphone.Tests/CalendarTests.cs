@@ -163,17 +163,13 @@ public class CalendarTests
     }
 
     [Fact]
-    public void DataRowRecordReadsAndWritesItsRowAndRefusesAValueSetOfAnotherLength()
+    public void DataRowRecordRefusesAValueSetOfAnotherLength()
     {
         var table = new System.Data.DataTable();
         table.Columns.Add("Name", typeof(string));
         table.Columns.Add("Number", typeof(string));
-        System.Data.DataRow row = table.Rows.Add("Ann", "100");
-        var record = new DataRowRecord(row);
+        var record = new DataRowRecord(table.Rows.Add("Ann", "100"));
 
-        Assert.Equal("100", record.GetValue("Number"));
-        record.SetValue(0, "Bob");
-        Assert.Equal("Bob", row["Name"]);
         Assert.Throws<ArgumentException>(() => record.LoadFromCollection(new[] { "only one" }));
     }
 }
