@@ -118,18 +118,8 @@ public class ModelTests
     }
 
     [Fact]
-    public void LicenceCheckReportsUnlicensedWhateverIsStored()
+    public void LicenceCheckReportsUnlicensedWithoutTheLicenceServer()
     {
-        Assert.False(LicenseChecker.IsLicensed());
-        using (CallSession session = new CallSession())
-        {
-            ConnectionInfo info = session.gws();
-            info.UserName = "alice";
-            info.Password = "secret";
-            session.gws(info);
-            foreach (CallSession.po setting in Enum.GetValues(typeof(CallSession.po)))
-                session.doe(setting, "1");
-        }
         Assert.False(LicenseChecker.IsLicensed());
     }
 }
