@@ -19,11 +19,6 @@ public sealed class ExcludedCollection : CollectionBase
 		return owner;
 	}
 
-	public int Add(DrawContext row)
-	{
-		return List.Add(row);
-	}
-
 	public void Insert(int index, DrawContext row)
 	{
 		List.Insert(index, row);
