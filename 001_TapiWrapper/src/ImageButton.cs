@@ -61,11 +61,6 @@ internal class ImageButton : Control, ISupportInitialize
 	public HorizontalAlignment TextAlignment { get { return textAlignment; } set { textAlignment = value; Invalidate(); } }
 	public new bool DoubleBuffered { get { return base.DoubleBuffered; } set { base.DoubleBuffered = value; } }
 
-	public bool IsPressed()
-	{
-		return pressed;
-	}
-
 	public void BeginInit()
 	{
 		initializing = true;

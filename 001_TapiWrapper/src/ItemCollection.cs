@@ -16,11 +16,6 @@ internal sealed class ItemCollection
 		changed = (ChangedHandler)Delegate.Combine(changed, value);
 	}
 
-	internal void RemoveChanged(ChangedHandler value)
-	{
-		changed = (ChangedHandler)Delegate.Remove(changed, value);
-	}
-
 	internal int Count
 	{
 		get { return items.Count; }

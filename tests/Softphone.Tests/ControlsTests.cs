@@ -45,11 +45,9 @@ public class ControlsTests
             Assert.Equal(Color.FromArgb(0, 140, 0).ToArgb(), CentrePixel(button).ToArgb());
 
             Mouse(button, 0x201, 50, 10);
-            Assert.True(button.IsPressed());
             Assert.Equal(Color.Black.ToArgb(), CentrePixel(button).ToArgb());
 
             Mouse(button, 0x202, 50, 10);
-            Assert.False(button.IsPressed());
             Assert.Equal(1, clicks);
             Assert.Equal(Color.FromArgb(0, 140, 0).ToArgb(), CentrePixel(button).ToArgb());
         }

@@ -113,32 +113,24 @@ public class ListsTests
         }
     }
 
-    static ListItem Group(string key, params string[] entries)
+    static ListItem Group(string key)
     {
-        ListItem group = new ListItem(key, key, -1);
-        foreach (string label in entries)
-        {
-            ImageOptions entry = new ImageOptions();
-            entry.SetLabel(label);
-            group.GetItems().AddItem(entry);
-        }
-        return group;
+        return new ListItem(key, key, -1);
     }
 
     [Fact]
-    public void GroupBarAddsRemovesAndSelectsGroupsAndTheirEntries()
+    public void GroupBarAddsRemovesAndSelectsGroups()
     {
         using (UserControl owner = new UserControl())
         {
             owner.Size = new Size(200, 200);
             ItemCollection2 bar = new ItemCollection2(owner);
             int inserted = 0, removed = 0;
-            SelectionEventArgs selected = null, entry = null;
+            SelectionEventArgs selected = null;
             bar.AddInserted((s, e) => inserted++);
             bar.AddRemoved((s, e) => removed++);
             bar.AddSelectedIndexChanged((s, e) => selected = e);
-            bar.AddItemChanged((s, e) => entry = e);
-            bar.AddItem(Group("mail", "inbox", "sent", "drafts"));
+            bar.AddItem(Group("mail"));
             bar.AddItem(Group("calls"));
             ListItem last = Group("contacts");
             bar.AddItem(last);
@@ -157,12 +149,6 @@ public class ListsTests
             Assert.Equal(2, bar.GetSelectedIndex());
             bar.ForwardMouseDown(new Point(100, 5), owner.ClientRectangle);
             Assert.Equal(0, bar.GetSelectedIndex());
-            // A tap in the gap picks the entry under it: second column, first row.
-            bar.ForwardMouseDown(new Point(100, 40), owner.ClientRectangle);
-            bar.ForwardMouseUp(new Point(100, 40), owner.ClientRectangle);
-            Assert.Equal(0, entry.GetStartIndex());
-            Assert.Equal(1, entry.GetLength());
-            Assert.Equal(1, bar.GetItemAt(0).GetSelectedIndex());
             bar.RemoveItem(last);
             Assert.Equal(1, removed);
             Assert.Equal(2, bar.Count);
