@@ -529,14 +529,6 @@ public class DrawContext : ICollection, IEnumerable
 		}
 	}
 
-	/// <summary>
-	/// Index of the cell pressed in this row, -1 for none.
-	/// </summary>
-	internal int GetPressedIndex()
-	{
-		return Anchor;
-	}
-
 	internal int GetSavedSlot()
 	{
 		return SavedSlot;

@@ -184,7 +184,7 @@ public sealed partial class ItemListView
             CellBase col = _columns.GetItem(iCol);
             object child = col.GetValue(context, iCol);
             if (col is ButtonCell)
-                ((ButtonCell)col).SetPressed(context.GetPressedIndex() == iCol);
+                ((ButtonCell)col).SetPressed(context.Anchor == iCol);
             // Pinned cells go through the ItemDraw event first, so handlers may swap the cell or
             // data before its height is measured and it is painted.
             if (col.IsPinned() && itemRenderer != null)
