@@ -15,6 +15,10 @@ public class TelephonyTests
 
     static int NameFarEndPort()
     {
+        // Another test class may have named the port already, and the engine listens on the first one.
+        string named = Environment.GetEnvironmentVariable("SOFTPHONE_FAR_END_PORT");
+        if (!string.IsNullOrEmpty(named))
+            return int.Parse(named);
         TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
         probe.Start();
         int port = ((IPEndPoint)probe.LocalEndpoint).Port;
