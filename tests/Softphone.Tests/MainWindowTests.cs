@@ -214,7 +214,7 @@ public class MainWindowTests
                 string log = new FileInfo("\\lanmenia_log.txt").FullName;
                 long before = new FileInfo(log).Length;
                 far.Say("message carol hi alice");
-                Until(() => File.ReadAllText(log).Substring((int)before).Contains("IndexOutOfRangeException"));
+                Until(() => TelephonyTests.ReadLog().Substring((int)before).Contains("IndexOutOfRangeException"));
                 Assert.Equal(CallState.Null, form.callState);
                 Assert.True(Get<Panel>(form, "idlePanel").Visible);
             }

@@ -203,13 +203,20 @@ public class TelephonyTests
         Assert.Null(Record.Exception(() => service.SetSpeakerLevel(0.9f)));
     }
 
+    // The engine's callback thread may be writing the log: read it without denying writers.
+    internal static string ReadLog()
+    {
+        using (StreamReader reader = new StreamReader(new FileStream(new FileInfo("\\lanmenia_log.txt").FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            return reader.ReadToEnd();
+    }
+
     [Fact]
     public void RegisterWithoutAnAccountThrowsAndIsLogged()
     {
         PhoneService service = PhoneService.GetInstance();
         service.Account(null);
         Assert.Throws<NullReferenceException>(() => service.RegisterAccount());
-        Assert.Contains("ERROR WHILE REGISTER", File.ReadAllText(new FileInfo("\\lanmenia_log.txt").FullName));
+        Assert.Contains("ERROR WHILE REGISTER", ReadLog());
     }
 
     static Thread DispatchThread(LineManager manager)
