@@ -33,6 +33,9 @@ public sealed class c : Form
 
 		this.Text = ConfigStrings.ConfigValue015;
 		backMenuItem.Text = ConfigStrings.ConfigValue008;
+		nameColumn.Text = ConfigStrings.ConfigValue004;
+		numberColumn.Text = ConfigStrings.ConfigValue101;
+		startColumn.Text = ConfigStrings.ConfigValue003;
 		LoadCalls();
 	}
 
