@@ -1297,6 +1297,8 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 		{
 			GetItemAt(GetSelectedIndex()).HandleMouseMove(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y + requiredHeight, drawingRect.Width, drawingRect.Height - MeasureContentExtent()));
 		}
+
+		hoverIndex = -1;
 	}
 
 	internal void ForwardMouseUp(System.Drawing.Point currentPoint, System.Drawing.Rectangle drawingRect)
@@ -1351,6 +1353,8 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 		{
 			GetItemAt(GetSelectedIndex()).HandleMouseUp(currentPoint, new System.Drawing.Rectangle(drawingRect.X, drawingRect.Y + requiredHeight, drawingRect.Width, drawingRect.Height - MeasureContentExtent()));
 		}
+
+		hoverIndex = -1;
 	}
 
 	// find the actual index of item which is visible

@@ -80,6 +80,14 @@ internal sealed class ListItem
 	}
 
 	/// <summary>
+	/// The entries of the group.
+	/// </summary>
+	public ItemListBox GetItems()
+	{
+		return items;
+	}
+
+	/// <summary>
 	/// The selected entry of the group, -1 for none.
 	/// </summary>
 	public int GetSelectedIndex()

@@ -113,9 +113,16 @@ public class ListsTests
         }
     }
 
-    static ListItem Group(string key)
+    static ListItem Group(string key, params string[] entries)
     {
-        return new ListItem(key, key, -1);
+        ListItem group = new ListItem(key, key, -1);
+        foreach (string label in entries)
+        {
+            ImageOptions entry = new ImageOptions();
+            entry.SetLabel(label);
+            group.GetItems().AddItem(entry);
+        }
+        return group;
     }
 
     [Fact]
@@ -152,6 +159,28 @@ public class ListsTests
             bar.RemoveItem(last);
             Assert.Equal(1, removed);
             Assert.Equal(2, bar.Count);
+        }
+    }
+
+    [Fact]
+    public void GroupBarTapsReachTheGroupsEntriesAndLeaveThePressedGroupSelected()
+    {
+        using (UserControl owner = new UserControl())
+        {
+            owner.Size = new Size(200, 200);
+            ItemCollection2 bar = new ItemCollection2(owner);
+            bar.AddItem(Group("mail", "inbox", "sent", "drafts"));
+            bar.AddItem(Group("calls"));
+            bar.AddItem(Group("contacts"));
+            bar.SetSelectedIndex(0);
+            // A tap in the gap under the selected row picks the entry under it: second column, first row.
+            bar.ForwardMouseDown(new Point(100, 40), owner.ClientRectangle);
+            bar.ForwardMouseUp(new Point(100, 40), owner.ClientRectangle);
+            Assert.Equal(1, bar.GetItemAt(0).GetSelectedIndex());
+            // Pressed on the last row, released on the first: the pressed group is the selected one.
+            bar.ForwardMouseDown(new Point(100, 190), owner.ClientRectangle);
+            bar.ForwardMouseUp(new Point(100, 5), owner.ClientRectangle);
+            Assert.Equal(2, bar.GetSelectedIndex());
         }
     }
 
