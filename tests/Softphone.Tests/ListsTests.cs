@@ -198,4 +198,48 @@ public class ListsTests
         bar.RemoveItem(only);
         Assert.Equal(-1, bar.GetSelectedIndex());
     }
+
+    static int HostTwentyRowsInFive(Form form, UserControl list, System.Collections.ArrayList items, string sample)
+    {
+        form.Controls.Add(list);
+        int row = list.CreateGraphics().MeasureString(sample, list.Font).ToSize().Height;
+        list.ClientSize = new Size(120, 5 * row);
+        for (int i = 0; i < 20; i++) items.Add("item " + i);
+        form.Show();
+        list.Refresh();
+        return row;
+    }
+
+    [Fact]
+    public void ItemListControlSelectsTheTappedRowAndScrollsTheNextPastTheEndIntoView()
+    {
+        using (Form form = new Form())
+        {
+            ItemListControl list = new ItemListControl();
+            int row = HostTwentyRowsInFive(form, list, list.GetItems(), "Kalum");
+            Mouse(list, "OnMouseDown", 10, 4 * row + 1);
+            Assert.Equal(4, list.GetSelectedIndex());
+            // Down from the last whole row scrolls one row, so the top row is now item 1.
+            Call(list, "OnKeyDown", new KeyEventArgs(Keys.Down));
+            Assert.Equal(5, list.GetSelectedIndex());
+            Mouse(list, "OnMouseDown", 10, 1);
+            Assert.Equal(1, list.GetSelectedIndex());
+        }
+    }
+
+    [Fact]
+    public void ScrollableListBoxSelectsTheTappedRowAndScrollsTheNextPastTheEndIntoView()
+    {
+        using (Form form = new Form())
+        {
+            ScrollableListBox list = new ScrollableListBox();
+            int row = HostTwentyRowsInFive(form, list, list.GetItems(), "Hj");
+            Mouse(list, "OnMouseDown", 10, 4 * row + 1);
+            Assert.Equal(4, list.GetSelectedIndex());
+            Call(list, "OnKeyDown", new KeyEventArgs(Keys.Down));
+            Assert.Equal(5, list.GetSelectedIndex());
+            Mouse(list, "OnMouseDown", 10, 1);
+            Assert.Equal(1, list.GetSelectedIndex());
+        }
+    }
 }
