@@ -113,9 +113,16 @@ public class ListsTests
         }
     }
 
-    static ListItem Group(string key)
+    static ListItem Group(string key, params string[] entries)
     {
-        return new ListItem(key, key, -1);
+        ListItem group = new ListItem(key, key, -1);
+        foreach (string label in entries)
+        {
+            ImageOptions entry = new ImageOptions();
+            entry.SetLabel(label);
+            group.GetItems().AddItem(entry);
+        }
+        return group;
     }
 
     [Fact]
@@ -156,6 +163,28 @@ public class ListsTests
     }
 
     [Fact]
+    public void GroupBarTapsReachTheGroupsEntriesAndLeaveThePressedGroupSelected()
+    {
+        using (UserControl owner = new UserControl())
+        {
+            owner.Size = new Size(200, 200);
+            ItemCollection2 bar = new ItemCollection2(owner);
+            bar.AddItem(Group("mail", "inbox", "sent", "drafts"));
+            bar.AddItem(Group("calls"));
+            bar.AddItem(Group("contacts"));
+            bar.SetSelectedIndex(0);
+            // A tap in the gap under the selected row picks the entry under it: second column, first row.
+            bar.ForwardMouseDown(new Point(100, 40), owner.ClientRectangle);
+            bar.ForwardMouseUp(new Point(100, 40), owner.ClientRectangle);
+            Assert.Equal(1, bar.GetItemAt(0).GetSelectedIndex());
+            // Pressed on the last row, released on the first: the pressed group is the selected one.
+            bar.ForwardMouseDown(new Point(100, 190), owner.ClientRectangle);
+            bar.ForwardMouseUp(new Point(100, 5), owner.ClientRectangle);
+            Assert.Equal(2, bar.GetSelectedIndex());
+        }
+    }
+
+    [Fact]
     public void GroupBarRefusesWhatIsNotAGroupAndIndexesPastTheEnd()
     {
         ItemCollection2 bar = new ItemCollection2(new UserControl());
@@ -168,5 +197,49 @@ public class ListsTests
         // Removing the last group clears the selection.
         bar.RemoveItem(only);
         Assert.Equal(-1, bar.GetSelectedIndex());
+    }
+
+    static int HostTwentyRowsInFive(Form form, UserControl list, System.Collections.ArrayList items, string sample)
+    {
+        form.Controls.Add(list);
+        int row = list.CreateGraphics().MeasureString(sample, list.Font).ToSize().Height;
+        list.ClientSize = new Size(120, 5 * row);
+        for (int i = 0; i < 20; i++) items.Add("item " + i);
+        form.Show();
+        list.Refresh();
+        return row;
+    }
+
+    [Fact]
+    public void ItemListControlSelectsTheTappedRowAndScrollsTheNextPastTheEndIntoView()
+    {
+        using (Form form = new Form())
+        {
+            ItemListControl list = new ItemListControl();
+            int row = HostTwentyRowsInFive(form, list, list.GetItems(), "Kalum");
+            Mouse(list, "OnMouseDown", 10, 4 * row + 1);
+            Assert.Equal(4, list.GetSelectedIndex());
+            // Down from the last whole row scrolls one row, so the top row is now item 1.
+            Call(list, "OnKeyDown", new KeyEventArgs(Keys.Down));
+            Assert.Equal(5, list.GetSelectedIndex());
+            Mouse(list, "OnMouseDown", 10, 1);
+            Assert.Equal(1, list.GetSelectedIndex());
+        }
+    }
+
+    [Fact]
+    public void ScrollableListBoxSelectsTheTappedRowAndScrollsTheNextPastTheEndIntoView()
+    {
+        using (Form form = new Form())
+        {
+            ScrollableListBox list = new ScrollableListBox();
+            int row = HostTwentyRowsInFive(form, list, list.GetItems(), "Hj");
+            Mouse(list, "OnMouseDown", 10, 4 * row + 1);
+            Assert.Equal(4, list.GetSelectedIndex());
+            Call(list, "OnKeyDown", new KeyEventArgs(Keys.Down));
+            Assert.Equal(5, list.GetSelectedIndex());
+            Mouse(list, "OnMouseDown", 10, 1);
+            Assert.Equal(1, list.GetSelectedIndex());
+        }
     }
 }
