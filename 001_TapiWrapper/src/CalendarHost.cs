@@ -35,6 +35,7 @@ internal class CalendarHost : DateTimePicker
     private bool editing;
     private string nullText = string.Empty;
     private NowButton nowButton = new NowButton();
+    private CalendarControl calendar;
 
     public void SetFormatStyle(DateFormatKind2 style)
     {
@@ -71,6 +72,27 @@ internal class CalendarHost : DateTimePicker
 
     protected override void OnDropDown(EventArgs e) { editing = true; base.OnDropDown(e); }
     protected override void OnCloseUp(EventArgs e) { editing = false; base.OnCloseUp(e); }
+
+    /// <summary>
+    /// The drop-down button opens the project's calendar just below the picker, in place of the
+    /// desktop one. It is added to the form only now that the form is shown: Mono keeps a control
+    /// added and hidden before its form had a window off-screen.
+    /// </summary>
+    protected override void OnMouseDown(MouseEventArgs e)
+    {
+        if (ShowUpDown || e.X < ClientSize.Width - SystemInformation.VerticalScrollBarWidth - 2) { base.OnMouseDown(e); return; }
+        if (calendar == null)
+        {
+            calendar = new CalendarControl();
+            calendar.AddDateChangedHandler(delegate { SetValue(calendar.GetDisplayDate()); SetChecked(true); });
+            calendar.VisibleChanged += delegate { if (!calendar.Visible) OnCloseUp(EventArgs.Empty); };
+            FindForm().Controls.Add(calendar);
+        }
+        Point below = calendar.Parent.PointToClient(PointToScreen(new Point(0, Height)));
+        calendar.SetDisplayDate(Value.Date);
+        OnDropDown(EventArgs.Empty);
+        calendar.ShowAt(true, below.X, below.Y, CalendarMonthBackground, CalendarForeColor, this);
+    }
 
     /// <summary>Without the check box (null not allowed) a picker always has a value.</summary>
     public bool IsChecked() { return !ShowCheckBox || Checked; }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Drawing;
 using System.Reflection;
 using System.Threading;
@@ -60,6 +61,28 @@ public class CalendarTests
         Assert.Equal(new Point(10, 30), calendar.Location);
         Key(calendar, Keys.Enter);
         Assert.False(calendar.Visible);
+        form.Dispose();
+    }
+
+    [Fact]
+    public void ThePickersDropDownButtonOpensTheCalendarBelowItAndAPickedDayBecomesItsValue()
+    {
+        var form = new Form { ClientSize = new Size(240, 320) };
+        var host = new CalendarHost { Bounds = new Rectangle(10, 10, 150, 20), Value = new DateTime(2024, 3, 10) };
+        form.Controls.Add(host);
+        form.Show();
+        Application.DoEvents();
+
+        Mouse(host, "OnMouseDown", host.Width - 5, 10);
+        CalendarControl calendar = form.Controls.OfType<CalendarControl>().Single();
+        calendar.SetWeekStart(WeekStartDay.Sunday);
+        Assert.True(calendar.Visible);
+        Assert.Equal(new Point(10, 30), calendar.Location);
+        Point cell = MarchCell(20);
+        Mouse(calendar, "OnMouseDown", cell.X, cell.Y);
+        Mouse(calendar, "OnMouseUp", cell.X, cell.Y);
+
+        Assert.Equal(new DateTime(2024, 3, 20), host.Value);
         form.Dispose();
     }
 
