@@ -496,6 +496,10 @@ internal sealed class CalendarControl : UserControl {
         if (this.mouseSelecting) { TrackMouse(e.X, e.Y); }
     }
 
+    protected override bool IsInputKey(Keys keyData) {
+        return keyData == Keys.Left || keyData == Keys.Right || keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
+    }
+
     protected override void OnKeyUp(KeyEventArgs e) {
         int offset = 0;
 

@@ -198,6 +198,11 @@ internal sealed class ItemListControl : System.Windows.Forms.UserControl
         base.OnMouseDown(e);
     }
 
+    protected override bool IsInputKey(Keys keyData)
+    {
+        return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
+    }
+
     protected override void OnKeyDown(KeyEventArgs e)
     {
         if (e.KeyCode == Keys.Up)

@@ -1200,6 +1200,11 @@ internal sealed class ScrollingImageView : System.Windows.Forms.UserControl
 
     #region キーイベント
 
+    protected override bool IsInputKey(System.Windows.Forms.Keys keyData)
+    {
+        return keyData == System.Windows.Forms.Keys.Left || keyData == System.Windows.Forms.Keys.Right || keyData == System.Windows.Forms.Keys.Up || keyData == System.Windows.Forms.Keys.Down || base.IsInputKey(keyData);
+    }
+
     protected override void OnKeyDown(System.Windows.Forms.KeyEventArgs e)
     {
         base.OnKeyDown(e);

@@ -210,6 +210,11 @@ internal sealed class ScrollableListBox : UserControl
         base.OnMouseDown(e);
     }
 
+    protected override bool IsInputKey(Keys keyData)
+    {
+        return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData);
+    }
+
     protected override void OnKeyDown(KeyEventArgs e)
     {
         if (e.KeyCode == Keys.Up)
