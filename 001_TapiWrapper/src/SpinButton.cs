@@ -99,6 +99,8 @@ internal sealed class SpinButton : Control
 
     public SpinButton()
     {
+        // The buttons of a spin box do not take the focus: it stays with the spin box's text box.
+        SetStyle(ControlStyles.Selectable, false);
         repeatTimer = new Timer();
         repeatTimer.Interval = 400;
         repeatTimer.Tick += new EventHandler(OnRepeat);

@@ -32,6 +32,13 @@ public class PropertyListTests : IDisposable
         typeof(Control).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new Type[] { e.GetType() }, null).Invoke(c, new object[] { e });
     }
 
+    /// <summary>A left button message (0x201 down, 0x202 up) through the control's own window procedure.</summary>
+    private static void Mouse(Control control, int msg)
+    {
+        Message m = Message.Create(control.Handle, msg, msg == 0x201 ? (IntPtr)1 : IntPtr.Zero, (IntPtr)((5 << 16) | 5));
+        typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(control, new object[] { m });
+    }
+
     /// <summary>A tap on the value box of the first row.</summary>
     private void TapFirstRow()
     {
@@ -97,6 +104,23 @@ public class PropertyListTests : IDisposable
         Assert.Same(count, changes[changes.Count - 1].Source);
         Assert.Throws<ArgumentOutOfRangeException>(() => count.SetValue(101m));
         Assert.Equal(42m, count.GetValue());
+    }
+
+    [Fact]
+    public void ASpinButtonClickStepsTheValueAndTheSpinBoxKeepsTheFocus()
+    {
+        NumericPropertyItem count = Only(new NumericPropertyItem());
+        count.SetValue(5m);
+        TapFirstRow();
+        NumericSpinBox spinBox = (NumericSpinBox)count.GetEditorControl();
+        int lost = 0;
+        spinBox.LostFocus += delegate { lost++; };
+        Mouse(spinBox.Controls[0], 0x201);
+        Mouse(spinBox.Controls[0], 0x202);
+        Application.DoEvents();
+
+        Assert.Equal(6m, count.GetValue());
+        Assert.Equal(0, lost);
     }
 
     [Fact]
