@@ -1696,10 +1696,15 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
         if (this.ActiveItem != null && this.ActiveItem.Updating) {
             return;
         }
-        if (!this.HasFocusWithin()) {
-            this.SetActiveItem(null);
-            this.OnLostFocus(e);
-        }
+        // Mono marks the control that takes the focus only after this event, so where the focus
+        // went is asked once it has moved, and only while the item that lost it is still active.
+        BarItem item = this.ActiveItem;
+        this.BeginInvoke((System.Windows.Forms.MethodInvoker)delegate {
+            if (this.ActiveItem == item && !this.HasFocusWithin()) {
+                this.SetActiveItem(null);
+                this.OnLostFocus(e);
+            }
+        });
     }
 
     public bool HasFocusWithin() {

@@ -139,6 +139,20 @@ public class PropertyListTests : IDisposable
     }
 
     [Fact]
+    public void TheDateTimeEditorStaysOpenWhenItsDatePartTakesTheFocus()
+    {
+        DateTimeCell when = Only(new DateTimeCell());
+        TapFirstRow();
+        DateTimeInput input = (DateTimeInput)when.GetEditorControl();
+        Mouse(input.GetDatePart(), 0x201);
+        Mouse(input.GetDatePart(), 0x202);
+        Application.DoEvents();
+
+        Assert.Same(input, when.GetEditorControl());
+        Assert.True(input.Visible);
+    }
+
+    [Fact]
     public void AChoiceInTheComboBoxBecomesTheValue()
     {
         BindableComboBox choice = Only(new BindableComboBox());
