@@ -1920,12 +1920,13 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
     }
 
     /// <summary>
-    /// Editors are created once per type with a non-public parameterless constructor, then cached.
+    /// Editors are created once per type with a non-public parameterless constructor, then cached;
+    /// a cached editor that was disposed (DateField disposes its picker) is created anew.
     /// They start hidden, forward keys and focus loss to the list, and take the current scale.
     /// </summary>
     public System.Windows.Forms.Control GetOrCreateControl(System.Type controlType) {
         System.Windows.Forms.Control c = this.controlCache[controlType] as System.Windows.Forms.Control;
-        if (c != null) {
+        if (c != null && !c.IsDisposed) {
             return c;
         }
         try {
@@ -1942,7 +1943,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
             c.KeyUp += new System.Windows.Forms.KeyEventHandler(this.OnChildKeyUp);
             c.LostFocus += new System.EventHandler(this.OnChildLostFocus);
             base.Controls.Add(c);
-            this.controlCache.Add(controlType, c);
+            this.controlCache[controlType] = c;
             c.Scale(this.scaleFactor);
             return c;
         } catch (System.Exception) {

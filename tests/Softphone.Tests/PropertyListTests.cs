@@ -153,6 +153,18 @@ public class PropertyListTests : IDisposable
     }
 
     [Fact]
+    public void ASecondDateFieldEditGetsAPicker()
+    {
+        DateField day = Only(new DateField());
+        TapFirstRow();
+        list.ClearActiveItem();
+        TapFirstRow();
+
+        Assert.False(day.GetEditorControl().IsDisposed);
+        Assert.True(day.GetEditorControl().Visible);
+    }
+
+    [Fact]
     public void AChoiceInTheComboBoxBecomesTheValue()
     {
         BindableComboBox choice = Only(new BindableComboBox());
