@@ -1534,6 +1534,10 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
         }
     }
 
+    protected override bool IsInputKey(System.Windows.Forms.Keys keyData) {
+        return keyData == System.Windows.Forms.Keys.Up || keyData == System.Windows.Forms.Keys.Down || keyData == System.Windows.Forms.Keys.Left || keyData == System.Windows.Forms.Keys.Right || base.IsInputKey(keyData);
+    }
+
     protected override void OnKeyDown(System.Windows.Forms.KeyEventArgs e) {
         if (this.GetKeyboardEnabled() && this.GetActiveItem() != null && this.items.Count > 0) {
             if (this.ActiveItem != null && this.ActiveItem.ProcessKey(e.KeyCode)) {
