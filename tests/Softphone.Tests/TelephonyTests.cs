@@ -4,6 +4,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Text;
 using System.Threading;
 using TapiWrapper;
@@ -250,5 +251,63 @@ public class TelephonyTests
         dialer.CloseAllLines();
         Assert.True(DispatchThread(monitor).Join(5000));
         Assert.True(DispatchThread(dialer).Join(5000));
+    }
+
+    [Fact]
+    public void TheSensorSessionReadsTheGSensorOfADeviceLyingFaceUp()
+    {
+        using (SensorSession session = new SensorSession())
+        {
+            SensorData reading = session.ReadOutput();
+            // Left, Top and Right hold the X, Y and Z tilt: no tilt, gravity down the Z axis.
+            Assert.Equal(0, reading.Left);
+            Assert.Equal(0, reading.Top);
+            Assert.Equal(-1000, reading.Right);
+        }
+    }
+
+    [Fact]
+    public void CellCoreLineReadsTheRadiosInfoAndSetsItsEquipmentState()
+    {
+        LineManager manager = new LineManager();
+        manager.Initialize();
+        IntPtr line = manager.OpenLine(0, LINEMEDIAMODE.INTERACTIVEVOICE, LineCallback.Owner).GetHandle();
+        byte[] info = new byte[1024];
+        BitConverter.GetBytes(info.Length).CopyTo(info, 0);
+        Assert.Equal(0, CellCoreLine.lineGetGeneralInfo(line, info));
+        // The serial number (IMEI) by its size and offset at 36.
+        Assert.Matches("^[0-9]{15}$", Encoding.Unicode.GetString(info, BitConverter.ToInt32(info, 40), BitConverter.ToInt32(info, 36) - 2));
+
+        int state;
+        EquipmentInfo support;
+        Assert.Equal(0, CellCoreLine.lineSetEquipmentState(line, 1));
+        Assert.Equal(0, CellCoreLine.lineGetEquipmentState(line, out state, out support));
+        Assert.Equal(1, state);
+        Assert.Equal(0, CellCoreLine.lineSetEquipmentState(line, 5));
+
+        manager.CloseAllLines();
+        Assert.True(DispatchThread(manager).Join(5000));
+    }
+
+    [DllImport("coredll")]
+    static extern int ExtEscape(IntPtr hdc, uint escape, uint inputSize, byte[] inputData, int outputSize, [Out] byte[] outputData);
+    [DllImport("coredll")]
+    static extern IntPtr GetDC(IntPtr hWnd);
+
+    // The display's own GETPOWERMANAGEMENT escape: the power state at offset 8 of its 12-byte answer.
+    static int DisplayPowerState()
+    {
+        byte[] power = new byte[12];
+        Assert.Equal(1, ExtEscape(GetDC(IntPtr.Zero), 6148, 0, null, power.Length, power));
+        return BitConverter.ToInt32(power, 8);
+    }
+
+    [Fact]
+    public void EscapeSenderSwitchesTheDisplayOffAndOn()
+    {
+        EscapeSender.SetEscapeValue4();
+        Assert.Equal(4, DisplayPowerState());
+        EscapeSender.SetEscapeValue1();
+        Assert.Equal(1, DisplayPowerState());
     }
 }
