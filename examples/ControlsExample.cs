@@ -44,7 +44,9 @@ static class ControlsExample
         // A date picker that drops down the calendar, and a wheel picker of day, month and year.
         CalendarHost picker = new CalendarHost { Bounds = new Rectangle(10, 10, 200, 20) };
         picker.SetFormatStyle(DateFormatKind2.Short);
-        CalendarPanel wheels = new CalendarPanel { Bounds = new Rectangle(10, 50, 200, 110) };
+        CalendarPanel wheels = new CalendarPanel { Bounds = new Rectangle(0, 40, 232, 130) };
+        wheels.SetBorder(true);
+        wheels.SetPadding(16);
         DateTimeColumns columns = new DateTimeColumns();
         columns.FillDays();
         columns.FillMonths();
@@ -53,6 +55,7 @@ static class ControlsExample
         wheels.GetItems().Add(columns.MonthList());
         wheels.GetItems().Add(columns.YearList());
         wheels.SetCurrentDate(DateTime.Today);
+        wheels.AddChanged((s, e) => form.Text = wheels.GetCurrentDate().ToLongDateString());
         AddPage(tabs, "Dates", picker, wheels);
 
         // An image strip with a few blank-image items, and a simple list.

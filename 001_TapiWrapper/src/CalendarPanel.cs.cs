@@ -106,6 +106,7 @@ internal sealed class CalendarPanel : UserControl, ICalendarHost
     private void AttachItems()
     {
         g_ControlParams.AddChanged(new ChangedHandler(OnItemsChanged));
+        g_ControlParams.AddPageChanged(new PageScroller.PageChangedHandler(OnWheelPageChanged));
         g_ControlParams.Owner = this;
         layout.SetOwner(this);
         layout.SetItems(g_ControlParams);
@@ -354,6 +355,39 @@ private void UpdateWheels()
         }
     }
 }        
+
+/// <summary>
+/// A wheel turned by the user: the date is read back from the wheels, the reverse of
+/// UpdateWheels. A day past the end of the month gives the month's last day.
+/// </summary>
+private void OnWheelPageChanged(object sender, PageEventArgs e)
+{
+    int year = pudDate.Year, month = pudDate.Month, day = pudDate.Day, hour = pudDate.Hour, minute = pudDate.Minute;
+    bool pm = false;
+    for (var i = 0; i < g_ControlParams.Count; i++)
+    {
+        PageScroller jbi = g_ControlParams.GetItem(i);
+        switch (jbi.GetProvider())
+        {
+            case ColumnKind.Day: day = jbi.GetPageIndex() + 1; break;
+            case ColumnKind.Month: month = jbi.GetPageIndex() + 1; break;
+            case ColumnKind.Year: year = jbi.GetPageIndex() + 1900; break;
+            case ColumnKind.Hour: hour = jbi.GetPageIndex(); break;
+            case ColumnKind.Minute: minute = jbi.GetPageIndex() * 5; break;
+            case ColumnKind.AmPm: pm = jbi.GetPageIndex() == 1; break;
+        }
+    }
+    if (pm && hour < 12)
+        hour += 12;
+    day = Math.Min(day, DateTime.DaysInMonth(year, month));
+    DateTime date = new DateTime(year, month, day, hour, minute, 0).AddTicks(pudDate.Ticks % TimeSpan.TicksPerMinute);
+    if (date == pudDate)
+        return;
+    pudDate = date;
+    SetTitle(DateTimeFormatInfo.CurrentInfo.DayNames[(int)date.DayOfWeek]);
+    if (OnEdited != null)
+        OnEdited(this, EventArgs.Empty);
+}
     #endregion //Date Wheel
 
     #region Dispose

@@ -3,17 +3,24 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The picker columns (PageScroller) of a CalendarPanel. Each column added gets the collection's
-/// Owner, and a change of any column is raised as the collection's Changed.
+/// Owner, and a change of any column is raised as the collection's Changed, a page change of any
+/// column as its PageChanged.
 /// </summary>
 internal sealed class ItemCollection
 {
 	internal ICalendarHost Owner;
 	private readonly List<PageScroller> items = new List<PageScroller>();
 	private ChangedHandler changed;
+	private PageScroller.PageChangedHandler pageChanged;
 
 	internal void AddChanged(ChangedHandler value)
 	{
 		changed = (ChangedHandler)Delegate.Combine(changed, value);
+	}
+
+	internal void AddPageChanged(PageScroller.PageChangedHandler value)
+	{
+		pageChanged = (PageScroller.PageChangedHandler)Delegate.Combine(pageChanged, value);
 	}
 
 	internal int Count
@@ -30,6 +37,7 @@ internal sealed class ItemCollection
 	{
 		item.Owner = Owner;
 		item.AddChanged(new ChangedHandler(OnItemChanged));
+		item.AddPageChanged(new PageScroller.PageChangedHandler(OnItemPageChanged));
 		items.Add(item);
 		OnItemChanged(item, new PageEventArgs(item));
 	}
@@ -39,6 +47,7 @@ internal sealed class ItemCollection
 		foreach (PageScroller item in items)
 		{
 			item.RemoveChanged(new ChangedHandler(OnItemChanged));
+			item.RemovePageChanged(new PageScroller.PageChangedHandler(OnItemPageChanged));
 		}
 		items.Clear();
 	}
@@ -48,6 +57,14 @@ internal sealed class ItemCollection
 		if (changed != null)
 		{
 			changed(sender, e);
+		}
+	}
+
+	private void OnItemPageChanged(object sender, PageEventArgs e)
+	{
+		if (pageChanged != null)
+		{
+			pageChanged(sender, e);
 		}
 	}
 }

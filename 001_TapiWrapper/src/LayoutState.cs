@@ -47,9 +47,11 @@ internal sealed class LayoutState
 		using (Pen frame = new Pen(owner.ForeColor))
 		{
 			g.FillRectangle(back, bounds);
+			// ArrangeItems insets the wheels from the top only (padding + 2), so the frame runs to the
+			// bottom edge and the title goes in the strip above the frame.
 			if (border)
 			{
-				g.DrawRectangle(frame, bounds.X + padding, bounds.Y + padding, bounds.Width - 2 * padding - 1, bounds.Height - 2 * padding - 1);
+				g.DrawRectangle(frame, bounds.X + padding, bounds.Y + padding, bounds.Width - 2 * padding - 1, bounds.Height - padding - 1);
 			}
 			for (int i = 0; i < items.Count; i++)
 			{
@@ -58,7 +60,8 @@ internal sealed class LayoutState
 				int h = wheel.GetPageSize();
 				int row = wheel.GetPageIndex();
 				int middle = r.Y + wheel.GetTopMargin() + 2 * h - (wheel.GetOffset() - row * h);
-				g.SetClip(r);
+				// Rows are clipped to the wheel's five-row band; the margin above it stays free.
+				g.SetClip(new Rectangle(r.X, r.Y + wheel.GetTopMargin(), r.Width, 5 * h));
 				g.FillRectangle(band, r.X, r.Y + wheel.GetTopMargin() + 2 * h, r.Width, h);
 				List<OptionValue> rows = wheel.GetItemRange(row - 3, 7);
 				for (int k = 0; k < rows.Count; k++)

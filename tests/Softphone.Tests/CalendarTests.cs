@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Drawing;
 using System.Reflection;
@@ -166,6 +167,31 @@ public class CalendarTests
         Assert.Equal(1, minutes.GetPageIndex());
         Assert.True(changes > 0);
         form.Dispose();
+    }
+
+    [Fact]
+    public void WheelPickerTakesItsDateAndTitleFromTheTurnedWheels()
+    {
+        var panel = new CalendarPanel();
+        var columns = new DateTimeColumns();
+        columns.FillDays();
+        columns.FillMonths();
+        columns.FillYears();
+        panel.GetItems().Add(columns.DayList());
+        panel.GetItems().Add(columns.MonthList());
+        panel.GetItems().Add(columns.YearList());
+        panel.SetCurrentDate(new DateTime(2026, 1, 13));
+        int changes = 0;
+        panel.AddChanged((s, e) => changes++);
+
+        columns.DayList().SetPageIndex(30);
+        Assert.Equal(new DateTime(2026, 1, 31), panel.GetCurrentDate());
+        Assert.Equal(DateTimeFormatInfo.CurrentInfo.DayNames[(int)DayOfWeek.Saturday], panel.GetTitle());
+
+        // Turning 31 January to February gives the month's last day.
+        columns.MonthList().SetPageIndex(1);
+        Assert.Equal(new DateTime(2026, 2, 28), panel.GetCurrentDate());
+        Assert.Equal(2, changes);
     }
 
     [Fact]
