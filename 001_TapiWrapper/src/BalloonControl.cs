@@ -488,7 +488,7 @@ internal sealed class BalloonControl : System.Windows.Forms.UserControl
             ar.Width = ar.Width - (this.includeCloseButton ? this.titleBarHeight : 0);
             ar.Height = this.titleBarHeight;
             e.Graphics.DrawString( this.titleText, 
-                this.Font,
+                this.titleFont,
                 this.GetBrush( this.titleBarTextColor ),
                 ar );
         }
@@ -710,10 +710,10 @@ internal sealed class BalloonControl : System.Windows.Forms.UserControl
         }
 
         // test to see if it's falling off the parent control
-        if (p.X + this.Width > this.Parent.Width)
-            p.X -= p.X + this.Width - this.Parent.Width;
-        if (p.Y + this.Height > this.Parent.Height)
-            p.Y -= p.Y + this.Height - this.Parent.Height;
+        if (p.X + this.Width > ps.Width)
+            p.X -= p.X + this.Width - ps.Width;
+        if (p.Y + this.Height > ps.Height)
+            p.Y -= p.Y + this.Height - ps.Height;
 
         // prevent offsets from being < 0
         if (p.X < 0)
