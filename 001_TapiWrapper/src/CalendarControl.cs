@@ -199,8 +199,8 @@ internal sealed class CalendarControl : UserControl {
     public bool IsTimeEnabled() { return this.timeEnabled; }
     public void SetTimeEnabled(bool value) {
         if (value != this.timeEnabled) {
-            // This tests the old value, so it runs only while time is still disabled.
-            if (!timeEnabled && this.IsTimeSelected()) {
+            // Leaves time mode while time is still enabled, so SetTimeSelected does not return early.
+            if (!value && this.IsTimeSelected()) {
                 this.SetTimeSelected(false);
             }
 
@@ -462,10 +462,11 @@ internal sealed class CalendarControl : UserControl {
         if (this.monthTitleRect.Contains(e.X, e.Y)) { ShowMonthMenu(e.X, e.Y); return; }
         if (this.yearTitleRect.Contains(e.X, e.Y)) { ShowYearEditor(e.X, e.Y); return; }
 
-        // Footer taps: the lower strip (below footerOrigin.Y + 12 + 5) picks time mode with
-        // today's date, and the rest picks today. Both close the popup.
+        // Footer taps: the time line (below footerOrigin.Y + 12 + 5, or the whole footer when the
+        // date footer is hidden) picks time mode with today's date, and the rest picks today.
+        // Both close the popup.
         if (e.Y >= this.scale * CalendarLayout.footerOrigin.Y) {
-            if (this.timeEnabled && e.Y >= this.scale * (CalendarLayout.footerOrigin.Y + 12 + 5)) {
+            if (this.timeEnabled && e.Y >= this.scale * (CalendarLayout.footerOrigin.Y + ((this.showDateFooter) ? 12 + 5 : 0))) {
                 SetDate(GetToday(), true); if (this.editorShown) { CloseAndRestoreFocus(); }
             } else { SelectDate(GetToday()); if (this.editorShown) { CloseAndRestoreFocus(); } }
 
@@ -539,6 +540,7 @@ internal sealed class CalendarControl : UserControl {
             // Crossing into another month needs a full repaint with a new grid, so this goes
             // through SelectDate. Within the month only the two cells are redrawn directly.
             if (this.selectedDate.Month != newDate.Month) { SelectDate(newDate); return; }
+            if (newDate < this.GetMinDate() || newDate > this.GetMaxDate()) { this.Invalidate(); return; }
 
             // Drawing goes straight to the screen, not to bufferBitmap, so the buffer stays stale
             // until the next OnPaint.
@@ -547,8 +549,8 @@ internal sealed class CalendarControl : UserControl {
             DrawDayCell(g, newDate, true);
             g.Dispose();
 
-            // selectedDate is assigned directly without SetDate, so minDate and maxDate are not
-            // checked for moves inside the month.
+            // selectedDate is assigned directly without SetDate. minDate and maxDate were checked
+            // above for moves inside the month.
             this.selectedDate = newDate;
             UpdateHover(GetDateIndex(this.selectedDate));
 
@@ -842,9 +844,10 @@ internal sealed class CalendarControl : UserControl {
     private void OnMonthMenuItemClick(object sender, EventArgs e) {
         MenuItem item = sender as MenuItem;
         if (item != null) {
-            // Rebuilds the date from the month name, keeping the day and year. If the day does not
-            // exist in the target month, Parse throws, which is not caught here.
-            DateTime date = DateTime.Parse(string.Format(ResourceStrings.GetString(410352323), item.Text, this.selectedDate.Day, this.selectedDate.Year));
+            // Rebuilds the date from the month name, keeping the day and year. A day past the end
+            // of the target month is limited to its last day.
+            DateTime date = DateTime.Parse(string.Format(ResourceStrings.GetString(410352323), item.Text, 1, this.selectedDate.Year));
+            date = date.AddDays(Math.Min(this.selectedDate.Day, DateTime.DaysInMonth(date.Year, date.Month)) - 1);
             SelectDate(date);
         }
     }
@@ -945,7 +948,7 @@ internal sealed class CalendarControl : UserControl {
         // Moves back to the configured first weekday, which never lands on the 1st because that
         // case returned above. Example: the 1st is a Wednesday (3) with a Monday start (1) gives
         // AddDays(-3 + 1) = -2, the Monday before.
-        firstVisibleDate = firstVisibleDate.AddDays((-(int)firstVisibleDate.DayOfWeek) + (int)GetFirstDayOfWeek());
+        firstVisibleDate = firstVisibleDate.AddDays(((-(int)firstVisibleDate.DayOfWeek) + (int)GetFirstDayOfWeek() - 7) % 7);
     }
 
     //sets days in monthcalendar from first to last day
