@@ -11,7 +11,7 @@ internal sealed class CalendarPanel : UserControl, ICalendarHost
     internal static SizeF LastScale;
     private Bitmap backBuffer;
     private Graphics backGraphics;
-    private int pressedIndex;
+    private int pressedIndex = -1;
     private DateTime pudDate;
     public ItemSource Source;
     public bool Editable;
@@ -99,6 +99,7 @@ internal sealed class CalendarPanel : UserControl, ICalendarHost
     public void SetItems(ItemCollection vippieparams)
     {
         g_ControlParams = vippieparams;
+        AttachItems();
     }
 
 
@@ -160,6 +161,7 @@ internal sealed class CalendarPanel : UserControl, ICalendarHost
         {
             layout.ResetLayout();
         }
+        base.OnResize(e);
     }
 
     protected override void OnPaint(PaintEventArgs pe)
@@ -256,6 +258,7 @@ protected override void OnMouseMove(MouseEventArgs e)
         {
             g_ControlParams.GetItem(pressedIndex).EndMouseDrag(e);
         }
+        pressedIndex = -1;
         base.OnMouseUp(e);
     }
 
