@@ -273,12 +273,13 @@ public class CellBase : MarshalByRefObject
             if (rta)
             {
                 r.X = ((Control)GetHost()).Width - r.Right;
-                x *= -1;
             }
 
             if (window != null)
                 window.GetBounds()[this] = r;
         }
+        if (GetHost() != null && GetHost().IsRightToLeft())
+            x *= -1;
         r.Offset(x, y);
         return r;
     }
