@@ -36,9 +36,9 @@ internal sealed class DateLabel
 	// determine if this is some DateTimeFormats that can inserted to the label simply.
 	private bool MyIsDateFormat(string txt)
 	{
-		// Reads txt[0] without a length check, so an empty string throws IndexOutOfRangeException;
+		// Reads txt[0] only when txt is non-empty;
 		// null throws NullReferenceException.
-		if(txt[0] == ((char)0xff))
+		if(txt.Length > 0 && txt[0] == ((char)0xff))
 			return false;
 		else if (txt.IndexOf(ResourceStrings.GetString(410352716)) >= 0)
 			return true;						
@@ -69,7 +69,7 @@ internal sealed class DateLabel
 		{
 			return ResourceStrings.GetString(410326544) + txt;			
 		}
-		else if(txt[0] == ((char)0xff) && txt[txt.Length-1] == ((char)0xff))
+		else if(txt.Length > 0 && txt[0] == ((char)0xff) && txt[txt.Length-1] == ((char)0xff))
 			return txt.Substring(1, txt.Length-2);
 		else
 			return txt;			
