@@ -91,11 +91,11 @@ internal sealed class DisplayOptions
 	}
 
 	/// <summary>
-	/// Uses object's hash, so two separately built instances usually hash differently.
+	/// Combines the title, date and display date, so instances that compare equal hash alike.
 	/// </summary>
 	public override int GetHashCode()
 	{
-		return base.GetHashCode();
+		return ( title == null ? 0 : title.GetHashCode() ) ^ date.GetHashCode() ^ displayDate.GetHashCode();
 	}
 
 	#endregion
