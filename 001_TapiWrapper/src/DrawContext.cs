@@ -149,7 +149,7 @@ public class DrawContext : ICollection, IEnumerable
 		{
 			// The strings replace the array only when the row already has values. The schema is
 			// reset before notifying, so both notifications see the default schema.
-			values = strings;
+			values = (strings == null) ? null : new ArrayList(strings).ToArray();
 			Schema(RowSource.Default());
 			OnValuesChanged();
 		}
