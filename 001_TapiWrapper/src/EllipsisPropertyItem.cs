@@ -50,6 +50,7 @@ internal sealed class EllipsisPropertyItem : TextEditor
 		{
 			SetEllipsisShown(((EllipsisPropertyItem)source).IsEllipsisShown());
 			autoOpen = ((EllipsisPropertyItem)source).autoOpen;
+			buttonAlignment = ((EllipsisPropertyItem)source).buttonAlignment;
 		}
 		dotBrush = new SolidBrush(Color.Black);
 		pressedPen = new Pen(Color.Black);
