@@ -136,9 +136,9 @@ internal sealed class GradientRenderer2
 				sb.Dispose();
 
 			GradientRenderer2.BrushCache.Clear();
-			// The static cache is set to null here, not emptied, and it is shared by all
+			// The static cache is replaced with an empty one here, and it is shared by all
 			// instances.
-			GradientRenderer2.BrushCache = null;
+			GradientRenderer2.BrushCache = new Hashtable();
 		}
 	}		
 
