@@ -323,7 +323,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
         }
         this.scrollTimer = null;
         // Balances the AddReference made in the constructor.
-        ThemeManager.RemoveReference();
+        if (this.useBuffer) ThemeManager.RemoveReference();
         this.background = null;
         this.sections = null;
         if (this.items != null) {
@@ -1389,7 +1389,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
                     int scrollValue = this.scrollBar.Value - (this.horizontalDirection == ScrollDirection2.Default ? ydiff : -ydiff);
                     // Clamps to Maximum - LargeChange because a ScrollBar's reachable Value stops
                     // one page short of Maximum.
-                    this.scrollBar.Value = System.Math.Min(System.Math.Max(scrollValue, this.scrollBar.Minimum), this.scrollBar.Maximum - this.scrollBar.LargeChange);
+                    this.scrollBar.Value = System.Math.Max(System.Math.Min(scrollValue, this.scrollBar.Maximum - this.scrollBar.LargeChange), this.scrollBar.Minimum);
                 }
             }
         }
@@ -1889,7 +1889,7 @@ public sealed class GroupedListControl : System.Windows.Forms.UserControl {
 
     private void OnScrollTimerTick(object sender, System.EventArgs e) {
         if (this.scrollBar != null) {
-            this.scrollBar.Value = this.scrollBar.Value - (this.horizontalDirection == ScrollDirection2.Default ? this.moveDeltaY : -this.moveDeltaY);
+            this.scrollBar.Value = System.Math.Max(System.Math.Min(this.scrollBar.Value - (this.horizontalDirection == ScrollDirection2.Default ? this.moveDeltaY : -this.moveDeltaY), this.scrollBar.Maximum), this.scrollBar.Minimum);
         }
         if (this.moveDeltaY < 0) {
             // Each tick slows the fling by a tenth of its speed plus 1, so it always reaches zero.
