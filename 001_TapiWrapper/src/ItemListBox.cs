@@ -371,8 +371,8 @@ internal sealed class ItemListBox : CollectionBase
     }
 
     /// <summary>
-    /// On replacement the new item is not subscribed and the old one is not unsubscribed, unlike
-    /// insert and remove.
+    /// On replacement the new item is subscribed and the old one is unsubscribed, as with insert
+    /// and remove.
     /// </summary>
     protected override void OnSetComplete(int index, object oldValue, object newValue)
     {
@@ -380,6 +380,9 @@ internal sealed class ItemListBox : CollectionBase
         {
             this.itemSet(this, new ValuePairEventArgs(index, oldValue, newValue));
         }
+        ((ImageOptions)oldValue).RemoveChangedHandler(new EventHandler(this.OnItemChanged));
+        ((ImageOptions)newValue).AddChangedHandler(new EventHandler(this.OnItemChanged));
+        ((ImageOptions)newValue).SetRenderer(this);
         base.OnSetComplete(index, oldValue, newValue);
     }
 
@@ -775,7 +778,7 @@ internal sealed class ItemListBox : CollectionBase
             this.contentBitmap = new Bitmap(rect.Width, this.contentHeight);
             this.needsRedraw = true;
         }
-        Graphics.FromImage(this.contentBitmap);
+        Graphics.FromImage(this.contentBitmap).Dispose();
         Rectangle rectangle = rect;
         Region region = new Region(rect);
         g.Clip = region;
@@ -850,6 +853,7 @@ internal sealed class ItemListBox : CollectionBase
             Rectangle rectangle = rect;
             rectangle.Location = new Point(0, 0);
             this.DrawItems(gBuffer, rectangle, aroundlinepen, out NeedSlider);
+            gBuffer.Dispose();
             this.needSlider = NeedSlider;
         }
         else
@@ -915,6 +919,13 @@ internal sealed class ItemListBox : CollectionBase
             int textHeight = (int)((this.GetFont().Size * 2f) * DpiScale.Height);
             float imageHeight = (this.GetImageList() == null) ? 0f : (this.GetImageList().ImageSize.Height * ImageScale.Height);
             int itemHeight = (int)((imageHeight + ((this.layoutStyle == ItemLayout2.ImageTop) ? (textHeight * 2) : 0)) + (4f * DpiScale.Height));
+            if ((this.layoutStyle == ItemLayout2.ImageLeft) || (this.layoutStyle == ItemLayout2.ImageRight))
+            {
+                if (itemHeight < textHeight)
+                {
+                    itemHeight = textHeight;
+                }
+            }
             int visibleRows = this.contentBounds.Height / itemHeight;
             int fullRows = visibleRows;
             if (this.needsRedraw && (this.currentIndex >= 0))
@@ -1765,6 +1776,7 @@ internal sealed class ItemListBox : CollectionBase
 
     public void RaiseChanged()
     {
+        this.needsRedraw = true;
         if (this.changed != null)
         {
             this.changed(this, new EventArgs());
