@@ -72,6 +72,7 @@ internal sealed class ItemListControl : System.Windows.Forms.UserControl
         int num = size2.Height / iFontHeight;
         if (iRow >= scrollBar.Value + num)
         {
+            scrollBar.Maximum = Math.Max(scrollBar.Maximum, al.Count - 1);
             scrollBar.Value += iRow - (scrollBar.Value + num - 1);
         }
         if (iRow >= 0 && iRow < scrollBar.Value)
@@ -134,10 +135,11 @@ internal sealed class ItemListControl : System.Windows.Forms.UserControl
 
     protected override void OnPaint(PaintEventArgs e)
     {
-        // This compares against Width and Height but allocates at ClientSize, so with a border the
-        // buffer is rebuilt on every paint.
-        if (bm == null || bm.Width != Width || bm.Height != Height)
+        // The buffer is sized to ClientSize and rebuilt only when that size changes.
+        if (bm == null || bm.Width != ClientSize.Width || bm.Height != ClientSize.Height)
         {
+            if (grp != null) grp.Dispose();
+            if (bm != null) bm.Dispose();
             bm = new Bitmap(ClientSize.Width, ClientSize.Height);
             grp = Graphics.FromImage(bm);
         }
