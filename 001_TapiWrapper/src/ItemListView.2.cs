@@ -150,7 +150,7 @@ public sealed partial class ItemListView
         Color backColor = _backColor;
         // A transparent row color takes the renderer's color instead, the designer color while
         // designing.
-        if (backColor == Color.Transparent)
+        if (backColor == Color.Transparent && itemRenderer != null)
         {
             if (itemRenderer.IsDesignerBackground())
                 backColor = itemRenderer.DesignerBackgroundColor;
