@@ -205,7 +205,7 @@ internal sealed class PropertyValueParser
         // assembly is needed at run time.
         if (m_site != null)
         {
-            Type resType = System.Type.GetType("System.ComponentModel.Design.IResourceService");
+            Type resType = typeof(TypeConverter).Assembly.GetType("System.ComponentModel.Design.IResourceService");
             object service = m_site.GetService(resType);
             if (service != null)
             {
