@@ -88,7 +88,16 @@ internal sealed class LayoutItemCollection : CollectionBase
 
 	public void SetItemAt(int index, LayoutItem item)
 	{
-		// Neither subscribes the new item nor detaches the replaced one.
+		// Detaches the replaced item and subscribes the new one.
+		LayoutItem oldItem = base.List[index] as LayoutItem;
 		base.List[index] = item;
+		if (oldItem != null)
+		{
+			oldItem.RemoveChangedHandler(new ItemsChangedHandler(OnItemChanged));
+		}
+		if (item != null)
+		{
+			item.AddChangedHandler(new ItemsChangedHandler(OnItemChanged));
+		}
 	}
 }
