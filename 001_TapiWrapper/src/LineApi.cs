@@ -108,8 +108,8 @@ public sealed class LineApi
 	public static extern int LineSetStatusMessages(IntPtr hLine, DeviceStateFlags lineStates, AddressStateFlags addressStates);
 
 	/// <summary>
-	/// The equipment state calls come from cellcore, while the other entry points come from
-	/// coredll.
+	/// The equipment state and GPRS class calls come from cellcore, while the other entry points
+	/// come from coredll.
 	/// </summary>
 	[DllImport("cellcore", EntryPoint = "lineSetEquipmentState")]
 	public static extern int LineSetEquipmentState(IntPtr hLine, EquipmentState state);
@@ -117,7 +117,7 @@ public sealed class LineApi
 	[DllImport("cellcore", EntryPoint = "lineGetEquipmentState")]
 	public static extern int LineGetEquipmentState(IntPtr hLine, out EquipmentState state, out EquipmentInfo info);
 
-	[DllImport("coredll", EntryPoint = "lineSetGPRSClass")]
+	[DllImport("cellcore", EntryPoint = "lineSetGPRSClass")]
 	public static extern int LineSetGPRSClass(IntPtr hLine, GprsClass gprsClass);
 
 	/// <summary>
