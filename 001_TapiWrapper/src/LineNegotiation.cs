@@ -124,6 +124,7 @@ public sealed class LineManager
             throw new TapiException(ret);
 
         CallSession2 pLine = new CallSession2(this, hLine);
+        pLine.m_DeviceID = DeviceID;
         this.m_Lines.Add(hLine, pLine);
 
         return pLine;
@@ -179,6 +180,7 @@ public sealed class LineManager
         this.calls.Clear();
         this.pendingRequests.Clear();
 
+        this.m_Done = false;
         Initialize();
 
         if (m_OnShutdownDelegate != null)
@@ -248,20 +250,35 @@ public sealed class LineManager
         }
     }
 
+    private CallSession2 FindLineByDeviceID(int deviceID)
+    {
+        Object[] objCollection = new Object[this.m_Lines.Values.Count];
+        this.m_Lines.Values.CopyTo(objCollection, 0);
+        foreach (CallSession2 obj in objCollection)
+        {
+            if (obj.m_DeviceID == deviceID)
+                return obj;
+        }
+        return null;
+    }
+
     private void HandleAppNewCall(LineMessage msg)
     {
         bool newCall = false;
 
-        if (!calls.Contains(msg.dwParam2))
+        lock (calls.SyncRoot)
         {
-            calls.Add(msg.dwParam2, new PhoneEvent(msg.dwParam2));
-            newCall = true;
+            if (!calls.Contains(msg.dwParam2))
+            {
+                calls.Add(msg.dwParam2, new PhoneEvent(msg.dwParam2));
+                newCall = true;
+            }
         }
 
         if (calls.Contains(msg.dwParam2))
         {
             PhoneEvent pCall = calls[msg.dwParam2] as PhoneEvent;
-            pCall.Hcall = ((IntPtr)msg.dwParam1).ToInt32();
+            pCall.Hcall = ((IntPtr)msg.dwParam2).ToInt32();
 
             if (pCall.Line == null)
             {
@@ -281,10 +298,13 @@ public sealed class LineManager
     {
         bool newCall = false;
 
-        if (!calls.Contains(msg.hDevice))
+        lock (calls.SyncRoot)
         {
-            calls.Add(msg.hDevice, new PhoneEvent(msg.hDevice));
-            newCall = true;
+            if (!calls.Contains(msg.hDevice))
+            {
+                calls.Add(msg.hDevice, new PhoneEvent(msg.hDevice));
+                newCall = true;
+            }
         }
 
         if (calls.Contains(msg.hDevice))
@@ -295,7 +315,7 @@ public sealed class LineManager
 
             if (pCall.Line == null)
             {
-                CallSession2 pLine = m_Lines[pCall.GetCallInfo().dwLineDeviceID] as CallSession2;
+                CallSession2 pLine = FindLineByDeviceID((int)pCall.GetCallInfo().dwLineDeviceID);
 
                 pCall.Line = pLine;
 
@@ -311,10 +331,13 @@ public sealed class LineManager
     {
         bool newCall = false;
 
-        if (!calls.Contains(msg.hDevice))
+        lock (calls.SyncRoot)
         {
-            calls.Add(msg.hDevice, new PhoneEvent(msg.hDevice));
-            newCall = true;
+            if (!calls.Contains(msg.hDevice))
+            {
+                calls.Add(msg.hDevice, new PhoneEvent(msg.hDevice));
+                newCall = true;
+            }
         }
 
         if (calls.Contains(msg.hDevice))
@@ -327,7 +350,7 @@ public sealed class LineManager
             {
                 pCall.InvalidateCallInfo();
 
-                CallSession2 pLine = m_Lines[pCall.GetCallInfo().dwLineDeviceID] as CallSession2;
+                CallSession2 pLine = FindLineByDeviceID((int)pCall.GetCallInfo().dwLineDeviceID);
 
                 pCall.Line = pLine;
 
@@ -708,6 +731,7 @@ public sealed class CallSession2 : IDisposable
     private LineManager m_pApp;
     private IntPtr m_hLine;
     private bool m_Sync;
+    internal int m_DeviceID = -1;
     private CallEventHandler m_OnCallReceivedDelegate;
 
     internal CallSession2(LineManager pApp, IntPtr hLine)
@@ -767,16 +791,19 @@ public sealed class CallSession2 : IDisposable
         if (!AsyncResult.IsCompleted)
             AsyncResult.AsyncWaitHandle.WaitOne();
 
-        PhoneEvent pCall = m_pApp.calls[AsyncResult.m_hCall] as PhoneEvent;
-        if (pCall == null)
+        lock (m_pApp.calls.SyncRoot)
         {
-            pCall = new PhoneEvent(AsyncResult.m_hCall);
-            m_pApp.calls.Add(AsyncResult.m_hCall, pCall);
-            pCall.InvalidateCallInfo();
-            pCall.InvalidateCallState();
-        }
+            PhoneEvent pCall = m_pApp.calls[AsyncResult.m_hCall] as PhoneEvent;
+            if (pCall == null)
+            {
+                pCall = new PhoneEvent(AsyncResult.m_hCall);
+                m_pApp.calls.Add(AsyncResult.m_hCall, pCall);
+                pCall.InvalidateCallInfo();
+                pCall.InvalidateCallState();
+            }
 
-        return pCall;
+            return pCall;
+        }
     }
 
     public PhoneEvent MakeCall(string destAddress, int countryCode, bool blockCallerID)
@@ -820,6 +847,7 @@ public sealed class CallSession2 : IDisposable
         }
 
         PhoneEvent pCall = EndMakeCall(iAsync);
+        this.m_Sync = false;
 
         return pCall;
     }
