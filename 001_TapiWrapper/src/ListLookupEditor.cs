@@ -1228,9 +1228,9 @@ internal sealed class ListLookupEditor : BarItem
 	{
 		base.ScaleTo(sx, sy);
 
-		// Only the editor width property is scaled; the mnArrowWidth field keeps its unscaled
-		// value.
-		SetReflectedProperty(ResourceStrings.GetString(410355577), (int)(mnArrowWidth * sx));
+		// The mnArrowWidth field is scaled and the editor width property follows it.
+		mnArrowWidth = (int)(mnArrowWidth * sx);
+		SetReflectedProperty(ResourceStrings.GetString(410355577), mnArrowWidth);
 
 		InvokeReflectedMethod(ItemList(), ResourceStrings.GetString(410355245), new object[] { sx, sy });
 	}
