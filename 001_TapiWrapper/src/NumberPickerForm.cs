@@ -160,7 +160,6 @@ public sealed class NumberPickerForm : Form
 
 					if (name.Equals(ResourceStrings.GetString(410332986)))
 					{
-						listComboBox.Items.Add(child.InnerText.Trim());
 						entry[0] = child.InnerText.Trim();
 					}
 					else if (name.Equals(ResourceStrings.GetString(410332968)))
@@ -173,6 +172,7 @@ public sealed class NumberPickerForm : Form
 					}
 				}
 
+				listComboBox.Items.Add(entry[0]);
 				entries.Add(entry);
 			}
 		}
