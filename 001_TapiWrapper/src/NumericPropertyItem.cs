@@ -56,6 +56,10 @@ internal sealed class NumericPropertyItem : BarItem
 			SetIncrement(((NumericPropertyItem)source).GetIncrement());
 			SetFormat(((NumericPropertyItem)source).GetFormat());
 			SetShowArrows(((NumericPropertyItem)source).GetShowArrows());
+			SetSpinnerBorder(((NumericPropertyItem)source).GetSpinnerBorder());
+			SetInterval(((NumericPropertyItem)source).GetInterval());
+			SetNullText(((NumericPropertyItem)source).GetNullText());
+			SetAllowNull(((NumericPropertyItem)source).GetAllowNull());
 		}
 	}
 
