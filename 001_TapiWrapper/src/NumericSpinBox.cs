@@ -971,7 +971,7 @@ internal sealed class NumericSpinBox : UserControl
 		// At 192 DPI the default margin of 2 becomes 4.
 		if (dimensions.Width > 96f)
 		{
-			editorMargin = (int)(editorMargin * dimensions.Width / 96f);
+			editorMargin = (int)(2 * dimensions.Width / 96f);
 		}
 		base.ScaleControl(factor, specified);
 	}
