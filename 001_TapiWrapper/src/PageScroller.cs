@@ -371,7 +371,7 @@ internal sealed class PageScroller
     {
         readOnly = false;
         enabled = false;
-        if (rendered)
+        if (rendered && GetItemCount() > 0)
         {
             if (iIndex < 0)
             {
@@ -406,7 +406,7 @@ internal sealed class PageScroller
         for (int index = iStartIndex; index < num; index++)
         {
             int index2 = index;
-            if (rendered)
+            if (rendered && GetItemCount() > 0)
             {
                 if (index2 < 0)
                 {
