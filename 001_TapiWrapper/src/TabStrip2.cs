@@ -38,6 +38,8 @@ public sealed class TabStrip2 : BarItem
 
     public TabStrip2(BarItem original) : base(original)
     {
+        stripMode = TabLayout.NumberOfCount;
+        stripModeValuesVisible = true;
         // Layout and ShowCaption are copied only when the source is also a TabStrip2; other items
         // keep the defaults.
         if (original is TabStrip2)
@@ -50,6 +52,7 @@ public sealed class TabStrip2 : BarItem
         itemBackgroundUnselectedBrush = new SolidBrush(SystemColors.Control);
         drawPen = new Pen(Color.Black);
         selectedItemX = 0;
+        isActive = original.IsActive();
     }
 
     #endregion
