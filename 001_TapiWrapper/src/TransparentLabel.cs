@@ -34,9 +34,8 @@ internal sealed class TransparentLabel : ThemedControl
         {
             case ContentAlignment.TopCenter:
                 _mFormat.Alignment = StringAlignment.Center;
-                // The vertical alignment follows the horizontal one, so TopCenter centres
-                // vertically and TopRight sits at the bottom.
-                _mFormat.LineAlignment = StringAlignment.Center;
+                // All top alignments keep the text at the top of the control.
+                _mFormat.LineAlignment = StringAlignment.Near;
                 break;
             case ContentAlignment.TopLeft:
                 _mFormat.Alignment = StringAlignment.Near;
@@ -44,7 +43,7 @@ internal sealed class TransparentLabel : ThemedControl
                 break;
             case ContentAlignment.TopRight:
                 _mFormat.Alignment = StringAlignment.Far;
-                _mFormat.LineAlignment = StringAlignment.Far;
+                _mFormat.LineAlignment = StringAlignment.Near;
                 break;
             default:
                 break;
