@@ -90,9 +90,8 @@ internal sealed class WrappedPropertyDescriptor : PropertyDescriptor
         }
 
 
-        // The lookup key is the type's full name plus "+" plus the property name.
-        String key = propertyDescriptor.ComponentType.FullName
-                  + "+" + propertyDescriptor.Name;
+        // The lookup key is the bare property name.
+        String key = propertyDescriptor.Name;
 
         if (propertyDescriptor.ComponentType == typeof(GroupedListControl))
         {
