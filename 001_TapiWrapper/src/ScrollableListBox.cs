@@ -114,8 +114,8 @@ internal sealed class ScrollableListBox : UserControl
         // The back buffer is rebuilt only when the control size changes; otherwise the same bitmap
         // and Graphics are reused on every paint.
         if ((bufferBitmap == null) ||
-            (bufferBitmap.Width != Width) ||
-            (bufferBitmap.Height != Height))
+            (bufferBitmap.Width != ClientSize.Width) ||
+            (bufferBitmap.Height != ClientSize.Height))
         {
 
             if (bufferGraphics != null)
@@ -261,6 +261,7 @@ internal sealed class ScrollableListBox : UserControl
         if (id >= (vScrollBar1.Value + numVisible))
         {
             // Moves the window so id becomes the last whole row shown.
+            vScrollBar1.Maximum = Math.Max(vScrollBar1.Maximum, container.Count - 1);
             vScrollBar1.Value += (id - (vScrollBar1.Value + numVisible - 1));
         }
 
