@@ -47,7 +47,7 @@ internal sealed class MeasuredLabel
 	/// </summary>
 	private bool ContainsFormatSpecifier(string pattern)
 	{
-		if (pattern[0] == '\u00ff')
+		if (pattern.Length > 0 && pattern[0] == '\u00ff')
 			return false;
 
 		foreach (int id in formatSpecifierIds)
@@ -67,7 +67,7 @@ internal sealed class MeasuredLabel
 			return ResourceStrings.GetString(410326544) + pattern;
 
 		// The marker is stripped only when it is on both ends.
-		if (pattern[0] == '\u00ff' && pattern[pattern.Length - 1] == '\u00ff')
+		if (pattern.Length > 0 && pattern[0] == '\u00ff' && pattern[pattern.Length - 1] == '\u00ff')
 			return pattern.Substring(1, pattern.Length - 2);
 
 		return pattern;
