@@ -550,9 +550,10 @@ internal sealed class NumericPropertyItem : BarItem
 	protected internal override void ScaleTo(float scaleX, float scaleY)
 	{
 		base.ScaleTo(scaleX, scaleY);
-		// Stores the scaled button width, for example 12 at scale 1.5 gives 18; the interval field
-		// itself stays unscaled.
-		SetReflectedProperty(ResourceStrings.GetString(410355063), (int)((float)interval * scaleX));
+		// Scales the button width, for example 12 at scale 1.5 gives 18, and the open editor's
+		// button follows it.
+		interval = (int)((float)interval * scaleX);
+		SetReflectedProperty(ResourceStrings.GetString(410355063), interval);
 	}
 
 	public override BarItem Clone()
