@@ -505,6 +505,8 @@ internal sealed class ComponentCollection : CollectionBase
 
   public void SetItem(int index, PanelComponent item)
   {
+    ((PanelComponent)List[index]).RemoveChangedHandler(new ItemChangedHandler(HandleItemChanged));
+    item.AddChangedHandler(new ItemChangedHandler(HandleItemChanged));
     List[index] = item;
   }
 }
@@ -634,6 +636,8 @@ internal sealed class PanelItemCollection : CollectionBase
   {
     if (index >= 0 && index < List.Count)
     {
+      Detach((PanelItem)List[index]);
+      Attach(item);
       List[index] = item;
       return;
     }
