@@ -679,6 +679,14 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 			itemSet.Invoke(this, new ValuePairEventArgs(index, oldValue, newValue));
 		}
 
+		((ListItem)oldValue).RemoveSelectionChangedHandler(new IndexChangedHandler(OnItemChanged));
+		((ListItem)oldValue).RemoveChangedHandler(new System.EventHandler(OnItemAppearanceChanged));
+		((ListItem)oldValue).RemoveHoverChangedHandler(new IndexChangedHandler(OnItemStateChanged));
+		((ListItem)newValue).AddSelectionChangedHandler(new IndexChangedHandler(OnItemChanged));
+		((ListItem)newValue).AddChangedHandler(new System.EventHandler(OnItemAppearanceChanged));
+		((ListItem)newValue).AddHoverChangedHandler(new IndexChangedHandler(OnItemStateChanged));
+		((ListItem)newValue).SetOwner(this);
+
 		base.OnSetComplete(index, oldValue, newValue);
 	}
 
