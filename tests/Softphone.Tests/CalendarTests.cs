@@ -119,6 +119,13 @@ public class CalendarTests
 
         Assert.Equal(new DateTime(2024, 3, 20), picked);
         Assert.False(calendar.Visible);
+
+        // Weeks starting on Saturday: Friday 1 March ends the first row.
+        calendar = DropDown(form, new DateTime(2024, 3, 10));
+        calendar.SetWeekStart(WeekStartDay.Saturday);
+        Mouse(calendar, "OnMouseDown", 6 + 6 * 23 + 5, 43 + 4);
+        Mouse(calendar, "OnMouseUp", 6 + 6 * 23 + 5, 43 + 4);
+        Assert.Equal(new DateTime(2024, 3, 1), calendar.GetDisplayDate());
         form.Dispose();
     }
 
@@ -133,6 +140,8 @@ public class CalendarTests
         Mouse(calendar, "OnMouseDown", cell.X, cell.Y);
         Mouse(calendar, "OnMouseUp", cell.X, cell.Y);
 
+        Assert.Equal(new DateTime(2024, 3, 10), calendar.GetDisplayDate());
+        Key(calendar, Keys.Down);
         Assert.Equal(new DateTime(2024, 3, 10), calendar.GetDisplayDate());
         Assert.Throws<ArgumentException>(() => calendar.SetMinDate(new DateTime(2024, 3, 16)));
         Assert.Throws<ArgumentException>(() => calendar.SetMinDate(CalendarHost.MinimumDate.AddDays(-1)));

@@ -224,6 +224,11 @@ public class ListsTests
             Assert.Equal(5, list.GetSelectedIndex());
             Mouse(list, "OnMouseDown", 10, 1);
             Assert.Equal(1, list.GetSelectedIndex());
+            // Rows added since the last paint: Down to a row past the old end scrolls to it.
+            for (int i = 20; i < 40; i++) list.GetItems().Add("item " + i);
+            list.SetSelectedIndex(30);
+            Call(list, "OnKeyDown", new KeyEventArgs(Keys.Down));
+            Assert.Equal(31, list.GetSelectedIndex());
         }
     }
 
@@ -240,6 +245,11 @@ public class ListsTests
             Assert.Equal(5, list.GetSelectedIndex());
             Mouse(list, "OnMouseDown", 10, 1);
             Assert.Equal(1, list.GetSelectedIndex());
+            // Rows added since the last paint: Down to a row past the old end scrolls to it.
+            for (int i = 20; i < 40; i++) list.GetItems().Add("item " + i);
+            list.SetSelectedIndex(30);
+            Call(list, "OnKeyDown", new KeyEventArgs(Keys.Down));
+            Assert.Equal(31, list.GetSelectedIndex());
         }
     }
 }
