@@ -108,9 +108,9 @@ internal sealed class DateField : BarItem
     /// <summary>
     /// Shows the date editor of the field.
     /// </summary>
-    /// <param name="lx">Parent left position</param>
-    /// <param name="ly">Parent top position</param>
-    protected internal override void HandleTap(int lx, int ly)
+    /// <param name="top">Item top position</param>
+    /// <param name="width">Item area width</param>
+    protected internal override void HandleTap(int top, int width)
     {
         // When the picker already exists the call only refocuses it and refits the panel, without
         // creating a second control.
@@ -162,7 +162,7 @@ internal sealed class DateField : BarItem
 
                     AddReflectedEvent(newdtp, "ValueChanged", new EventHandler(DateTimePicker_ValueChanged));
 
-                    newdtp.Bounds = GetEditorBounds(lx);
+                    newdtp.Bounds = GetEditorBounds(top);
 
                     // Value changes are briefly allowed so the panel refit can deliver them, then
                     // suppressed again until the picker is shown.
@@ -177,8 +177,8 @@ internal sealed class DateField : BarItem
                         dateTimePicker.Show();
 
                         // A tap that landed on the drop-down button area marks the picker as
-                        // touched right away. The arguments are passed in the order (ly, lx).
-                        if (GetShowIcon() && DetectFocusChange(ly, lx))
+                        // touched right away.
+                        if (GetShowIcon() && DetectFocusChange(width, top))
                             SetEditorChecked(true);
                     }
                 }
@@ -187,7 +187,7 @@ internal sealed class DateField : BarItem
 
                 RaiseClick(this, new ItemChangedEventArgs(this, 0, GetName()));
             }
-            base.HandleTap(lx, ly);
+            base.HandleTap(top, width);
         }
     }
 
@@ -209,9 +209,9 @@ internal sealed class DateField : BarItem
     /// <summary>
     /// Determines whether the last mouse point falls into the drop down button area
     /// </summary>
-    /// <param name="lx">left</param>
-    /// <param name="ly">top</param>
-    private bool DetectFocusChange(int lx, int ly)
+    /// <param name="width">item area width</param>
+    /// <param name="top">top</param>
+    private bool DetectFocusChange(int width, int top)
     {
         // Hit area is a strip 4 base units wide and one pixel shorter than the item, placed to the
         // left of the given x; its position depends on where the label sits.
@@ -223,25 +223,25 @@ internal sealed class DateField : BarItem
             case ArrowPlacement.Left:
             default:
                 // field panel only
-                rect.X = lx - ( 4 * GroupedListControl.BaseUnit + GroupedListControl.DefaultCellPadding ); // from rigth left edge of the field panel, width - 4 units
-                rect.Y = ly;
+                rect.X = width - ( 4 * GroupedListControl.BaseUnit + GroupedListControl.DefaultCellPadding ); // from rigth left edge of the field panel, width - 4 units
+                rect.Y = top;
                 rect.Width = 4 * GroupedListControl.BaseUnit;
                 rect.Height = GetHeight() - 1;
 
                 break;
             case ArrowPlacement.Right: 
                 // prepend the field
-                rect.X = lx - ( GetLabelWidth() + GetOwner().GetContentPadding() ) - 4 * GroupedListControl.BaseUnit;
-                rect.Y = ly;
+                rect.X = width - ( GetLabelWidth() + GetOwner().GetContentPadding() ) - 4 * GroupedListControl.BaseUnit;
+                rect.Y = top;
                 rect.Width = 4 * GroupedListControl.BaseUnit;
                 rect.Height = GetHeight() - 1;
                 break;
             case ArrowPlacement.Top:
             {
                 // Blurb
-                rect.X = lx - ( 4 * GroupedListControl.BaseUnit + GroupedListControl.DefaultCellPadding );
+                rect.X = width - ( 4 * GroupedListControl.BaseUnit + GroupedListControl.DefaultCellPadding );
                 // In the blurb layout the strip starts below the blurb text.
-                rect.Y = ly + GetLabelHeight();
+                rect.Y = top + GetLabelHeight();
                 rect.Width = 4 * GroupedListControl.BaseUnit;
                 rect.Height = GetHeight() - 1;
                 break;
