@@ -1,5 +1,5 @@
 #!/usr/bin/env python3
-"""Build step for the hidden-string resource that ResourceStrings (se.cs) reads.
+"""Build step for the hidden-string resource that ResourceStrings (ResourceStrings.cs) reads.
 
 The real resource is not in the repo. This writes a stand-in in which every entry is empty,
 so that ResourceStrings.GetString returns "" for every key the compiled sources use:
@@ -7,7 +7,7 @@ so that ResourceStrings.GetString returns "" for every key the compiled sources 
   hidden_strings.py write OUT SOURCE...   writes the stand-in for the keys found in SOURCE files
   hidden_strings.py patch ASSEMBLY        renames the placeholder resource to the real name
 
-Layout (as se.cs reads it): Int16 0 ^ 0xCED8, Int16 3 ^ 0xDA86 (3 key bytes an entry); the
+Layout (as ResourceStrings.cs reads it): Int16 0 ^ 0xCED8, Int16 3 ^ 0xDA86 (3 key bytes an entry); the
 entry of key k stands at p = k ^ 410322293: three key bytes, then Int32 length 0 ^ p ^ 0xC754CFDB.
 """
 import re, struct, sys

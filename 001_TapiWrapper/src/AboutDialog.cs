@@ -24,7 +24,7 @@ public sealed class AboutDialog : Form
 
 		this.Text = ConfigStrings.ConfigValue001;
 		okMenuItem.Text = ConfigStrings.ConfigValue011;
-		titleLabel.Text = AppState.bea;
+		titleLabel.Text = AppState.AppTitle;
 		versionLabel.Text = GetType().Assembly.GetName().Version.ToString();
 	}
 

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 /// </summary>
 internal sealed class Alerter
 {
-    internal enum lq
+    internal enum LedState
     {
         Off = 0,
         On = 1
@@ -38,7 +38,7 @@ internal sealed class Alerter
     /// <summary>
     /// Turns LED led on or off.
     /// </summary>
-    public void cva(int led, lq state)
+    public void SetLed(int led, LedState state)
     {
         NLED_SETTINGS_INFO info = new NLED_SETTINGS_INFO();
         info.LedNum = led;

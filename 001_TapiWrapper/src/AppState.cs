@@ -11,44 +11,44 @@ internal static class AppState
     /// <summary>
     /// The program's title, logged at start and end and shown as the window caption.
     /// </summary>
-    internal static readonly string bea = typeof(AppState).Assembly.GetName().Name;
+    internal static readonly string AppTitle = typeof(AppState).Assembly.GetName().Name;
 
     /// <summary>
     /// Hides the in-call menu button. Off: the call menu form is held.
     /// </summary>
-    internal static readonly bool beh = false;
+    internal static readonly bool HideCallMenuButton = false;
     /// <summary>
     /// Shows the balance label and fetches the balance after registering.
     /// </summary>
-    internal static readonly bool bei = true;
+    internal static readonly bool ShowBalance = true;
     /// <summary>
     /// Turns the left soft key into the lookup of the typed number.
     /// </summary>
-    internal static readonly bool bej = true;
+    internal static readonly bool IsNumberLookupEnabled = true;
     /// <summary>
     /// The SMS feature: the SMS button and the storing of received messages.
     /// </summary>
-    internal static readonly bool bek = true;
+    internal static readonly bool IsSmsEnabled = true;
     /// <summary>
     /// Also requires the display name before the account counts as complete.
     /// </summary>
-    internal static readonly bool bel = false;
+    internal static readonly bool RequireDisplayName = false;
     /// <summary>
     /// Sends lookups as a service message instead of the web lookup, and messages direct.
     /// </summary>
-    internal static readonly bool bep = false;
+    internal static readonly bool UseServiceMessages = false;
     /// <summary>
-    /// Replaces the account's port by the region id cd.atq works out.
+    /// Replaces the account's port by the region id RegionLookup.GetRegionId works out.
     /// </summary>
-    internal static readonly bool bex = false;
+    internal static readonly bool UseRegionAsPort = false;
     /// <summary>
     /// Takes outgoing mobile calls over (TAPI) and shows the auto-dial menu item.
     /// </summary>
-    internal static readonly bool bez = true;
+    internal static readonly bool IsAutoDialEnabled = true;
     /// <summary>
     /// Shows the connection-test menu item.
     /// </summary>
-    internal static readonly bool bfa = true;
+    internal static readonly bool ShowConnectionTestMenu = true;
     /// <summary>
     /// Ends every call 30 s after it connects: the limit of an unlicensed copy.
     /// </summary>
@@ -56,50 +56,50 @@ internal static class AppState
     /// <summary>
     /// Shows the calling-card menu item.
     /// </summary>
-    internal static readonly bool bfe = true;
+    internal static readonly bool ShowCallingCardMenu = true;
     /// <summary>
     /// Shows the recharge menu item.
     /// </summary>
-    internal static readonly bool bfi = true;
+    internal static readonly bool ShowRechargeMenu = true;
     /// <summary>
     /// The encryption feature: the toggle button and the feature label.
     /// </summary>
-    internal static readonly bool bfs = true;
+    internal static readonly bool IsEncryptionEnabled = true;
 
     /// <summary>
     /// The eight codec and media switches handed to the engine in order; a switch that is off
     /// takes that codec out.
     /// </summary>
-    internal static readonly bool bfk = true;
-    internal static readonly bool bfl = true;
-    internal static readonly bool bfm = true;
-    internal static readonly bool bfn = true;
-    internal static readonly bool bfo = true;
-    internal static readonly bool bfp = true;
-    internal static readonly bool bfq = true;
-    internal static readonly bool bfr = true;
+    internal static readonly bool IsG711Enabled = true;
+    internal static readonly bool IsG722Enabled = true;
+    internal static readonly bool IsOpusEnabled = true;
+    internal static readonly bool IsIlbcEnabled = true;
+    internal static readonly bool IsSpeexEnabled = true;
+    internal static readonly bool IsGsmCodecEnabled = true;
+    internal static readonly bool IsVideoEnabled = true;
+    internal static readonly bool IsPresenceEnabled = true;
 
     /// <summary>
     /// The link rows of the options menu, each {title, url}.
     /// </summary>
-    internal static readonly List<string[]> bfd = new List<string[]>();
+    internal static readonly List<string[]> OptionsMenuLinks = new List<string[]>();
 
     /// <summary>
     /// What the calling-card dial string puts after the access number and after the password; a
     /// 'p' (pause) is turned into ',' before dialing.
     /// </summary>
-    internal static string bfg = string.Empty;
-    internal static string bfh = string.Empty;
+    internal static string CallingCardAccessSuffix = string.Empty;
+    internal static string CallingCardPasswordSuffix = string.Empty;
 
     /// <summary>
     /// The first argument of the recharge request.
     /// </summary>
-    internal static readonly string bfj = string.Empty;
+    internal static readonly string RechargeRequestArgument = string.Empty;
     /// <summary>
     /// The connection-test address; the user name, password and entered text replace its
     /// placeholders.
     /// </summary>
-    internal static readonly string bfb = string.Empty;
+    internal static readonly string ConnectionTestUrl = string.Empty;
     /// <summary>
     /// The address of the calling-card access number list.
     /// </summary>

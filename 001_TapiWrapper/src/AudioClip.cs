@@ -25,7 +25,7 @@ internal sealed class AudioClip
     /// <summary>
     /// Plays the sound once, without waiting for it.
     /// </summary>
-    public void dco()
+    public void Play()
     {
         new SoundPlayer(new MemoryStream(wave)).Play();
     }
@@ -34,7 +34,7 @@ internal sealed class AudioClip
     /// Plays the key tones of the digits, one after another with 50 ms between them; characters
     /// without a tone are passed over.
     /// </summary>
-    public static void dco(string digits)
+    public static void PlayKeyTones(string digits)
     {
         List<short> samples = new List<short>();
         foreach (char key in digits.ToUpper())
@@ -46,13 +46,13 @@ internal sealed class AudioClip
             }
         }
         if (samples.Count > 0)
-            new AudioClip(Wave(samples.ToArray())).dco();
+            new AudioClip(Wave(samples.ToArray())).Play();
     }
 
     /// <summary>
     /// Makes the key tones.
     /// </summary>
-    public static void gsh()
+    public static void CreateKeyTones()
     {
         string keys = "123A456B789C*0#D";
         int[] rows = { 697, 770, 852, 941 };
@@ -73,7 +73,7 @@ internal sealed class AudioClip
     /// The wave data of the program's named sound (ring, busy, message). The sounds are hidden
     /// resources that are not in the repo: each is a placeholder of one second of silence.
     /// </summary>
-    public static byte[] gsi(string name)
+    public static byte[] GetSound(string name)
     {
         return Wave(new short[SampleRate]);
     }

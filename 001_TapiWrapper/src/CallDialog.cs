@@ -138,13 +138,13 @@ public sealed class CallDialog : Form
 
 		try
 		{
-			string value = session.doe(CallSession.po.dzh);
+			string value = session.GetSetting(CallSession.Setting.dzh);
 			sipConfigCheckBox.Checked = !string.IsNullOrEmpty(value) && !value.Equals(ResourceStrings.GetString(410324557));
-			engineLogCheckBox.Checked = IsOn(session.doe(CallSession.po.dzi));
-			programLogCheckBox.Checked = IsOn(session.doe(CallSession.po.dzj));
-			audioRouteCheckBox.Checked = IsOn(session.doe(CallSession.po.dzl));
-			microphoneLevel.Value = ReadLevel(session.doe(CallSession.po.dzm));
-			speakerLevel.Value = ReadLevel(session.doe(CallSession.po.dzn));
+			engineLogCheckBox.Checked = IsOn(session.GetSetting(CallSession.Setting.dzi));
+			programLogCheckBox.Checked = IsOn(session.GetSetting(CallSession.Setting.dzj));
+			audioRouteCheckBox.Checked = IsOn(session.GetSetting(CallSession.Setting.dzl));
+			microphoneLevel.Value = ReadLevel(session.GetSetting(CallSession.Setting.dzm));
+			speakerLevel.Value = ReadLevel(session.GetSetting(CallSession.Setting.dzn));
 		}
 		catch (Exception ex)
 		{
@@ -176,12 +176,12 @@ public sealed class CallDialog : Form
 	{
 		try
 		{
-			session.doe(CallSession.po.dzh, OnOff(sipConfigCheckBox.Checked));
-			session.doe(CallSession.po.dzi, OnOff(engineLogCheckBox.Checked));
-			session.doe(CallSession.po.dzj, OnOff(programLogCheckBox.Checked));
-			session.doe(CallSession.po.dzl, OnOff(audioRouteCheckBox.Checked));
-			session.doe(CallSession.po.dzm, ((int)microphoneLevel.Value).ToString());
-			session.doe(CallSession.po.dzn, ((int)speakerLevel.Value).ToString());
+			session.SetSetting(CallSession.Setting.dzh, OnOff(sipConfigCheckBox.Checked));
+			session.SetSetting(CallSession.Setting.dzi, OnOff(engineLogCheckBox.Checked));
+			session.SetSetting(CallSession.Setting.dzj, OnOff(programLogCheckBox.Checked));
+			session.SetSetting(CallSession.Setting.dzl, OnOff(audioRouteCheckBox.Checked));
+			session.SetSetting(CallSession.Setting.dzm, ((int)microphoneLevel.Value).ToString());
+			session.SetSetting(CallSession.Setting.dzn, ((int)speakerLevel.Value).ToString());
 		}
 		catch (Exception ex)
 		{

@@ -35,7 +35,7 @@ public class CallList : Control
 	private Hashtable tooltipAreas = new Hashtable();
 	private Rectangle contentBounds;
 	private Graphics graphics;
-	private gf selectionMode = gf.Single;
+	private RowSelectionMode selectionMode = RowSelectionMode.Single;
 	private int scrollBarWidth = 13;
 	private int scrollStep = 1;
 	private bool scrollBarVisible = true;
@@ -117,7 +117,7 @@ public class CallList : Control
 			itemDraw(this, e);
 	}
 
-	public void SetSelectionMode(gf value)
+	public void SetSelectionMode(RowSelectionMode value)
 	{
 		selectionMode = value;
 	}

@@ -9,7 +9,7 @@ public sealed class CallRecord
 {
     private int callId;
     private string number;
-    private br kind;
+    private CallKind kind;
     private CallSession session;
     private DateTime start = DateTime.Now;
     private DateTime end = DateTime.Now;
@@ -17,7 +17,7 @@ public sealed class CallRecord
     private bool held = false;
     private CallState state = CallState.Null;
 
-    public CallRecord(int callId, string number, br kind, CallSession session)
+    public CallRecord(int callId, string number, CallKind kind, CallSession session)
     {
         this.callId = callId;
         this.number = number;
@@ -28,22 +28,22 @@ public sealed class CallRecord
     /// <summary>
     /// The engine's call id; -1 once the call has ended.
     /// </summary>
-    public int acl()
+    public int GetCallId()
     {
         return callId;
     }
 
-    public void acl(int callId)
+    public void SetCallId(int callId)
     {
         this.callId = callId;
     }
 
-    public void acl(br kind)
+    public void SetKind(CallKind kind)
     {
         this.kind = kind;
     }
 
-    internal void acl(CallState state)
+    internal void SetState(CallState state)
     {
         this.state = state;
     }
@@ -51,47 +51,47 @@ public sealed class CallRecord
     /// <summary>
     /// The time the call connected. Until then the time the record was made.
     /// </summary>
-    public void acl(DateTime start)
+    public void SetStartTime(DateTime start)
     {
         this.start = start;
     }
 
-    public void acm(DateTime end)
+    public void SetEndTime(DateTime end)
     {
         this.end = end;
     }
 
-    public void acm(bool connected)
+    public void SetConnected(bool connected)
     {
         this.connected = connected;
     }
 
-    public bool acn()
+    public bool GetHeld()
     {
         return held;
     }
 
-    public void acn(bool held)
+    public void SetHeld(bool held)
     {
         this.held = held;
     }
 
-    public string fzo()
+    public string GetNumber()
     {
         return number;
     }
 
-    public br fzq()
+    public CallKind GetKind()
     {
         return kind;
     }
 
-    public DateTime fzs()
+    public DateTime GetStartTime()
     {
         return start;
     }
 
-    public bool fzx()
+    public bool GetConnected()
     {
         return connected;
     }
@@ -99,9 +99,9 @@ public sealed class CallRecord
     /// <summary>
     /// Adds the call to the call log: start, end, duration in seconds, number and kind.
     /// </summary>
-    public void fzv()
+    public void Save()
     {
-        using (IDbCommand sql = session.gwr().CreateCommand())
+        using (IDbCommand sql = session.GetConnection().CreateCommand())
         {
             sql.CommandText = "INSERT INTO Calls (StartTime, EndTime, Duration, Number, Kind) VALUES (@start, @end, @duration, @number, @kind)";
             CallSession.AddParameter(sql, "@start", start);
@@ -117,7 +117,7 @@ public sealed class CallRecord
 /// <summary>
 /// The kind of a call in the call log; stored as its number.
 /// </summary>
-public enum br
+public enum CallKind
 {
     Outgoing,
     Incoming,

@@ -12,7 +12,7 @@ public sealed class CallSession : IDisposable
     /// <summary>
     /// The stored settings.
     /// </summary>
-    public enum po
+    public enum Setting
     {
         /// <summary> The engine's SIP setting level (0 or 10). </summary>
         dzh,
@@ -39,11 +39,11 @@ public sealed class CallSession : IDisposable
     /// <summary>
     /// The open connection to the program's database, opened on first use.
     /// </summary>
-    public IDbConnection gwr()
+    public IDbConnection GetConnection()
     {
         if (connection == null)
         {
-            string file = Path.Combine(Path.GetDirectoryName(typeof(CallSession).Assembly.Location), AppState.bea + ".db");
+            string file = Path.Combine(Path.GetDirectoryName(typeof(CallSession).Assembly.Location), AppState.AppTitle + ".db");
             SqliteConnection db = new SqliteConnection("Data Source=" + file);
             db.Open();
             using (IDbCommand sql = db.CreateCommand())
@@ -62,7 +62,7 @@ public sealed class CallSession : IDisposable
     /// <summary>
     /// The stored account; fields never stored are empty.
     /// </summary>
-    public ConnectionInfo gws()
+    public ConnectionInfo GetAccount()
     {
         ConnectionInfo info = new ConnectionInfo();
         info.UserName = string.Empty;
@@ -72,7 +72,7 @@ public sealed class CallSession : IDisposable
         info.AuthUser = string.Empty;
         info.ProxyAddress = string.Empty;
 
-        using (IDbCommand sql = gwr().CreateCommand())
+        using (IDbCommand sql = GetConnection().CreateCommand())
         {
             sql.CommandText = "SELECT UserName, Server, Password, DisplayName, AuthUser, ProxyAddress, Transport, Port, IsEnabled, RegisterOnStart FROM Account WHERE Id = 0";
             using (IDataReader reader = sql.ExecuteReader())
@@ -98,9 +98,9 @@ public sealed class CallSession : IDisposable
     /// <summary>
     /// Stores the account.
     /// </summary>
-    public void gws(ConnectionInfo info)
+    public void SetAccount(ConnectionInfo info)
     {
-        using (IDbCommand sql = gwr().CreateCommand())
+        using (IDbCommand sql = GetConnection().CreateCommand())
         {
             sql.CommandText = "INSERT OR REPLACE INTO Account (Id, UserName, Server, Password, DisplayName, AuthUser, ProxyAddress, Transport, Port, IsEnabled, RegisterOnStart) VALUES (0, @user, @server, @password, @display, @auth, @proxy, @transport, @port, @enabled, @register)";
             AddParameter(sql, "@user", info.UserName ?? string.Empty);
@@ -120,9 +120,9 @@ public sealed class CallSession : IDisposable
     /// <summary>
     /// A stored setting; empty when it was never stored.
     /// </summary>
-    public string doe(po setting)
+    public string GetSetting(Setting setting)
     {
-        using (IDbCommand sql = gwr().CreateCommand())
+        using (IDbCommand sql = GetConnection().CreateCommand())
         {
             sql.CommandText = "SELECT Value FROM Settings WHERE Name = @name";
             AddParameter(sql, "@name", setting.ToString());
@@ -134,9 +134,9 @@ public sealed class CallSession : IDisposable
     /// <summary>
     /// Stores a setting.
     /// </summary>
-    public void doe(po setting, string value)
+    public void SetSetting(Setting setting, string value)
     {
-        using (IDbCommand sql = gwr().CreateCommand())
+        using (IDbCommand sql = GetConnection().CreateCommand())
         {
             sql.CommandText = "INSERT OR REPLACE INTO Settings (Name, Value) VALUES (@name, @value)";
             AddParameter(sql, "@name", setting.ToString());

@@ -16,7 +16,7 @@ public enum CallState {
 /// <summary>
 /// Whether PhoneService is in a call; an incoming call during InCall is refused with 486.
 /// </summary>
-internal enum ii {
+internal enum PhoneServiceState {
     Idle,
     InCall
 }
@@ -24,7 +24,7 @@ internal enum ii {
 /// <summary>
 /// The media state the engine passes by value to its media-state callback (the engine's order).
 /// </summary>
-internal enum il {
+internal enum CallMediaState {
     None,
     Active,
     LocalHold

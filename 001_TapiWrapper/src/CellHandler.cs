@@ -1,4 +1,4 @@
 /// <summary>
-/// Handlers receive the raising object and an az payload.
+/// Handlers receive the raising object and a CellEventArgs payload.
 /// </summary>
-internal delegate void CellHandler(object sender, az e);
+internal delegate void CellHandler(object sender, CellEventArgs e);

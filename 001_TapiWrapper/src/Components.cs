@@ -3,9 +3,9 @@
 /// </summary>
 public struct Components
 {
-	public sn Primary;
-	public sm Secondary;
-	public so Tertiary;
-	public sp Quaternary;
-	public ub Fallback;
+	public PrimaryPart Primary;
+	public SecondaryPart Secondary;
+	public TertiaryPart Tertiary;
+	public QuaternaryPart Quaternary;
+	public FallbackPart Fallback;
 }

@@ -19,7 +19,7 @@ public sealed class ContactLookup
     /// The index of the first contact with the number among its mobile, home and business numbers;
     /// -1 when none has it. Numbers are compared by their digits.
     /// </summary>
-    public int bgg(string number, out Contact contact)
+    public int FindContact(string number, out Contact contact)
     {
         contact = null;
         string digits = Digits(number);
@@ -41,10 +41,10 @@ public sealed class ContactLookup
     /// <summary>
     /// Shows the contact picker; for the number picked, Yes calls it and No messages it.
     /// </summary>
-    public void bgg(Form owner, out string number, out bs action)
+    public void PickContact(Form owner, out string number, out ContactAction action)
     {
         number = string.Empty;
-        action = bs.None;
+        action = ContactAction.None;
         using (ChooseContactDialog dialog = new ChooseContactDialog())
         {
             dialog.Title = owner.Text;
@@ -55,10 +55,10 @@ public sealed class ContactLookup
             switch (MessageBox.Show(number, dialog.SelectedContact.FileAs, MessageBoxButtons.YesNoCancel, MessageBoxIcon.None, MessageBoxDefaultButton.Button1))
             {
                 case DialogResult.Yes:
-                    action = bs.Call;
+                    action = ContactAction.Call;
                     break;
                 case DialogResult.No:
-                    action = bs.Message;
+                    action = ContactAction.Message;
                     break;
             }
         }
@@ -73,7 +73,7 @@ public sealed class ContactLookup
 /// <summary>
 /// What the user chose for the contact picked.
 /// </summary>
-public enum bs
+public enum ContactAction
 {
     None,
     Call,

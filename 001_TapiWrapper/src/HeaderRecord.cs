@@ -3,7 +3,7 @@
 /// </summary>
 public struct HeaderRecord
 {
-	public uc Origin;
+	public HeaderOrigin Origin;
 	
 	public int X;
 	

@@ -11,9 +11,9 @@ internal sealed class ItemListControl : System.Windows.Forms.UserControl
 {
     private int iIndex = -1;
 
-    private Bitmap bm;
-    private Graphics grp;
-    private System.Collections.ArrayList al;
+    private Bitmap backBuffer;
+    private Graphics bufferGraphics;
+    private System.Collections.ArrayList items;
     private VScrollBar scrollBar;
     private SolidBrush sbBackground;
     private SolidBrush sbForeground;
@@ -22,7 +22,7 @@ internal sealed class ItemListControl : System.Windows.Forms.UserControl
 
     public ItemListControl()
     {
-        al = new System.Collections.ArrayList();
+        items = new System.Collections.ArrayList();
         scrollBar = new VScrollBar();
         scrollBar.Visible = false;
         scrollBar.ValueChanged += new EventHandler(scrollBar_ValueChanged);
@@ -55,7 +55,7 @@ internal sealed class ItemListControl : System.Windows.Forms.UserControl
     {
         // The scrollbar value is not reset here, so the next paint works it out again from the new
         // count.
-        al.Clear();
+        items.Clear();
         iIndex = -1;
     }
 
@@ -72,7 +72,7 @@ internal sealed class ItemListControl : System.Windows.Forms.UserControl
         int num = size2.Height / iFontHeight;
         if (iRow >= scrollBar.Value + num)
         {
-            scrollBar.Maximum = Math.Max(scrollBar.Maximum, al.Count - 1);
+            scrollBar.Maximum = Math.Max(scrollBar.Maximum, items.Count - 1);
             scrollBar.Value += iRow - (scrollBar.Value + num - 1);
         }
         if (iRow >= 0 && iRow < scrollBar.Value)
@@ -84,7 +84,7 @@ internal sealed class ItemListControl : System.Windows.Forms.UserControl
 
     public ArrayList GetItems()
     {
-        return al;
+        return items;
     }
 
     public int GetSelectedIndex()
@@ -102,9 +102,9 @@ internal sealed class ItemListControl : System.Windows.Forms.UserControl
         {
             iIndex = 0;
         }
-        if (iIndex >= al.Count)
+        if (iIndex >= items.Count)
         {
-            iIndex = al.Count - 1;
+            iIndex = items.Count - 1;
         }
         if (this.iIndex != iIndex)
         {
@@ -136,12 +136,12 @@ internal sealed class ItemListControl : System.Windows.Forms.UserControl
     protected override void OnPaint(PaintEventArgs e)
     {
         // The buffer is sized to ClientSize and rebuilt only when that size changes.
-        if (bm == null || bm.Width != ClientSize.Width || bm.Height != ClientSize.Height)
+        if (backBuffer == null || backBuffer.Width != ClientSize.Width || backBuffer.Height != ClientSize.Height)
         {
-            if (grp != null) grp.Dispose();
-            if (bm != null) bm.Dispose();
-            bm = new Bitmap(ClientSize.Width, ClientSize.Height);
-            grp = Graphics.FromImage(bm);
+            if (bufferGraphics != null) bufferGraphics.Dispose();
+            if (backBuffer != null) backBuffer.Dispose();
+            backBuffer = new Bitmap(ClientSize.Width, ClientSize.Height);
+            bufferGraphics = Graphics.FromImage(backBuffer);
         }
 
         if (sbForeground.Color != ForeColor)
@@ -149,13 +149,13 @@ internal sealed class ItemListControl : System.Windows.Forms.UserControl
             sbForeground.Color = ForeColor;
         }
 
-        grp.Clear(this.BackColor);
-        SizeF sizef = grp.MeasureString("Kalum", Font);
+        bufferGraphics.Clear(this.BackColor);
+        SizeF sizef = bufferGraphics.MeasureString("Kalum", Font);
         Size size = sizef.ToSize();
         int iFontHeight = size.Height;
         Size size2 = ClientSize;
         int iNumberOfItems = size2.Height / iFontHeight;
-        int num = al.Count;
+        int num = items.Count;
         if (iNumberOfItems < num)
         {
             // The width is 13 px at 96 DPI, scaled to the device DPI.
@@ -176,17 +176,17 @@ internal sealed class ItemListControl : System.Windows.Forms.UserControl
         }
         int y = 0;
         // One extra row is drawn so a partly visible last row still appears.
-        for (int i = scrollBar.Value; i < scrollBar.Value + iNumberOfItems + 1 && i < al.Count; i++)
+        for (int i = scrollBar.Value; i < scrollBar.Value + iNumberOfItems + 1 && i < items.Count; i++)
         {
-            object o = al[i];
+            object o = items[i];
             if (iIndex == i)
             {
-                grp.FillRectangle(sbBackground, 0, y, ClientSize.Width - 1, iFontHeight);
+                bufferGraphics.FillRectangle(sbBackground, 0, y, ClientSize.Width - 1, iFontHeight);
             }
-            grp.DrawString(o.ToString(), Font, (iIndex == i) ? sbSelectedForeground : sbForeground, 3f, (float)y);
+            bufferGraphics.DrawString(o.ToString(), Font, (iIndex == i) ? sbSelectedForeground : sbForeground, 3f, (float)y);
             y += iFontHeight;
         }
-        e.Graphics.DrawImage(bm, 0, 0);
+        e.Graphics.DrawImage(backBuffer, 0, 0);
     }
 
     protected override void OnMouseDown(MouseEventArgs e)

@@ -11,11 +11,11 @@ internal static class LineControl
     /// <summary>
     /// Takes the audio line (open true) once and gives its handle; open false gives it back.
     /// </summary>
-    public static void cuy(bool open, ref IntPtr line)
+    public static void SetLineOpen(bool open, ref IntPtr line)
     {
         if (!open)
         {
-            cuy(ref line);
+            ReleaseLine(ref line);
             return;
         }
         if (line == IntPtr.Zero)
@@ -25,7 +25,7 @@ internal static class LineControl
     /// <summary>
     /// Gives the audio line back.
     /// </summary>
-    public static void cuy(ref IntPtr line)
+    public static void ReleaseLine(ref IntPtr line)
     {
         line = IntPtr.Zero;
     }
@@ -33,7 +33,7 @@ internal static class LineControl
     /// <summary>
     /// Routes the audio of a taken line to the handset or the speaker.
     /// </summary>
-    public static void cuy(IntPtr line, LineMode route)
+    public static void SetAudioRoute(IntPtr line, LineMode route)
     {
         if (line != IntPtr.Zero)
             mode = route;

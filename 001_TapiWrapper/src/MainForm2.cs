@@ -130,7 +130,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     /// Starts out equal to the feature flag and is toggled later from the options menu. OnCallInfo
     /// takes over an outgoing mobile call only while this is true.
     /// </summary>
-    bool autoDialEnabled = AppState.bez;
+    bool autoDialEnabled = AppState.IsAutoDialEnabled;
 
     MenuItem autoDialMenuItem = new MenuItem();
     MenuItem connectionTestMenuItem = new MenuItem();
@@ -164,7 +164,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     /// </summary>
     public MainForm2()
     {
-        Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410322981), AppState.bea, base.GetType().Assembly.GetName().Version.ToString()));
+        Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410322981), AppState.AppTitle, base.GetType().Assembly.GetName().Version.ToString()));
         try
         {
             Logger2.WriteTrace(ResourceStrings.GetString(410323188));
@@ -195,7 +195,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             CheckAccount();
             // Outgoing-call takeover is set up only when the feature flag is on. It enumerates
             // every telephony device and opens the matching line for monitoring and ownership.
-            if (AppState.bez)
+            if (AppState.IsAutoDialEnabled)
             {
                 autoDialEnabled = true;
                 autoDialMenuItem.Checked = true;
@@ -315,7 +315,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         LineApi.LineSetCallPrivilege(phoneEvent.GetHandle(), CallPrivilege.Owner);
         phoneEvent.InvalidateCallInfo();
-        if (phoneEvent.GetCallInfo().dwOrigin == kd.Outbound)
+        if (phoneEvent.GetCallInfo().dwOrigin == CallOrigin.Outbound)
         {
             phoneEvent.AddCallInfoHandler(new PhoneEvent.CallInfoHandler(OnCallInfo));
         }
@@ -392,80 +392,80 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         try
         {
             Logger2.WriteTrace(ResourceStrings.GetString(410323737));
-            this.Text = AppState.bea;
+            this.Text = AppState.AppTitle;
 
             statusLabel.Text = ConfigStrings.ConfigValue084 + ResourceStrings.GetString(410323965);
-            balanceLabel.Visible = AppState.bei;
+            balanceLabel.Visible = AppState.ShowBalance;
 
-            backspaceButton.NormalImage = lr.czw();
-            backspaceButton.PressedImage = lr.czx();
+            backspaceButton.NormalImage = ButtonImages.GetBackspaceImage();
+            backspaceButton.PressedImage = ButtonImages.GetBackspacePressedImage();
 
             ImageList il = new ImageList();
-            il.Images.Add(lr.dan());
-            il.Images.Add(lr.dam());
+            il.Images.Add(ButtonImages.GetOutgoingCallIcon());
+            il.Images.Add(ButtonImages.GetIncomingCallIcon());
             historyList.GetImageLists().Add(il);
 
-            if (AppState.bek)
+            if (AppState.IsSmsEnabled)
             {
-                smsButton.NormalImage = lr.daq();
-                smsButton.PressedImage = lr.dar();
+                smsButton.NormalImage = ButtonImages.GetSmsImage();
+                smsButton.PressedImage = ButtonImages.GetSmsPressedImage();
                 smsButton.Enabled = true;
             }
             else
             {
-                smsButton.NormalImage = lr.das();
+                smsButton.NormalImage = ButtonImages.GetBlankImage();
                 smsButton.Enabled = false;
             }
 
-            callButton.NormalImage = lr.czy();
-            callButton.PressedImage = lr.czz();
+            callButton.NormalImage = ButtonImages.GetCallImage();
+            callButton.PressedImage = ButtonImages.GetCallPressedImage();
 
-            if (AppState.bfs)
+            if (AppState.IsEncryptionEnabled)
             {
-                toggleButton.NormalImage = lr.dag();
-                toggleButton.PressedImage = lr.dah();
+                toggleButton.NormalImage = ButtonImages.GetEncryptionOffImage();
+                toggleButton.PressedImage = ButtonImages.GetEncryptionOnImage();
                 toggleButton.Enabled = true;
             }
             else
             {
-                toggleButton.NormalImage = lr.das();
+                toggleButton.NormalImage = ButtonImages.GetBlankImage();
                 toggleButton.Enabled = false;
             }
 
-            if (!AppState.beh)
+            if (!AppState.HideCallMenuButton)
             {
-                callMenuButton.NormalImage = lr.daa();
-                callMenuButton.PressedImage = lr.dab();
+                callMenuButton.NormalImage = ButtonImages.GetCallMenuImage();
+                callMenuButton.PressedImage = ButtonImages.GetCallMenuPressedImage();
             }
             else
             {
-                callMenuButton.NormalImage = lr.das();
+                callMenuButton.NormalImage = ButtonImages.GetBlankImage();
                 callMenuButton.Enabled = false;
             }
 
-            hangUpButton.NormalImage = lr.dai();
-            hangUpButton.PressedImage = lr.daj();
+            hangUpButton.NormalImage = ButtonImages.GetHangUpImage();
+            hangUpButton.PressedImage = ButtonImages.GetHangUpPressedImage();
 
-            holdButton.NormalImage = lr.dak();
-            holdButton.PressedImage = lr.dal();
+            holdButton.NormalImage = ButtonImages.GetHoldOffImage();
+            holdButton.PressedImage = ButtonImages.GetHoldOnImage();
 
-            answerButton.NormalImage = lr.grw();
-            answerButton.PressedImage = lr.czv();
+            answerButton.NormalImage = ButtonImages.GetAnswerImage();
+            answerButton.PressedImage = ButtonImages.GetAnswerPressedImage();
 
-            incomingSpacer.NormalImage = lr.das();
+            incomingSpacer.NormalImage = ButtonImages.GetBlankImage();
             incomingSpacer.Enabled = false;
 
-            rejectButton.NormalImage = lr.dao();
-            rejectButton.PressedImage = lr.dap();
+            rejectButton.NormalImage = ButtonImages.GetRejectImage();
+            rejectButton.PressedImage = ButtonImages.GetRejectPressedImage();
 
-            historySpacer.NormalImage = lr.das();
+            historySpacer.NormalImage = ButtonImages.GetBlankImage();
             historySpacer.Enabled = false;
 
-            historyCallButton.NormalImage = lr.dac();
-            historyCallButton.PressedImage = lr.dad();
+            historyCallButton.NormalImage = ButtonImages.GetHistoryCallImage();
+            historyCallButton.PressedImage = ButtonImages.GetHistoryCallPressedImage();
 
-            historyMenuButton.NormalImage = lr.dae();
-            historyMenuButton.PressedImage = lr.daf();
+            historyMenuButton.NormalImage = ButtonImages.GetHistoryMenuImage();
+            historyMenuButton.PressedImage = ButtonImages.GetHistoryMenuPressedImage();
 
             leftMenuItem.Text = ConfigStrings.ConfigValue047;
             optionsMenuItem.Text = ConfigStrings.ConfigValue050;
@@ -474,27 +474,27 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             callLogMenuItem.Text = ConfigStrings.ConfigValue015;
 
 
-            if (AppState.bez)
+            if (AppState.IsAutoDialEnabled)
             {
                 autoDialMenuItem.Text = ResourceStrings.GetString(410323943);
                 autoDialMenuItem.Click += new System.EventHandler(OnAutoDialClick);
                 optionsMenuItem.MenuItems.Add(autoDialMenuItem);
             }
-            if (AppState.bfa)
+            if (AppState.ShowConnectionTestMenu)
             {
                 connectionTestMenuItem.Text = ResourceStrings.GetString(410323933);
                 connectionTestMenuItem.Click += new System.EventHandler(OnConnectionTestClick);
                 optionsMenuItem.MenuItems.Add(connectionTestMenuItem);
             }
 
-            if (AppState.bfe)
+            if (AppState.ShowCallingCardMenu)
             {
                 MenuItem mi = new MenuItem();
                 mi.Text = ConfigStrings.ConfigValue104;
                 mi.Click += new System.EventHandler(OnCallingCardClick);
                 optionsMenuItem.MenuItems.Add(mi);
             }
-            if (AppState.bfi)
+            if (AppState.ShowRechargeMenu)
             {
                 MenuItem mi = new MenuItem();
                 mi.Text = ConfigStrings.ConfigValue099;
@@ -502,12 +502,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 optionsMenuItem.MenuItems.Add(mi);
             }
 
-            // Link items are added last, in bfd order. OnLinkClick depends on this to map a menu
-            // position back to its bfd row.
-            for (int i = 0; i < AppState.bfd.Count; i++)
+            // Link items are added last, in OptionsMenuLinks order. OnLinkClick depends on this to map a menu
+            // position back to its OptionsMenuLinks row.
+            for (int i = 0; i < AppState.OptionsMenuLinks.Count; i++)
             {
                 MenuItem mi = new MenuItem();
-                mi.Text = AppState.bfd[i][0];
+                mi.Text = AppState.OptionsMenuLinks[i][0];
                 mi.Click += new System.EventHandler(OnLinkClick);
                 optionsMenuItem.MenuItems.Add(mi);
             }
@@ -529,9 +529,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             Logger2.WriteTrace(ResourceStrings.GetString(410323866));
 
-            connection = session.gws();
+            connection = session.GetAccount();
             bool prompted = false;
-            // The first check covers the three core fields. The second check, under flag bel, also
+            // The first check covers the three core fields. The second check, under flag RequireDisplayName, also
             // requires DisplayName. The third applies only to the account type named by the resource
             // string.
             if (string.IsNullOrEmpty(connection.Server.Trim()) || string.IsNullOrEmpty(connection.UserName.Trim()) || string.IsNullOrEmpty(connection.Password.Trim()))
@@ -548,7 +548,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 prompted = true;
             }
 
-            if (!prompted && AppState.bel)
+            if (!prompted && AppState.RequireDisplayName)
             {
                 if (string.IsNullOrEmpty(connection.DisplayName.Trim()) || string.IsNullOrEmpty(connection.Server.Trim()) || string.IsNullOrEmpty(connection.UserName.Trim()) || string.IsNullOrEmpty(connection.Password.Trim()))
                 {
@@ -583,30 +583,30 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
             // The connection is re-read because the settings dialog may have changed the stored
             // values.
-            connection = session.gws();
+            connection = session.GetAccount();
 
-            Service().G711Enabled = AppState.bfk;
-            Service().G722Enabled = AppState.bfl;
-            Service().OpusEnabled = AppState.bfm;
-            Service().IlbcEnabled = AppState.bfn;
-            Service().SpeexEnabled = AppState.bfo;
-            Service().GsmEnabled = AppState.bfp;
-            Service().VideoEnabled = AppState.bfq;
-            Service().PresenceEnabled = AppState.bfr;
+            Service().G711Enabled = AppState.IsG711Enabled;
+            Service().G722Enabled = AppState.IsG722Enabled;
+            Service().OpusEnabled = AppState.IsOpusEnabled;
+            Service().IlbcEnabled = AppState.IsIlbcEnabled;
+            Service().SpeexEnabled = AppState.IsSpeexEnabled;
+            Service().GsmEnabled = AppState.IsGsmCodecEnabled;
+            Service().VideoEnabled = AppState.IsVideoEnabled;
+            Service().PresenceEnabled = AppState.IsPresenceEnabled;
 
-            if (AppState.bfs)
+            if (AppState.IsEncryptionEnabled)
             {
                 Service().SetEncryptionAvailable(true);
             }
             // The handlers are registered as new delegate instances. OnFormClosing removes them
             // with equal delegates, which compare equal because they share the same target and
             // method.
-            PhoneService.AddRegStateListener(new gl(OnRegistrationState));
-            PhoneService.AddIncomingCallListener(new gm(OnIncomingCallEvent));
-            PhoneService.AddCallStateListener(new gn(OnCallState));
-            PhoneService.AddMessageListener(new gp(OnMessageReceived));
-            PhoneService.AddDtmfListener(new go(OnInfo));
-            PhoneService.AddMediaStateListener(new gr(OnSignal));
+            PhoneService.AddRegStateListener(new RegStateHandler(OnRegistrationState));
+            PhoneService.AddIncomingCallListener(new IncomingCallHandler(OnIncomingCallEvent));
+            PhoneService.AddCallStateListener(new CallStateChangedHandler(OnCallState));
+            PhoneService.AddMessageListener(new MessageReceivedHandler(OnMessageReceived));
+            PhoneService.AddDtmfListener(new ServiceMessageHandler(OnInfo));
+            PhoneService.AddMediaStateListener(new DtmfDigitHandler(OnSignal));
         }
         catch (Exception ex)
         {
@@ -629,23 +629,23 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 // An empty value counts the same as the first resource value, so a fresh install
                 // gets the true branch. A value matching neither resource string leaves the line
                 // setting unchanged.
-                string value = session.doe(CallSession.po.dzl);
+                string value = session.GetSetting(CallSession.Setting.dzl);
                 if (string.IsNullOrEmpty(value))
                 {
-                    LineControl.cuy(true, ref lineHandle);
+                    LineControl.SetLineOpen(true, ref lineHandle);
                 }
                 else
                 {
                     if (value.Equals(ResourceStrings.GetString(410324535)))
                     {
-                        LineControl.cuy(true, ref lineHandle);
+                        LineControl.SetLineOpen(true, ref lineHandle);
                     }
                     else if (value.Equals(ResourceStrings.GetString(410324557)))
                     {
-                        LineControl.cuy(false, ref lineHandle);
+                        LineControl.SetLineOpen(false, ref lineHandle);
                     }
                 }
-                value = session.doe(CallSession.po.dzh);
+                value = session.GetSetting(CallSession.Setting.dzh);
                 // Only two levels are used: 0 when the value is empty or matches the resource
                 // string, otherwise 10.
                 if (string.IsNullOrEmpty(value))
@@ -661,13 +661,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     Service().SipConfig.Transport = 10;
                 }
 
-                connection = session.gws();
-                if (AppState.bex)
+                connection = session.GetAccount();
+                if (AppState.UseRegionAsPort)
                 {
-                    // When flag bex is set, the region id is worked out from two account fields
+                    // When flag UseRegionAsPort is set, the region id is worked out from two account fields
                     // and stored only when it is non-negative. A negative id keeps the stored
                     // value.
-                    int regionId = cd.atq(connection.UserName, connection.Password);
+                    int regionId = RegionLookup.GetRegionId(connection.UserName, connection.Password);
                     if (regionId >= 0)
                     {
                         connection.Port = regionId;
@@ -681,7 +681,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 Service().Start();
                 Service().RegisterAccount();
 
-                value = session.doe(CallSession.po.dzi);
+                value = session.GetSetting(CallSession.Setting.dzi);
                 if (string.IsNullOrEmpty(value))
                 {
                     Logger2.EnableLogging();
@@ -695,7 +695,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     Logger2.DisableLogging();
                 }
 
-                value = session.doe(CallSession.po.dzj);
+                value = session.GetSetting(CallSession.Setting.dzj);
                 if (string.IsNullOrEmpty(value))
                 {
                     Logger2.EnableLogging();
@@ -712,7 +712,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 // Stored levels are whole tenths. For example "7" becomes 0.7f, and an empty value
                 // defaults to 0.9f. A non-numeric value throws and skips the remaining settings
                 // through the catch.
-                value = session.doe(CallSession.po.dzm);
+                value = session.GetSetting(CallSession.Setting.dzm);
                 if (string.IsNullOrEmpty(value))
                 {
                     Service().SetMicrophoneLevel(0.9f);
@@ -722,7 +722,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     Service().SetMicrophoneLevel(int.Parse(value) / 10f);
                 }
 
-                value = session.doe(CallSession.po.dzn);
+                value = session.GetSetting(CallSession.Setting.dzn);
                 if (string.IsNullOrEmpty(value))
                 {
                     Service().SetSpeakerLevel(0.9f);
@@ -732,7 +732,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     Service().SetSpeakerLevel(int.Parse(value) / 10f);
                 }
 
-                AudioClip.gsh();
+                AudioClip.CreateKeyTones();
             }
             catch (Exception ex)
             {
@@ -804,12 +804,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 Logger2.WriteTrace(ResourceStrings.GetString(410323651));
                 Cursor.Current = Cursors.WaitCursor;
 
-                PhoneService.RemoveRegStateListener(new gl(OnRegistrationState));
-                PhoneService.RemoveIncomingCallListener(new gm(OnIncomingCallEvent));
-                PhoneService.RemoveCallStateListener(new gn(OnCallState));
-                PhoneService.RemoveMessageListener(new gp(OnMessageReceived));
-                PhoneService.RemoveDtmfListener(new go(OnInfo));
-                PhoneService.RemoveMediaStateListener(new gr(OnSignal));
+                PhoneService.RemoveRegStateListener(new RegStateHandler(OnRegistrationState));
+                PhoneService.RemoveIncomingCallListener(new IncomingCallHandler(OnIncomingCallEvent));
+                PhoneService.RemoveCallStateListener(new CallStateChangedHandler(OnCallState));
+                PhoneService.RemoveMessageListener(new MessageReceivedHandler(OnMessageReceived));
+                PhoneService.RemoveDtmfListener(new ServiceMessageHandler(OnInfo));
+                PhoneService.RemoveMediaStateListener(new DtmfDigitHandler(OnSignal));
 
                 Service().Shutdown();
             }
@@ -826,7 +826,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     GC.SuppressFinalize(Service());
 
                     session.Dispose();
-                    LineControl.cuy(ref lineHandle);
+                    LineControl.ReleaseLine(ref lineHandle);
                     Cursor.Current = Cursors.Default;
                     keyHook.SetInstalled(false);
                     keyHook.Dispose();
@@ -842,7 +842,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
         }
 
-        Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410323596), AppState.bea));
+        Logger2.WriteEntry(string.Format(ResourceStrings.GetString(410323596), AppState.AppTitle));
     }
 
 
@@ -942,7 +942,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
             // Only key codes 114 and 115 (Talk and End) are handled. Every other key is chained on
             // to the system.
-            if (data.apl() != 114 && data.apl() != 115)
+            if (data.GetVirtualKey() != 114 && data.GetVirtualKey() != 115)
             {
                 keyHook.SetCanChain(true);
                 return;
@@ -952,10 +952,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // does not also react to the same press.
             if (kind == HookEventKind.KEYUP)
             {
-                if (data.apl() != 114 && data.apl() != 115)
+                if (data.GetVirtualKey() != 114 && data.GetVirtualKey() != 115)
                     return;
 
-                switch ((KeyCode)data.apl())
+                switch ((KeyCode)data.GetVirtualKey())
                 {
                     case KeyCode.Talk:
                         if (canCall)
@@ -998,7 +998,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             else
             {
-                if (data.apl() == 114 || data.apl() == 115)
+                if (data.GetVirtualKey() == 114 || data.GetVirtualKey() == 115)
                 {
                     keyHook.SetCanChain(false);
                 }
@@ -1033,13 +1033,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     return;
 
                 // Plays the tones for the number being dialed.
-                AudioClip.dco(phoneNumber);
+                AudioClip.PlayKeyTones(phoneNumber);
 
                 canCall = true;
                 canHangUp = true;
                 isIncoming = false;
 
-                if (AppState.bfs)
+                if (AppState.IsEncryptionEnabled)
                 {
                     // The toggle button's text is the on/off state. An empty text means off.
                     if (string.IsNullOrEmpty(toggleButton.Text))
@@ -1056,9 +1056,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 // The service returns the call id, which is used to match later state events to
                 // this record.
                 int callId = Service().MakeCall(phoneNumber, false);
-                callRecords.Add(new CallRecord(callId, phoneNumber, br.Outgoing, session));
+                callRecords.Add(new CallRecord(callId, phoneNumber, CallKind.Outgoing, session));
                 // Index 0 puts the entry at the top of the recent list.
-                AddHistoryEntry(0, phoneNumber, br.Outgoing);
+                AddHistoryEntry(0, phoneNumber, CallKind.Outgoing);
             }
             catch (Exception ex)
             {
@@ -1076,7 +1076,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             if (string.IsNullOrEmpty(phoneNumber))
                 return;
 
-            AudioClip.dco(phoneNumber);
+            AudioClip.PlayKeyTones(phoneNumber);
 
             canCall = true;
             canHangUp = true;
@@ -1086,8 +1086,8 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // first call's display would show the second number.
             SetContactName(ConfigStrings.ConfigValue023);
             int callId = Service().MakeCallTo(phoneNumber);
-            callRecords.Add(new CallRecord(callId, phoneNumber, br.Outgoing, session));
-            AddHistoryEntry(0, phoneNumber, br.Outgoing);
+            callRecords.Add(new CallRecord(callId, phoneNumber, CallKind.Outgoing, session));
+            AddHistoryEntry(0, phoneNumber, CallKind.Outgoing);
         }
         catch (Exception ex)
         {
@@ -1162,13 +1162,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         try
         {
             Logger2.WriteTrace(ResourceStrings.GetString(410327024));
-            Service().SendMessage(phoneNumber, text, AppState.bep);
+            Service().SendMessage(phoneNumber, text, AppState.UseServiceMessages);
 
             // The sent message is also stored locally through SmsSender with the current session.
             SmsSender sender = new SmsSender(text, phoneNumber, ServiceKind.Outgoing);
-            sender.cuv(false);
-            sender.cuv(session);
-            sender.gqn();
+            sender.SetUnread(false);
+            sender.SetSession(session);
+            sender.Save();
 
             sender = null;
         }
@@ -1196,16 +1196,16 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             canCall = true;
             canHangUp = true;
 
-            callRecords.Add(new CallRecord(callId, lpDisplayableAddress, br.Incoming, session));
-            AddHistoryEntry(0, lpDisplayableAddress, br.Incoming);
+            callRecords.Add(new CallRecord(callId, lpDisplayableAddress, CallKind.Incoming, session));
+            AddHistoryEntry(0, lpDisplayableAddress, CallKind.Incoming);
             // The in-call menu button is hidden for incoming calls. OnCallState restores it at
             // teardown.
-            callMenuButton.NormalImage = lr.das();
+            callMenuButton.NormalImage = ButtonImages.GetBlankImage();
             callMenuButton.Enabled = false;
 
             UpdateCallView(CallState.Incoming);
 
-            LineControl.cuy(lineHandle, LineMode.Handset);
+            LineControl.SetAudioRoute(lineHandle, LineMode.Handset);
             StartRinging();
         }
         catch (Exception ex)
@@ -1218,7 +1218,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
     /// <summary>
     /// A message that starts with the resource prefix, compared in lower case, is shown as a system
-    /// notification. Any other message is stored and shown only when flag bek is set. Otherwise it
+    /// notification. Any other message is stored and shown only when flag IsSmsEnabled is set. Otherwise it
     /// is dropped.
     /// </summary>
     private void HandleMessage(string fileAs, string msg)
@@ -1230,15 +1230,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             {
                 ShowAlertMessage(fileAs, msg);
             }
-            else if (AppState.bek)
+            else if (AppState.IsSmsEnabled)
             {
                 SmsSender sender = new SmsSender(msg, fileAs, ServiceKind.Incoming);
-                sender.cuv(session);
-                sender.gqn();
+                sender.SetSession(session);
+                sender.Save();
                 sender = null;
 
-                notifySound = new AudioClip(AudioClip.gsi(ResourceStrings.GetString(410321437)));
-                notifySound.dco();
+                notifySound = new AudioClip(AudioClip.GetSound(ResourceStrings.GetString(410321437)));
+                notifySound.Play();
                 MessageBox.Show(msg, ResourceStrings.GetString(410326635) + fileAs);
             }
         }
@@ -1264,9 +1264,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // Blinks alerter 1 for half a second. Note that the Sleep blocks the UI thread for
             // that time.
             Alerter alerter = new Alerter();
-            alerter.cva(1, Alerter.lq.On);
+            alerter.SetLed(1, Alerter.LedState.On);
             Thread.Sleep(500);
-            alerter.cva(1, Alerter.lq.Off);
+            alerter.SetLed(1, Alerter.LedState.Off);
         }
         catch (Exception ex)
         {
@@ -1281,7 +1281,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         if (this.InvokeRequired)
         {
-            gl handler = new gl(OnRegistrationState);
+            RegStateHandler handler = new RegStateHandler(OnRegistrationState);
             object[] objParams = new object[] { code, phoneName };
             this.Invoke(handler, objParams);
             return;
@@ -1309,7 +1309,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         if (this.InvokeRequired)
         {
-            go handler = new go(OnInfo);
+            ServiceMessageHandler handler = new ServiceMessageHandler(OnInfo);
             object[] objParams = new object[] { psCaller, msg, psReceiver };
             this.Invoke(handler, objParams);
             return;
@@ -1375,7 +1375,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         if (this.InvokeRequired)
         {
-            gn handler = new gn(OnCallState);
+            CallStateChangedHandler handler = new CallStateChangedHandler(OnCallState);
             object[] objParams = new object[] { callId, state, cause, lpDisplayableAddress };
             this.Invoke(handler, objParams);
             return;
@@ -1390,7 +1390,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 CallRecord currentObj = null;
                 foreach (CallRecord obj in callRecords)
                 {
-                    if (obj.acl() == callId)
+                    if (obj.GetCallId() == callId)
                     {
                         currentObj = obj;
                         break;
@@ -1405,14 +1405,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         // so later lookups skip it.
                         if (currentObj != null)
                         {
-                            if (currentObj.fzx())
-                                currentObj.acm(DateTime.Now);
+                            if (currentObj.GetConnected())
+                                currentObj.SetEndTime(DateTime.Now);
 
-                            if (!currentObj.fzx() && currentObj.fzq() == br.Incoming)
-                                currentObj.acl(br.Missed);
+                            if (!currentObj.GetConnected() && currentObj.GetKind() == CallKind.Incoming)
+                                currentObj.SetKind(CallKind.Missed);
 
-                            currentObj.fzv();
-                            currentObj.acl(-1);
+                            currentObj.Save();
+                            currentObj.SetCallId(-1);
 
                             callRecords.Remove(currentObj);
                         }
@@ -1435,7 +1435,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         canHangUp = false;
                         canCall = true;
 
-                        if (AppState.bfs)
+                        if (AppState.IsEncryptionEnabled)
                         {
                             Service().SetEncryptedCall(false);
                         }
@@ -1462,19 +1462,19 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                         callSummary = string.Empty;
 
-                        if (!AppState.beh)
+                        if (!AppState.HideCallMenuButton)
                         {
-                            callMenuButton.NormalImage = lr.daa();
+                            callMenuButton.NormalImage = ButtonImages.GetCallMenuImage();
                             callMenuButton.Enabled = true;
                         }
                         else
                         {
-                            callMenuButton.NormalImage = lr.das();
+                            callMenuButton.NormalImage = ButtonImages.GetBlankImage();
                             callMenuButton.Enabled = false;
                         }
 
                         UpdateCallView(state);
-                        LineControl.cuy(lineHandle, LineMode.Handset);
+                        LineControl.SetAudioRoute(lineHandle, LineMode.Handset);
                         StopSound();
 
                         break;
@@ -1482,7 +1482,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     case CallState.Calling:
                         if (currentObj != null)
-                            currentObj.acl(CallState.Calling);
+                            currentObj.SetState(CallState.Calling);
 
                         // A late progress event must not move a connected call back to an earlier
                         // screen. Confirmed is never overwritten by the progress states.
@@ -1498,7 +1498,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     case CallState.Incoming:
                         if (currentObj != null)
-                            currentObj.acl(CallState.Incoming);
+                            currentObj.SetState(CallState.Incoming);
 
                         if (callState != CallState.Incoming && callState != CallState.Confirmed)
                         {
@@ -1509,7 +1509,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     case CallState.Early:
                         if (currentObj != null)
-                            currentObj.acl(CallState.Early);
+                            currentObj.SetState(CallState.Early);
 
                         if (callState != CallState.Early && callState != CallState.Confirmed)
                         {
@@ -1522,7 +1522,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     case CallState.Connecting:
                         if (currentObj != null)
-                            currentObj.acl(CallState.Connecting);
+                            currentObj.SetState(CallState.Connecting);
 
                         if (callState != CallState.Connecting && callState != CallState.Confirmed)
                         {
@@ -1537,10 +1537,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                         if (currentObj != null)
                         {
-                            currentObj.acl(CallState.Confirmed);
-                            currentObj.acl(DateTime.Now);
-                            currentObj.acm(currentObj.fzs());
-                            currentObj.acm(true);
+                            currentObj.SetState(CallState.Confirmed);
+                            currentObj.SetStartTime(DateTime.Now);
+                            currentObj.SetEndTime(currentObj.GetStartTime());
+                            currentObj.SetConnected(true);
                         }
 
                         // Timers and the speaker switch run only on the first Confirmed. A
@@ -1558,7 +1558,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                             UpdateCallView(state);
                             // A connected call always starts on the speaker. The keypad key can
                             // switch it back to the handset.
-                            LineControl.cuy(lineHandle, LineMode.Speaker);
+                            LineControl.SetAudioRoute(lineHandle, LineMode.Speaker);
                             StopSound();
                         }
                         break;
@@ -1566,14 +1566,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     case CallState.Disconnected:
                         if (currentObj != null)
                         {
-                            if (currentObj.fzx())
-                                currentObj.acm(DateTime.Now);
+                            if (currentObj.GetConnected())
+                                currentObj.SetEndTime(DateTime.Now);
 
-                            if (!currentObj.fzx() && currentObj.fzq() == br.Incoming)
-                                currentObj.acl(br.Missed);
+                            if (!currentObj.GetConnected() && currentObj.GetKind() == CallKind.Incoming)
+                                currentObj.SetKind(CallKind.Missed);
 
-                            currentObj.fzv();
-                            currentObj.acl(-1);
+                            currentObj.Save();
+                            currentObj.SetCallId(-1);
 
                             callRecords.Remove(currentObj);
                         }
@@ -1599,11 +1599,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                                 // chose.
                                 if (keypad.GetPages().GetItem(1).GetComponents().GetItem(1).GetText().Equals(ConfigStrings.ConfigValue080))
                                 {
-                                    LineControl.cuy(lineHandle, LineMode.Handset);
+                                    LineControl.SetAudioRoute(lineHandle, LineMode.Handset);
                                 }
                                 else
                                 {
-                                    LineControl.cuy(lineHandle, LineMode.Speaker);
+                                    LineControl.SetAudioRoute(lineHandle, LineMode.Speaker);
                                 }
 
                                 StartBusyTone();
@@ -1620,7 +1620,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                             canHangUp = false;
                             canCall = true;
 
-                            if (AppState.bfs)
+                            if (AppState.IsEncryptionEnabled)
                             {
                                 Service().SetEncryptedCall(false);
                             }
@@ -1643,19 +1643,19 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                             callSummary = string.Empty;
 
-                            if (!AppState.beh)
+                            if (!AppState.HideCallMenuButton)
                             {
-                                callMenuButton.NormalImage = lr.daa();
+                                callMenuButton.NormalImage = ButtonImages.GetCallMenuImage();
                                 callMenuButton.Enabled = true;
                             }
                             else
                             {
-                                callMenuButton.NormalImage = lr.das();
+                                callMenuButton.NormalImage = ButtonImages.GetBlankImage();
                                 callMenuButton.Enabled = false;
                             }
 
                             UpdateCallView(state);
-                            LineControl.cuy(lineHandle, LineMode.Handset);
+                            LineControl.SetAudioRoute(lineHandle, LineMode.Handset);
                             StopSound();
                         }
                         break;
@@ -1676,7 +1676,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         if (this.InvokeRequired)
         {
-            gm handler = new gm(OnIncomingCallEvent);
+            IncomingCallHandler handler = new IncomingCallHandler(OnIncomingCallEvent);
             object[] objParams = new object[] { callId, msg };
             this.Invoke(handler, objParams);
             return;
@@ -1702,7 +1702,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         if (this.InvokeRequired)
         {
-            gp handler = new gp(OnMessageReceived);
+            MessageReceivedHandler handler = new MessageReceivedHandler(OnMessageReceived);
             object[] objParams = new object[] { fileAs, msg };
             this.Invoke(handler, objParams);
             return;
@@ -1728,7 +1728,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         if (this.InvokeRequired)
         {
-            gr handler = new gr(OnSignal);
+            DtmfDigitHandler handler = new DtmfDigitHandler(OnSignal);
             object[] objParams = new object[] { state };
             this.Invoke(handler, objParams);
             return;
@@ -1808,9 +1808,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             foreach (CallRecord obj in callRecords)
                             {
-                                if (obj.acl() != -1)
+                                if (obj.GetCallId() != -1)
                                 {
-                                    SetContactName(obj.fzo());
+                                    SetContactName(obj.GetNumber());
                                     break;
                                 }
                             }
@@ -1844,9 +1844,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             foreach (CallRecord obj in callRecords)
                             {
-                                if (obj.acl() != -1)
+                                if (obj.GetCallId() != -1)
                                 {
-                                    SetContactName(obj.fzo());
+                                    SetContactName(obj.GetNumber());
                                     break;
                                 }
                             }
@@ -1873,9 +1873,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             foreach (CallRecord obj in callRecords)
                             {
-                                if (obj.acl() != -1)
+                                if (obj.GetCallId() != -1)
                                 {
-                                    SetContactName(obj.fzo());
+                                    SetContactName(obj.GetNumber());
                                     break;
                                 }
                             }
@@ -1902,9 +1902,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             foreach (CallRecord obj in callRecords)
                             {
-                                if (obj.acl() != -1)
+                                if (obj.GetCallId() != -1)
                                 {
-                                    SetContactName(obj.fzo());
+                                    SetContactName(obj.GetNumber());
                                     break;
                                 }
                             }
@@ -1938,9 +1938,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             foreach (CallRecord obj in callRecords)
                             {
-                                if (obj.acl() != -1)
+                                if (obj.GetCallId() != -1)
                                 {
-                                    SetContactName(obj.fzo());
+                                    SetContactName(obj.GetNumber());
                                     break;
                                 }
                             }
@@ -2005,9 +2005,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         {
                             foreach (CallRecord obj in callRecords)
                             {
-                                if (obj.acl() != -1)
+                                if (obj.GetCallId() != -1)
                                 {
-                                    SetContactName(obj.fzo());
+                                    SetContactName(obj.GetNumber());
                                     break;
                                 }
                             }
@@ -2142,11 +2142,11 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                         break;
                 }
 
-                // The balance is fetched only after a successful registration, when flag bei is
-                // set and flag bep is not.
-                if (!AppState.bep && AppState.bei && code == 200)
+                // The balance is fetched only after a successful registration, when flag ShowBalance is
+                // set and flag UseServiceMessages is not.
+                if (!AppState.UseServiceMessages && AppState.ShowBalance && code == 200)
                 {
-                    ConnectionInfo nc = session.gws();
+                    ConnectionInfo nc = session.GetAccount();
                     string reading = WebLookup.FetchPage(nc.UserName, nc.Password);
                     if (!string.IsNullOrEmpty(reading))
                     {
@@ -2190,7 +2190,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
     /// <summary>
     /// An empty number hides backspace and restores the default left-menu text. A non-empty number
-    /// switches the left menu to the lookup action when flag bej is set.
+    /// switches the left menu to the lookup action when flag IsNumberLookupEnabled is set.
     /// </summary>
     private void SetDialedNumber(string number)
     {
@@ -2212,7 +2212,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 }
                 else
                 {
-                    if (AppState.bej)
+                    if (AppState.IsNumberLookupEnabled)
                     {
                         leftMenuItem.Text = ConfigStrings.ConfigValue021;
                     }
@@ -2293,7 +2293,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 {
                     Microsoft.WindowsMobile.PocketOutlook.Contact contact = null;
                     // A result of -1 means no contact matched, and the fallback text is shown.
-                    if (contacts.bgg(phoneNumber, out contact) != -1)
+                    if (contacts.FindContact(phoneNumber, out contact) != -1)
                     {
                         contactNameLabel.Text = contact.FileAs;
                     }
@@ -2375,18 +2375,18 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         try
         {
             string key = options.GetItem().GetText();
-            string toneSetting = session.doe(CallSession.po.dzk);
+            string toneSetting = session.GetSetting(CallSession.Setting.dzk);
 
             // Tones are on by default. A stored value other than the resource string turns them
             // off.
             if (string.IsNullOrEmpty(toneSetting))
             {
-                AudioClip.dco(key);
+                AudioClip.PlayKeyTones(key);
             }
             else
             {
                 if (toneSetting.Equals(ResourceStrings.GetString(410324535)))
-                    AudioClip.dco(key);
+                    AudioClip.PlayKeyTones(key);
             }
         }
         catch (Exception ex)
@@ -2416,12 +2416,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue079))
             {
-                LineControl.cuy(lineHandle, LineMode.Handset);
+                LineControl.SetAudioRoute(lineHandle, LineMode.Handset);
                 options.GetItem().SetText(ConfigStrings.ConfigValue080);
             }
             else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue080))
             {
-                LineControl.cuy(lineHandle, LineMode.Speaker);
+                LineControl.SetAudioRoute(lineHandle, LineMode.Speaker);
                 options.GetItem().SetText(ConfigStrings.ConfigValue079);
             }
             else if (options.GetItem().GetText().Equals(ConfigStrings.ConfigValue063))
@@ -2564,10 +2564,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            using (ls smsForm = new ls())
+            using (SmsForm smsForm = new SmsForm())
             {
-                smsForm.dbe(this);
-                smsForm.dbe(session);
+                smsForm.SetMainWindow(this);
+                smsForm.SetSession(session);
                 smsForm.ShowDialog();
             }
         }
@@ -2586,12 +2586,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             if (string.IsNullOrEmpty(toggleButton.Text))
             {
-                toggleButton.NormalImage = lr.dah();
+                toggleButton.NormalImage = ButtonImages.GetEncryptionOnImage();
                 toggleButton.Text = ResourceStrings.GetString(410326544);
             }
             else
             {
-                toggleButton.NormalImage = lr.dag();
+                toggleButton.NormalImage = ButtonImages.GetEncryptionOffImage();
                 toggleButton.Text = string.Empty;
             }
         }
@@ -2605,7 +2605,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            using (nq menuForm = new nq(this))
+            using (CallMenuForm menuForm = new CallMenuForm(this))
             {
                 menuForm.ShowDialog();
             }
@@ -2617,7 +2617,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     }
 
     /// <summary>
-    /// Holds or resumes every live connected call, tracked per record through acn, so records
+    /// Holds or resumes every live connected call, tracked per record through SetHeld, so records
     /// already in the target state are skipped.
     /// </summary>
     private void OnHoldClick(object sender, EventArgs e)
@@ -2626,29 +2626,29 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             if (string.IsNullOrEmpty(holdButton.Text))
             {
-                holdButton.NormalImage = lr.dal();
+                holdButton.NormalImage = ButtonImages.GetHoldOnImage();
                 holdButton.Text = ResourceStrings.GetString(410326544);
 
                 foreach (CallRecord obj in callRecords)
                 {
-                    if (obj.acl() != -1 && obj.fzx() && !obj.acn())
+                    if (obj.GetCallId() != -1 && obj.GetConnected() && !obj.GetHeld())
                     {
-                        obj.acn(true);
-                        Service().HoldCall(obj.acl());
+                        obj.SetHeld(true);
+                        Service().HoldCall(obj.GetCallId());
                     }
                 }
             }
             else
             {
-                holdButton.NormalImage = lr.dak();
+                holdButton.NormalImage = ButtonImages.GetHoldOffImage();
                 holdButton.Text = string.Empty;
 
                 foreach (CallRecord obj in callRecords)
                 {
-                    if (obj.acl() != -1 && obj.fzx() && obj.acn())
+                    if (obj.GetCallId() != -1 && obj.GetConnected() && obj.GetHeld())
                     {
-                        obj.acn(false);
-                        Service().RetrieveCall(obj.acl());
+                        obj.SetHeld(false);
+                        Service().RetrieveCall(obj.GetCallId());
                     }
                 }
             }
@@ -2685,7 +2685,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            using (nq menuForm = new nq(this))
+            using (CallMenuForm menuForm = new CallMenuForm(this))
             {
                 menuForm.ShowDialog();
             }
@@ -2702,13 +2702,13 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     /// Rows are merged by number and direction. Row type 0 is outgoing, and type 1 covers incoming
     /// and missed. A repeat raises the row's count instead of adding a row.
     /// </summary>
-    private void AddHistoryEntry(int index, string phoneNumber, br kind)
+    private void AddHistoryEntry(int index, string phoneNumber, CallKind kind)
     {
         try
         {
             Microsoft.WindowsMobile.PocketOutlook.Contact contact = null;
             string fileAs;
-            if (contacts.bgg(phoneNumber, out contact) != -1)
+            if (contacts.FindContact(phoneNumber, out contact) != -1)
             {
                 fileAs = contact.FileAs;
             }
@@ -2722,7 +2722,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             {
                 if (row.GetValue(1).ToString().Equals(phoneNumber))
                 {
-                    if (((row.Index() == 0) && (kind == br.Outgoing)) || ((row.Index() == 1) && ((kind == br.Incoming) || (kind == br.Missed))))
+                    if (((row.Index() == 0) && (kind == CallKind.Outgoing)) || ((row.Index() == 1) && ((kind == CallKind.Incoming) || (kind == CallKind.Missed))))
                     {
                         // An empty count cell is replaced by a fixed resource value before it is
                         // parsed and incremented, so that value must be numeric.
@@ -2758,7 +2758,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 {
                     historyList.GetRows().Remove(existing);
 
-                    if (kind == br.Outgoing)
+                    if (kind == CallKind.Outgoing)
                     {
                         historyList.InsertRow(new DrawContext(0, 2, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
                     }
@@ -2788,7 +2788,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     }
                 }
 
-                if (kind == br.Outgoing)
+                if (kind == CallKind.Outgoing)
                 {
                     historyList.InsertRow(new DrawContext(0, 2, -1, -1, new string[] { fileAs, phoneNumber, count }), index);
                 }
@@ -2812,14 +2812,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            IDbCommand sql = session.gwr().CreateCommand();
+            IDbCommand sql = session.GetConnection().CreateCommand();
             sql.CommandText = ResourceStrings.GetString(410327300);
             IDataReader reader = sql.ExecuteReader();
             while (reader.Read())
             {
                 string phoneDialed = reader.GetString(4);
                 int kind = reader.GetInt32(5);
-                AddHistoryEntry(historyList.GetRows().Count, phoneDialed, (br)kind);
+                AddHistoryEntry(historyList.GetRows().Count, phoneDialed, (CallKind)kind);
             }
         }
         catch (Exception ex)
@@ -2854,7 +2854,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // the settings menu. It is reset to the settings text after a lookup.
             if (cmi.Text.Equals(ConfigStrings.ConfigValue021))
             {
-                if (AppState.bep)
+                if (AppState.UseServiceMessages)
                 {
                     string instructions = string.Format(ResourceStrings.GetString(410327166), numberLabel.Text);
                     Service().SendSms(instructions);
@@ -2863,7 +2863,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 }
                 else
                 {
-                    ConnectionInfo nc = session.gws();
+                    ConnectionInfo nc = session.GetAccount();
                     string value = WebLookup.FetchPageWithParams(nc.UserName, nc.Password, numberLabel.Text);
                     MessageBox.Show(value, ConfigStrings.ConfigValue062 + ResourceStrings.GetString(410322649) + numberLabel.Text);
                 }
@@ -2903,10 +2903,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // closing the app.
             if (key == ResourceStrings.GetString(410327043))
             {
-                connection = session.gws();
-                if (AppState.bex)
+                connection = session.GetAccount();
+                if (AppState.UseRegionAsPort)
                 {
-                    int regionId = cd.atq(connection.UserName, connection.Password);
+                    int regionId = RegionLookup.GetRegionId(connection.UserName, connection.Password);
                     if (regionId >= 0)
                     {
                         connection.Port = regionId;
@@ -2918,7 +2918,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             else if (key == ResourceStrings.GetString(410324572))
             {
-                string value = session.doe(CallSession.po.dzh);
+                string value = session.GetSetting(CallSession.Setting.dzh);
                 if (string.IsNullOrEmpty(value))
                 {
                     Service().SipConfig.Transport = 0;
@@ -2932,10 +2932,10 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     Service().SipConfig.Transport = 10;
                 }
 
-                connection = session.gws();
-                if (AppState.bex)
+                connection = session.GetAccount();
+                if (AppState.UseRegionAsPort)
                 {
-                    int regionId = cd.atq(connection.UserName, connection.Password);
+                    int regionId = RegionLookup.GetRegionId(connection.UserName, connection.Password);
                     if (regionId >= 0)
                     {
                         connection.Port = regionId;
@@ -2946,7 +2946,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                 Service().Start();
                 Service().ReregisterAccount();
 
-                value = session.doe(CallSession.po.dzi);
+                value = session.GetSetting(CallSession.Setting.dzi);
                 if (string.IsNullOrEmpty(value))
                 {
                     Logger2.EnableLogging();
@@ -2960,7 +2960,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     Logger2.DisableLogging();
                 }
 
-                value = session.doe(CallSession.po.dzj);
+                value = session.GetSetting(CallSession.Setting.dzj);
                 if (string.IsNullOrEmpty(value))
                 {
                     Logger2.EnableLogging();
@@ -2974,24 +2974,24 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     Logger2.DisableLogging();
                 }
 
-                value = session.doe(CallSession.po.dzl);
+                value = session.GetSetting(CallSession.Setting.dzl);
                 if (string.IsNullOrEmpty(value))
                 {
-                    LineControl.cuy(true, ref lineHandle);
+                    LineControl.SetLineOpen(true, ref lineHandle);
                 }
                 else
                 {
                     if (value.Equals(ResourceStrings.GetString(410324535)))
                     {
-                        LineControl.cuy(true, ref lineHandle);
+                        LineControl.SetLineOpen(true, ref lineHandle);
                     }
                     else if (value.Equals(ResourceStrings.GetString(410324557)))
                     {
-                        LineControl.cuy(false, ref lineHandle);
+                        LineControl.SetLineOpen(false, ref lineHandle);
                     }
                 }
 
-                value = session.doe(CallSession.po.dzm);
+                value = session.GetSetting(CallSession.Setting.dzm);
                 if (string.IsNullOrEmpty(value))
                 {
                     Service().SetMicrophoneLevel(0.9f);
@@ -3001,7 +3001,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     Service().SetMicrophoneLevel(int.Parse(value) / 10f);
                 }
 
-                value = session.doe(CallSession.po.dzn);
+                value = session.GetSetting(CallSession.Setting.dzn);
                 if (string.IsNullOrEmpty(value))
                 {
                     Service().SetSpeakerLevel(0.9f);
@@ -3027,28 +3027,28 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         try
         {
             string number = string.Empty;
-            bs action = bs.None;
-            contacts.bgg(this, out number, out action);
+            ContactAction action = ContactAction.None;
+            contacts.PickContact(this, out number, out action);
             // Lets the contact picker's window close and repaint before dialing or opening the
             // message form.
             System.Windows.Forms.Application.DoEvents();
 
             switch (action)
             {
-                case bs.Call:
+                case ContactAction.Call:
                     SetDialedNumber(number);
                     Dial();
 
                     break;
 
 
-                case bs.Message:
+                case ContactAction.Message:
                     Cursor.Current = Cursors.WaitCursor;
-                    using (js messageForm = new js())
+                    using (ComposeMessageForm messageForm = new ComposeMessageForm())
                     {
-                        messageForm.cui = number;
+                        messageForm.recipientNumber = number;
                         messageForm.cuh = false;
-                        messageForm.cug = this;
+                        messageForm.mainWindow = this;
                         messageForm.ShowDialog();
                     }
                     Cursor.Current = Cursors.Default;
@@ -3056,7 +3056,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     break;
 
 
-                case bs.None:
+                case ContactAction.None:
                     break;
             }
         }
@@ -3070,7 +3070,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            using (c logForm = new c(session, contacts))
+            using (CallLogForm logForm = new CallLogForm(session, contacts))
             {
                 logForm.ShowDialog();
             }
@@ -3119,25 +3119,25 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     // The 'p' characters in both stored strings are replaced with commas before
                     // dialing through the mobile phone. The replacement is written back to
                     // AppState.
-                    AppState.bfg = AppState.bfg.Replace('p', ',');
-                    AppState.bfh = AppState.bfh.Replace('p', ',');
+                    AppState.CallingCardAccessSuffix = AppState.CallingCardAccessSuffix.Replace('p', ',');
+                    AppState.CallingCardPasswordSuffix = AppState.CallingCardPasswordSuffix.Replace('p', ',');
 
-                    connection = session.gws();
+                    connection = session.GetAccount();
                     Microsoft.WindowsMobile.Telephony.Phone ph = new Microsoft.WindowsMobile.Telephony.Phone();
-                    // The dial string is the selected access number, then bfg, the account field
-                    // bmp, bfh and the entered number, with no separators added.
-                    ph.Talk(picker.selectedValue + AppState.bfg + connection.Password + AppState.bfh + picker.enteredNumber);
+                    // The dial string is the selected access number, then CallingCardAccessSuffix, the account field
+                    // bmp, CallingCardPasswordSuffix and the entered number, with no separators added.
+                    ph.Talk(picker.selectedValue + AppState.CallingCardAccessSuffix + connection.Password + AppState.CallingCardPasswordSuffix + picker.enteredNumber);
 
-                    Logger2.WriteEntry(picker.selectedValue + AppState.bfg + AppState.bfh + picker.enteredNumber);
+                    Logger2.WriteEntry(picker.selectedValue + AppState.CallingCardAccessSuffix + AppState.CallingCardPasswordSuffix + picker.enteredNumber);
                 }
                 else
                 {
-                    AppState.bfg = AppState.bfg.Replace('p', ',');
-                    AppState.bfh = AppState.bfh.Replace('p', ',');
+                    AppState.CallingCardAccessSuffix = AppState.CallingCardAccessSuffix.Replace('p', ',');
+                    AppState.CallingCardPasswordSuffix = AppState.CallingCardPasswordSuffix.Replace('p', ',');
 
                     Microsoft.WindowsMobile.Telephony.Phone phone = new Microsoft.WindowsMobile.Telephony.Phone();
-                    phone.Talk(picker.selectedValue + AppState.bfg + picker.enteredNumber);
-                    Logger2.WriteEntry(picker.selectedValue + AppState.bfg + picker.enteredNumber);
+                    phone.Talk(picker.selectedValue + AppState.CallingCardAccessSuffix + picker.enteredNumber);
+                    Logger2.WriteEntry(picker.selectedValue + AppState.CallingCardAccessSuffix + picker.enteredNumber);
                 }
             }
         }
@@ -3151,15 +3151,15 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         try
         {
-            i voucherForm = new i();
+            RechargeForm voucherForm = new RechargeForm();
             voucherForm.ShowDialog();
-            if (!string.IsNullOrEmpty(voucherForm.aay) && !string.IsNullOrEmpty(voucherForm.aaz))
+            if (!string.IsNullOrEmpty(voucherForm.voucher) && !string.IsNullOrEmpty(voucherForm.code))
             {
-                connection = session.gws();
+                connection = session.GetAccount();
 
                 // Both voucher fields must be non-empty. The request carries the voucher fields
                 // and two account fields, with the last argument fixed at 1.
-                string url = string.Format(ResourceStrings.GetString(410327864), AppState.bfj, voucherForm.aay, voucherForm.aaz, connection.UserName, connection.Password, 1);
+                string url = string.Format(ResourceStrings.GetString(410327864), AppState.RechargeRequestArgument, voucherForm.voucher, voucherForm.code, connection.UserName, connection.Password, 1);
 
                 HttpWebRequest r = (HttpWebRequest)WebRequest.Create(url);
                 HttpWebResponse w = (HttpWebResponse)r.GetResponse();
@@ -3187,7 +3187,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             else
             {
-                Logger2.WriteEntry(ResourceStrings.GetString(410327655) + voucherForm.aay + ResourceStrings.GetString(410327656) + voucherForm.aaz);
+                Logger2.WriteEntry(ResourceStrings.GetString(410327655) + voucherForm.voucher + ResourceStrings.GetString(410327656) + voucherForm.code);
             }
         }
         catch (Exception ex)
@@ -3201,9 +3201,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
     {
         int index = optionsMenuItem.MenuItems.IndexOf((MenuItem)sender);
 
-        // Links fill the last bfd.Count positions of the menu. For example, with 6 items and 2
-        // links, position 4 maps to bfd row 4 - (6 - 2) = 0.
-        string url = AppState.bfd[(index - (optionsMenuItem.MenuItems.Count - AppState.bfd.Count))][1];
+        // Links fill the last OptionsMenuLinks.Count positions of the menu. For example, with 6 items and 2
+        // links, position 4 maps to OptionsMenuLinks row 4 - (6 - 2) = 0.
+        string url = AppState.OptionsMenuLinks[(index - (optionsMenuItem.MenuItems.Count - AppState.OptionsMenuLinks.Count))][1];
         Process.Start(ResourceStrings.GetString(410327606), url);
     }
     #endregion
@@ -3225,7 +3225,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
 
             player = new SoundPlayer();
-            player.Stream = new MemoryStream(AudioClip.gsi(ResourceStrings.GetString(410327587)));
+            player.Stream = new MemoryStream(AudioClip.GetSound(ResourceStrings.GetString(410327587)));
             player.Load();
             player.PlayLooping();
 
@@ -3248,7 +3248,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
 
             player = new SoundPlayer();
-            player.Stream = new MemoryStream(AudioClip.gsi(ResourceStrings.GetString(410327800)));
+            player.Stream = new MemoryStream(AudioClip.GetSound(ResourceStrings.GetString(410327800)));
             player.Load();
             player.PlayLooping();
 
@@ -3335,14 +3335,14 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
             foreach (CallRecord obj in callRecords)
             {
-                if (obj.acl() != -1 && obj.fzx())
+                if (obj.GetCallId() != -1 && obj.GetConnected())
                 {
-                    obj.acm(DateTime.Now);
+                    obj.SetEndTime(DateTime.Now);
                 }
             }
 
-            // With flag bfs set, the feature label follows the service state on every tick.
-            if (AppState.bfs)
+            // With flag IsEncryptionEnabled set, the feature label follows the service state on every tick.
+            if (AppState.IsEncryptionEnabled)
             {
                 if (Service().IsEncryptedCall())
                 {
@@ -3417,22 +3417,22 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         TextCell outgoingName = new TextCell();
         TextCell outgoingNumber = new TextCell();
         TextCell outgoingCount = new TextCell();
-        cm outgoingIcon = new cm();
+        ImageCell outgoingIcon = new ImageCell();
         ItemListView incomingTemplate = new ItemListView();
         TextCell incomingName = new TextCell();
         TextCell incomingNumber = new TextCell();
         TextCell incomingCount = new TextCell();
-        cm incomingIcon = new cm();
+        ImageCell incomingIcon = new ImageCell();
         ItemListView outgoingSelectedTemplate = new ItemListView();
         TextCell outgoingSelectedName = new TextCell();
         TextCell outgoingSelectedNumber = new TextCell();
         TextCell outgoingSelectedCount = new TextCell();
-        cm outgoingSelectedIcon = new cm();
+        ImageCell outgoingSelectedIcon = new ImageCell();
         ItemListView incomingSelectedTemplate = new ItemListView();
         TextCell incomingSelectedName = new TextCell();
         TextCell incomingSelectedNumber = new TextCell();
         TextCell incomingSelectedCount = new TextCell();
-        cm incomingSelectedIcon = new cm();
+        ImageCell incomingSelectedIcon = new ImageCell();
         this.mainMenu = new System.Windows.Forms.MainMenu();
         this.leftMenuItem = new System.Windows.Forms.MenuItem();
         this.optionsMenuItem = new System.Windows.Forms.MenuItem();
@@ -3526,24 +3526,24 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         key1.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
         key1.SetKeyCode(System.Windows.Forms.Keys.NumPad1);
         key1.SetLabel(ResourceStrings.GetString(410330540));
-        key1.SetAlignment(PanelComponent.cy.Center);
+        key1.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key1.SetName(ResourceStrings.GetString(410330514));
         key1.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key1.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
         key1.SetText(ResourceStrings.GetString(410321620));
-        key1.SetLineAlignment(ct.Middle);
+        key1.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key2.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
         key2.SetBounds(new System.Drawing.Rectangle(80, 0, 80, 25));
         key2.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic));
         key2.SetForeColor(System.Drawing.Color.White);
         key2.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key2.SetAlignment(PanelComponent.cy.Center);
+        key2.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key2.SetName(ResourceStrings.GetString(410330500));
         key2.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key2.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
         key2.SetText(ResourceStrings.GetString(410330510));
-        key2.SetLineAlignment(ct.Middle);
+        key2.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key3.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
         key3.SetBounds(new System.Drawing.Rectangle(160, 0, 80, 25));
@@ -3552,12 +3552,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         key3.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
         key3.SetKeyCode(System.Windows.Forms.Keys.NumPad3);
         key3.SetLabel(ResourceStrings.GetString(410330230));
-        key3.SetAlignment(PanelComponent.cy.Center);
+        key3.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key3.SetName(ResourceStrings.GetString(410330212));
         key3.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key3.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
         key3.SetText(ResourceStrings.GetString(410330222));
-        key3.SetLineAlignment(ct.Middle);
+        key3.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key4.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
         key4.SetBounds(new System.Drawing.Rectangle(0, 25, 80, 25));
@@ -3566,12 +3566,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         key4.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
         key4.SetKeyCode(System.Windows.Forms.Keys.NumPad4);
         key4.SetLabel(ResourceStrings.GetString(410330198));
-        key4.SetAlignment(PanelComponent.cy.Center);
+        key4.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key4.SetName(ResourceStrings.GetString(410330180));
         key4.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key4.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
         key4.SetText(ResourceStrings.GetString(410330190));
-        key4.SetLineAlignment(ct.Middle);
+        key4.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key5.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
         key5.SetBounds(new System.Drawing.Rectangle(80, 25, 80, 25));
@@ -3580,12 +3580,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         key5.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
         key5.SetKeyCode(System.Windows.Forms.Keys.NumPad5);
         key5.SetLabel(ResourceStrings.GetString(410330166));
-        key5.SetAlignment(PanelComponent.cy.Center);
+        key5.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key5.SetName(ResourceStrings.GetString(410330148));
         key5.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key5.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
         key5.SetText(ResourceStrings.GetString(410330158));
-        key5.SetLineAlignment(ct.Middle);
+        key5.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key6.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
         key6.SetBounds(new System.Drawing.Rectangle(160, 25, 80, 25));
@@ -3594,12 +3594,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         key6.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
         key6.SetKeyCode(System.Windows.Forms.Keys.NumPad6);
         key6.SetLabel(ResourceStrings.GetString(410330134));
-        key6.SetAlignment(PanelComponent.cy.Center);
+        key6.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key6.SetName(ResourceStrings.GetString(410330116));
         key6.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key6.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
         key6.SetText(ResourceStrings.GetString(410330126));
-        key6.SetLineAlignment(ct.Middle);
+        key6.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key7.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
         key7.SetBounds(new System.Drawing.Rectangle(0, 50, 80, 25));
@@ -3608,12 +3608,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         key7.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
         key7.SetKeyCode(System.Windows.Forms.Keys.NumPad7);
         key7.SetLabel(ResourceStrings.GetString(410330358));
-        key7.SetAlignment(PanelComponent.cy.Center);
+        key7.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key7.SetName(ResourceStrings.GetString(410330340));
         key7.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key7.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
         key7.SetText(ResourceStrings.GetString(410330350));
-        key7.SetLineAlignment(ct.Middle);
+        key7.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key8.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
         key8.SetBounds(new System.Drawing.Rectangle(80, 50, 80, 25));
@@ -3622,12 +3622,12 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         key8.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
         key8.SetKeyCode(System.Windows.Forms.Keys.NumPad8);
         key8.SetLabel(ResourceStrings.GetString(410330326));
-        key8.SetAlignment(PanelComponent.cy.Center);
+        key8.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key8.SetName(ResourceStrings.GetString(410330308));
         key8.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key8.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
         key8.SetText(ResourceStrings.GetString(410330318));
-        key8.SetLineAlignment(ct.Middle);
+        key8.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key9.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
         key9.SetBounds(new System.Drawing.Rectangle(160, 50, 80, 25));
@@ -3636,24 +3636,24 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         key9.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
         key9.SetKeyCode(System.Windows.Forms.Keys.NumPad9);
         key9.SetLabel(ResourceStrings.GetString(410330294));
-        key9.SetAlignment(PanelComponent.cy.Center);
+        key9.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key9.SetName(ResourceStrings.GetString(410330276));
         key9.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key9.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
         key9.SetText(ResourceStrings.GetString(410330286));
-        key9.SetLineAlignment(ct.Middle);
+        key9.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key10.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
         key10.SetBounds(new System.Drawing.Rectangle(0, 75, 80, 25));
         key10.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold));
         key10.SetForeColor(System.Drawing.Color.White);
         key10.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key10.SetAlignment(PanelComponent.cy.Center);
+        key10.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key10.SetName(ResourceStrings.GetString(410330262));
         key10.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key10.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
         key10.SetText(ResourceStrings.GetString(410330246));
-        key10.SetLineAlignment(ct.Middle);
+        key10.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key11.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
         key11.SetBounds(new System.Drawing.Rectangle(80, 75, 80, 25));
@@ -3662,24 +3662,24 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         key11.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
         key11.SetKeyCode(System.Windows.Forms.Keys.NumPad0);
         key11.SetLabel(ResourceStrings.GetString(410330254));
-        key11.SetAlignment(PanelComponent.cy.Center);
+        key11.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key11.SetName(ResourceStrings.GetString(410331004));
         key11.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key11.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
         key11.SetText(ResourceStrings.GetString(410328220));
-        key11.SetLineAlignment(ct.Middle);
+        key11.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key12.SetBorderStyle(System.Windows.Forms.BorderStyle.None);
         key12.SetBounds(new System.Drawing.Rectangle(160, 75, 80, 25));
         key12.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 12F, System.Drawing.FontStyle.Bold));
         key12.SetForeColor(System.Drawing.Color.White);
         key12.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key12.SetAlignment(PanelComponent.cy.Center);
+        key12.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key12.SetName(ResourceStrings.GetString(410330982));
         key12.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key12.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
         key12.SetText(ResourceStrings.GetString(410330965));
-        key12.SetLineAlignment(ct.Middle);
+        key12.SetLineAlignment(VerticalTextAlignment.Middle);
 
         keyLayout1.GetComponents().Add(key1);
         keyLayout1.GetComponents().Add(key2);
@@ -3694,43 +3694,43 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         keyLayout1.GetComponents().Add(key11);
         keyLayout1.GetComponents().Add(key12);
         keyLayout1.SetName(ResourceStrings.GetString(410330973));
-        keyLayout1.SetInputMode(al.Numeric);
+        keyLayout1.SetInputMode(KeypadInputMode.Numeric);
 
         key13.SetBounds(new System.Drawing.Rectangle(0, 75, 80, 25));
         key13.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
         key13.SetForeColor(System.Drawing.Color.White);
         key13.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key13.SetAlignment(PanelComponent.cy.Center);
+        key13.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key13.SetName(ResourceStrings.GetString(410330944));
         key13.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key13.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
-        key13.SetLineAlignment(ct.Middle);
+        key13.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key14.SetBounds(new System.Drawing.Rectangle(80, 75, 80, 25));
         key14.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
         key14.SetForeColor(System.Drawing.Color.White);
         key14.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key14.SetAlignment(PanelComponent.cy.Center);
+        key14.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key14.SetName(ResourceStrings.GetString(410330933));
         key14.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key14.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
-        key14.SetLineAlignment(ct.Middle);
+        key14.SetLineAlignment(VerticalTextAlignment.Middle);
 
         key15.SetBounds(new System.Drawing.Rectangle(160, 75, 80, 25));
         key15.SetFont(new System.Drawing.Font(ResourceStrings.GetString(410322382), 8F, System.Drawing.FontStyle.Bold));
         key15.SetForeColor(System.Drawing.Color.White);
         key15.SetBackground(new GradientSettings(System.Drawing.Color.Gray, System.Drawing.Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key15.SetAlignment(PanelComponent.cy.Center);
+        key15.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key15.SetName(ResourceStrings.GetString(410330939));
         key15.SetPressedStartColor(System.Drawing.Color.Moccasin);
         key15.SetPressedEndColor(System.Drawing.Color.FromArgb(255, 255, 128));
-        key15.SetLineAlignment(ct.Middle);
+        key15.SetLineAlignment(VerticalTextAlignment.Middle);
 
         keyLayout2.GetComponents().Add(key13);
         keyLayout2.GetComponents().Add(key14);
         keyLayout2.GetComponents().Add(key15);
         keyLayout2.SetName(ResourceStrings.GetString(410330926));
-        keyLayout2.SetInputMode(al.Numeric);
+        keyLayout2.SetInputMode(KeypadInputMode.Numeric);
         this.keypad.GetPages().Add(keyLayout1);
         this.keypad.GetPages().Add(keyLayout2);
         this.keypad.Location = new System.Drawing.Point(0, 0);
@@ -3738,8 +3738,8 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.keypad.Size = new System.Drawing.Size(240, 100);
         this.keypad.TabIndex = 0;
         this.keypad.TabStop = false;
-        this.keypad.AddKeyUpHandler(new cs(this.OnKeypadKeyUp));
-        this.keypad.AddKeyDownHandler(new cs(this.OnKeypadKeyDown));
+        this.keypad.AddKeyUpHandler(new KeypadKeyHandler(this.OnKeypadKeyUp));
+        this.keypad.AddKeyDownHandler(new KeypadKeyHandler(this.OnKeypadKeyDown));
 
         this.idlePanel.BackColor = System.Drawing.Color.FromArgb(38, 38, 38);
         this.idlePanel.Controls.Add(this.callButton);
@@ -4098,7 +4098,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         this.historyList.Name = ResourceStrings.GetString(410330845);
         this.historyList.SetScrollBarWidth(15);
         this.historyList.SetScrollStep(1);
-        this.historyList.SetSelectionMode(gf.Single);
+        this.historyList.SetSelectionMode(RowSelectionMode.Single);
         this.historyList.SetScrollBarVisible(false);
         this.historyList.Size = new System.Drawing.Size(240, 81);
         this.historyList.TabIndex = 22;

@@ -42,10 +42,10 @@ public sealed class ConnectionTestForm : System.Windows.Forms.Form
         try
         {
             this.labelResult.Visible = false;
-            ConnectionInfo info = this.session.gws();
+            ConnectionInfo info = this.session.GetAccount();
             // The placeholders in the base URL are replaced with the session's values and the
             // entered text, one after another.
-            string url = AppState.bfb.Replace(ResourceStrings.GetString(410338197), info.UserName);
+            string url = AppState.ConnectionTestUrl.Replace(ResourceStrings.GetString(410338197), info.UserName);
             url = url.Replace(ResourceStrings.GetString(410338200), info.Password);
             url = url.Replace(ResourceStrings.GetString(410342024), this.textBoxInput.Text);
             HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);

@@ -79,7 +79,7 @@ internal sealed class HookEventData
     /// <summary>
     /// The virtual key code.
     /// </summary>
-    public int apl()
+    public int GetVirtualKey()
     {
         return virtualKey;
     }

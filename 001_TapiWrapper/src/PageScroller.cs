@@ -30,7 +30,7 @@ internal sealed class PageScroller
     private Timer moveTimer;
     private int animDist;
     private int animDir;
-    private ScrollBehavior con;
+    private ScrollBehavior scrollBehavior;
     private bool IsExecuted;
     private int elementHeight = 20;
 
@@ -510,25 +510,25 @@ internal sealed class PageScroller
 
     private void constructor()
     {
-        if (con == null)
+        if (scrollBehavior == null)
         {
-            con = new ScrollBehavior(this);
-            con.AddCompleted(new EventHandler(onPanCompleted));
-            con.AddScrolled(new ScrollBehavior.ScrollHandler(onBarPanned));
+            scrollBehavior = new ScrollBehavior(this);
+            scrollBehavior.AddCompleted(new EventHandler(onPanCompleted));
+            scrollBehavior.AddScrolled(new ScrollBehavior.ScrollHandler(onBarPanned));
         }
     }
 
     private void disconnected()
     {
-        if (con != null)
+        if (scrollBehavior != null)
         {
             // New delegate instances still match for removal, because delegate equality compares
             // the target and the method.
-            con.RemoveCompleted(new EventHandler(onPanCompleted));
-            con.RemoveScrolled(new ScrollBehavior.ScrollHandler(onBarPanned));
-            con.SetOwner((PageScroller)null);
-            con.Close();
-            con = null;
+            scrollBehavior.RemoveCompleted(new EventHandler(onPanCompleted));
+            scrollBehavior.RemoveScrolled(new ScrollBehavior.ScrollHandler(onBarPanned));
+            scrollBehavior.SetOwner((PageScroller)null);
+            scrollBehavior.Close();
+            scrollBehavior = null;
         }
     }
 
@@ -549,18 +549,18 @@ internal sealed class PageScroller
     {
         // Stops any running animation, so a new touch freezes the picker where it is.
         stopScrollTimer();
-        con.TouchDown(e.X, e.Y);
+        scrollBehavior.TouchDown(e.X, e.Y);
     }
 
     internal void UpdateMouseDrag(MouseEventArgs e)
     {
-        con.TouchMove(e.X, e.Y);
+        scrollBehavior.TouchMove(e.X, e.Y);
     }
 
     internal void EndMouseDrag(MouseEventArgs e)
     {
         bool panned = false;
-        panned = con.TouchUp(e.X, e.Y);
+        panned = scrollBehavior.TouchUp(e.X, e.Y);
         // TouchUp reports whether a pan is taking over; otherwise the picker snaps to the nearest
         // row.
         if (!panned)

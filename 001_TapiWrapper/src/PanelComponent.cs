@@ -17,12 +17,12 @@ internal sealed class PanelComponent
 	private GradientSettings background = new GradientSettings();
 	private Keys keyCode;
 	private string label = string.Empty;
-	private PanelComponent.cy alignment = PanelComponent.cy.Center;
+	private PanelComponent.HorizontalTextAlignment alignment = PanelComponent.HorizontalTextAlignment.Center;
 	private string name = string.Empty;
 	private Color pressedStartColor = SystemColors.Highlight;
 	private Color pressedEndColor = SystemColors.Highlight;
 	private string text = string.Empty;
-	private ct lineAlignment = ct.Middle;
+	private VerticalTextAlignment lineAlignment = VerticalTextAlignment.Middle;
 	private ItemChangedHandler changed;
 
 	public PanelComponent()
@@ -32,7 +32,7 @@ internal sealed class PanelComponent
 	/// <summary>
 	/// Horizontal placement of the key's text.
 	/// </summary>
-	internal enum cy
+	internal enum HorizontalTextAlignment
 	{
 		Center
 	}
@@ -64,14 +64,14 @@ internal sealed class PanelComponent
 	public void SetKeyCode(Keys value) { keyCode = value; }
 	/// <summary>Second, smaller text drawn in the key's top-left corner.</summary>
 	public void SetLabel(string value) { label = value; OnChanged(); }
-	public void SetAlignment(PanelComponent.cy value) { alignment = value; OnChanged(); }
+	public void SetAlignment(PanelComponent.HorizontalTextAlignment value) { alignment = value; OnChanged(); }
 	public string GetName() { return name; }
 	public void SetName(string value) { name = value; }
 	public void SetPressedStartColor(Color value) { pressedStartColor = value; OnChanged(); }
 	public void SetPressedEndColor(Color value) { pressedEndColor = value; OnChanged(); }
 	public string GetText() { return text; }
 	public void SetText(string value) { text = value; OnChanged(); }
-	public void SetLineAlignment(ct value) { lineAlignment = value; OnChanged(); }
+	public void SetLineAlignment(VerticalTextAlignment value) { lineAlignment = value; OnChanged(); }
 
 	internal void Paint(Graphics g, Rectangle page, bool pressed)
 	{

@@ -11,7 +11,7 @@ internal sealed class PanelItem
 {
 	private ComponentCollection components = new ComponentCollection();
 	private string name = string.Empty;
-	private al inputMode = al.Numeric;
+	private KeypadInputMode inputMode = KeypadInputMode.Numeric;
 	private PanelComponent pressed;
 	private EventHandler countChanged;
 	private ItemChangedHandler changed;
@@ -37,7 +37,7 @@ internal sealed class PanelItem
 		name = value;
 	}
 
-	public void SetInputMode(al value)
+	public void SetInputMode(KeypadInputMode value)
 	{
 		inputMode = value;
 	}

@@ -115,7 +115,7 @@ public sealed class PhoneEvent : IDisposable
 public sealed class CallInfoBuffer : ByteBuffer
 {
     public int dwLineDeviceID;
-    public kd dwOrigin;
+    public CallOrigin dwOrigin;
     public RawMessage Message;
 
     public CallInfoBuffer(int size) : base(size)
@@ -125,7 +125,7 @@ public sealed class CallInfoBuffer : ByteBuffer
     public override void Dealloc()
     {
         dwLineDeviceID = BitConverter.ToInt32(buffer, 16);
-        dwOrigin = (kd)BitConverter.ToInt32(buffer, 80);
+        dwOrigin = (CallOrigin)BitConverter.ToInt32(buffer, 80);
         Message.dwCalledIDSize = BitConverter.ToInt32(buffer, 132);
         Message.dwCalledIDOffset = BitConverter.ToInt32(buffer, 136);
     }
@@ -143,7 +143,7 @@ public struct RawMessage
 /// <summary>
 /// Where a call started (LINECALLORIGIN_*).
 /// </summary>
-public enum kd
+public enum CallOrigin
 {
     Outbound = 1
 }

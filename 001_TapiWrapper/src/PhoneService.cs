@@ -76,23 +76,23 @@ internal sealed class PhoneService {
     /// </summary>
     private static string serviceMessage;
 
-    private static gl regStateListeners;
+    private static RegStateHandler regStateListeners;
 
-    private static gm incomingCallListeners;
+    private static IncomingCallHandler incomingCallListeners;
 
-    private static gn callStateListeners;
+    private static CallStateChangedHandler callStateListeners;
 
-    private static gp messageListeners;
+    private static MessageReceivedHandler messageListeners;
 
-    private static go dtmfListeners;
+    private static ServiceMessageHandler dtmfListeners;
 
-    private static gr mediaStateListeners;
+    private static DtmfDigitHandler mediaStateListeners;
 
     private static ItemHandler errorListeners;
 
     private ConnectionInfo account;
 
-    private ii callState;
+    private PhoneServiceState callState;
 
     [DllImport("pjsipDll_mobile.dll", EntryPoint = "dll_init")]
     private static extern int DllInit();
@@ -209,11 +209,11 @@ internal sealed class PhoneService {
         account = value;
     }
 
-    public ii CallState() {
+    public PhoneServiceState CallState() {
         return callState;
     }
 
-    public void CallState(ii value) {
+    public void CallState(PhoneServiceState value) {
         callState = value;
     }
 
@@ -223,63 +223,63 @@ internal sealed class PhoneService {
     /// callback may be invoking.
     /// </summary>
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public static void AddRegStateListener(gl listener) {
-        regStateListeners = (gl) Delegate.Combine(regStateListeners, listener);
+    public static void AddRegStateListener(RegStateHandler listener) {
+        regStateListeners = (RegStateHandler) Delegate.Combine(regStateListeners, listener);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public static void RemoveRegStateListener(gl listener) {
-        regStateListeners = (gl) Delegate.Remove(regStateListeners, listener);
+    public static void RemoveRegStateListener(RegStateHandler listener) {
+        regStateListeners = (RegStateHandler) Delegate.Remove(regStateListeners, listener);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public static void AddIncomingCallListener(gm listener) {
-        incomingCallListeners = (gm) Delegate.Combine(incomingCallListeners, listener);
+    public static void AddIncomingCallListener(IncomingCallHandler listener) {
+        incomingCallListeners = (IncomingCallHandler) Delegate.Combine(incomingCallListeners, listener);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public static void RemoveIncomingCallListener(gm listener) {
-        incomingCallListeners = (gm) Delegate.Remove(incomingCallListeners, listener);
+    public static void RemoveIncomingCallListener(IncomingCallHandler listener) {
+        incomingCallListeners = (IncomingCallHandler) Delegate.Remove(incomingCallListeners, listener);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public static void AddCallStateListener(gn listener) {
-        callStateListeners = (gn) Delegate.Combine(callStateListeners, listener);
+    public static void AddCallStateListener(CallStateChangedHandler listener) {
+        callStateListeners = (CallStateChangedHandler) Delegate.Combine(callStateListeners, listener);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public static void RemoveCallStateListener(gn listener) {
-        callStateListeners = (gn) Delegate.Remove(callStateListeners, listener);
+    public static void RemoveCallStateListener(CallStateChangedHandler listener) {
+        callStateListeners = (CallStateChangedHandler) Delegate.Remove(callStateListeners, listener);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public static void AddMessageListener(gp listener) {
-        messageListeners = (gp) Delegate.Combine(messageListeners, listener);
+    public static void AddMessageListener(MessageReceivedHandler listener) {
+        messageListeners = (MessageReceivedHandler) Delegate.Combine(messageListeners, listener);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public static void RemoveMessageListener(gp listener) {
-        messageListeners = (gp) Delegate.Remove(messageListeners, listener);
+    public static void RemoveMessageListener(MessageReceivedHandler listener) {
+        messageListeners = (MessageReceivedHandler) Delegate.Remove(messageListeners, listener);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public static void AddDtmfListener(go listener) {
-        dtmfListeners = (go) Delegate.Combine(dtmfListeners, listener);
+    public static void AddDtmfListener(ServiceMessageHandler listener) {
+        dtmfListeners = (ServiceMessageHandler) Delegate.Combine(dtmfListeners, listener);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public static void RemoveDtmfListener(go listener) {
-        dtmfListeners = (go) Delegate.Remove(dtmfListeners, listener);
+    public static void RemoveDtmfListener(ServiceMessageHandler listener) {
+        dtmfListeners = (ServiceMessageHandler) Delegate.Remove(dtmfListeners, listener);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public static void AddMediaStateListener(gr listener) {
-        mediaStateListeners = (gr) Delegate.Combine(mediaStateListeners, listener);
+    public static void AddMediaStateListener(DtmfDigitHandler listener) {
+        mediaStateListeners = (DtmfDigitHandler) Delegate.Combine(mediaStateListeners, listener);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
-    public static void RemoveMediaStateListener(gr listener) {
-        mediaStateListeners = (gr) Delegate.Remove(mediaStateListeners, listener);
+    public static void RemoveMediaStateListener(DtmfDigitHandler listener) {
+        mediaStateListeners = (DtmfDigitHandler) Delegate.Remove(mediaStateListeners, listener);
     }
 
     [MethodImpl(MethodImplOptions.Synchronized)]
@@ -391,7 +391,7 @@ internal sealed class PhoneService {
             // The engine's return is stored as AccountId and reused as the account id by calls
             // and messages. CallState becomes Idle whatever that return was.
             Account().AccountId = DllRegisterAccount(uri, registrar, Account().AuthUser, Account().UserName, Account().Password, proxy, true);
-            CallState(ii.Idle);
+            CallState(PhoneServiceState.Idle);
             result = Account().AccountId;
         } catch (Exception value) {
             Logger2.WriteException("ERROR WHILE REGISTER", value);
@@ -763,7 +763,7 @@ internal sealed class PhoneService {
         try {
             // While a call is in progress, a new call is refused with 486. It does not replace
             // incomingCallId, and listeners are not told.
-            if (instance.CallState() == ii.InCall) {
+            if (instance.CallState() == PhoneServiceState.InCall) {
                 DllAnswerCall(callId, 486);
                 result = 0;
             } else {
@@ -833,7 +833,7 @@ internal sealed class PhoneService {
         return 0;
     }
 
-    private static int OnCallMediaState(il info) {
+    private static int OnCallMediaState(CallMediaState info) {
         try {
             if (errorListeners != null) {
                 errorListeners(info);
@@ -859,5 +859,5 @@ internal sealed class PhoneService {
 
     private delegate int MessageReceivedCallback(string from, string text, string data);
 
-    private delegate int CallMediaStateCallback(il info);
+    private delegate int CallMediaStateCallback(CallMediaState info);
 }

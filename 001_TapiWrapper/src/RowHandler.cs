@@ -1,4 +1,4 @@
 /// <summary>
-/// Handlers receive the raising object and an ay payload.
+/// Handlers receive the raising object and a RowEventArgs payload.
 /// </summary>
-internal delegate void RowHandler(object sender, ay e);
+internal delegate void RowHandler(object sender, RowEventArgs e);

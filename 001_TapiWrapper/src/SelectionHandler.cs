@@ -1,4 +1,4 @@
 /// <summary>
-/// Handlers receive the raising object and a bc payload.
+/// Handlers receive the raising object and a SelectionHandlerEventArgs payload.
 /// </summary>
-internal delegate void SelectionHandler(object sender, bc e);
+internal delegate void SelectionHandler(object sender, SelectionHandlerEventArgs e);

@@ -158,7 +158,7 @@ public sealed class SettingsDialog : Form
 
 		try
 		{
-			ConnectionInfo account = Session.gws();
+			ConnectionInfo account = Session.GetAccount();
 			serverTextBox.Text = account.Server;
 			userTextBox.Text = account.UserName;
 			passwordTextBox.Text = account.Password;
@@ -168,7 +168,7 @@ public sealed class SettingsDialog : Form
 			portTextBox.Text = account.Port.ToString();
 
 			// Tones are on when nothing is stored, as the keypad reads it.
-			string toneSetting = Session.doe(CallSession.po.dzk);
+			string toneSetting = Session.GetSetting(CallSession.Setting.dzk);
 			keyToneCheckBox.Checked = string.IsNullOrEmpty(toneSetting) || toneSetting.Equals(ResourceStrings.GetString(410324535));
 		}
 		catch (Exception ex)
@@ -181,9 +181,9 @@ public sealed class SettingsDialog : Form
 
 	private void okMenuItem_Click(object sender, EventArgs e)
 	{
-		// The same fields the main window's account check requires; the fourth only under bel.
+		// The same fields the main window's account check requires; the fourth only under RequireDisplayName.
 		if (string.IsNullOrEmpty(serverTextBox.Text.Trim()) || string.IsNullOrEmpty(userTextBox.Text.Trim()) || string.IsNullOrEmpty(passwordTextBox.Text.Trim())
-			|| (AppState.bel && string.IsNullOrEmpty(displayNameTextBox.Text.Trim())))
+			|| (AppState.RequireDisplayName && string.IsNullOrEmpty(displayNameTextBox.Text.Trim())))
 		{
 			MessageBox.Show(ConfigStrings.ConfigValue022);
 			return;
@@ -198,7 +198,7 @@ public sealed class SettingsDialog : Form
 
 		try
 		{
-			ConnectionInfo account = Session.gws();
+			ConnectionInfo account = Session.GetAccount();
 			account.Server = serverTextBox.Text.Trim();
 			account.UserName = userTextBox.Text.Trim();
 			account.Password = passwordTextBox.Text.Trim();
@@ -206,8 +206,8 @@ public sealed class SettingsDialog : Form
 			account.AuthUser = authUserTextBox.Text.Trim();
 			account.ProxyAddress = proxyTextBox.Text.Trim();
 			account.Port = port;
-			Session.gws(account);
-			Session.doe(CallSession.po.dzk, keyToneCheckBox.Checked ? ResourceStrings.GetString(410324535) : ResourceStrings.GetString(410324557));
+			Session.SetAccount(account);
+			Session.SetSetting(CallSession.Setting.dzk, keyToneCheckBox.Checked ? ResourceStrings.GetString(410324535) : ResourceStrings.GetString(410324557));
 		}
 		catch (Exception ex)
 		{

@@ -1,4 +1,4 @@
 /// <summary>
-/// Handlers receive the raising object and a ba payload.
+/// Handlers receive the raising object and a SlotEventArgs payload.
 /// </summary>
-internal delegate void SlotHandler(object sender, ba e);
+internal delegate void SlotHandler(object sender, SlotEventArgs e);

@@ -22,19 +22,19 @@ internal sealed class SmsSender
         this.kind = kind;
     }
 
-    public void cuv(bool unread)
+    public void SetUnread(bool unread)
     {
         this.unread = unread;
     }
 
-    public void cuv(CallSession session)
+    public void SetSession(CallSession session)
     {
         this.session = session;
     }
 
-    public void gqn()
+    public void Save()
     {
-        using (IDbCommand sql = session.gwr().CreateCommand())
+        using (IDbCommand sql = session.GetConnection().CreateCommand())
         {
             sql.CommandText = "INSERT INTO Messages (Time, Sender, Recipient, Text, Kind, Unread) VALUES (@time, @sender, @recipient, @text, @kind, @unread)";
             CallSession.AddParameter(sql, "@time", DateTime.Now);

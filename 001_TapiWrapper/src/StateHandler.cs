@@ -1,4 +1,4 @@
 /// <summary>
 /// Shares the (object, ki) shape with ActionHandler2; instances cannot be assigned across.
 /// </summary>
-public delegate void StateHandler(object sender, ki e);
+public delegate void StateHandler(object sender, ActionEventArgs e);

@@ -9,8 +9,8 @@ using System.Windows.Forms;
 internal sealed class TabStrip : Control
 {
 	private PanelItemCollection pages = new PanelItemCollection();
-	private cs keyDown;
-	private cs keyUp;
+	private KeypadKeyHandler keyDown;
+	private KeypadKeyHandler keyUp;
 
 	public TabStrip()
 	{
@@ -35,12 +35,12 @@ internal sealed class TabStrip : Control
 		Invalidate();
 	}
 
-	public void AddKeyDownHandler(cs handler)
+	public void AddKeyDownHandler(KeypadKeyHandler handler)
 	{
 		keyDown += handler;
 	}
 
-	public void AddKeyUpHandler(cs handler)
+	public void AddKeyUpHandler(KeypadKeyHandler handler)
 	{
 		keyUp += handler;
 	}

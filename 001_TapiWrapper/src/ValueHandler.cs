@@ -1,4 +1,4 @@
 /// <summary>
 /// Public, so other assemblies can subscribe with matching (object, kj) methods.
 /// </summary>
-public delegate void ValueHandler(object sender, kj e);
+public delegate void ValueHandler(object sender, ValueHandlerEventArgs e);

@@ -4,16 +4,16 @@ internal sealed class SizedList : SizedListBase
     /// <summary>
     /// The capacity is passed for both of the first two base arguments.
     /// </summary>
-    public SizedList(int capacity, System.Collections.IList items) : base(capacity, capacity, items, gg.blr()) { }
+    public SizedList(int capacity, System.Collections.IList items) : base(capacity, capacity, items, SizedListOptions.CreateDefault()) { }
 
-    public override int GetSize() { return agk; }
+    public override int GetSize() { return currentSize; }
 
     public override void SetSize(int size)
     {
         // Setting the current size again does nothing.
-        if (agk != size)
+        if (currentSize != size)
         {
-            agk = size;
+            currentSize = size;
             GetSize();
         }
     }
@@ -22,8 +22,8 @@ internal sealed class SizedList : SizedListBase
     /// Capacity, count and size all read the same field, so setting the size changes all three at
     /// once.
     /// </summary>
-    public override int GetCapacity() { return agk; }
-    public override int GetCount() { return agk; }
+    public override int GetCapacity() { return currentSize; }
+    public override int GetCount() { return currentSize; }
     public override void SetHint(int hint) { }
     public override bool IsFixedSize() { return false; }
     public override void SetHint(bool hint) { }

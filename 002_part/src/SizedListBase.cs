@@ -1,26 +1,26 @@
 using System.Collections;
 
 /// <summary>
-/// The base of the lists that report their own size (SizedList): the size (agk), the capacity,
+/// The base of the lists that report their own size (SizedList): the size (currentSize), the capacity,
 /// the items and the list's options.
 /// </summary>
 internal abstract class SizedListBase
 {
-	protected int agk;
+	protected int currentSize;
 
 	private int capacity;
 
 	private IList items;
 
-	private gg options;
+	private SizedListOptions options;
 
 	protected SizedListBase()
 	{
 	}
 
-	protected SizedListBase(int size, int capacity, IList items, gg options)
+	protected SizedListBase(int size, int capacity, IList items, SizedListOptions options)
 	{
-		agk = size;
+		currentSize = size;
 		this.capacity = capacity;
 		this.items = items;
 		this.options = options;
@@ -41,12 +41,12 @@ internal abstract class SizedListBase
 }
 
 /// <summary>
-/// The options a SizedListBase is made with; blr gives the default ones.
+/// The options a SizedListBase is made with; CreateDefault gives the default ones.
 /// </summary>
-internal sealed class gg
+internal sealed class SizedListOptions
 {
-	public static gg blr()
+	public static SizedListOptions CreateDefault()
 	{
-		return new gg();
+		return new SizedListOptions();
 	}
 }

@@ -73,7 +73,7 @@ public sealed partial class WindowUtilities
 	{
 		uint hKeyHive = 0u;
 		ArrayList entries = new ArrayList(10);
-		pj.dhs(2147483648u, cj.alt(612359728), 0, 0u, ref hKeyHive);
+		RegistryNativeMethods.RegOpenKeyEx(2147483648u, cj.alt(612359728), 0, 0u, ref hKeyHive);
 		uint index = 0u;
 		uint nameLength = 255u;
 		uint classLength = 255u;
@@ -81,34 +81,34 @@ public sealed partial class WindowUtilities
 		// key, because each enumeration call overwrites them with the actual length.
 		string nameBuffer = new string(' ', (int)nameLength);
 		string classBuffer = new string(' ', (int)classLength);
-		while (pj.dhs(hKeyHive, index++, nameBuffer, ref nameLength, IntPtr.Zero, classBuffer, ref classLength, IntPtr.Zero) == 0)
+		while (RegistryNativeMethods.RegEnumKeyEx(hKeyHive, index++, nameBuffer, ref nameLength, IntPtr.Zero, classBuffer, ref classLength, IntPtr.Zero) == 0)
 		{
 			string keyName = nameBuffer.Substring(0, (int)nameLength);
 			uint hKey = 0u;
-			int result = pj.dhs(hKeyHive, keyName + cj.alt(612359716), 0u, 0u, ref hKey);
+			int result = RegistryNativeMethods.RegOpenKeyEx(hKeyHive, keyName + cj.alt(612359716), 0u, 0u, ref hKey);
 			if (result == 0)
 			{
 				uint pcbData = 4u;
 				uint type = 0u;
 				// The first query reads only 4 bytes, which as Unicode is at most two characters.
 				byte[] lpData = new byte[pcbData];
-				result = pj.dhs(hKey, string.Empty, 0u, ref type, lpData, ref pcbData);
+				result = RegistryNativeMethods.RegQueryValueEx(hKey, string.Empty, 0u, ref type, lpData, ref pcbData);
 				if (result == 0)
 				{
-					string flag = pj.dhs(Encoding.Unicode.GetString(lpData, 0, (int)pcbData));
+					string flag = RegistryNativeMethods.TrimAtNull(Encoding.Unicode.GetString(lpData, 0, (int)pcbData));
 					if (flag == cj.alt(612352026))
 					{
 						pcbData = 255u;
 						type = 0u;
 						lpData = new byte[pcbData];
 						uint hKey2 = 0u;
-						result = pj.dhs(hKeyHive, keyName, 0u, 0u, ref hKey2);
+						result = RegistryNativeMethods.RegOpenKeyEx(hKeyHive, keyName, 0u, 0u, ref hKey2);
 						if (result == 0)
 						{
-							result = pj.dhs(hKey2, string.Empty, 0u, ref type, lpData, ref pcbData);
+							result = RegistryNativeMethods.RegQueryValueEx(hKey2, string.Empty, 0u, ref type, lpData, ref pcbData);
 							if (result == 0)
 							{
-								string inputMethodName = pj.dhs(Encoding.Unicode.GetString(lpData, 0, (int)pcbData));
+								string inputMethodName = RegistryNativeMethods.TrimAtNull(Encoding.Unicode.GetString(lpData, 0, (int)pcbData));
 								entries.Add((object)new InputMethodEntry(keyName, inputMethodName));
 								if (inputMethodName.ToLower() == cj.alt(612359756))
 								{
@@ -117,16 +117,16 @@ public sealed partial class WindowUtilities
 									return keyName;
 								}
 							}
-							pj.dhs(hKey2);
+							RegistryNativeMethods.RegCloseKey(hKey2);
 						}
 					}
 				}
-				pj.dhs(hKey);
+				RegistryNativeMethods.RegCloseKey(hKey);
 			}
 			nameLength = 255u;
 			classLength = 255u;
 		}
-		pj.dhs(hKeyHive);
+		RegistryNativeMethods.RegCloseKey(hKeyHive);
 		// Falls back to the first qualifying entry; if none qualified, indexing entries[0] throws.
 		return ((InputMethodEntry)entries[0]).GetClsid();
 	}

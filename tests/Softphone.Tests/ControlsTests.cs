@@ -67,7 +67,7 @@ public class ControlsTests
         TextCell count = new TextCell();
         count.SetLocation(new Point(0, 16));
         count.SetSize(new Size(32, 16));
-        cm image = new cm();
+        ImageCell image = new ImageCell();
         image.SetUseColorKey(true);
         image.GetBinding().SetLiteral("");
         image.SetImageIndex(icon);
@@ -96,7 +96,7 @@ public class ControlsTests
         list.ForeColor = Color.Black;
         list.SetScrollBarWidth(15);
         list.SetScrollStep(1);
-        list.SetSelectionMode(gf.Single);
+        list.SetSelectionMode(RowSelectionMode.Single);
         list.SetScrollBarVisible(false);
         list.Size = new Size(240, 81);
         BackgroundStyle2 normal = new BackgroundStyle2(Color.FromArgb(30, 30, 30), Color.FromArgb(30, 30, 30), Color.FromArgb(20, 20, 20), Color.FromArgb(20, 20, 20), Renvaren.Controls.AdvancedList.FillDirection.Vertical);
@@ -194,11 +194,11 @@ public class ControlsTests
         for (int i = 0; i < labels.Length; i++)
             digits.GetComponents().Add(Key(new Rectangle(80 * (i % 3), 25 * (i / 3), 80, 25), labels[i]));
         digits.SetName("");
-        digits.SetInputMode(al.Numeric);
+        digits.SetInputMode(KeypadInputMode.Numeric);
         PanelItem actions = new PanelItem();
         for (int i = 0; i < 3; i++)
             actions.GetComponents().Add(Key(new Rectangle(80 * i, 75, 80, 25), ""));
-        actions.SetInputMode(al.Numeric);
+        actions.SetInputMode(KeypadInputMode.Numeric);
         keypad.GetPages().Add(digits);
         keypad.GetPages().Add(actions);
         keypad.Location = new Point(0, 0);
@@ -213,11 +213,11 @@ public class ControlsTests
         key.SetBounds(bounds);
         key.SetForeColor(Color.White);
         key.SetBackground(new GradientSettings(Color.Gray, Color.FromArgb(60, 60, 60), Renvaren.Controls.Keyboard.FillDirection.Vertical));
-        key.SetAlignment(PanelComponent.cy.Center);
+        key.SetAlignment(PanelComponent.HorizontalTextAlignment.Center);
         key.SetPressedStartColor(Color.Moccasin);
         key.SetPressedEndColor(Color.FromArgb(255, 255, 128));
         key.SetText(text);
-        key.SetLineAlignment(ct.Middle);
+        key.SetLineAlignment(VerticalTextAlignment.Middle);
         return key;
     }
 

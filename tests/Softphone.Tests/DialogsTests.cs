@@ -68,7 +68,7 @@ public class DialogsTests
         }
         using (CallSession session = new CallSession())
         {
-            ConnectionInfo account = session.gws();
+            ConnectionInfo account = session.GetAccount();
             Assert.Equal("sip.example.net", account.Server);
             Assert.Equal("bob", account.UserName);
             Assert.Equal("pw1", account.Password);
@@ -80,9 +80,9 @@ public class DialogsTests
     {
         using (CallSession session = new CallSession())
         {
-            ConnectionInfo before = session.gws();
+            ConnectionInfo before = session.GetAccount();
             before.UserName = "carol";
-            session.gws(before);
+            session.SetAccount(before);
 
             using (SettingsDialog dialog = FilledSettings(session, "other.example.net", "dave", "pw2"))
             {
@@ -94,7 +94,7 @@ public class DialogsTests
                 Assert.Equal(1, ClosingMessageBoxes(() => Click(dialog, 0)));
                 Assert.NotEqual(DialogResult.Yes, dialog.DialogResult);
             }
-            Assert.Equal("carol", session.gws().UserName);
+            Assert.Equal("carol", session.GetAccount().UserName);
         }
     }
 
@@ -108,8 +108,8 @@ public class DialogsTests
             Get<NumericUpDown>(dialog, "microphoneLevel").Value = 7;
             Get<NumericUpDown>(dialog, "speakerLevel").Value = 4;
             Click(dialog, 0);
-            Assert.Equal("7", session.doe(CallSession.po.dzm));
-            Assert.Equal("4", session.doe(CallSession.po.dzn));
+            Assert.Equal("7", session.GetSetting(CallSession.Setting.dzm));
+            Assert.Equal("4", session.GetSetting(CallSession.Setting.dzn));
         }
     }
 
@@ -118,7 +118,7 @@ public class DialogsTests
     {
         using (AboutDialog dialog = new AboutDialog())
         {
-            Assert.Equal(AppState.bea, Get<Label>(dialog, "titleLabel").Text);
+            Assert.Equal(AppState.AppTitle, Get<Label>(dialog, "titleLabel").Text);
             Assert.Equal(typeof(AboutDialog).Assembly.GetName().Version.ToString(), Get<Label>(dialog, "versionLabel").Text);
         }
     }
@@ -126,17 +126,17 @@ public class DialogsTests
     [Fact]
     public void RechargeFormRefusesAnEmptyFieldAndPassesBothTexts()
     {
-        using (i form = new i())
+        using (RechargeForm form = new RechargeForm())
         {
             form.Show();
             Get<TextBox>(form, "voucherTextBox").Text = "123456";
             Assert.Equal(1, ClosingMessageBoxes(() => Click(form, 0)));
-            Assert.Equal(string.Empty, form.aay);
+            Assert.Equal(string.Empty, form.voucher);
 
             Get<TextBox>(form, "codeTextBox").Text = "9876";
             Click(form, 0);
-            Assert.Equal("123456", form.aay);
-            Assert.Equal("9876", form.aaz);
+            Assert.Equal("123456", form.voucher);
+            Assert.Equal("9876", form.code);
         }
     }
 
@@ -145,8 +145,8 @@ public class DialogsTests
     {
         using (CallSession session = new CallSession())
         {
-            new CallRecord(5, "5550177", br.Outgoing, session).fzv();
-            using (c log = new c(session, new ContactLookup()))
+            new CallRecord(5, "5550177", CallKind.Outgoing, session).Save();
+            using (CallLogForm log = new CallLogForm(session, new ContactLookup()))
             {
                 ListViewItem first = Get<ListView>(log, "callList").Items[0];
                 Assert.Equal("5550177", first.SubItems[1].Text);
@@ -214,11 +214,11 @@ public class DialogsTests
         ConnectionInfo account = new ConnectionInfo { UserName = "erin", Server = "127.0.0.1", Password = "pw" };
         using (CallSession session = new CallSession())
         using (TcpClient client = new TcpClient())
-        using (ls form = new ls())
+        using (SmsForm form = new SmsForm())
         {
-            form.dbe(MainWindow(session, account));
+            form.SetMainWindow(MainWindow(session, account));
             StreamReader far = FarEnd(client);
-            form.dbe(session);
+            form.SetSession(session);
             form.Show();
             Get<TextBox>(form, "numberTextBox").Text = "5550100";
             Get<TextBox>(form, "messageTextBox").Text = "see you at 8";
@@ -234,11 +234,11 @@ public class DialogsTests
         ConnectionInfo account = new ConnectionInfo { UserName = "erin", Server = "127.0.0.1", Password = "pw" };
         using (CallSession session = new CallSession())
         using (TcpClient client = new TcpClient())
-        using (js form = new js())
+        using (ComposeMessageForm form = new ComposeMessageForm())
         {
-            form.cui = "5550101";
+            form.recipientNumber = "5550101";
             form.cuh = false;
-            form.cug = MainWindow(session, account);
+            form.mainWindow = MainWindow(session, account);
             StreamReader far = FarEnd(client);
             form.Show();
             Get<TextBox>(form, "messageTextBox").Text = "on my way";

@@ -76,8 +76,8 @@ public class MainWindowTests
     {
         using (CallSession session = new CallSession())
         {
-            session.gws(new ConnectionInfo { UserName = "alice", Server = "127.0.0.1", Password = "secret" });
-            session.doe(CallSession.po.dzj, string.Empty);
+            session.SetAccount(new ConnectionInfo { UserName = "alice", Server = "127.0.0.1", Password = "secret" });
+            session.SetSetting(CallSession.Setting.dzj, string.Empty);
         }
         System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 100 };
         bool asked = false;
@@ -189,7 +189,7 @@ public class MainWindowTests
                 CallAndConnect(form, far, "5554001");
                 while (media.TryTake(out string drop)) { }
                 Do(form, "OnHoldClick", form, EventArgs.Empty);
-                Assert.True(form.callRecords[0].acn());
+                Assert.True(form.callRecords[0].GetHeld());
                 Until(() => media.Count > 0);
                 Assert.Equal("LocalHold", media.Take());
             }

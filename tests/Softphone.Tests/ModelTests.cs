@@ -13,22 +13,22 @@ public class ModelTests
     {
         using (CallSession session = new CallSession())
         {
-            ConnectionInfo info = session.gws();
+            ConnectionInfo info = session.GetAccount();
             info.UserName = "alice";
             info.Server = "sip.example.org";
             info.Password = "secret";
             info.Port = 5070;
-            session.gws(info);
-            session.doe(CallSession.po.dzm, "7");
+            session.SetAccount(info);
+            session.SetSetting(CallSession.Setting.dzm, "7");
         }
         using (CallSession session = new CallSession())
         {
-            ConnectionInfo info = session.gws();
+            ConnectionInfo info = session.GetAccount();
             Assert.Equal("alice", info.UserName);
             Assert.Equal("sip.example.org", info.Server);
             Assert.Equal("secret", info.Password);
             Assert.Equal(5070, info.Port);
-            Assert.Equal("7", session.doe(CallSession.po.dzm));
+            Assert.Equal("7", session.GetSetting(CallSession.Setting.dzm));
         }
     }
 
@@ -38,18 +38,18 @@ public class ModelTests
         using (CallSession session = new CallSession())
         {
             // As MainForm2 does: an incoming call that never connected ends as missed.
-            CallRecord record = new CallRecord(3, "5550123", br.Incoming, session);
-            if (!record.fzx() && record.fzq() == br.Incoming)
-                record.acl(br.Missed);
-            record.fzv();
+            CallRecord record = new CallRecord(3, "5550123", CallKind.Incoming, session);
+            if (!record.GetConnected() && record.GetKind() == CallKind.Incoming)
+                record.SetKind(CallKind.Missed);
+            record.Save();
 
-            IDbCommand sql = session.gwr().CreateCommand();
+            IDbCommand sql = session.GetConnection().CreateCommand();
             sql.CommandText = "SELECT Number, Kind, Duration FROM Calls ORDER BY Id DESC LIMIT 1";
             using (IDataReader reader = sql.ExecuteReader())
             {
                 Assert.True(reader.Read());
                 Assert.Equal("5550123", reader.GetString(0));
-                Assert.Equal((int)br.Missed, reader.GetInt32(1));
+                Assert.Equal((int)CallKind.Missed, reader.GetInt32(1));
                 Assert.Equal(0, reader.GetInt32(2));
             }
         }
@@ -60,11 +60,11 @@ public class ModelTests
     {
         using (CallSession session = new CallSession())
         {
-            IDbCommand sql = session.gwr().CreateCommand();
+            IDbCommand sql = session.GetConnection().CreateCommand();
             sql.CommandText = "DELETE FROM Account";
             sql.ExecuteNonQuery();
 
-            ConnectionInfo info = session.gws();
+            ConnectionInfo info = session.GetAccount();
             Assert.True(string.IsNullOrEmpty(info.Server.Trim()) && string.IsNullOrEmpty(info.UserName.Trim()) && string.IsNullOrEmpty(info.Password.Trim()));
         }
     }
@@ -78,9 +78,9 @@ public class ModelTests
         {
             Contact contact;
             ContactLookup contacts = new ContactLookup();
-            Assert.Equal(0, contacts.bgg("15550123", out contact));
+            Assert.Equal(0, contacts.FindContact("15550123", out contact));
             Assert.Equal("Bob", contact.FileAs);
-            Assert.Equal(-1, contacts.bgg("5550199", out contact));
+            Assert.Equal(-1, contacts.FindContact("5550199", out contact));
             Assert.Null(contact);
         }
         finally
@@ -98,8 +98,8 @@ public class ModelTests
             // As MainForm2.OnHookEvent: Talk/End key-down stops chaining to the system, other keys chain.
             hook.AddHookHandler(delegate(HookEventKind kind, HookEventData data)
             {
-                seen.Add(kind + " " + (KeyCode)data.apl());
-                if (data.apl() != 114 && data.apl() != 115)
+                seen.Add(kind + " " + (KeyCode)data.GetVirtualKey());
+                if (data.GetVirtualKey() != 114 && data.GetVirtualKey() != 115)
                     hook.SetCanChain(true);
                 else if (kind == HookEventKind.KEYDOWN)
                     hook.SetCanChain(false);

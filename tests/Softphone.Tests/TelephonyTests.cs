@@ -71,7 +71,7 @@ public class TelephonyTests
     public void StartAndRegisterReports200WithItsStatusText()
     {
         BlockingCollection<string> events = new BlockingCollection<string>();
-        gl listener = (code, text) => events.Add(code + " " + text);
+        RegStateHandler listener = (code, text) => events.Add(code + " " + text);
         PhoneService.AddRegStateListener(listener);
         try
         {
@@ -85,7 +85,7 @@ public class TelephonyTests
     public void CallIsConfirmedByTheFarEndAndReleased()
     {
         BlockingCollection<string> events = new BlockingCollection<string>();
-        gn listener = (id, state, code, text) => events.Add(id + " " + state);
+        CallStateChangedHandler listener = (id, state, code, text) => events.Add(id + " " + state);
         PhoneService service = Registered();
         PhoneService.AddCallStateListener(listener);
         try
@@ -104,7 +104,7 @@ public class TelephonyTests
     public void IncomingCallsRingThenAreAnsweredOrRejected()
     {
         BlockingCollection<string> events = new BlockingCollection<string>();
-        gm listener = (id, user) => events.Add(id + " " + user);
+        IncomingCallHandler listener = (id, user) => events.Add(id + " " + user);
         PhoneService service = Registered();
         PhoneService.AddIncomingCallListener(listener);
         try
@@ -132,7 +132,7 @@ public class TelephonyTests
     public void HoldAndRetrieveChangeTheMediaState()
     {
         BlockingCollection<string> events = new BlockingCollection<string>();
-        gn calls = (id, state, code, text) => events.Add(state.ToString());
+        CallStateChangedHandler calls = (id, state, code, text) => events.Add(state.ToString());
         ItemHandler media = state => events.Add(state.ToString());
         PhoneService service = Registered();
         PhoneService.AddCallStateListener(calls);
@@ -159,7 +159,7 @@ public class TelephonyTests
         // Every hidden text is "", so each incoming message starts with the service prefix and goes
         // to the listeners registered with AddDtmfListener.
         BlockingCollection<string> events = new BlockingCollection<string>();
-        go listener = (from, text, data) => events.Add(from + "|" + text);
+        ServiceMessageHandler listener = (from, text, data) => events.Add(from + "|" + text);
         PhoneService service = Registered();
         PhoneService.AddDtmfListener(listener);
         try
@@ -179,7 +179,7 @@ public class TelephonyTests
     public void DtmfGoesToTheCurrentCall()
     {
         BlockingCollection<string> events = new BlockingCollection<string>();
-        gn listener = (id, state, code, text) => events.Add(state.ToString());
+        CallStateChangedHandler listener = (id, state, code, text) => events.Add(state.ToString());
         PhoneService service = Registered();
         PhoneService.AddCallStateListener(listener);
         try
@@ -236,7 +236,7 @@ public class TelephonyTests
         monitor.OpenLine(0, LINEMEDIAMODE.INTERACTIVEVOICE, LineCallback.Monitor | LineCallback.Owner).AddCallHandler(call =>
         {
             Assert.Equal(0, LineApi.LineSetCallPrivilege(call.GetHandle(), CallPrivilege.Owner));
-            if (call.GetCallInfo().dwOrigin == kd.Outbound)
+            if (call.GetCallInfo().dwOrigin == CallOrigin.Outbound)
                 call.AddCallInfoHandler((c, changed, info) =>
                     numbers.Add(Encoding.Unicode.GetString(c.GetCallInfo().Get(), info.dwCalledIDOffset, info.dwCalledIDSize - 2)));
         });

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 /// The call and history menu of the main window: lists the calls of this run and switches the
 /// main window to its history list or to its active-call screen.
 /// </summary>
-public sealed class nq : Form
+public sealed class CallMenuForm : Form
 {
 	#region Fields
 
@@ -22,7 +22,7 @@ public sealed class nq : Form
 
 	#endregion
 
-	public nq(MainForm2 mainWindow)
+	public CallMenuForm(MainForm2 mainWindow)
 	{
 		this.mainWindow = mainWindow;
 		InitializeComponent();
@@ -35,12 +35,12 @@ public sealed class nq : Form
 		{
 			foreach (CallRecord record in mainWindow.callRecords)
 			{
-				callList.Items.Add(record.fzo());
+				callList.Items.Add(record.GetNumber());
 			}
 		}
 		catch (Exception ex)
 		{
-			Logger2.WriteException("nq", ex);
+			Logger2.WriteException("CallMenuForm", ex);
 		}
 	}
 
@@ -98,7 +98,7 @@ public sealed class nq : Form
 		this.Controls.Add(this.historyButton);
 		this.Menu = this.mainMenu;
 		this.MinimizeBox = false;
-		this.Name = "nq";
+		this.Name = "CallMenuForm";
 		this.ResumeLayout(false);
 	}
 

@@ -1,4 +1,4 @@
 /// <summary>
 /// Key-down or key-up of a TabStrip keypad; the args carry the key.
 /// </summary>
-internal delegate void cs(object sender, ListItemEventArgs e);
+internal delegate void KeypadKeyHandler(object sender, ListItemEventArgs e);

@@ -1,7 +1,7 @@
 /// <summary>
 /// Kind of input a keypad page gives.
 /// </summary>
-internal enum al
+internal enum KeypadInputMode
 {
 	Numeric
 }

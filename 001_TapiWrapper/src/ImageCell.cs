@@ -7,17 +7,17 @@ using System.Windows.Forms;
 /// List cell that draws one image of one of the list's image lists, centred in the cell. With the
 /// colour key on, the colour of the image's top-left pixel is drawn transparent.
 /// </summary>
-public sealed class cm : CellBase
+public sealed class ImageCell : CellBase
 {
 	private int imageIndex = -1;
 	private int imageListIndex;
 	private bool useColorKey;
 
-	public cm()
+	public ImageCell()
 	{
 	}
 
-	public cm(cm source) : base(source)
+	public ImageCell(ImageCell source) : base(source)
 	{
 		imageIndex = source.imageIndex;
 		imageListIndex = source.imageListIndex;
@@ -26,7 +26,7 @@ public sealed class cm : CellBase
 
 	public override CellBase Clone()
 	{
-		return new cm(this);
+		return new ImageCell(this);
 	}
 
 	public void SetImageIndex(int value)

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 /// <summary>
 /// Writes a text message to one number and sends it through the main window.
 /// </summary>
-public sealed class js : Form
+public sealed class ComposeMessageForm : Form
 {
 	#region Fields
 
@@ -21,7 +21,7 @@ public sealed class js : Form
 	/// <summary>
 	/// The number the message goes to; shown when the form loads.
 	/// </summary>
-	public string cui = string.Empty;
+	public string recipientNumber = string.Empty;
 	/// <summary>
 	/// Set by the contacts menu (false); nothing here reads it.
 	/// </summary>
@@ -29,11 +29,11 @@ public sealed class js : Form
 	/// <summary>
 	/// The main window that sends the message.
 	/// </summary>
-	public MainForm2 cug;
+	public MainForm2 mainWindow;
 
 	#endregion
 
-	public js()
+	public ComposeMessageForm()
 	{
 		InitializeComponent();
 
@@ -99,7 +99,7 @@ public sealed class js : Form
 		this.Controls.Add(this.numberLabel);
 		this.Menu = this.mainMenu;
 		this.MinimizeBox = false;
-		this.Name = "js";
+		this.Name = "ComposeMessageForm";
 		this.Load += new EventHandler(js_Load);
 		this.ResumeLayout(false);
 	}
@@ -108,7 +108,7 @@ public sealed class js : Form
 
 	private void js_Load(object sender, EventArgs e)
 	{
-		numberTextBox.Text = cui;
+		numberTextBox.Text = recipientNumber;
 	}
 
 	private void sendMenuItem_Click(object sender, EventArgs e)
@@ -119,7 +119,7 @@ public sealed class js : Form
 			return;
 		}
 
-		cug.SendTextMessage(numberTextBox.Text.Trim(), messageTextBox.Text);
+		mainWindow.SendTextMessage(numberTextBox.Text.Trim(), messageTextBox.Text);
 		Close();
 	}
 

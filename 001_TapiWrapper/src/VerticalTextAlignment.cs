@@ -1,7 +1,7 @@
 /// <summary>
 /// Vertical placement of a keypad key's text.
 /// </summary>
-internal enum ct
+internal enum VerticalTextAlignment
 {
 	Middle
 }

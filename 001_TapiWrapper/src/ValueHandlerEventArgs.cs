@@ -2,6 +2,6 @@ using System;
 
 // Payload of the ValueHandler delegate. Nothing raises or subscribes to that delegate, so its
 // payload carries no data.
-public sealed class kj : EventArgs
+public sealed class ValueHandlerEventArgs : EventArgs
 {
 }

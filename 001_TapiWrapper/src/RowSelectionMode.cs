@@ -1,7 +1,7 @@
 /// <summary>
 /// Selection mode of a CallList: one row at a time.
 /// </summary>
-public enum gf
+public enum RowSelectionMode
 {
 	Single
 }

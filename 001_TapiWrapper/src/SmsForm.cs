@@ -8,7 +8,7 @@ using System.Windows.Forms;
 /// The SMS form: lists the messages stored in the session's database and writes a new message to
 /// a number, sent through the main window.
 /// </summary>
-public sealed class ls : Form
+public sealed class SmsForm : Form
 {
 	#region Fields
 
@@ -26,7 +26,7 @@ public sealed class ls : Form
 
 	#endregion
 
-	public ls()
+	public SmsForm()
 	{
 		InitializeComponent();
 
@@ -39,7 +39,7 @@ public sealed class ls : Form
 	/// <summary>
 	/// The main window that sends the messages.
 	/// </summary>
-	public void dbe(MainForm2 mainWindow)
+	public void SetMainWindow(MainForm2 mainWindow)
 	{
 		this.mainWindow = mainWindow;
 	}
@@ -47,7 +47,7 @@ public sealed class ls : Form
 	/// <summary>
 	/// The session whose stored messages are listed.
 	/// </summary>
-	public void dbe(CallSession session)
+	public void SetSession(CallSession session)
 	{
 		this.session = session;
 		LoadMessages();
@@ -117,7 +117,7 @@ public sealed class ls : Form
 		this.Controls.Add(this.numberLabel);
 		this.Menu = this.mainMenu;
 		this.MinimizeBox = false;
-		this.Name = "ls";
+		this.Name = "SmsForm";
 		this.ResumeLayout(false);
 	}
 
@@ -129,7 +129,7 @@ public sealed class ls : Form
 		messageList.Items.Clear();
 		try
 		{
-			using (IDbCommand sql = session.gwr().CreateCommand())
+			using (IDbCommand sql = session.GetConnection().CreateCommand())
 			{
 				// A received message has only a sender, a sent one only a recipient.
 				sql.CommandText = "SELECT Sender || Recipient, Text FROM Messages ORDER BY Id DESC";
@@ -144,7 +144,7 @@ public sealed class ls : Form
 		}
 		catch (Exception ex)
 		{
-			Logger2.WriteException("ls", ex);
+			Logger2.WriteException("SmsForm", ex);
 		}
 	}
 

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 /// The call log: the calls saved in the session's database, newest first, each with the
 /// contact's name where the contacts know the number.
 /// </summary>
-public sealed class c : Form
+public sealed class CallLogForm : Form
 {
 	#region Fields
 
@@ -25,7 +25,7 @@ public sealed class c : Form
 
 	#endregion
 
-	public c(CallSession session, ContactLookup contacts)
+	public CallLogForm(CallSession session, ContactLookup contacts)
 	{
 		this.session = session;
 		this.contacts = contacts;
@@ -84,7 +84,7 @@ public sealed class c : Form
 		this.Controls.Add(this.callList);
 		this.Menu = this.mainMenu;
 		this.MinimizeBox = false;
-		this.Name = "c";
+		this.Name = "CallLogForm";
 		this.ResumeLayout(false);
 	}
 
@@ -95,7 +95,7 @@ public sealed class c : Form
 	{
 		try
 		{
-			using (IDbCommand sql = session.gwr().CreateCommand())
+			using (IDbCommand sql = session.GetConnection().CreateCommand())
 			{
 				sql.CommandText = "SELECT Number, StartTime FROM Calls ORDER BY StartTime DESC";
 				using (IDataReader reader = sql.ExecuteReader())
@@ -104,7 +104,7 @@ public sealed class c : Form
 					{
 						string number = reader.GetString(0);
 						Microsoft.WindowsMobile.PocketOutlook.Contact contact;
-						string name = contacts.bgg(number, out contact) != -1 ? contact.FileAs : ConfigStrings.ConfigValue088;
+						string name = contacts.FindContact(number, out contact) != -1 ? contact.FileAs : ConfigStrings.ConfigValue088;
 						callList.Items.Add(new ListViewItem(new string[] { name, number, reader.GetDateTime(1).ToString() }));
 					}
 				}
@@ -112,7 +112,7 @@ public sealed class c : Form
 		}
 		catch (Exception ex)
 		{
-			Logger2.WriteException("c", ex);
+			Logger2.WriteException("CallLogForm", ex);
 		}
 	}
 

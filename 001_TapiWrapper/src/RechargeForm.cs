@@ -5,9 +5,9 @@ using System.Windows.Forms;
 
 /// <summary>
 /// The recharge form: asks for the two voucher texts. Both are required; the caller reads them
-/// from aay and aaz after the form closes, and both stay empty on Cancel.
+/// from voucher and code after the form closes, and both stay empty on Cancel.
 /// </summary>
-public sealed class i : Form
+public sealed class RechargeForm : Form
 {
 	#region Fields
 
@@ -20,12 +20,12 @@ public sealed class i : Form
 	private TextBox voucherTextBox;
 	private TextBox codeTextBox;
 
-	public string aay = string.Empty;
-	public string aaz = string.Empty;
+	public string voucher = string.Empty;
+	public string code = string.Empty;
 
 	#endregion
 
-	public i()
+	public RechargeForm()
 	{
 		InitializeComponent();
 
@@ -100,7 +100,7 @@ public sealed class i : Form
 		this.Controls.Add(this.voucherLabel);
 		this.Menu = this.mainMenu;
 		this.MinimizeBox = false;
-		this.Name = "i";
+		this.Name = "RechargeForm";
 		this.ResumeLayout(false);
 	}
 
@@ -114,15 +114,15 @@ public sealed class i : Form
 			return;
 		}
 
-		aay = voucherTextBox.Text.Trim();
-		aaz = codeTextBox.Text.Trim();
+		voucher = voucherTextBox.Text.Trim();
+		code = codeTextBox.Text.Trim();
 		Close();
 	}
 
 	private void cancelMenuItem_Click(object sender, EventArgs e)
 	{
-		aay = string.Empty;
-		aaz = string.Empty;
+		voucher = string.Empty;
+		code = string.Empty;
 		Close();
 	}
 

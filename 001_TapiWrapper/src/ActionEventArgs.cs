@@ -3,13 +3,13 @@ using System;
 /// <summary>
 /// The payload of ActionHandler2 and StateHandler.
 /// </summary>
-public sealed class ki : EventArgs
+public sealed class ActionEventArgs : EventArgs
 {
 }
 
 /// <summary>
 /// The payload of MessageHandler.
 /// </summary>
-internal sealed class hf : EventArgs
+internal sealed class MessageHandlerEventArgs : EventArgs
 {
 }
