@@ -3124,8 +3124,8 @@ public sealed class MainForm2 : System.Windows.Forms.Form
 
                     connection = session.GetAccount();
                     Microsoft.WindowsMobile.Telephony.Phone ph = new Microsoft.WindowsMobile.Telephony.Phone();
-                    // The dial string is the selected access number, then CallingCardAccessSuffix, the account field
-                    // bmp, CallingCardPasswordSuffix and the entered number, with no separators added.
+                    // The dial string is the selected access number, then CallingCardAccessSuffix, the account's
+                    // Password, CallingCardPasswordSuffix and the entered number, with no separators added.
                     ph.Talk(picker.selectedValue + AppState.CallingCardAccessSuffix + connection.Password + AppState.CallingCardPasswordSuffix + picker.enteredNumber);
 
                     Logger2.WriteEntry(picker.selectedValue + AppState.CallingCardAccessSuffix + AppState.CallingCardPasswordSuffix + picker.enteredNumber);
