@@ -717,7 +717,7 @@ internal sealed class ConfigStrings
         {
             // Only the path is put into the message. The exception goes to the logger as a
             // separate argument.
-            Logger2.WriteException(string.Format(ResourceStrings.GetString(410342655), (object)path), ex);
+            Logger2.WriteException(string.Format(ResourceStrings.GetString(410342655), path), ex);
         }
     }
 
@@ -740,7 +740,7 @@ internal sealed class ConfigStrings
         {
             // Every missing key writes a log entry. A file that lacks many keys can therefore add
             // many entries on a single load.
-            Logger2.WriteException(string.Format(ResourceStrings.GetString(410342589), (object)key), ex);
+            Logger2.WriteException(string.Format(ResourceStrings.GetString(410342589), key), ex);
         }
         return string.Empty;
     }

@@ -42,12 +42,12 @@ internal sealed class DesignSerializer
             writer.WriteStartElement(ResourceStrings.GetString(410345416));
             // Site.Name is read without a null check. This works because FormatValue gives every
             // list it adds a site with a name before the list enters ImageLists.
-            writer.WriteAttributeString(ResourceStrings.GetString(410343078), ((System.ComponentModel.Component)imageList).Site.Name);
-            writer.WriteAttributeString(ResourceStrings.GetString(410345223), this.FormatValue((object)imageList.ImageSize));
+            writer.WriteAttributeString(ResourceStrings.GetString(410343078), imageList.Site.Name);
+            writer.WriteAttributeString(ResourceStrings.GetString(410345223), this.FormatValue(imageList.ImageSize));
             // The images are read through TypeDescriptor, not typed members. A missing property
             // throws on GetValue, and a value that is not an IList makes images null, which throws
             // on Count.
-            System.Collections.IList images = System.ComponentModel.TypeDescriptor.GetProperties((object)imageList)[ResourceStrings.GetString(410345424)].GetValue((object)imageList) as System.Collections.IList;
+            System.Collections.IList images = System.ComponentModel.TypeDescriptor.GetProperties(imageList)[ResourceStrings.GetString(410345424)].GetValue((object)imageList) as System.Collections.IList;
             for (int index = 0; index < ((System.Collections.ICollection)images).Count; index++)
             {
                 object item = images[index];
@@ -57,15 +57,15 @@ internal sealed class DesignSerializer
                 // by reflection with non-public access. If neither is found, the item is used
                 // directly as an Image. When all three fail, image is null and WriteImage throws.
                 property = item.GetType().GetProperty(ResourceStrings.GetString(410345913), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                if ((object)property == null)
+                if (property == null)
                 {
                     property = item.GetType().GetProperty(ResourceStrings.GetString(410345902), System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
                 }
-                if ((object)property != null)
+                if (property != null)
                 {
                     image = property.GetGetMethod(true).Invoke(item, new object[0]) as System.Drawing.Image;
                 }
-                if ((object)image == null)
+                if (image == null)
                 {
                     image = item as System.Drawing.Image;
                 }
@@ -99,7 +99,7 @@ internal sealed class DesignSerializer
         }
         finally
         {
-            if ((object)writer != null)
+            if (writer != null)
             {
                 writer.Close();
             }
@@ -139,7 +139,7 @@ internal sealed class DesignSerializer
     private void WriteCell(System.Xml.XmlWriter writer, CellBase cell)
     {
         writer.WriteStartElement(ResourceStrings.GetString(410344960));
-        System.Type type = ((object)cell).GetType();
+        System.Type type = cell.GetType();
         // The full type name is stored so that cells of different types can be told apart when the
         // file is read back.
         writer.WriteAttributeString(ResourceStrings.GetString(410322898), type.FullName);
@@ -286,14 +286,14 @@ internal sealed class DesignSerializer
             // Adding the list here makes WriteDesignInfo write its pictures later. Contains
             // prevents duplicates, so a list used by several properties is written once.
             System.Windows.Forms.ImageList imageList = value as System.Windows.Forms.ImageList;
-            System.ComponentModel.ISite site = ((System.ComponentModel.Component)imageList).Site;
+            System.ComponentModel.ISite site = imageList.Site;
             if (!this.ImageLists.Contains(imageList))
             {
                 this.ImageLists.Add(imageList);
             }
             // A list with no site, or with an unnamed site, is given a generated name so that
             // properties can refer to it by name.
-            if ((object)site == null || site.Name == null || site.Name == string.Empty)
+            if (site == null || site.Name == null || site.Name == string.Empty)
             {
                 string name = ResourceStrings.GetString(410346073) + this.nextImageListIndex;
                 this.nextImageListIndex++;
@@ -308,7 +308,7 @@ internal sealed class DesignSerializer
                         this.nextImageListIndex++;
                     }
                 }
-                if ((object)site == null)
+                if (site == null)
                 {
                     site = new ComponentSite(imageList, name);
                 }
@@ -316,9 +316,9 @@ internal sealed class DesignSerializer
                 {
                     site.Name = name;
                 }
-                ((System.ComponentModel.Component)imageList).Site = site;
+                imageList.Site = site;
             }
-            if ((object)site != null)
+            if (site != null)
             {
                 return site.Name;
             }
@@ -358,8 +358,8 @@ internal sealed class DesignSerializer
         {
             try
             {
-                System.Reflection.FieldInfo field = ((object)color).GetType().GetField(ResourceStrings.GetString(410345984), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
-                object inner = field.GetValue((object)color);
+                System.Reflection.FieldInfo field = color.GetType().GetField(ResourceStrings.GetString(410345984), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                object inner = field.GetValue(color);
                 field = inner.GetType().GetField(ResourceStrings.GetString(410346228), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
                 int index = (int)field.GetValue(inner);
                 result = SystemColorNames[index];

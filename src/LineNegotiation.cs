@@ -812,10 +812,10 @@ public sealed class CallSession2 : IDisposable
 
         if (blockCallerID)
         {
-            LINECALLPARAMS Params = new LINECALLPARAMS((int)Marshal.SizeOf(typeof(LINECALLPARAMS)) + (int)Marshal.SizeOf(typeof(TapiWrapper.LINECALLPARAMSDEVSPECIFIC)));
+            LINECALLPARAMS Params = new LINECALLPARAMS(Marshal.SizeOf(typeof(LINECALLPARAMS)) + Marshal.SizeOf(typeof(TapiWrapper.LINECALLPARAMSDEVSPECIFIC)));
 
-            Params.dwDevSpecificOffset = (int)Marshal.SizeOf(typeof(LINECALLPARAMS));
-            Params.dwDevSpecificSize = (int)Marshal.SizeOf(typeof(TapiWrapper.LINECALLPARAMSDEVSPECIFIC));
+            Params.dwDevSpecificOffset = Marshal.SizeOf(typeof(LINECALLPARAMS));
+            Params.dwDevSpecificSize = Marshal.SizeOf(typeof(TapiWrapper.LINECALLPARAMSDEVSPECIFIC));
 
             Params.Alloc();
             TapiWrapper.LINECALLPARAMSDEVSPECIFIC DevSpecific = default(TapiWrapper.LINECALLPARAMSDEVSPECIFIC);
@@ -835,7 +835,7 @@ public sealed class CallSession2 : IDisposable
         IAsyncResult iAsync = BeginMakeCall(destAddress, countryCode, CallParams, null, null);
         this.m_Sync = true;
 
-        object syncLock = (object)iAsync;
+        object syncLock = iAsync;
         bool completed = false;
         while (!completed)
         {

@@ -109,7 +109,7 @@ public sealed partial class WindowUtilities
 							if (result == 0)
 							{
 								string inputMethodName = RegistryNativeMethods.TrimAtNull(Encoding.Unicode.GetString(lpData, 0, (int)pcbData));
-								entries.Add((object)new InputMethodEntry(keyName, inputMethodName));
+								entries.Add(new InputMethodEntry(keyName, inputMethodName));
 								if (inputMethodName.ToLower() == cj.alt(612359756))
 								{
 									// Returns on the first name match, before the subkey and hive
