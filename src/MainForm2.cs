@@ -940,9 +940,9 @@ public sealed class MainForm2 : System.Windows.Forms.Form
         {
             Logger2.WriteTrace(ResourceStrings.GetString(410326096));
 
-            // Only key codes 114 and 115 (Talk and End) are handled. Every other key is chained on
+            // Only the Talk and End keys are handled. Every other key is chained on
             // to the system.
-            if (data.GetVirtualKey() != 114 && data.GetVirtualKey() != 115)
+            if (data.GetVirtualKey() != (int)KeyCode.Talk && data.GetVirtualKey() != (int)KeyCode.End)
             {
                 keyHook.SetCanChain(true);
                 return;
@@ -952,7 +952,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             // does not also react to the same press.
             if (kind == HookEventKind.KEYUP)
             {
-                if (data.GetVirtualKey() != 114 && data.GetVirtualKey() != 115)
+                if (data.GetVirtualKey() != (int)KeyCode.Talk && data.GetVirtualKey() != (int)KeyCode.End)
                     return;
 
                 switch ((KeyCode)data.GetVirtualKey())
@@ -998,7 +998,7 @@ public sealed class MainForm2 : System.Windows.Forms.Form
             }
             else
             {
-                if (data.GetVirtualKey() == 114 || data.GetVirtualKey() == 115)
+                if (data.GetVirtualKey() == (int)KeyCode.Talk || data.GetVirtualKey() == (int)KeyCode.End)
                 {
                     keyHook.SetCanChain(false);
                 }
