@@ -6,19 +6,19 @@ using System;
 /// </summary>
 public sealed class ReadingEventArgs : EventArgs
 {
-	SensorReading e;
+	SensorReading reading;
 	public ReadingEventArgs( SensorReading e )
 	{
-		this.e = e;
+		this.reading = e;
 	}
 
 	public SensorReading GetReading()
 	{
-		return e;
+		return reading;
 	}
 
 	internal void SetReading( SensorReading value )
 	{
-		e = value;
+		reading = value;
 	}
 }
