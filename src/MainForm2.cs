@@ -2784,7 +2784,6 @@ public sealed class MainForm2 : System.Windows.Forms.Form
                     if (historyList.GetRows().Count >= 10)
                     {
                         historyList.GetRows().RemoveAt(historyList.GetRows().Count - 1);
-                        --index;
                     }
                 }
 

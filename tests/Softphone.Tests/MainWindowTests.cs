@@ -164,11 +164,17 @@ public class MainWindowTests
             using (FarEnd far = new FarEnd())
             {
                 CallList history = Get<CallList>(form, "historyList");
+                // A full history: the bottom row makes room for the new call at the top.
+                history.GetRows().Clear();
+                for (int i = 0; i < 10; i++)
+                    history.InsertRow(new DrawContext(0, 2, -1, -1, new string[] { "", "555100" + i, "" }), i);
                 CallAndConnect(form, far, "5552001");
                 Do(form, "OnHangUpClick", form, EventArgs.Empty);
                 Assert.StartsWith("bye ", far.Hear());
                 Until(() => form.callState == CallState.Disconnected && Get<Panel>(form, "idlePanel").Visible);
                 Assert.Equal("5552001", history.GetRows().GetItem(0).GetValue(1));
+                Assert.Equal(10, history.GetRows().Count);
+                Assert.Equal("5551008", history.GetRows().GetItem(9).GetValue(1));
                 Assert.Empty(form.callRecords);
             }
         }
