@@ -315,6 +315,7 @@ internal sealed class PhoneService {
             SetCallIncomingCallback(callIncomingCallback);
             SetCallStateCallback(callStateCallback);
             SetMessageReceivedCallback(messageReceivedCallback);
+            SetDtmfDigitCallback(dtmfDigitCallback);
             SetCallMediaStateCallback(callMediaStateCallback);
             result = StartEngine();
             int registered;

@@ -10,6 +10,7 @@
  *   message FROM TEXT  a message comes in from sip:FROM@127.0.0.1
  *   hangup             the far end hangs up the latest call
  *   busy               the far end is busy: the next call made ends with 486
+ *   dtmf DIGITS        the far end dials DIGITS on the latest call, one digit event each
  * and reads what the engine sends it: "hello" once connected, "invite ID URI", "answer ID CODE", "bye ID",
  * "dtmf ID DIGITS", "message TO TEXT". */
 #include <arpa/inet.h>
@@ -30,7 +31,7 @@
 
 enum { NUL, CALLING, INCOMING, EARLY, CONNECTING, CONFIRMED, DISCONNECTED };
 enum { MEDIA_NONE, MEDIA_ACTIVE, MEDIA_LOCAL_HOLD };
-enum { EV_REG, EV_INCOMING, EV_STATE, EV_MESSAGE, EV_MEDIA };
+enum { EV_REG, EV_INCOMING, EV_STATE, EV_MESSAGE, EV_MEDIA, EV_DTMF };
 
 typedef int (*reg_cb)(int, int);
 typedef int (*incoming_cb)(int, const char *);
@@ -114,6 +115,7 @@ static void *deliver(void *unused) {
         case EV_STATE: if (on_state) on_state(e->a, e->b, e->c, e->s1); break;
         case EV_MESSAGE: if (on_message) on_message(e->s1, e->s2, ""); break;
         case EV_MEDIA: if (on_media) on_media(e->a); break;
+        case EV_DTMF: if (on_dtmf) on_dtmf(e->a, e->b); break;
         }
         free(e);
     }
@@ -184,6 +186,9 @@ static void far_end_says(char *line) {
             set_state(latest_call, DISCONNECTED, 200, "Normal call clearing");
         else
             set_state(latest_call, DISCONNECTED, 487, "Request Terminated");
+    } else if (!strcmp(word, "dtmf") && rest && live(latest_call)) {
+        for (; *rest; rest++)
+            post(EV_DTMF, latest_call, *rest, 0, NULL, NULL);
     } else if (!strcmp(word, "busy")) {
         far_end_busy = 1;
     }

@@ -180,8 +180,10 @@ public class TelephonyTests
     {
         BlockingCollection<string> events = new BlockingCollection<string>();
         CallStateChangedHandler listener = (id, state, code, text) => events.Add(state.ToString());
+        DtmfDigitHandler heard = digit => events.Add("digit " + (char)digit);
         PhoneService service = Registered();
         PhoneService.AddCallStateListener(listener);
+        PhoneService.AddMediaStateListener(heard);
         try
         {
             using (FarEnd far = new FarEnd())
@@ -191,9 +193,16 @@ public class TelephonyTests
                 while (Next(events) != "Confirmed") { }
                 service.SendDtmfTone("12#");
                 Assert.Equal("dtmf " + call + " 12#", far.Hear());
+                // Digits the far end dials reach the listeners.
+                far.Say("dtmf 7");
+                while (Next(events) != "digit 7") { }
             }
         }
-        finally { PhoneService.RemoveCallStateListener(listener); }
+        finally
+        {
+            PhoneService.RemoveCallStateListener(listener);
+            PhoneService.RemoveMediaStateListener(heard);
+        }
     }
 
     [Fact]
