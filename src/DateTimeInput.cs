@@ -210,8 +210,8 @@ internal sealed class DateTimeInput : System.Windows.Forms.Control {
 	}
 
 	internal void SetValue(object value) {
-		// The date part is checked first so the value shows instead of null text.
-		datePart.SetChecked(true);
+		// The date part is checked first so a value shows instead of null text; null unchecks it.
+		datePart.SetChecked(value != null);
 		datePart.SetValue(Convert.ToDateTime(value));
 		try {
 			timePart.SetValue(Convert.ToDateTime(value));
@@ -376,6 +376,8 @@ internal sealed class DateTimeInput : System.Windows.Forms.Control {
 		/* Refresh value, but not while filling in value */
 		if (GetOwner() != null && SuppressEvents == false) {
 			try {
+			    /* This is important when switching elements: ReadValue reads both parts */
+				timePart.SetChecked(datePart.IsChecked());
 				GetOwner().SetValue(ReadValue());
 
 				// The time part is disabled while the value is null, except in Time section.
@@ -384,9 +386,6 @@ internal sealed class DateTimeInput : System.Windows.Forms.Control {
 				} else {
 					timePart.Enabled = true;
 				}
-
-			    /* This is important when switching elements */
-				timePart.SetChecked(datePart.IsChecked());
 			} catch {
 			}
 		}

@@ -54,9 +54,7 @@ internal class TextEditor : BarItem {
 	public TextEditor(string @value) {
 		displayText = string.Empty;
 		format = string.Empty;
-		// ApplyValue only writes into an active text host, and none exists yet in a new instance,
-		// so this call changes nothing here.
-		this.ApplyValue(@value);
+		this.SetValue(@value);
 		SetMaxLength(0);
 		SetMultiline(false);
 		SetPasswordChar('\0');
@@ -421,8 +419,8 @@ internal class TextEditor : BarItem {
 			textHost.GetTextBox().ScrollToCaret();
 		} else {
 			if (selectionStart >= 0) {
-				if (selectionLength + value > GetText().Length) {
-					selectionLength = GetText().Length - value;
+				if (selectionStart + value > GetText().Length) {
+					value = GetText().Length - selectionStart;
 				}
 				selectedText = GetText().Substring(selectionStart, value);
 			}

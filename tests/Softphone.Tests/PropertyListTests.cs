@@ -80,10 +80,11 @@ public class PropertyListTests : IDisposable
     [Fact]
     public void TextTypedInTheEditorBecomesTheValue()
     {
-        TextEditor name = Only(new TextEditor());
+        TextEditor name = Only(new TextEditor("bob"));
         TapFirstRow();
         DisplaySettings editor = (DisplaySettings)name.GetEditorControl();
         Assert.True(editor.Visible);
+        Assert.Equal("bob", editor.Text);
 
         editor.Text = "alice";
         list.ClearActiveItem();
@@ -91,6 +92,10 @@ public class PropertyListTests : IDisposable
         Assert.Equal("alice", name.GetValue());
         Assert.Same(name, changes[changes.Count - 1].Source);
         Assert.False(editor.Visible);
+        // With the editor closed, a selection past the end stops at the end.
+        name.SetSelectionStart(2);
+        name.SetSelectionLength(10);
+        Assert.Equal("ice", name.GetSelectedText());
     }
 
     [Fact]
@@ -127,8 +132,13 @@ public class PropertyListTests : IDisposable
     public void TheDatePickerCommitsTheDateWhenTheEditorCloses()
     {
         DateTimeCell when = Only(new DateTimeCell());
+        when.AllowNull = true;
         TapFirstRow();
         DateTimeInput input = (DateTimeInput)when.GetEditorControl();
+        Assert.Null(when.GetValue());
+        // Ticking the empty date gives the cell a value at once.
+        input.GetDatePart().SetChecked(true);
+        Assert.NotNull(when.GetValue());
         DateTime date = new DateTime(2024, 5, 6, 7, 8, 0);
         input.GetDatePart().SetValue(date);
         input.GetTimePart().SetValue(date);
