@@ -43,7 +43,7 @@ internal sealed class HorizontalLayout : ContentLayout
                 cell.Bounds(cellRect);
 
                 //Paint only what is inside the visible area
-                if (cellRect.X <= bounds.Right && cellRect.X >= bounds.X || cellRect.Right >= bounds.X && cellRect.Right <= bounds.Right)
+                if (cellRect.X <= bounds.Right && cellRect.Right >= bounds.X)
                     PaintItem(g, cellRect, cell, highlight);
 
                 nextPos = new Point(cellRect.Right, cellRect.Y);
@@ -55,7 +55,6 @@ internal sealed class HorizontalLayout : ContentLayout
 
     public Rectangle LayoutHorizontal(Graphics g, Rectangle bounds, int offset)
     {
-        // highlight is never updated in this method, so no item gets the border here.
         bool highlight = false;
         Rectangle usedRect = new Rectangle(0, 0, 0, bounds.Height);
         Point nextPos = new Point(bounds.Location.X - offset, bounds.Location.Y);
@@ -102,11 +101,14 @@ internal sealed class HorizontalLayout : ContentLayout
         for (int i = 0; i < count; i++) {
             LayoutItem cell = Items.GetItemAt(i);
             if (cell.Visible()) {
+                if (SelectedItem != null)
+                    highlight = SelectedItem.Equals(cell);
+
                 // Bounds are written again so later hit tests see the aligned position, not the
                 // first-pass one.
                 cellRect = AlignItem(cell.Bounds(), shiftX, bounds);
                 cell.Bounds(cellRect);
-                if (cellRect.X <= bounds.Right && cellRect.X >= bounds.X || cellRect.Right >= bounds.X && cellRect.Right <= bounds.Right)
+                if (cellRect.X <= bounds.Right && cellRect.Right >= bounds.X)
                     PaintItem(g, cellRect, cell, highlight);
             }
         }

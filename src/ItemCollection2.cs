@@ -644,9 +644,9 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 			itemRemoved.Invoke(this, new ValueEventArgs(index, value));
 		}
 
-		// Removing the last item clears the selection. Other removals leave selectedIndex as it
-		// is.
-		if (selectedIndex > -1 && base.Count == 0)  selectedIndex = -1;
+		// A selection past the end moves to the new last item, so removing the last item clears
+		// it. Other removals leave selectedIndex as it is.
+		if (selectedIndex >= base.Count)  selectedIndex = base.Count - 1;
 
 		((ListItem)value).RemoveSelectionChangedHandler(new IndexChangedHandler(OnItemChanged));
 
@@ -692,8 +692,17 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 	protected override void OnClear()
 	{
-		// Clearing bypasses OnRemove, so the items are not unsubscribed and only a single Changed
+		// Clearing bypasses OnRemove, so the items are unsubscribed here and only a single Changed
 		// is raised.
+		foreach (ListItem item in base.List)
+		{
+			item.RemoveSelectionChangedHandler(new IndexChangedHandler(OnItemChanged));
+			item.RemoveChangedHandler(new System.EventHandler(OnItemAppearanceChanged));
+			item.RemoveHoverChangedHandler(new IndexChangedHandler(OnItemStateChanged));
+		}
+
+		selectedIndex = -1;
+
 		base.OnClear();
 
 		OnItemAppearanceChanged(this, new System.EventArgs());
@@ -849,6 +858,8 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 
 				foreach (ListItem item in base.List)
 				{
+					if (!item.GetIsVisible()) continue;
+
 					if (imagesOnly)
 					{
 						if (imageList != null)
@@ -857,7 +868,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 				
 							// When the running width passes the owner width, a new row is started
 							// and one itemHeight is added. The overflowing item counts toward the
-							// next row only in the images-only case.
+							// next row.
 							if (totalWidth > owner.Width)
 							{
 								itemSize = itemSize +  GetItemHeight();
@@ -874,18 +885,19 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 					
 						System.Drawing.Graphics gfx  = owner.CreateGraphics();
 						System.Drawing.SizeF    size = gfx.MeasureString(itemString, GetFont());
+						gfx.Dispose();
 
-						// Text width plus fixed padding of 2+5+4 pixels plus the image width.
-						// These constants are not scaled by paddingScale, unlike the drawing code.
-						totalWidth = totalWidth + 2 +
-									 5 + 4 + size.ToSize().Width +
-									 (imageList !=  null && item.GetImageIndex() >= 0 && item.GetImageIndex() < imageList.Images.Count ? imageList.ImageSize.Width : 0);
+						// Text width plus padding of 5+2 pixels plus the image width, measured as
+						// the drawing code does.
+						int itemWidth = (int)(5f * paddingScale.Width + 2f * paddingScale.Width + size.ToSize().Width +
+									 (imageList !=  null && item.GetImageIndex() >= 0 && item.GetImageIndex() < imageList.Images.Count ? imageList.ImageSize.Width * imageScale.Width : 0f));
+						totalWidth = totalWidth + itemWidth;
 
 						if (totalWidth > owner.Width)
 						{
 							itemSize = itemSize +  GetItemHeight();
 
-							totalWidth = 0;
+							totalWidth = itemWidth;
 						}
 					}
 				}
@@ -1204,7 +1216,7 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 			}
 
 			// no item hit, the point is under the last item
-			if (hoverIndex > base.Count - 1)
+			if (hoverIndex > CountVisibleItems() - 1)
 			{
 				changedToInvalid = true;
 
@@ -1489,11 +1501,13 @@ internal sealed class ItemCollection2 : System.Collections.CollectionBase
 		}
 		else if (GetSelectedIndex() > -1)
 		{
+			gfx.Dispose();
 			// False tells the caller to forward the point to the selected item's content. It is
 			// true when the point hit the rows, or when nothing is selected.
 			return false;
 		}
 
+		gfx.Dispose();
 		return true;
 	}
 

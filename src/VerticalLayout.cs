@@ -41,7 +41,7 @@ internal sealed class VerticalLayout : ContentLayout
                 cell.Bounds(cellRect);
 
                 //Paint only what is inside the visible area
-                if (cellRect.Y <= bounds.Bottom && cellRect.Y >= bounds.Y || cellRect.Bottom >= bounds.Y && cellRect.Bottom <= bounds.Bottom)
+                if (cellRect.Y <= bounds.Bottom && cellRect.Bottom >= bounds.Y)
                     PaintItem(g, cellRect, cell, highlight);
 
                 nextPos = new Point(cellRect.X, cellRect.Bottom);
@@ -99,15 +99,14 @@ internal sealed class VerticalLayout : ContentLayout
         for (int i = 0; i < count; i++) {
             LayoutItem cell = Items.GetItemAt(i);
             if (cell.Visible()) {
-                // Unlike the horizontal layout, this pass sets highlight per item so the selected
-                // item gets its border.
+                // This pass sets highlight per item so the selected item gets its border.
                 if (SelectedItem != null)
                     highlight = SelectedItem.Equals(cell);
 
                 // Bounds are written again so later hit tests see the aligned position.
                 cellRect = AlignItem(cell.Bounds(), shiftY, bounds);
                 cell.Bounds(cellRect);
-                if (cellRect.Y <= bounds.Bottom && cellRect.Y >= bounds.Y || cellRect.Bottom >= bounds.Y && cellRect.Bottom <= bounds.Bottom)
+                if (cellRect.Y <= bounds.Bottom && cellRect.Bottom >= bounds.Y)
                     PaintItem(g, cellRect, cell, highlight);
             }
         }

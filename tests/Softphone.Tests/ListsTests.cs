@@ -111,6 +111,26 @@ public class ListsTests
             Assert.Equal(-60, view.GetItems().GetItemAt(0).Bounds().X);
             Assert.Equal(0, activations);
         }
+        // Upright, an item taller than the view dragged into its middle is still drawn.
+        using (Form form = new Form())
+        {
+            ScrollingImageView view = Strip(form, ItemKind.None);
+            view.SetOrientation(Orientation2.Vertical);
+            Bitmap red = new Bitmap(50, 200);
+            using (Graphics g = Graphics.FromImage(red))
+                g.Clear(Color.Red);
+            view.GetItems().GetItemAt(0).Image(red);
+            view.Refresh();
+            Mouse(view, "OnMouseDown", 120, 50);
+            Mouse(view, "OnMouseMove", 120, 10);
+            Mouse(view, "OnMouseUp", 120, 10);
+            using (Bitmap shown = new Bitmap(240, 60))
+            {
+                view.DrawToBitmap(shown, new Rectangle(0, 0, 240, 60));
+                Assert.Equal(-40, view.GetItems().GetItemAt(0).Bounds().Y);
+                Assert.Equal(Color.Red.ToArgb(), shown.GetPixel(120, 30).ToArgb());
+            }
+        }
     }
 
     static ListItem Group(string key, params string[] entries)
@@ -159,6 +179,15 @@ public class ListsTests
             bar.RemoveItem(last);
             Assert.Equal(1, removed);
             Assert.Equal(2, bar.Count);
+            // Replacing the groups drops the selection, and the old groups no longer reach the bar.
+            ListItem old = bar.GetItemAt(0);
+            int changes = 0;
+            bar.AddChanged((s, e) => changes++);
+            bar.AddRange(new ListItem[] { Group("voicemail") });
+            Assert.Equal(-1, bar.GetSelectedIndex());
+            changes = 0;
+            old.GetItems().RaiseChanged();
+            Assert.Equal(0, changes);
         }
     }
 
@@ -181,6 +210,17 @@ public class ListsTests
             bar.ForwardMouseDown(new Point(100, 190), owner.ClientRectangle);
             bar.ForwardMouseUp(new Point(100, 5), owner.ClientRectangle);
             Assert.Equal(2, bar.GetSelectedIndex());
+            // In rows, the groups wrap as they are drawn: one a row here, so a tap on the bottom
+            // row picks the third.
+            ItemCollection2 rows = new ItemCollection2(owner);
+            rows.SetLayout(LayoutStyle.Optimized);
+            foreach (string key in new string[] { "one", "two", "six" })
+                rows.AddItem(Group(key));
+            using (Graphics g = owner.CreateGraphics())
+                owner.Width = (g.MeasureString("one", rows.GetFont()).ToSize().Width + 7) * 3 / 2;
+            Assert.Equal(3 * rows.GetItemHeight(), rows.MeasureContentExtent());
+            rows.ForwardMouseDown(new Point(5, owner.Height - rows.GetItemHeight() / 2), owner.ClientRectangle);
+            Assert.Equal(2, rows.GetSelectedIndex());
         }
     }
 
@@ -193,8 +233,13 @@ public class ListsTests
         Assert.Throws<ArgumentException>(() => ((System.Collections.IList)bar).Add("not a group"));
         Assert.Throws<ArgumentOutOfRangeException>(() => bar.SetSelectedIndex(1));
         Assert.Throws<ArgumentOutOfRangeException>(() => bar.GetItemByKey("missing"));
-        bar.SetSelectedIndex(0);
-        // Removing the last group clears the selection.
+        // Removing the selected group at the end moves the selection to the new last one;
+        // removing the last group clears it.
+        ListItem end = Group("end");
+        bar.AddItem(end);
+        bar.SetSelectedIndex(1);
+        bar.RemoveItem(end);
+        Assert.Equal(0, bar.GetSelectedIndex());
         bar.RemoveItem(only);
         Assert.Equal(-1, bar.GetSelectedIndex());
     }
