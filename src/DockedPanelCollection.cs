@@ -86,8 +86,8 @@ internal sealed class DockedPanelCollection : ICollection, IEnumerable, IList
 
 	public void SetAt(int index, ContainerPanel panel)
 	{
-		items[index] = panel;
-		host.PerformLayout();
+		RemoveAt(index);
+		InsertAt(index, panel);
 	}
 
 	public int Count

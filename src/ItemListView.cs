@@ -65,9 +65,10 @@ public sealed partial class ItemListView
 		protected override void OnSetComplete(int index, object oldValue, object newValue)
 		{
 			CellBase cell = (CellBase)newValue;
+			// The old cell is detached first, so a cell set over itself stays attached.
+			((CellBase)oldValue).SetGrid(null);
 			cell.SetGrid(Owner);
 			cell.SetBounds(cell.GetBounds());
-			((CellBase)oldValue).SetGrid(null);
 			// Overflow only changes when the auto-height flag differs between the old and new
 			// cell.
 			if (cell.IsAutoHeight() != ((CellBase)oldValue).IsAutoHeight())

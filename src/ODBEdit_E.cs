@@ -80,8 +80,8 @@ using System.Reflection;
 				mImageAlignment = button.mImageAlignment;
 				mImagePosition = button.mImagePosition;
 				mRelativeImagePos = button.mRelativeImagePos;
-				// Image attributes are not copied. The copy's color key is set from its own image
-				// at paint time when color keying is on.
+				// Image attributes are not copied. The copy's color key is set from its transparent
+				// color below, and from its own image at paint time when color keying is on.
 				mImageAttributes = new ImageAttributes();
 
 				mBorderColor = button.mBorderColor;
@@ -90,6 +90,8 @@ using System.Reflection;
 				mPressedTextColor = button.mPressedTextColor;
 
 				mTransparentColor = button.mTransparentColor;
+				if (mTransparentColor != CallList.TransparentColor)
+					mImageAttributes.SetColorKey(mTransparentColor, mTransparentColor);
 				mIsTransparent = button.mIsTransparent;
 				mBorderWidth =  button.mBorderWidth;
 				mIsPressed = button.mIsPressed;
@@ -864,7 +866,7 @@ using System.Reflection;
             private static extern int SHFullScreen(IntPtr hwndRequester, uint dwState);
             #endregion
         
-            bool showStartMenu = true;
+            bool fullScreen = true;
             
             public FullScreenController(Form form)
             {
@@ -873,15 +875,15 @@ using System.Reflection;
 
             public bool IsFullScreen()
             {
-                return showStartMenu;
+                return fullScreen;
             }
 
             public void SetFullScreen(bool value)
             {
-                showStartMenu = value;
-                // 4 is passed for true and 8 for false. The call runs on every set, even when the
-                // value is unchanged.
-                uint flags = (uint)(showStartMenu ? 4 : 8);
+                fullScreen = value;
+                // Full screen hides the taskbar and its start icon (2 | 32); otherwise both show
+                // (1 | 16). The call runs on every set, even when the value is unchanged.
+                uint flags = (uint)(fullScreen ? 2 | 32 : 1 | 16);
                 SHFullScreen(lanmeniaForm.Handle, flags);
             }
         }

@@ -63,6 +63,8 @@ public sealed partial class WindowUtilities
 	public static bool SetCurrentInputMethod()
 	{
 		string text = GetInputMethodClsid();
+		if (text == null)
+			return false;
 		// The Guid constructor throws FormatException when the returned key name is not a valid
 		// GUID string.
 		Guid guid = new Guid(text);
@@ -127,7 +129,7 @@ public sealed partial class WindowUtilities
 			classLength = 255u;
 		}
 		RegistryNativeMethods.RegCloseKey(hKeyHive);
-		// Falls back to the first qualifying entry; if none qualified, indexing entries[0] throws.
-		return ((InputMethodEntry)entries[0]).GetClsid();
+		// Falls back to the first qualifying entry; null when none qualified.
+		return entries.Count == 0 ? null : ((InputMethodEntry)entries[0]).GetClsid();
 	}
 }
